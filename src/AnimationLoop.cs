@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AnimationLoop : MonoBehaviour {
+	/// <summary>
+	/// Makes the attached animation repeat forever.
+	/// </summary>
+	private void Start() {
+		Animation animation = this.transform.GetComponent<Animation>();
+		animation.GetComponent<Animation>().wrapMode = WrapMode.Loop;
+	}
+}

@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// Always reports active and writes stick input every physics step, not every frame.
+/// </summary>
+public class RaltazoVitaController : MonoBehaviour {
+
+	private RaltazoInput parentInput;
+
+	public bool IsActive
+	{
+		get
+		{
+			return true;
+		}
+	}
+
+	private void Awake()
+	{
+		if(transform.parent != null)
+		{
+			parentInput = transform.parent.GetComponent<RaltazoInput>();
+		}
+		
+		if(parentInput == null)
+		{
+			Debug.LogError("ParentNotFound...");
+			return;
+		}
+	}
+
+	private void FixedUpdate()
+	{
+		// Intercept input
+		if(parentInput == null)
+		{
+            Debug.Log("Input null");
+			return;
+		}
+		parentInput.SetJoystickActive(IsActive);
+		
+		if(parentInput.IsActive)
+		{
+			// Horizontal uses GetKeyDown but vertical uses GetKey; under FixedUpdate the one-frame
+			// key-down may be missed or seen in several steps.
+			float axis2_x = Input.GetKeyDown(KeyCode.D) ? 1 : (Input.GetKeyDown(KeyCode.A) ? -1 : 0);
+			float axis2_y = Input.GetKey(KeyCode.W) ? 1 : (Input.GetKey(KeyCode.S) ? -1 : 0);
+			// Keys win over the stick: any key input writes Axis2, and only otherwise is Axis1
+			// taken from the left stick, so neither stick is reset when the other is written.
+			if(axis2_x != 0 || axis2_y != 0)
+			{
+				parentInput.SetAxisStick(RaltazoInput.AxisStick.Axis2, new Vector2(axis2_x, axis2_y));
+			}
+			else
+			{
+				parentInput.SetAxisStick(RaltazoInput.AxisStick.Axis1, new Vector2(Input.GetAxis("HorizontalJoyX_A"), Input.GetAxis("VerticalJoyY_A")));
+			}
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System.Collections;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+public class TutorialWorkshop : TutorialStep
+{
+    private IEnumerator Start()
+    {
+        UIWorkshop.LockInput = true;
+        yield return StartCoroutine(waitTutorialScreenToLoad());
+        tutorialScreen.CanSkip = false;
+        tutorialScreen.SetWizardSpeech("tutorial_workshop01_mage", true, 1, () =>
+                {
+                    tutorialScreen.SetGloveSpeech("tutorial_workshop02_glove", true, 0, ()=>
+                    {
+                        tutorialScreen.SetWizardSpeech("tutorial_workshop03_mage", true, 1, () =>
+                        {
+                            tutorialScreen.SetWizardSpeech("tutorial_workshop04_mage", true, 3, CallFinishTutorialWithDelay);
+                        });
+                        // Runs after the workshop03 speech is set up, so the help interface shows
+                        // only during workshop02.
+                        tutorialScreen.HelpInterface.SetActive(false);
+                    });
+                    tutorialScreen.HelpInterface.SetActive(true);
+                });
+    }
+
+    /// <summary>
+    /// Restates the base unlocks but skips the HUD screen change, leaving the workshop screen open.
+    /// </summary>
+    protected override void FinishTutorial()
+    {
+        currentWave.Pause = false;
+        LockInteraction.LockAllPowerups = false;
+        LockInteraction.LockAllSpells = false;
+        LockInteraction.LockStick = false;
+        TutorialManager.FinishedTutorial();
+        UIWorkshop.LockInput = false;
+
+    }
+}
