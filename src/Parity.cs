@@ -1,0 +1,7 @@
+/// <summary>
+/// Whether a spot's line or column index is even or odd; the fillings alternate on it.
+/// </summary>
+public enum Parity {
+	Even,
+	Odd
+}
