@@ -52,8 +52,11 @@ namespace UnityEngine
 		/// <summary>Clears every object, timer and input state: a fresh, empty scene.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in new List<GameObject>(gameObjects)) go.destroyed = true;
+			// Destroyed as the engine unloads a scene, so the scripts' OnDisable and OnDestroy run.
+			foreach (GameObject go in new List<GameObject>(gameObjects))
+				if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
 			foreach (Component c in new List<Component>(components)) c.destroyed = true;
+			prefabRoot = null;
 			components.Clear();
 			gameObjects.Clear();
 			coroutines.Clear();
