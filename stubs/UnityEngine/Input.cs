@@ -157,6 +157,15 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
 	}
 
+	/// <summary>A text file asset (data shipped with the game).</summary>
+	public class TextAsset : Object
+	{
+		public TextAsset(string text) { this.text = text; }
+
+		public string text { get; private set; }
+		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+	}
+
 	/// <summary>Assets loaded by path: the host registers them in code, as asset files would hold them.</summary>
 	public static class Resources
 	{
