@@ -383,7 +383,7 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly string[] names = {
-			"Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+			"Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
 			"Environment", "Enemies", "EnemiesTrigger", "BossEnemy", "Barrel", "Bomb", "Tutorial", "2D UI"
 		};
 

@@ -153,7 +153,7 @@ namespace UnityEngine
 
 		internal static bool IsSerialized(FieldInfo f)
 		{
-			if (f.IsStatic || f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
+			if (f.IsStatic || f.IsInitOnly || f.GetCustomAttribute<NonSerializedAttribute>() != null) return false;
 			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
 			return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
 		}
