@@ -65,7 +65,7 @@ public class Cooldown : MonoBehaviour
         }
 
         SkillManager.CooldownInit(this.element);
-        if ( this.element == Element.FIRE )
+        if ( this.element == Element.Fire )
             Debug.Log("Fire Enabled");
     }
 
