@@ -15,7 +15,7 @@ public static class Scenes
 
 		GameObject input = new GameObject("Input");
 		input.AddComponent<RaltazoInputFilter>();
-		input.AddComponent<SmartInputControllerPanZoom>().ScreenProperties = new SmartInputControllerPanZoom.ScreenT();
+		input.AddComponent<SmartInputControllerPanZoom>();
 
 		BuildSpawner();
 	}

@@ -50,6 +50,7 @@ namespace UnityEngine
 		internal Component AddComponentRaw(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Cloner.FillSerializedDefaults(c, type, 0);
 			c.owner = this;
 			components.Add(c);
 			Engine.Register(c);

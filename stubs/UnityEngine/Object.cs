@@ -158,6 +158,33 @@ namespace UnityEngine
 			return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
 		}
 
+		/// <summary>
+		/// As the engine's serialization does, a script's serialized strings, lists, arrays and
+		/// plain serializable objects are never null: they start empty.
+		/// </summary>
+		internal static void FillSerializedDefaults(object target, Type type, int depth)
+		{
+			if (depth > 6) return;
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!IsSerialized(f) || f.GetValue(target) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(target, "");
+					else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+					else if (!ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.GetCustomAttribute<SerializableAttribute>() != null
+						&& ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+					{
+						object value = Activator.CreateInstance(ft, true);
+						FillSerializedDefaults(value, ft, depth + 1);
+						f.SetValue(target, value);
+					}
+				}
+			}
+		}
+
 		static void CopyFields(object src, object dst, Type type, Dictionary<Object, Object> map)
 		{
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
