@@ -11,18 +11,18 @@ public class Arrow : IShape {
 	
 	public override Formation.Data Info {
 		set {
-		    // The row count is the largest divisor of Count up to sqrt(Count/Repeat), with 1 as
-		    // the fallback, and side is half the count per row. Example: Count 10 and Repeat 1
+		    // The row count is the largest divisor of Count/Repeat up to its square root, with 1
+		    // as the fallback, and side is half the count per row. Example: Count 10 and Repeat 1
 		    // give sqrt 3, 2 divides 10, so arrows is 2 and side is 2.
 		    var squareRootOfCount = (int)Mathf.Sqrt(value.Count / value.Repeat);
 		    var i = squareRootOfCount;
 		    for (; i > 1; i--) {
-		        if (value.Count % i == 0)
+		        if ((value.Count / value.Repeat) % i == 0)
 		            break;
 		    }
 		    
 		    arrows = i;
-		    side = (int)(value.Count / i * 0.5f);
+		    side = (int)(value.Count / value.Repeat / i * 0.5f);
 		}
 	}
 	

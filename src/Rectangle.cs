@@ -12,17 +12,17 @@ public class Rectangle : IShape {
 	
 	public override Formation.Data Info {
 		set {
-		    // lines is the largest divisor of Count up to sqrt(Count/Repeat), and columns is the
-		    // matching quotient. Example: Count 12 gives 3 lines by 4 columns.
+		    // lines is the largest divisor of Count/Repeat up to its square root, and columns is
+		    // the matching quotient. Example: Count 12 with Repeat 1 gives 3 lines by 4 columns.
 		    int squareRootOfCount = (int)Mathf.Sqrt(value.Count / value.Repeat);
 		    int i = squareRootOfCount;
 		    for (; i > 1; i--) {
-		        if (value.Count % i == 0)
+		        if ((value.Count / value.Repeat) % i == 0)
 		            break;
 		    }
 		    lines = i;
 		    
-		    columns = value.Count / i;
+		    columns = value.Count / value.Repeat / i;
 		}
 	}
 	

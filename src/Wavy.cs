@@ -44,7 +44,7 @@ public class Wavy : IShape {
         // Only max caps the number of layers.
         while (total < max) {
             list.Add(info.Clone(total));
-            total = info.Total(count * i++);
+            total = info.Total(count * ++i);
         }
         
         return list;

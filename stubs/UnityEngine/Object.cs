@@ -144,6 +144,8 @@ namespace UnityEngine
 				if (c is Transform) continue;
 				Component nc = copy.AddComponentRaw(c.GetType());
 				if (c is Behaviour b) ((Behaviour)nc).enabledRaw = b.enabled;
+				else if (c is Collider col) ((Collider)nc).enabledRaw = col.enabled;
+				else if (c is Renderer r) ((Renderer)nc).enabledRaw = r.enabled;
 				map[c] = nc;
 			}
 			foreach (Transform child in original.transform.children)

@@ -9,7 +9,7 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		bool enabledRaw = true;
+		internal bool enabledRaw = true;
 
 		public bool isTrigger;
 		public bool enabled { get { return enabledRaw; } set { enabledRaw = value; } }

@@ -83,7 +83,7 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		bool enabledRaw = true;
+		internal bool enabledRaw = true;
 		Material instance;
 
 		public Material sharedMaterial;

@@ -73,6 +73,10 @@ public class FormationTests : EngineTest {
 		Assert.Equal(new[] { 1, 7, 19 }, Sizes(Shape.Circle, 50));
 		Assert.Equal(new[] { 4, 6, 9, 8, 10 }, Sizes(Shape.Rectangle, 10));
 		Assert.Equal(new[] { 1, 3, 6, 10 }, Sizes(Shape.Triangle, 50));
+		Assert.Equal(new[] { 19, 38 }, Sizes(Shape.Wavy, 40));
+		data.repetition = Repetition.Two;
+		Assert.Equal(new[] { 8, 12, 18, 16, 20 }, Sizes(Shape.Rectangle, 20));
+		Assert.Equal(new[] { 6, 12, 10, 20 }, Sizes(Shape.Arrow, 20));
 		data.repetition = Repetition.Three;
 		Assert.Equal(new[] { 3 }, Sizes(Shape.Single, 0));
 	}
