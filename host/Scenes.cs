@@ -20,7 +20,8 @@ public static class Scenes
 		BuildSpawner();
 	}
 
-	public static Spawner BuildSpawner()
+	/// <summary>The object pool, with the given caches.</summary>
+	public static Spawner BuildSpawner(params Spawner.ObjectCache[] caches)
 	{
 		GameObject go = new GameObject("Spawner");
 		go.SetActive(false);
@@ -29,7 +30,7 @@ public static class Scenes
 		spawner.cacheStorage.parent = go.transform;
 		spawner.inUseStorage = new GameObject("InUse").transform;
 		spawner.inUseStorage.parent = go.transform;
-		spawner.caches = new System.Collections.Generic.List<Spawner.ObjectCache>();
+		spawner.caches = new System.Collections.Generic.List<Spawner.ObjectCache>(caches);
 		go.SetActive(true);
 		return spawner;
 	}

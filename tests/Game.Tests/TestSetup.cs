@@ -22,17 +22,5 @@ public abstract class EngineTest : IDisposable {
 	/// <summary>The engine's null: destroyed objects compare equal to null.</summary>
 	protected static bool Gone(UnityEngine.Object o) { return o == null; }
 
-	/// <summary>A pool built as Scenes.BuildSpawner builds it, with the given caches.</summary>
-	protected static Spawner NewSpawner(params Spawner.ObjectCache[] caches) {
-		GameObject go = new GameObject("Spawner");
-		go.SetActive(false);
-		Spawner spawner = go.AddComponent<Spawner>();
-		spawner.cacheStorage = new GameObject("Cache").transform;
-		spawner.cacheStorage.parent = go.transform;
-		spawner.inUseStorage = new GameObject("InUse").transform;
-		spawner.inUseStorage.parent = go.transform;
-		spawner.caches = new System.Collections.Generic.List<Spawner.ObjectCache>(caches);
-		go.SetActive(true);
-		return spawner;
-	}
+	protected static Spawner NewSpawner(params Spawner.ObjectCache[] caches) { return Scenes.BuildSpawner(caches); }
 }

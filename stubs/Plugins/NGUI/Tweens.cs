@@ -183,15 +183,6 @@ public class TweenPosition : UITweener
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished) { position = Vector3.Lerp(from, to, factor); }
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-	{
-		TweenPosition tween = Begin<TweenPosition>(go, duration);
-		tween.from = tween.position;
-		tween.to = pos;
-		if (duration <= 0f) tween.EndNow();
-		return tween;
-	}
 }
 
 public class TweenColor : UITweener
@@ -220,12 +211,4 @@ public class TweenColor : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished) { color = Color.Lerp(from, to, factor); }
 
-	public static TweenColor Begin(GameObject go, float duration, Color color)
-	{
-		TweenColor tween = Begin<TweenColor>(go, duration);
-		tween.from = tween.color;
-		tween.to = color;
-		if (duration <= 0f) tween.EndNow();
-		return tween;
-	}
 }
