@@ -77,6 +77,13 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in components)
+				if (!c.destroyed && c.GetType().Name == type) return c;
+			return null;
+		}
+
 		public Component[] GetComponents(Type type)
 		{
 			List<Component> list = new List<Component>();
@@ -158,6 +165,7 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
+		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
