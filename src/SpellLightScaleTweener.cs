@@ -1,0 +1,77 @@
+using UnityEngine;
+
+/// <summary>
+/// Tweens the range of the SpellLight on the same object: the range sent to the shader is the
+/// light's LightRange times a factor going from 'from' to 'to' over duration (after delay). SpellLight
+/// calls ScaleTweenerUpdate each frame and hands ApplyLightRange to this component when present.
+/// </summary>
+public class SpellLightScaleTweener : MonoBehaviour
+{
+	public enum Style { Once, Loop, PingPong }
+
+	public Vector2 from = Vector2.one;
+	public Vector2 to = Vector2.one;
+	public float duration = 1f;
+	public float delay = 0f;
+	public Style style = Style.Once;
+
+	SpellLight spellLight;
+	float elapsed;
+	Vector2 current = Vector2.one;
+
+	void Awake()
+	{
+		spellLight = GetComponent<SpellLight>();
+		current = from;
+	}
+
+	void OnEnable()
+	{
+		// Pooled lights start the tween over each time they come back.
+		elapsed = 0;
+		current = from;
+	}
+
+	public void ScaleTweenerUpdate()
+	{
+		elapsed += Time.deltaTime;
+		current = Vector2.Lerp(from, to, Factor(elapsed - delay));
+		ApplyLightRange();
+	}
+
+	public void ApplyLightRange()
+	{
+		ApplyLightRange(Vector2.one);
+	}
+
+	/// <summary>Sends LightRange x p_scale x the tween factor to the light's shader slot.</summary>
+	public void ApplyLightRange(Vector2 p_scale)
+	{
+		if (spellLight == null) spellLight = GetComponent<SpellLight>();
+		if (spellLight == null || spellLight.Owner == null) return;
+
+		int slot = spellLight.Owner.FindIndexInList(spellLight);
+		if (slot < 0) return;
+
+		Vector2 range = spellLight.LightRange;
+		Shader.SetGlobalVector("m_lightRadius" + slot, new Vector2(range.x * p_scale.x * current.x, range.y * p_scale.y * current.y));
+	}
+
+	float Factor(float t)
+	{
+		if (t <= 0) return 0;
+		if (duration <= 0) return 1;
+
+		float n = t / duration;
+		switch (style)
+		{
+			case Style.Loop:
+				return n - Mathf.Floor(n);
+			case Style.PingPong:
+				float p = n - 2f * Mathf.Floor(n / 2f);
+				return p <= 1f ? p : 2f - p;
+			default:
+				return Mathf.Clamp01(n);
+		}
+	}
+}
