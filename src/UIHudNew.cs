@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The in-stage HUD screen ("HUD", and "HUD_K" for the keyboard layout). Each time it opens it
+/// raises OnHudOpened. It shows the castle's life with a trailing bar (UIDynamicHealth), the
+/// combos (ComboFeedback) and the score counting up to GameManager.Score.
+/// </summary>
+public class UIHudNew : UIScreen
+{
+	public static UIHudNew Instance { get; private set; }
+
+	/// <summary>Raised every time a HUD screen opens.</summary>
+	public static event Action OnHudOpened;
+
+	public UIDynamicHealth castleHealth;
+	public ComboFeedback combo;
+	public UILabelNumberAnimation score;
+	/// <summary>The HUD's visible panel (ShowPanel hides it under other screens).</summary>
+	public GameObject panel;
+	public GameObject rageEffect;
+	public string scorePrefix = string.Empty;
+
+	bool rage;
+
+	protected override void Awake()
+	{
+		if (screenAnimations == null) screenAnimations = new List<UITweener>();
+		if (screenNotAnimated == null) screenNotAnimated = new List<GameObject>();
+		if (differentScreenAnimations == null) differentScreenAnimations = new List<ScreenAnimationBehaviour>();
+		if (interfaceAjustbleItems == null) interfaceAjustbleItems = new List<Transform>();
+		base.Awake();
+		Instance = this;
+		Castle.OnLifeChanged += OnCastleLifeChanged;
+		GameManager.OnScoreChanged += OnScoreChanged;
+		GameManager.OnComboChanged += OnComboChanged;
+		GameManager.OnComboFinished += OnComboFinished;
+		if (rageEffect) rageEffect.SetActive(false);
+	}
+
+	void OnDestroy()
+	{
+		if ((object)Instance == this) Instance = null;
+		Castle.OnLifeChanged -= OnCastleLifeChanged;
+		GameManager.OnScoreChanged -= OnScoreChanged;
+		GameManager.OnComboChanged -= OnComboChanged;
+		GameManager.OnComboFinished -= OnComboFinished;
+	}
+
+	public override void Open()
+	{
+		base.Open();
+		Instance = this;
+		ShowPanel(true);
+		Refresh();
+		if (OnHudOpened != null) OnHudOpened();
+	}
+
+	/// <summary>Shows the current castle life and score at once.</summary>
+	void Refresh()
+	{
+		Castle castle = GameManager.Castle;
+		if (castleHealth && castleHealth.mainHealth && castleHealth.secondLayerHealth)
+		{
+			float fraction = castle ? castle.LifeFraction : 1f;
+			castleHealth.mainHealth.fillAmount = fraction;
+			castleHealth.secondLayerHealth.fillAmount = fraction;
+			castleHealth.UpdateHud(fraction, true);
+		}
+		if (score) score.SetLabel(scorePrefix, GameManager.Score, string.Empty);
+		EnableRageEffect(rage);
+	}
+
+	public void ShowPanel(bool show)
+	{
+		if (panel) panel.SetActive(show);
+	}
+
+	public void EnableRageEffect(bool enable)
+	{
+		rage = enable;
+		if (rageEffect) rageEffect.SetActive(enable);
+	}
+
+	void OnCastleLifeChanged(float fraction, bool damage)
+	{
+		if (castleHealth && castleHealth.secondLayerHealth) castleHealth.UpdateHud(fraction, damage);
+	}
+
+	void OnScoreChanged(int value)
+	{
+		if (!score) return;
+		if (value == 0) score.SetLabel(scorePrefix, 0, string.Empty);
+		else score.Animate(scorePrefix, value, string.Empty);
+	}
+
+	void OnComboChanged(int points, int multiplier)
+	{
+		if (combo && combo.multipliers != null && combo.multipliers.Count > 0)
+			combo.UpdateScore(points, multiplier - 1, GameManager.ComboTime);
+	}
+
+	void OnComboFinished(int points, int multiplier)
+	{
+		if (combo && combo.multipliers != null && combo.multipliers.Count > 0) combo.FinishedCombo();
+	}
+}
