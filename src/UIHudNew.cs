@@ -83,9 +83,14 @@ public class UIHudNew : UIScreen
 		if (rageEffect) rageEffect.SetActive(enable);
 	}
 
+	/// <summary>The bar that takes the change jumps to it (the main one on damage, the second on
+	/// repair); UIDynamicHealth lets the other one trail behind.</summary>
 	void OnCastleLifeChanged(float fraction, bool damage)
 	{
-		if (castleHealth && castleHealth.secondLayerHealth) castleHealth.UpdateHud(fraction, damage);
+		if (!castleHealth || !castleHealth.mainHealth || !castleHealth.secondLayerHealth) return;
+		castleHealth.UpdateHud(fraction, damage);
+		if (damage) castleHealth.mainHealth.fillAmount = fraction;
+		else castleHealth.secondLayerHealth.fillAmount = fraction;
 	}
 
 	void OnScoreChanged(int value)

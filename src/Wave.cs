@@ -5,8 +5,9 @@ using UnityEngine;
 /// <summary>
 /// One wave of a stage (a child of the LevelManager). Once begun, its clock runs (not while
 /// paused) and each squad is enabled, and so spawned, at its spawn time; barrels roll in at
-/// theirs. The wave is finished when every squad has spawned and lost all its members (or it is
-/// terminated), and then it tells its LevelManager. ID is the stage number (1-based) and the star
+/// theirs. The wave is finished when every squad has spawned and its krinkles are dead or gone
+/// (each squad reported its last member, or none is left alive), or when it is terminated; then
+/// it tells its LevelManager. ID is the stage number (1-based) and the star
 /// thresholds and bonus are the stage's, so the results read them from the current wave.
 /// </summary>
 public class Wave : MonoBehaviour
@@ -111,7 +112,8 @@ public class Wave : MonoBehaviour
 	void CheckFinished()
 	{
 		if (!running || finished) return;
-		if (spawnedSquads.Count < squads.Count || finishedSquads < squads.Count) return;
+		if (spawnedSquads.Count < squads.Count) return;
+		if (finishedSquads < squads.Count && !AllGone()) return;
 		Finish();
 	}
 
@@ -120,6 +122,18 @@ public class Wave : MonoBehaviour
 		running = false;
 		finished = true;
 		if (OnWaveFinished != null) OnWaveFinished(this);
+	}
+
+	/// <summary>Every krinkle it spawned is dead or gone (e.g. taken back by the pool).</summary>
+	bool AllGone()
+	{
+		foreach (GameObject k in SpawnedKrinkles)
+		{
+			if (k == null || !k.activeInHierarchy) continue;
+			Health h = k.GetComponent<Health>();
+			if (h == null || !h.Dead) return false;
+		}
+		return true;
 	}
 
 	/// <summary>Called by Squad.OnEnable for each member it spawns.</summary>
