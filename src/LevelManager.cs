@@ -3,11 +3,12 @@ using UnityEngine;
 
 /// <summary>
 /// The stage: one in the stage scene. Awake registers it (and its castle, lights) in GameManager.
-/// GameCycle.OnGameInit starts the stage LevelParameter.LevelToLoad: per-stage values reset, its
-/// data read (WaveManager) and its waves made as children; each finished wave starts the next
-/// after the stage's pause, the last one wins the stage, and a fallen castle loses it. Either
-/// way GameCycle.FinishGame() is called and the results screen opens. GameCycle.OnGameUnloaded
-/// clears the stage.
+/// GameCycle.OnGameLoaded prepares the stage LevelParameter.LevelToLoad (per-stage values reset,
+/// its data read by WaveManager, its waves made as children, CurrentWave = the first), and
+/// GameCycle.OnGameInit starts it (prepared then if it was not). Each finished wave starts the
+/// next after the stage's pause; the last one wins the stage and a fallen castle loses it. Either
+/// way GameCycle.FinishGame() is called and, resultsDelay later, the results screen opens.
+/// GameCycle.OnGameUnloaded clears the stage.
 /// </summary>
 public class LevelManager : MonoBehaviour
 {
@@ -31,6 +32,7 @@ public class LevelManager : MonoBehaviour
 	WaveManager.StageInfo stage;
 	Wave currentWave;
 	bool playing;
+	bool prepared;
 
 	public Wave CurrentWave { get { return currentWave; } }
 
@@ -57,15 +59,22 @@ public class LevelManager : MonoBehaviour
 		GameManager.LevelManager = this;
 		if (castle) GameManager.Castle = castle;
 		if (lightManager) GameManager.LightManager = lightManager;
+		GameCycle.OnGameLoaded += OnGameLoaded;
 		GameCycle.OnGameInit += OnGameInit;
 		GameCycle.OnGameUnloaded += OnGameUnloaded;
 	}
 
 	void OnDestroy()
 	{
+		GameCycle.OnGameLoaded -= OnGameLoaded;
 		GameCycle.OnGameInit -= OnGameInit;
 		GameCycle.OnGameUnloaded -= OnGameUnloaded;
 		if ((object)GameManager.LevelManager == this) GameManager.LevelManager = null;
+	}
+
+	void OnGameLoaded()
+	{
+		PrepareStage(LevelParameter.LevelToLoad);
 	}
 
 	void OnGameInit()
@@ -91,8 +100,11 @@ public class LevelManager : MonoBehaviour
 		return null;
 	}
 
-	/// <summary>Starts the stage of that index from its first wave.</summary>
-	public void StartStage(int index)
+	/// <summary>
+	/// Makes the stage of that index ready: fresh per-stage values, full castle, its waves made,
+	/// CurrentWave the first one (not started).
+	/// </summary>
+	public void PrepareStage(int index)
 	{
 		StopStage();
 		startedStage = index;
@@ -102,6 +114,7 @@ public class LevelManager : MonoBehaviour
 
 		WaveManager.LoadGlobals(SpawnBounds);
 		stage = WaveManager.LoadStage(index);
+		prepared = true;
 		if (stage == null)
 		{
 			Debug.LogError("[LevelManager] Stage " + index + " has no data");
@@ -113,6 +126,15 @@ public class LevelManager : MonoBehaviour
 			wave.OnWaveFinished += OnWaveFinished;
 			waves.Add(wave);
 		}
+		currentWave = waves.Count > 0 ? waves[0] : null;
+	}
+
+	/// <summary>Starts the stage of that index from its first wave (preparing it if needed).</summary>
+	public void StartStage(int index)
+	{
+		if (!prepared || startedStage != index || playing) PrepareStage(index);
+		if (stage == null) return;
+		prepared = false;
 		playing = true;
 		Debug.Log("[LevelManager] Stage " + stage.id + " begins: " + waves.Count + " waves");
 		if (waves.Count == 0)
@@ -127,6 +149,7 @@ public class LevelManager : MonoBehaviour
 	public void StopStage()
 	{
 		playing = false;
+		prepared = false;
 		CancelInvoke();
 		foreach (Wave wave in waves)
 		{
