@@ -70,10 +70,25 @@ public class MovementMotor : MonoBehaviour
 	void FixedUpdate()
 	{
 		Vector3 v = Velocity;
-		lastVelocity = v;
-		Vector3 position = cachedTransform.position + v * Time.deltaTime;
+		Vector3 from = cachedTransform.position;
+		Vector3 position = from + v * Time.deltaTime;
 
 		bool grounded = SnapToGround(ref position);
+		if (!grounded && v.x != 0f)
+		{
+			// The side of the field: it walks along it instead of off it, and its behaviours hear
+			// of the collision (the crazy walk turns).
+			Vector3 along = new Vector3(from.x, position.y, position.z);
+			Vector3 here = from;
+			if (SnapToGround(ref along) && SnapToGround(ref here))
+			{
+				position = along;
+				grounded = true;
+				v.x = 0f;
+				gameObject.BroadcastMessage("OnCollision", null, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+		lastVelocity = v;
 		cachedTransform.position = position;
 
 		if (body && !body.isKinematic)
