@@ -54,7 +54,7 @@ public static class GameManager
 		get
 		{
 			if (!lightManager && levelManager && levelManager.lightManager) lightManager = levelManager.lightManager;
-			if (!lightManager) lightManager = (LightManager)Object.FindObjectOfType(typeof(LightManager));
+			if (!lightManager) lightManager = (LightManager)UnityEngine.Object.FindObjectOfType(typeof(LightManager));
 			return lightManager;
 		}
 		set { lightManager = value; }
