@@ -75,18 +75,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		/// <summary>By script class name: a component of that class or of a class derived from it.</summary>
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-			{
-				if (c.destroyed) continue;
-				for (Type t = c.GetType(); t != null; t = t.BaseType)
-					if (t.Name == type) return c;
-			}
-			return null;
-		}
-
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
 		public Component GetComponent(string type)
@@ -177,7 +165,6 @@ namespace UnityEngine
 		public bool CompareTag(string t) { return owner.tag == t; }
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
