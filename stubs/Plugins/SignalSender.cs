@@ -1,0 +1,60 @@
+// Stand-in for a sample script of the engine's demo project (not the script itself): a list of
+// receivers that each get a message, at once or after a delay, when the owner sends its signals.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[Serializable]
+public class SignalSender
+{
+	[Serializable]
+	public class Receiver
+	{
+		public GameObject receiver;
+		public string action = "OnSignal";
+		public float delay;
+	}
+
+	/// <summary>When set, only the first SendSignals call sends anything.</summary>
+	public bool onlyOnce;
+	public List<Receiver> receivers = new List<Receiver>();
+
+	bool sent;
+
+	/// <summary>Sends every receiver its action; delayed ones wait on a coroutine of the sender.</summary>
+	public void SendSignals(MonoBehaviour sender)
+	{
+		if (onlyOnce && sent)
+			return;
+		sent = true;
+		if (receivers == null)
+			return;
+
+		foreach (Receiver r in receivers)
+		{
+			if (r == null)
+				continue;
+			if (r.delay > 0f && sender != null && sender.gameObject.activeInHierarchy)
+				sender.StartCoroutine(SendLater(r));
+			else
+				Send(r);
+		}
+	}
+
+	static IEnumerator SendLater(Receiver r)
+	{
+		yield return new WaitForSeconds(r.delay);
+		Send(r);
+	}
+
+	static void Send(Receiver r)
+	{
+		if (r.receiver == null)
+		{
+			Debug.LogWarning("SignalSender: a receiver of " + r.action + " is missing.");
+			return;
+		}
+		r.receiver.SendMessage(r.action, SendMessageOptions.DontRequireReceiver);
+	}
+}
