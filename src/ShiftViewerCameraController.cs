@@ -188,10 +188,10 @@ public class ShiftViewerCameraController : MonoBehaviour
             // Worked example: delta.x 100 on a 1000-pixel screen -> 50 after halving; 180 * 0.5 *
             // 50 / 1000 * 2 = 9 degrees of yaw.
             delta *= 0.5f;
-            float yAngleInDegrees = rotation.yAngleMultiplier * 0.5f;
+            float yAngleInDegrees = this.rotation.yAngleMultiplier * 0.5f;
             yAngleInDegrees *= delta.x / Screen.width * 2;
 
-            float xAngleInDegrees = rotation.xAngleMultiplier * 0.5f;
+            float xAngleInDegrees = this.rotation.xAngleMultiplier * 0.5f;
             xAngleInDegrees *= delta.y / Screen.height*2;
 
             RaycastCamera.transform.LookAt(mRotationReferencePoint);

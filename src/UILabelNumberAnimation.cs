@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 using System;
 
 public class UILabelNumberAnimation : MonoBehaviour {

@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Common.Utils;
-using CustomCollections;
-using Rewired.Integration.UnityUI;
 
 /// <summary>
 /// Result screen with three choices indexed 0 = level selection, 1 = retry, 2 = next; button _id

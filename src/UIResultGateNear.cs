@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Common.Utils;
-using Rewired.Integration.UnityUI;
 
 /// <summary>
 /// Read-only gem display opened from elsewhere; Circle returns to the screen named in backAction.
