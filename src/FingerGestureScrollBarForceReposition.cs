@@ -21,7 +21,7 @@ public class FingerGestureScrollBarForceReposition : MonoBehaviour
     {
     }
 
-    void OnMove(int finger, Vector2 screenPosition)
+    void OnFingerMove(int finger, Vector2 screenPosition)
     {
         // Repositions only after a move of more than 2 pixels (squared distance 4), which cuts
         // jitter.
