@@ -6,9 +6,9 @@ using UnityEngine;
 /// The map: the main menu between the stages. Its buttons lead to the level selection, the
 /// workshop (or the gem gate preview while it is shut), the help topics, the video gallery and
 /// the settings. Buttons send their action by message (a UIButtonMessage with the action as
-/// function name); with a cursor the arrows pick an option and Cross (or Return) runs it. The settings and
-/// their sub-screens (credits, confirmation, screen adjustment) open over the map as a secondary
-/// layer, during which the map takes no input.
+/// function name); with a cursor the arrows pick an option and Cross (or Return) runs it. The
+/// settings and their sub-screens (credits, confirmation, screen adjustment) open over the map
+/// as a secondary layer, during which the map takes no input.
 /// </summary>
 public class UIMapSelect : UIScreen
 {
