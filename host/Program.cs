@@ -13,7 +13,8 @@ public static class Program
 		"  --seconds S   game seconds to run (default 10)\n" +
 		"  --frames N    frames to run instead of seconds\n" +
 		"  --fps F       frames per second (default 30)\n" +
-		"  --key T:KEY   press KEY (a KeyCode name, e.g. Return) at T seconds; repeatable";
+		"  --key T:KEY   press KEY (a KeyCode name, e.g. Return) at T seconds; repeatable\n" +
+		"  --save FILE   the save file to use (default: the game's file in the user's data folder)";
 
 	public static int Main(string[] args)
 	{
@@ -33,6 +34,7 @@ public static class Program
 						string[] parts = args[++i].Split(':');
 						keys.Add(new KeyValuePair<float, KeyCode>(float.Parse(parts[0], CultureInfo.InvariantCulture), (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true)));
 						break;
+					case "--save": SaveGameVita.DefaultSavePath = args[++i]; break;
 					default: throw new ArgumentException("unknown option " + args[i]);
 				}
 			}
@@ -43,6 +45,8 @@ public static class Program
 			Console.Error.WriteLine(Usage);
 			return 2;
 		}
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		if (frames < 0) frames = (int)Math.Round(seconds * fps);
 		Run(frames, 1f / fps, keys);
 		return 0;

@@ -2,22 +2,27 @@ using UnityEngine;
 
 /// <summary>
 /// Builds the objects that the game's scenes hold, as the scene files would, and wires their fields.
+/// The start scene keeps the game's persistent objects (managers, input, camera, pool, spells and
+/// the UI with its screens); each part of the game adds its own in Build, in this order, and the UI
+/// is activated last so that its first screen opens with everything in place.
 /// </summary>
 public static class Scenes
 {
-	/// <summary>The start scene: camera, input and the object pool.</summary>
+	/// <summary>The object that holds the UIManager: screens are built under it.</summary>
+	public static Transform Ui;
+
+	/// <summary>The gameplay camera.</summary>
+	public static Camera Camera;
+
 	public static void BuildStart()
 	{
-		GameObject camera = new GameObject("Main Camera");
-		camera.AddComponent<Camera>();
-		camera.transform.position = new Vector3(0, 10, -10);
-		camera.transform.rotation = Quaternion.Euler(45, 0, 0);
-
-		GameObject input = new GameObject("Input");
-		input.AddComponent<RaltazoInputFilter>();
-		input.AddComponent<SmartInputControllerPanZoom>();
-
-		BuildSpawner();
+		Title.BuildManagers();
+		SpellBook.Build();
+		Stage.Build();
+		Bosses.Build();
+		Tutorials.Build();
+		Menus.Build();
+		Title.BuildUi();
 	}
 
 	/// <summary>The object pool, with the given caches.</summary>
