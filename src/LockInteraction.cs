@@ -25,11 +25,14 @@ public static class LockInteraction
 		return LockInputFromScreenChange || LockInputFromGeneral || VideoController.IsPlaying;
 	}
 
-	/// <summary>True when the spell of this element may not be cast now.</summary>
+	/// <summary>
+	/// True when the spell of this element may not be cast now: while LockAllSpells holds the
+	/// spells (a tutorial), each one stays locked until its own lock is lifted.
+	/// </summary>
 	public static bool LockedSpell(Element element)
 	{
-		if (LockAllSpells)
-			return true;
+		if (!LockAllSpells)
+			return false;
 
 		switch (element)
 		{
