@@ -5,19 +5,31 @@ using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>A fresh scene per test; the log is kept in Log, and a script exception fails the test.</summary>
+/// <summary>
+/// A fresh scene per test, with its own save file; the log is kept in Log, and a script exception
+/// fails the test.
+/// </summary>
 public abstract class EngineTest : IDisposable {
 	protected readonly StringWriter Log = new StringWriter();
+	protected readonly string SaveFile = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"), "save.bin");
 
 	protected EngineTest() {
 		Engine.Reset();
 		UnityEngine.Random.seed = 1;
 		Engine.Log = Log;
+		SaveGameVita.DefaultSavePath = SaveFile;
+		UICamera.hoveredObject = null;
 	}
 
 	public void Dispose() {
-		Assert.Empty(Engine.Exceptions);
+		Exception[] thrown = Engine.Exceptions.ToArray();
+		Engine.Reset();
+		if (Directory.Exists(Path.GetDirectoryName(SaveFile))) Directory.Delete(Path.GetDirectoryName(SaveFile), true);
+		Assert.Empty(thrown);
 	}
+
+	/// <summary>Steps frames of dt until seconds of game time have passed.</summary>
+	protected static void Run(float seconds, float dt = 1f / 30f) { Engine.Run(seconds, dt); }
 
 	/// <summary>The engine's null: destroyed objects compare equal to null.</summary>
 	protected static bool Gone(UnityEngine.Object o) { return o == null; }
