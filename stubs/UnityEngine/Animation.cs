@@ -16,10 +16,24 @@ namespace UnityEngine
 
 	public class Motion : Object { }
 
+	/// <summary>A call that a clip makes at a time of its play (asset data, given by the host).</summary>
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName;
+		public float floatParameter;
+		public int intParameter;
+		public string stringParameter;
+		public Object objectReferenceParameter;
+	}
+
 	public class AnimationClip : Motion
 	{
 		public float length = 1f;
 		public WrapMode wrapMode = WrapMode.Default;
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+
+		public void AddEvent(AnimationEvent e) { events.Add(e); }
 
 		public AnimationClip() { }
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
@@ -159,11 +173,14 @@ namespace UnityEngine
 				Play(clip.name);
 			}
 			bool ended = false;
-			foreach (AnimationState s in states)
+			foreach (AnimationState s in new List<AnimationState>(states))
 			{
 				if (!s.playing) continue;
+				float before = s.time;
 				s.time += dt * s.speed;
 				WrapMode m = ModeOf(s);
+				FireEvents(s, before, m == WrapMode.Once ? Mathf.Min(s.time, s.length) : s.time);
+				if (!s.playing || destroyed) continue;
 				if ((m == WrapMode.Once) && s.time >= s.length)
 				{
 					s.playing = s.enabled = false;
@@ -172,6 +189,17 @@ namespace UnityEngine
 				}
 			}
 			if (ended && !isPlaying && queued.Count > 0) Play(queued.Dequeue());
+		}
+
+		/// <summary>Sends the clip's events whose time falls in (from, to], loops included.</summary>
+		void FireEvents(AnimationState s, float from, float to)
+		{
+			if (s.clip.events.Count == 0 || to <= from || s.length <= 0) return;
+			foreach (AnimationEvent e in new List<AnimationEvent>(s.clip.events))
+			{
+				float first = e.time + Mathf.Floor((from - e.time) / s.length + 1) * s.length;
+				if (first > from && first <= to && s.playing && !destroyed) Engine.SendAnimationEvent(gameObject, e);
+			}
 		}
 
 		public IEnumerator GetEnumerator() { EnsureStates(); return new List<AnimationState>(states).GetEnumerator(); }
