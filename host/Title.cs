@@ -1,8 +1,37 @@
+using System;
 using UnityEngine;
 
-/// <summary>Builds the start scene's managers (save, sound, input, video, loading, scene loader, camera, pool) and the UI with the title and map screens.</summary>
+/// <summary>Builds the start scene's managers (save, sound, input, video, loading, scene loader, camera, pool) and the UI with the title screen.</summary>
 public static class Title
 {
+	/// <summary>The stage scenes over 0-based stage ranges, with their fog; the stage part registers each scene.</summary>
+	static readonly VisualSceneLoader.Entry[] Areas = {
+		Area("Castle", 0, 19, 30f, 90f, new Color(0.75f, 0.8f, 0.9f)),
+		Area("Swamp", 20, 39, 20f, 70f, new Color(0.45f, 0.55f, 0.4f)),
+		Area("Forest", 40, 58, 25f, 80f, new Color(0.5f, 0.65f, 0.45f)),
+		Area("King", 59, 59, 35f, 100f, new Color(0.6f, 0.5f, 0.7f)),
+	};
+
+	/// <summary>The effect ids the game plays (blank clips: nothing is heard).</summary>
+	static readonly string[] Effects = {
+		"Button_Confirm", "Button_Select", "Button_Back", "Button_Negative", "Combo", "Barrel_Break", "Barrel_Bounce",
+		"Blink_Teleport", "Bury", "Digging", "General_Ring_Alert", "General_Ring_Break", "Victory_Cheers", "Victory_ChestOpened",
+		"Workshop_Door_Open", "Workshop_Gem", "Workshop_LabLoop", "Workshop_Ring_Select", "Workshop_Unequip_Gem",
+		"Mecha_Attack", "Mecha_Bomb_Attack", "Mecha_Bomb_Hit", "Mecha_Death", "Mecha_Overheat", "Mecha_Shield_Break", "Mecha_Shield_On",
+		"Undead_Attack", "Undead_CastMist", "Undead_Death", "Undead_Mist_Raise", "Undead_Regen", "Undead_Spit",
+		"King_Attack", "King_Jewel_Swap", "King_Spit", "King_Unbalance",
+	};
+
+	static readonly string[] Music = { "MusicMenu", "Menu_Music" };
+
+	/// <summary>The intro's subtitles: "seconds|text" lines.</summary>
+	const string IntroSubtitles = "0.5|Long ago, the krinkles came down from the hills.\n1.5|Only the castle's wizard stood in their way.\n2.5|";
+
+	static VisualSceneLoader.Entry Area(string scene, int first, int last, float fogStart, float fogEnd, Color fog)
+	{
+		return new VisualSceneLoader.Entry { sceneName = scene, firstStage = first, lastStage = last, fogStart = fogStart, fogEnd = fogEnd, FogColor = fog };
+	}
+
 	public static void BuildManagers()
 	{
 		GameObject camera = new GameObject("Main Camera");
@@ -11,14 +40,86 @@ public static class Title
 		camera.transform.position = new Vector3(0, 10, -10);
 		camera.transform.rotation = Quaternion.Euler(45, 0, 0);
 
-		GameObject input = new GameObject("Input");
-		input.AddComponent<RaltazoInputFilter>();
-		input.AddComponent<SmartInputControllerPanZoom>();
+		GameObject save = Builder.Make("SaveGame", null, typeof(SaveGameVita));
+		GameObject resources = Builder.Make("ResourceLoad", null, typeof(GeneralResourceLoad));
+
+		GameObject scenes = Builder.Make("VisualSceneLoader", null, typeof(VisualSceneLoader));
+		scenes.GetComponent<VisualSceneLoader>().entries.AddRange(Areas);
+
+		GameObject loading = Builder.Make("Loading", null, typeof(LoadingTurnOnOff));
+		Builder.Wire(loading.GetComponent<LoadingTurnOnOff>());
+
+		GameObject sound = Builder.Make("Sound", null, typeof(SoundFXManager));
+		foreach (string id in Effects)
+			sound.GetComponent<SoundFXManager>().sounds.Add(new SoundFXManager.Sound { id = id, clip = new AudioClip { name = id } });
+		GameObject music = Builder.Make("Music", null, typeof(SoundMusicManager));
+		SoundMusicManager musicManager = music.GetComponent<SoundMusicManager>();
+		foreach (string id in Music)
+			musicManager.tracks.Add(new SoundMusicManager.Track { id = id, clip = new AudioClip { name = id, length = 120f } });
+		musicManager.startMusic = "MusicMenu";
+
+		GameObject language = Builder.Make("LanguageSelector", null, typeof(LanguageSelector), typeof(RichPresenceString));
+
+		// The input hub with its controllers as children; touch snapshot and mouse pan/zoom beside it.
+		GameObject input = Builder.Make("Input", null, typeof(RaltazoInput), typeof(RaltazoInputDebugger), typeof(RaltazoInputFilter), typeof(SmartInputControllerPanZoom));
+		Builder.Child(input, "PS3MoveBall", typeof(RaltazoPS3MoveBall));
+		Builder.Child(input, "VitaController", typeof(RaltazoVitaController));
+		Builder.Child(input, "PS3Controller", typeof(RaltazoPS3Controller));
+		Builder.Child(input, "MouseController", typeof(RaltazoMouseController));
+		GameObject gestures = Builder.Make("Gestures", null, typeof(FingerGesturesInput), typeof(RaltazoFingerGestures), typeof(RaltazoPSMoveGestures));
+
+		// The video object is a template: each video plays on a live copy of it.
+		GameObject video = Builder.Make("Video", null, typeof(PlatformVideoController));
+		GameObject player = Builder.Child(video, "VideoObject", typeof(UITexture), typeof(ExampleVideoPlaybackWrapper), typeof(VideoRenderer),
+			typeof(SubtitleLoader), typeof(VideoCanSkipTurnOffGameobjectInChildren));
+		player.SetActive(false);
+		ExampleVideoPlaybackWrapper wrapper = player.GetComponent<ExampleVideoPlaybackWrapper>();
+		wrapper.m_movieWidth = 960;
+		wrapper.m_movieHeight = 544;
+		Builder.Wire(player.GetComponent<SubtitleLoader>());
+		player.GetComponent<VideoCanSkipTurnOffGameobjectInChildren>().objects.Add(Builder.Child(player, "SkipPrompt", typeof(UILabel)));
+		video.GetComponent<PlatformVideoController>().videoObject = player;
+		Resources.Register(video.GetComponent<PlatformVideoController>().subtitleFolder + "intro", new TextAsset(IntroSubtitles));
+
+		GameObject busy = Builder.Make("SaveBusy", null, typeof(SaveBusySetOnOff));
+		Builder.Child(busy, "Icon", typeof(UISprite));
 
 		Scenes.BuildSpawner();
+
+		// The UI root: the other parts build their screens under it; it is activated last (BuildUi).
+		Scenes.Ui = Builder.Make("UI", null, typeof(UIManager)).transform;
+
+		foreach (GameObject go in new[] { save, resources, scenes, loading, sound, music, language, input, gestures, video, busy })
+			go.SetActive(true);
 	}
 
 	public static void BuildUi()
 	{
+		GameObject start = Builder.Prefab("StartScreen", typeof(StartScreen));
+		StartScreen screen = start.GetComponent<StartScreen>();
+		Builder.Child(start, "Title", typeof(UILabel)).GetComponent<UILabel>().text = "title";
+		screen.pressStart = Builder.Child(start, "PressStart", typeof(UILabel));
+		screen.pressStart.GetComponent<UILabel>().text = "press start";
+		screen.pressStart.SetActive(false);
+		TweenScale tween = start.AddComponent<TweenScale>();
+		tween.from = new Vector3(0.9f, 0.9f, 0.9f);
+		tween.duration = 0.3f;
+		tween.enabled = false;
+		screen.screenAnimations.Add(tween);
+		Resources.Register(Scenes.Ui.GetComponent<UIManager>().getResourcePath("StartScreen"), start);
+
+		// The console menu: Continue shows when a save was loaded.
+		GameObject menu = Builder.Child(Scenes.Ui.gameObject, "MainMenu");
+		MainManyManagerVita main = Builder.Wire(menu.AddComponent<MainManyManagerVita>(), 1);
+		foreach (string action in new[] { "Continue", "NewGame" })
+		{
+			UIButtonMessage message = (action == "Continue" ? main.buttonContinue : main.buttonNewGame).gameObject.AddComponent<UIButtonMessage>();
+			message.target = menu;
+			message.functionName = action;
+		}
+
+		// This platform offers sign-in (the stand-in stays signed out).
+		StartScreen.canSignIn = true;
+		Scenes.Ui.gameObject.SetActive(true);
 	}
 }
