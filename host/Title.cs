@@ -81,15 +81,14 @@ public static class Title
 		video.GetComponent<PlatformVideoController>().videoObject = player;
 		Resources.Register(video.GetComponent<PlatformVideoController>().subtitleFolder + "intro", new TextAsset(IntroSubtitles));
 
-		GameObject busy = Builder.Make("SaveBusy", null, typeof(SaveBusySetOnOff));
-		Builder.Child(busy, "Icon", typeof(UISprite));
-
 		Scenes.BuildSpawner();
 
 		// The UI root: the other parts build their screens under it; it is activated last (BuildUi).
 		Scenes.Ui = Builder.Make("UI", null, typeof(UIManager)).transform;
+		Builder.Child(Scenes.Ui.gameObject, "SaveBusy/Icon", typeof(UISprite));
+		Builder.Child(Scenes.Ui.gameObject, "SaveBusy", typeof(SaveBusySetOnOff));
 
-		foreach (GameObject go in new[] { save, resources, scenes, loading, sound, music, language, input, gestures, video, busy })
+		foreach (GameObject go in new[] { save, resources, scenes, loading, sound, music, language, input, gestures, video })
 			go.SetActive(true);
 	}
 
