@@ -1,9 +1,578 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
-/// <summary>Builds the stage scenes, the HUD, krinkle, castle and effect prefabs, and the stage data.</summary>
+/// <summary>
+/// Builds the stage part: the stage data (TextAssets "Data/&lt;file&gt;"), the effect prefabs
+/// ("FX/..."), the krinkle, barrel and barrier prefabs (one table), the stage scenes ("Castle",
+/// "Swamp", "Forest", "King": ground, castle, spawn and spell areas, LevelManager, lights, look,
+/// moon), the camera's scroll (CameraControl) and the HUD screens "HUD" and "HUD_K".
+/// </summary>
 public static class Stage
 {
+	/// <summary>The krinkle prefabs by the names the stage data uses; a scene's LevelManager gets them all.</summary>
+	public static readonly Dictionary<string, GameObject> Krinkles = new Dictionary<string, GameObject>();
+
+	/// <summary>Built after a scene's own objects, with the scene's name (other parts add theirs).</summary>
+	public static readonly List<Action<string>> SceneParts = new List<Action<string>>();
+
+	/// <summary>The HUD screens built by the last Build.</summary>
+	public static readonly List<UIHudNew> Huds = new List<UIHudNew>();
+
+	public static readonly string[] SceneNames = { "Castle", "Swamp", "Forest", "King" };
+
+	/// <summary>Shared materials of the krinkles, the castle, its water and the sky (LightmapSetup, MaterialXChanger).</summary>
+	public static Material KrinkleMaterial, CastleMaterial, WaterMaterial, SkyMaterial;
+
+	static readonly string[] Effects = {
+		FXInstanceController.IceCube, FXInstanceController.IceCubeFlyer, FXInstanceController.IceDeath,
+		FXInstanceController.FollowFire, FXInstanceController.FireKrinkleFlame, FXInstanceController.FollowMud,
+		FXInstanceController.BombFuse, FXInstanceController.WaterWalk, FXInstanceController.InvisibleMist
+	};
+
+	enum Brain { Krinkle, Blink, Underground, MiniUndead, Bomb }
+
+	/// <summary>One krinkle prefab: its kind, brain, walk, life, speed, castle damage and element.</summary>
+	class Kind
+	{
+		public string name;
+		public Krinkle.EnumType type;
+		public Brain brain;
+		public Type walk = typeof(BasicMoveController);
+		public float life, speed = 2f, damage = 10f;
+		/// <summary>The element it grows on (immune to it) and the one that hurts it double.</summary>
+		public Element grow = Element.None, weak = Element.None;
+	}
+
+	static readonly Kind[] Kinds = {
+		new Kind { name = "Normal", type = Krinkle.EnumType.Normal, life = 10 },
+		new Kind { name = "Fire", type = Krinkle.EnumType.Fire, life = 15, grow = Element.Fire, weak = Element.Water },
+		new Kind { name = "Water", type = Krinkle.EnumType.Water, life = 15, grow = Element.Water, weak = Element.Fire },
+		new Kind { name = "Earth", type = Krinkle.EnumType.Earth, life = 15, grow = Element.Earth, weak = Element.Air },
+		new Kind { name = "Air", type = Krinkle.EnumType.Air, life = 15, grow = Element.Air, weak = Element.Earth, walk = typeof(CrazyMoveController) },
+		new Kind { name = "Flyer", type = Krinkle.EnumType.Flyer, life = 20, speed = 2.5f },
+		new Kind { name = "Invisible", type = Krinkle.EnumType.Invisible, life = 20 },
+		new Kind { name = "Underground", type = Krinkle.EnumType.Underground, brain = Brain.Underground, life = 20 },
+		new Kind { name = "Blink", type = Krinkle.EnumType.Normal, brain = Brain.Blink, life = 20 },
+		new Kind { name = "Bomb", type = Krinkle.EnumType.Normal, brain = Brain.Bomb, life = 10, damage = 20 },
+		new Kind { name = "MiniUndead", type = Krinkle.EnumType.Normal, brain = Brain.MiniUndead, life = 5 },
+	};
+
 	public static void Build()
 	{
+		Krinkles.Clear();
+		Huds.Clear();
+		KrinkleMaterial = NewMaterial("Krinkle");
+		CastleMaterial = NewMaterial("Castle");
+		WaterMaterial = NewMaterial("Water");
+		SkyMaterial = NewMaterial("Sky");
+		RegisterData();
+		BuildEffects();
+		foreach (Kind kind in Kinds) Krinkles[kind.name] = BuildKrinkle(kind);
+		Krinkles["Barrel"] = BuildBarrel();
+		Krinkles["Barrier"] = BuildBarrier();
+		foreach (string name in SceneNames)
+		{
+			string scene = name;
+			Application.RegisterLevel(scene, () => BuildScene(scene));
+		}
+		if (Scenes.Camera) BuildCameraControl(Scenes.Camera);
+		if (Scenes.Ui)
+		{
+			BuildHud("HUD", Scenes.Ui);
+			BuildHud("HUD_K", Scenes.Ui);
+		}
+	}
+
+	/// <summary>Every file of the build's Data folder as the TextAsset "Data/&lt;name&gt;".</summary>
+	public static void RegisterData()
+	{
+		string dir = Path.Combine(AppContext.BaseDirectory, "Data");
+		if (!Directory.Exists(dir))
+		{
+			Debug.LogWarning("[host] No stage data at " + dir);
+			return;
+		}
+		foreach (string file in Directory.GetFiles(dir))
+			Resources.Register("Data/" + Path.GetFileNameWithoutExtension(file), new TextAsset(File.ReadAllText(file)));
+	}
+
+	static Material NewMaterial(string name)
+	{
+		Material m = new Material((Shader)null) { name = name };
+		m.mainTexture = Texture(name);
+		return m;
+	}
+
+	static Texture2D Texture(string name) { return new Texture2D(4, 4) { name = name }; }
+
+	/// <summary>A particle effect: looping, or playing once (then its FX component removes it).</summary>
+	static GameObject Effect(string name, bool once)
+	{
+		GameObject fx = Builder.Prefab(name);
+		ParticleSystem ps = Builder.Child(fx, "Particles", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		ps.loop = !once;
+		ps.duration = 0.5f;
+		ps.startLifetime = 0.5f;
+		if (once) fx.AddComponent<FXEmitterToEmissionEnd>();
+		return fx;
+	}
+
+	static void BuildEffects()
+	{
+		foreach (string path in Effects)
+		{
+			bool once = path == FXInstanceController.IceDeath || path == FXInstanceController.WaterWalk;
+			GameObject fx = Effect(path.Substring(3), once);
+			if (path == FXInstanceController.IceCube || path == FXInstanceController.IceCubeFlyer)
+				Builder.Child(fx, "Ice", typeof(MeshRenderer));
+			Resources.Register(path, fx);
+		}
+		Resources.Register(HealthVisualFeedbackConfigurator.BlinkMaterialResource, NewMaterial("KrinkleBlink"));
+	}
+
+	// ---- krinkles ----
+
+	static T Part<T>(GameObject parent, string path) where T : Component
+	{
+		return Builder.Child(parent, path, typeof(T)).GetComponent<T>();
+	}
+
+	/// <summary>A behaviour on a grandchild of the root under the AI, off until the AI turns it on.</summary>
+	static T Behaviour<T>(GameObject ai, string name) where T : MonoBehaviour
+	{
+		T b = Part<T>(ai, name);
+		b.enabled = false;
+		return b;
+	}
+
+	static MonoBehaviour Behaviour(GameObject ai, string name, Type type)
+	{
+		MonoBehaviour b = (MonoBehaviour)Builder.Child(ai, name, type).GetComponent(type);
+		b.enabled = false;
+		return b;
+	}
+
+	static AnimationClip Clip(Animation a, string name, float length, params string[] events)
+	{
+		if (a[name] == null) a.AddClip(new AnimationClip(name, length), name);
+		// Events come in pairs: function name, time into the clip.
+		for (int i = 0; i + 1 < events.Length; i += 2)
+			Builder.Event(a, name, float.Parse(events[i + 1], System.Globalization.CultureInfo.InvariantCulture), events[i]);
+		return a[name].clip;
+	}
+
+	/// <summary>The root every creature and barrel shares: body, collider, life and motor.</summary>
+	static GameObject Body(string name, string layer, float life, float speed)
+	{
+		GameObject root = Builder.Prefab(name, typeof(Rigidbody), typeof(SphereCollider), typeof(Health), typeof(MovementMotor), typeof(ExternalForces));
+		root.layer = LayerMask.NameToLayer(layer);
+		SphereCollider col = root.GetComponent<SphereCollider>();
+		col.center = new Vector3(0f, 0.5f, 0f);
+		col.radius = 0.5f;
+		Health health = root.GetComponent<Health>();
+		health.life = health.maxLife = life;
+		foreach (float f in new[] { 1f, 1.5f, 2f })
+			health.healths.Add(new Health.Entry { life = life * f, maxLife = life * f });
+		MovementMotor motor = root.GetComponent<MovementMotor>();
+		motor.speed = speed;
+		motor.col = col;
+		ExternalForces forces = root.GetComponent<ExternalForces>();
+		forces.health = health;
+		forces.motor = motor;
+		return root;
+	}
+
+	static GameObject BuildKrinkle(Kind k)
+	{
+		GameObject root = Body(k.name, "Enemies", k.life, k.speed);
+		Health health = root.GetComponent<Health>();
+		MovementMotor motor = root.GetComponent<MovementMotor>();
+		ExternalForces forces = root.GetComponent<ExternalForces>();
+		Krinkle krinkle = root.AddComponent<Krinkle>();
+		krinkle.type = k.type;
+		krinkle.damage = new Damage(Element.None, k.damage, true);
+		if (k.grow != Element.None)
+		{
+			health.elementModifiers.Add(new Health.ElementModifier { element = k.grow, multiplier = 0f });
+			health.elementModifiers.Add(new Health.ElementModifier { element = k.weak, multiplier = 2f });
+			// An air krinkle feeds on the wind instead of being blown back.
+			if (k.grow == Element.Air) forces.knockbackElements.Clear();
+		}
+
+		// The model: clips, animation driver, effects.
+		GameObject model = Builder.Child(root, "Model");
+		if (k.type == Krinkle.EnumType.Flyer) model.transform.localPosition = new Vector3(0f, 1.5f, 0f);
+		Renderer mesh = Part<SkinnedMeshRenderer>(model, "Mesh");
+		mesh.sharedMaterial = KrinkleMaterial;
+		Transform head = Builder.Child(model, "Head").transform;
+		head.localPosition = new Vector3(0f, 1f, 0f);
+		Transform pelvis = Builder.Child(model, "Pelvis").transform;
+		pelvis.localPosition = new Vector3(0f, 0.5f, 0f);
+		GameObject shadow = Builder.Child(root, "Shadow");
+
+		if (k.grow != Element.None)
+		{
+			OnDamageGrow grow = root.AddComponent<OnDamageGrow>();
+			grow.health = health;
+			grow.krinkle = krinkle;
+			grow.model = model.transform;
+		}
+
+		// The AI and its behaviours.
+		Type brain = k.brain == Brain.Blink ? typeof(BlinkAI) : k.brain == Brain.Underground ? typeof(UndergroundAI)
+			: k.brain == Brain.MiniUndead ? typeof(MiniUndeadAI) : typeof(KrinkleAI);
+		GameObject aiGo = Builder.Child(root, "AI", brain);
+		KrinkleAI ai = (KrinkleAI)aiGo.GetComponent(brain);
+		ai.health = health;
+		ai.motor = motor;
+		ai.krinkle = krinkle;
+		krinkle.krinkleAI = ai;
+
+		LaunchMoveController launch = Behaviour<LaunchMoveController>(aiGo, "Launch");
+		launch.motor = motor;
+		launch.shadow = shadow;
+		ai.behaviourOnLaunch = launch;
+		ai.behaviourOnWalk = Behaviour(aiGo, "Walk", k.walk);
+		if (ai.behaviourOnWalk is BasicMoveController basic) basic.motor = motor;
+		if (ai.behaviourOnWalk is CrazyMoveController crazy)
+		{
+			crazy.motor = motor;
+			crazy.externalForces = forces;
+		}
+		CastleAttackMoveController attack = Behaviour<CastleAttackMoveController>(aiGo, "CastleAttack");
+		attack.krinkle = krinkle;
+		attack.motor = motor;
+		attack.externalForces = forces;
+		ai.behaviourOnCastleAttack = attack;
+		KnockbackMoveController knockback = Behaviour<KnockbackMoveController>(aiGo, "Knockback");
+		knockback.motor = motor;
+		ai.behaviourOnKnockBack = knockback;
+		BasicAttackMoveController food = Behaviour<BasicAttackMoveController>(aiGo, "FoodAttack");
+		food.motor = motor;
+		food.externalForces = forces;
+		ai.behaviourOnFoodAttraction = food;
+		// A blink krinkle's own Update leaves no landing after a tornado, so it has none.
+		if (k.brain == Brain.Krinkle || k.brain == Brain.Bomb)
+		{
+			TornadoMoveController tornado = Behaviour<TornadoMoveController>(aiGo, "Tornado");
+			tornado.force = 8f;
+			ai.behaviourOnTornado = tornado;
+		}
+
+		Animation anim = Builder.Clips(model, 1f, "Airborne", "Jump", "Attack");
+		BasicAnimation driver;
+		switch (k.brain)
+		{
+			case Brain.Blink:
+				{
+					BlinkAI blink = (BlinkAI)ai;
+					TeleportMoveController teleport = Behaviour<TeleportMoveController>(aiGo, "Teleport");
+					teleport.motor = motor;
+					blink.behaviourOnTeleport = teleport;
+					BlinkAnimation b = model.AddComponent<BlinkAnimation>();
+					b.teleport = Clip(anim, "Teleport", 0.5f, "EnableTeleportParticle", "0.1", "TeleportAnimationFinished", "0.5");
+					b.teleportParticle = Builder.Child(model, "TeleportParticle");
+					b.teleportParticle.SetActive(false);
+					driver = b;
+					break;
+				}
+			case Brain.Underground:
+				{
+					UndergroundAI under = (UndergroundAI)ai;
+					UndergroundMoveController dig = Behaviour<UndergroundMoveController>(aiGo, "Underground");
+					dig.motor = motor;
+					dig.health = health;
+					under.behaviourOnUnderground = dig;
+					UndergroundAnimation u = model.AddComponent<UndergroundAnimation>();
+					u.drillAnimationClip = Clip(anim, "Drill", 1.5f, "DrillAnimationEnd", "1.5");
+					u.SimpleWhole = Builder.Prefab("SimpleHole", typeof(MeshRenderer));
+					UndergroundBury bury = model.AddComponent<UndergroundBury>();
+					bury.ai = under;
+					bury.objectToBury = mesh.gameObject;
+					bury.SpawnWholePrefab = Builder.Prefab("UndergroundHole", typeof(SpawnerWholeFromUnderground));
+					ParticleSystem dust = Part<ParticleSystem>(model, "Dust");
+					dust.playOnAwake = false;
+					bury.Particles.Add(dust);
+					driver = u;
+					break;
+				}
+			case Brain.MiniUndead:
+				{
+					MiniUndeadAI mini = (MiniUndeadAI)ai;
+					RaiseMoveController raise = Behaviour<RaiseMoveController>(aiGo, "Raise");
+					raise.krinkle = krinkle;
+					raise.health = health;
+					mini.behaviourOnRaise = raise;
+					MiniUndeadAnimation m = model.AddComponent<MiniUndeadAnimation>();
+					m.raise = Clip(anim, "Raise", 0.5f);
+					driver = m;
+					break;
+				}
+			default:
+				driver = model.AddComponent<BasicAnimation>();
+				break;
+		}
+		// The walk: an underground krinkle counts its steps and digs small holes; a water one splashes.
+		string[] walkEvents = k.brain == Brain.Underground ? new[] { "WalkMakeSimpleWhole", "0.5", "WalkAnimationFinished", "1" }
+			: k.type == Krinkle.EnumType.Water ? new[] { "WalkWaterSplash", "0.5" } : new string[0];
+		driver.walk = Clip(anim, "Walk", 1f, walkEvents);
+		driver.knockBack = Clip(anim, "KnockBack", 0.8f, "KnockBackAnimationFinished", "0.8");
+		driver.forwardDeaths.Add(Clip(anim, "Death", 1f, "DeathAnimationFinished", "1"));
+		driver.backwardDeaths.Add(Clip(anim, "DeathBack", 1f, "DeathAnimationFinished", "1"));
+		driver.airborne = anim["Airborne"].clip;
+		driver.jump = anim["Jump"].clip;
+		driver.attacks.Add(anim["Attack"].clip);
+		driver.motor = motor;
+		driver.health = health;
+		driver.externalForces = forces;
+		driver.ai = ai;
+
+		if (k.brain == Brain.Bomb)
+		{
+			BombFX bomb = model.AddComponent<BombFX>();
+			bomb.health = health;
+			bomb.rendererList.Add(mesh);
+			bomb.head = head;
+			bomb.pelvis = pelvis;
+			bomb.shockParticle = Builder.Child(model, "Shock");
+		}
+		else
+		{
+			KrinkleFX fx = model.AddComponent<KrinkleFX>();
+			fx.health = health;
+			fx.ai = ai;
+			fx.krinkle = krinkle;
+			fx.rendererList.Add(mesh);
+			fx.head = head;
+			fx.pelvis = pelvis;
+			SkeletonSkin skin = model.AddComponent<SkeletonSkin>();
+			skin.health = health;
+			skin.skeleton = Builder.Child(model, "Skeleton");
+			skin.skin.Add(mesh);
+			if (k.type == Krinkle.EnumType.Water) model.AddComponent<FXAnimationWalk>().fx = fx;
+		}
+		return root;
+	}
+
+	/// <summary>A barrel: rolls to the castle, breaks (dropping its content) or explodes there.</summary>
+	static GameObject BuildBarrel()
+	{
+		GameObject root = Body("Barrel", "Barrel", 10f, 1.5f);
+		Health health = root.GetComponent<Health>();
+		MovementMotor motor = root.GetComponent<MovementMotor>();
+		GameObject aiGo = Builder.Child(root, "AI", typeof(BarrelAI));
+		BarrelAI ai = aiGo.GetComponent<BarrelAI>();
+		ai.health = health;
+		ai.motor = motor;
+		ai.explosionEffect = Effect("BarrelExplosion", true);
+		LaunchMoveController launch = Behaviour<LaunchMoveController>(aiGo, "Launch");
+		launch.motor = motor;
+		ai.behaviourOnLaunch = launch;
+		RollMoveController roll = Behaviour<RollMoveController>(aiGo, "Roll");
+		roll.motor = motor;
+		ai.behaviourOnWalk = roll;
+
+		GameObject model = Builder.Child(root, "Model");
+		Animation anim = model.AddComponent<Animation>();
+		BarrelAnimation a = model.AddComponent<BarrelAnimation>();
+		a.motor = motor;
+		a.health = health;
+		a.ai = ai;
+		a.bounce = Clip(anim, "Barrel_Bounce", 0.5f);
+		a.death = Clip(anim, "Barrel_Break", 1f, "DeathAnimationFinished", "1");
+		BarrelFX fx = model.AddComponent<BarrelFX>();
+		fx.health = health;
+		fx.ai = ai;
+		fx.rendererList.Add(Part<MeshRenderer>(model, "Content"));
+		fx.rendererListBarrel.Add(Part<MeshRenderer>(model, "Staves"));
+		fx.head = Builder.Child(model, "Top").transform;
+		fx.pelvis = model.transform;
+		return root;
+	}
+
+	/// <summary>A barrier: stands where its squad put it; hits crack it, death breaks and removes it.</summary>
+	static GameObject BuildBarrier()
+	{
+		GameObject root = Body("Barrier", "Enemies", 30f, 0f);
+		Krinkle krinkle = root.AddComponent<Krinkle>();
+		krinkle.damage = new Damage(Element.None, 0f, true);
+		GameObject model = Builder.Child(root, "Model");
+		Animation anim = Builder.Clips(model, 0.5f, "Hit1", "Hit2");
+		BarrierAnimation b = model.AddComponent<BarrierAnimation>();
+		b.health = root.GetComponent<Health>();
+		b.hits.Add(anim["Hit1"].clip);
+		b.hits.Add(anim["Hit2"].clip);
+		b.barrier = Part<MeshRenderer>(model, "Intact");
+		b.barrierb = Part<MeshRenderer>(model, "Cracked");
+		b.broken = Part<MeshRenderer>(model, "Broken");
+		b.spawnEffect = Builder.Child(model, "SpawnEffect");
+		b.hitEffect = Builder.Child(model, "HitEffect");
+		b.deathEffect = Builder.Child(model, "DeathEffect");
+		b.destroyObject = model.AddComponent<DestroyObject>();
+		b.destroyObject.target = root;
+		return root;
+	}
+
+	// ---- scenes ----
+
+	static GameObject Box(string name, string layer, Vector3 position, Vector3 size, bool trigger)
+	{
+		GameObject go = Builder.Make(name, null, typeof(BoxCollider));
+		go.layer = LayerMask.NameToLayer(layer);
+		go.transform.position = position;
+		BoxCollider box = go.GetComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = trigger;
+		return go;
+	}
+
+	/// <summary>A stage scene: its objects are built inactive, wired, then activated.</summary>
+	public static void BuildScene(string scene)
+	{
+		List<GameObject> roots = new List<GameObject>();
+
+		// The look: lightmaps, the krinkles' shared materials and the material sets.
+		GameObject look = Builder.Make(scene + "Look", null, typeof(SetupKrinkleMaterial), typeof(LightmapSetup), typeof(MaterialXChanger));
+		look.GetComponent<SetupKrinkleMaterial>().materials.Add(KrinkleMaterial);
+		LightmapSetup lightmaps = look.GetComponent<LightmapSetup>();
+		lightmaps.TextureList.Add(Texture(scene + "Lightmap"));
+		lightmaps.oldCastleLightmapTexture = Texture(scene + "CastleLightmap");
+		lightmaps.oldCastleGlobalMaterial = CastleMaterial;
+		lightmaps.oldCastleWaterGlobalMaterial = WaterMaterial;
+		lightmaps.oldKrinklesLightmapTexture = Texture(scene + "KrinkleLightmap");
+		lightmaps.oldKrinklesGlobalMaterial = KrinkleMaterial;
+		MaterialXChanger changer = look.GetComponent<MaterialXChanger>();
+		for (int i = 1; i <= 6; i++)
+		{
+			MaterialXChanger.MaterialSet set = new MaterialXChanger.MaterialSet { name = scene + " look " + i };
+			set.scene = NewMaterial(set.name + " scene");
+			set.scene.SetTexture("_LightmapTexture", Texture(set.name + " lightmap"));
+			set.Krinkle = NewMaterial(set.name + " krinkle");
+			set.sky = NewMaterial(set.name + " sky");
+			changer.SceneMaterials.Add(set);
+		}
+		changer.sharedMaterialScene = CastleMaterial;
+		changer.sharedMaterialKrinkle = KrinkleMaterial;
+		changer.sharedMaterialSky = SkyMaterial;
+		changer.GUIParent = Scenes.Ui ? Scenes.Ui : look.transform;
+		GameObject message = Builder.Prefab("LookMessage");
+		Part<UILabel>(message, "Title");
+		Part<UILabel>(message, "Title2");
+		changer.MessagePrefab = message.transform;
+		UIButtonMessage next = Part<UIButtonMessage>(look, "NextLook");
+		next.target = look;
+		next.functionName = "IncrementAndSetMaterials";
+		roots.Add(look);
+
+		GameObject lights = Builder.Make(scene + "Lights", null, typeof(LightManager));
+		roots.Add(lights);
+
+		// The field: ground from behind the spawn area to the castle, top at y = 0.
+		roots.Add(Box(scene + "Ground", "Environment", new Vector3(0f, -1f, -4f), new Vector3(20f, 2f, 76f), false));
+		GameObject spawnArea = Box("SpawnArea", "Ignore Raycast", new Vector3(0f, 0f, -35f), new Vector3(16f, 1f, 6f), true);
+		GameObject spellArea = Box("SpellArea", "Ignore Raycast", new Vector3(0f, 0f, -2f), new Vector3(16f, 4f, 60f), true);
+		roots.Add(spawnArea);
+		roots.Add(spellArea);
+
+		// The castle: its wall at z = 32, its attack band z 29..32 across the field.
+		GameObject castleGo = Box("Castle", "Default", new Vector3(0f, 0f, 32f), new Vector3(20f, 4f, 3f), true);
+		castleGo.tag = "Castle";
+		castleGo.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, -1.5f);
+		Castle castle = castleGo.AddComponent<Castle>();
+		castle.maxLife = 60f;
+		castle.lifeByUpgrade.AddRange(new[] { 60f, 80f, 100f, 120f });
+		castle.hitEffect = Effect("CastleHit", true);
+		Part<MeshRenderer>(castleGo, "Wall").sharedMaterial = CastleMaterial;
+		roots.Add(castleGo);
+
+		GameObject levelGo = Builder.Make("LevelManager", null, typeof(LevelManager));
+		LevelManager level = levelGo.GetComponent<LevelManager>();
+		level.castle = castle;
+		level.spawnArea = spawnArea.GetComponent<Collider>();
+		level.spellArea = spellArea.GetComponent<Collider>();
+		level.lightManager = lights.GetComponent<LightManager>();
+		level.krinklePrefabs.AddRange(Krinkles.Values);
+		roots.Add(levelGo);
+
+		if (scene != "Castle")
+		{
+			GameObject moon = Builder.Make(scene + "Moon", null, typeof(Moon));
+			Moon m = moon.GetComponent<Moon>();
+			m.moonObject = Builder.Child(moon, "Body");
+			m.moonAnimation = Builder.Clips(moon, 3f, m.riseClip, m.setClip);
+			roots.Add(moon);
+		}
+
+		foreach (GameObject go in roots) go.SetActive(true);
+		foreach (Action<string> part in SceneParts) part(scene);
+	}
+
+	// ---- camera and HUD ----
+
+	/// <summary>The camera's scroll between the view over the castle and the view over the spawn area.</summary>
+	public static CameraControl BuildCameraControl(Camera camera)
+	{
+		GameObject views = new GameObject("CameraViews");
+		Transform castleView = Builder.Child(views, "CastleView").transform;
+		castleView.position = new Vector3(0f, 8f, 40f);
+		castleView.rotation = Quaternion.Euler(35f, 180f, 0f);
+		Transform fieldView = Builder.Child(views, "FieldView").transform;
+		fieldView.position = new Vector3(0f, 8f, 0f);
+		fieldView.rotation = Quaternion.Euler(35f, 180f, 0f);
+
+		bool active = camera.gameObject.activeSelf;
+		camera.gameObject.SetActive(false);
+		CameraControl control = camera.gameObject.AddComponent<CameraControl>();
+		control.castleView = castleView;
+		control.fieldView = fieldView;
+		camera.gameObject.SetActive(active);
+		return control;
+	}
+
+	/// <summary>A HUD screen (inactive until the UIManager opens it): castle bar, combo, score.</summary>
+	public static UIHudNew BuildHud(string name, Transform parent)
+	{
+		GameObject go = Builder.Make(name, parent, typeof(UIHudNew));
+		UIHudNew hud = go.GetComponent<UIHudNew>();
+		hud.panel = Builder.Child(go, "Panel");
+		hud.rageEffect = Builder.Child(go, "Panel/Rage");
+
+		UIDynamicHealth bar = Part<UIDynamicHealth>(go, "Panel/CastleHealth");
+		bar.mainHealth = Part<UIFilledSprite>(go, "Panel/CastleHealth/Main");
+		bar.secondLayerHealth = Part<UIFilledSprite>(go, "Panel/CastleHealth/Second");
+		bar.speed = 0.5f;
+		bar.damageColor = new Color(1f, 0.2f, 0.2f);
+		bar.regenColor = new Color(0.2f, 1f, 0.2f);
+		hud.castleHealth = bar;
+
+		hud.score = Counter(go, "Panel/Score", 1f);
+		ComboFeedback combo = Part<ComboFeedback>(go, "Panel/Combo");
+		combo.score = Counter(go, "Panel/Combo/Score", 0.5f);
+		for (int x = 2; x <= 5; x++)
+		{
+			GameObject multiplier = Builder.Child(go, "Panel/Combo/x" + x);
+			combo.multiplierMats.Add(multiplier.AddComponent<MeshRenderer>());
+			TweenScale pop = multiplier.AddComponent<TweenScale>();
+			pop.to = Vector3.one * 1.3f;
+			pop.duration = 0.3f;
+			pop.eventReceiver = combo.gameObject;
+			pop.callWhenFinished = "FinishedScaleAnimation";
+			pop.enabled = false;
+			multiplier.SetActive(false);
+			combo.multipliers.Add(multiplier);
+		}
+		hud.combo = combo;
+		Huds.Add(hud);
+		return hud;
+	}
+
+	static UILabelNumberAnimation Counter(GameObject hud, string path, float duration)
+	{
+		UILabelNumberAnimation counter = Part<UILabelNumberAnimation>(hud, path);
+		counter.labels = new[] { Part<UILabel>(hud, path + "/Label") };
+		counter.duration = duration;
+		return counter;
 	}
 }

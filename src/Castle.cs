@@ -74,6 +74,7 @@ public class Castle : MonoBehaviour
 
 		life = Mathf.Max(0f, life - amount);
 		GameManager.FlawlessStage = false;
+		Debug.Log("[Castle] Hit for " + amount + ": life " + life + "/" + maxLife);
 		if (hitEffect)
 		{
 			Vector3 at = cachedTransform.position;
@@ -85,6 +86,7 @@ public class Castle : MonoBehaviour
 		if (life <= 0f)
 		{
 			destroyed = true;
+			Debug.Log("[Castle] Destroyed");
 			if (OnCastleDestroyed != null) OnCastleDestroyed();
 			if (GameManager.LevelManager) GameManager.LevelManager.Lose();
 			else

@@ -178,6 +178,7 @@ public class LevelManager : MonoBehaviour
 	void OnWaveFinished(Wave wave)
 	{
 		if (!playing || wave != currentWave) return;
+		Debug.Log("[LevelManager] Wave " + (wave.Index + 1) + "/" + waves.Count + " cleared");
 		if (wave.Index + 1 < waves.Count) Invoke("BeginNextWave", stage.timeBetweenWaves);
 		else Win();
 	}
