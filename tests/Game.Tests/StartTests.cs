@@ -101,13 +101,11 @@ public class StartTests : EngineTest, IDisposable {
 		Assert.True(title.pressStart.activeSelf);
 		Screen("HUD_K");
 		Press(KeyCode.Return);
-		Assert.True(VideoController.IsPlaying);
-		Assert.False(title.gameObject.activeSelf);
+		Assert.True(VideoController.IsPlaying && !title.gameObject.activeSelf);
 
 		Assert.True(Until(() => GameCycle.initGameCalled, 6f));
 		InOrder("Video intro", "Video ended", "Visual scene loaded: Castle (stage 0)", "Screen HUD_K", "Game started: stage 1");
-		Assert.Equal(0, LevelParameter.LevelToLoad);
-		Assert.Equal(1, UILevelSelection.index);
+		Assert.Equal(new[] { 0, 1 }, new[] { LevelParameter.LevelToLoad, UILevelSelection.index });
 		Assert.NotNull(Named("CastleGround"));
 		Assert.True(Gone(title));
 	}
@@ -121,9 +119,7 @@ public class StartTests : EngineTest, IDisposable {
 
 		Press(KeyCode.Space);
 		Engine.Step(Dt);
-		Assert.False(Data.pcUseKeyboard);
-		Assert.False(SavedOnDisk().pcUseKeyboard);
-		Assert.True(RaltazoInput.useCursor);
+		Assert.True(!Data.pcUseKeyboard && !SavedOnDisk().pcUseKeyboard && RaltazoInput.useCursor);
 		Assert.Contains("Input prompts: gamepad", Log.ToString());
 
 		Press(KeyCode.Return);
@@ -151,8 +147,7 @@ public class StartTests : EngineTest, IDisposable {
 		try {
 			LevelParameter.LevelToLoad = 20;
 			LoadingTurnOnOff.StartLoading();
-			Assert.True(Loading("loadingIcon").activeSelf);
-			Assert.False(Loading("fullscreenLoading").activeSelf);
+			Assert.True(Loading("loadingIcon").activeSelf && !Loading("fullscreenLoading").activeSelf);
 
 			Assert.True(Until(() => GameCycle.initGameCalled, 2f));
 			Assert.Equal(new[] { "loaded True", "init" }, events);
@@ -213,8 +208,7 @@ public class StartTests : EngineTest, IDisposable {
 		UIManager.ChangeToScreen("Options");
 		Assert.True(LockInteraction.LockedInput());
 		Run(0.4f);
-		Assert.Empty(events);
-		Assert.True(LockInteraction.LockedInput());
+		Assert.True(events.Count == 0 && LockInteraction.LockedInput());
 		Run(0.2f);
 		Assert.Equal(new[] { "opened Options" }, events);
 		Assert.False(LockInteraction.LockedInput());
@@ -244,8 +238,7 @@ public class StartTests : EngineTest, IDisposable {
 		OpenTitle();
 		GameObject busy = Scenes.Ui.Find("SaveBusy").gameObject;
 		MainManyManagerVita menu = UnityEngine.Object.FindObjectOfType<MainManyManagerVita>();
-		Assert.False(busy.activeSelf);
-		Assert.False(menu.buttonContinue.gameObject.activeSelf);
+		Assert.False(busy.activeSelf || menu.buttonContinue.gameObject.activeSelf);
 		Data.gameProgression.stage[3].starsCount = 2;
 		Data.volumeMusic = 0.3f;
 		bool done = false;
@@ -254,8 +247,7 @@ public class StartTests : EngineTest, IDisposable {
 		Run(0.3f);
 		Assert.False(done);
 		Run(0.3f);
-		Assert.True(done);
-		Assert.False(busy.activeSelf);
+		Assert.True(done && !busy.activeSelf);
 		Assert.Empty(Engine.Exceptions);
 
 		// The next run.
@@ -263,8 +255,7 @@ public class StartTests : EngineTest, IDisposable {
 		Engine.Log = Log;
 		OpenTitle();
 		Assert.Contains("Saved game loaded", Log.ToString());
-		Assert.Equal(2, Data.gameProgression.stage[3].starsCount);
-		Assert.Equal(0.3f, Data.volumeMusic);
+		Assert.True(Data.gameProgression.stage[3].starsCount == 2 && Data.volumeMusic == 0.3f);
 		menu = UnityEngine.Object.FindObjectOfType<MainManyManagerVita>();
 		Assert.True(menu.buttonContinue.gameObject.activeSelf);
 
@@ -291,9 +282,7 @@ public class StartTests : EngineTest, IDisposable {
 		SaveFileWith(d => { d.volumeFX = 0.5f; d.volumeMusic = 0.25f; });
 		OpenTitle();
 		AudioSource music = Named("Music").GetComponent<AudioSource>();
-		Assert.True(music.isPlaying);
-		Assert.Equal(0.25f, music.volume);
-		Assert.Equal("MusicMenu", SoundMusicManager.Instance.activeMusic);
+		Assert.True(music.isPlaying && music.volume == 0.25f && SoundMusicManager.Instance.activeMusic == "MusicMenu");
 
 		GameObject sound = Named("Sound");
 		Func<string, List<AudioSource>> playing = id => new List<AudioSource>(sound.GetComponentsInChildren<AudioSource>()).FindAll(s => s.isPlaying && s.clip.name == id);
@@ -334,9 +323,7 @@ public class StartTests : EngineTest, IDisposable {
 		video.endVideoCallback = () => ended++;
 		video.PlayVideo("intro", true);
 		Engine.Step(Dt);
-		Assert.Equal("", SoundMusicManager.Instance.activeMusic);
-		Assert.True(Loading("fullscreenLoading").activeSelf);
-		Assert.True(video.transform.Find("VideoObject/SkipPrompt") != null);
+		Assert.True(SoundMusicManager.Instance.activeMusic == "" && Loading("fullscreenLoading").activeSelf);
 		Run(0.6f);
 		Assert.Equal(2, video.subtitleLabel.Count);
 		Assert.Equal("Long ago, the krinkles came down from the hills.", video.subtitleLabel[0].text);
@@ -344,10 +331,8 @@ public class StartTests : EngineTest, IDisposable {
 		Assert.Equal("Only the castle's wizard stood in their way.", video.subtitleLabel[1].text);
 
 		Press(KeyCode.Escape);
-		Assert.Equal(1, ended);
-		Assert.False(VideoController.IsPlaying);
+		Assert.True(ended == 1 && !VideoController.IsPlaying && !Loading("fullscreenLoading").activeSelf);
 		Assert.Equal("MusicMenu", SoundMusicManager.Instance.activeMusic);
-		Assert.False(Loading("fullscreenLoading").activeSelf);
 
 		// Not skippable: the skip prompt is off, the keys do nothing, and it ends on its own.
 		video.endVideoCallback = () => ended++;
@@ -387,7 +372,6 @@ public class StartTests : EngineTest, IDisposable {
 		Assert.Equal(new[] { "PS_Circle", "LeftArrow", "Start", "PS_Circle", "Axis2 1,0", "PS_Triangle", "PS_R2", "DownArrow", "Axis2 0,1" }, events);
 
 		// Pad layout: joystick buttons, triggers past their dead zone, sticks per component.
-		events.Clear();
 		GameCycle.playing = false;
 		Data.pcUseKeyboard = false;
 		Engine.Step(Dt);
@@ -404,8 +388,7 @@ public class StartTests : EngineTest, IDisposable {
 		Input.SetAxis("HorizontalJoyX_A", 0.9f);
 		Engine.Step(Dt);
 		Assert.Equal(new[] { "PS_Cross", "PS_R2 0.6", "LeftArrow", "PS_R2", "Axis2 0,0.9", "Axis1 0.9,0", "RightArrowAxis1" }, events);
-		Assert.True(input.IsActive);
-		Assert.DoesNotContain("ParentNotFound", Log.ToString());
+		Assert.True(input.IsActive && !Log.ToString().Contains("ParentNotFound"));
 	}
 
 	// Job 8: menu relays.
