@@ -154,12 +154,11 @@ public static class Stage
 		return b;
 	}
 
-	static AnimationClip Clip(Animation a, string name, float length, params string[] events)
+	/// <summary>A clip with its events (the method called, the time into the clip).</summary>
+	static AnimationClip Clip(Animation a, string name, float length, params (string function, float time)[] events)
 	{
 		if (a[name] == null) a.AddClip(new AnimationClip(name, length), name);
-		// Events come in pairs: function name, time into the clip.
-		for (int i = 0; i + 1 < events.Length; i += 2)
-			Builder.Event(a, name, float.Parse(events[i + 1], System.Globalization.CultureInfo.InvariantCulture), events[i]);
+		foreach ((string function, float time) e in events) Builder.Event(a, name, e.time, e.function);
 		return a[name].clip;
 	}
 
@@ -272,7 +271,7 @@ public static class Stage
 					teleport.motor = motor;
 					blink.behaviourOnTeleport = teleport;
 					BlinkAnimation b = model.AddComponent<BlinkAnimation>();
-					b.teleport = Clip(anim, "Teleport", 0.5f, "EnableTeleportParticle", "0.1", "TeleportAnimationFinished", "0.5");
+					b.teleport = Clip(anim, "Teleport", 0.5f, ("EnableTeleportParticle", 0.1f), ("TeleportAnimationFinished", 0.5f));
 					b.teleportParticle = Builder.Child(model, "TeleportParticle");
 					b.teleportParticle.SetActive(false);
 					driver = b;
@@ -286,7 +285,7 @@ public static class Stage
 					dig.health = health;
 					under.behaviourOnUnderground = dig;
 					UndergroundAnimation u = model.AddComponent<UndergroundAnimation>();
-					u.drillAnimationClip = Clip(anim, "Drill", 1.5f, "DrillAnimationEnd", "1.5");
+					u.drillAnimationClip = Clip(anim, "Drill", 1.5f, ("DrillAnimationEnd", 1.5f));
 					u.SimpleWhole = Builder.Prefab("SimpleHole", typeof(MeshRenderer));
 					UndergroundBury bury = model.AddComponent<UndergroundBury>();
 					bury.ai = under;
@@ -315,12 +314,12 @@ public static class Stage
 				break;
 		}
 		// The walk: an underground krinkle counts its steps and digs small holes; a water one splashes.
-		string[] walkEvents = k.brain == Brain.Underground ? new[] { "WalkMakeSimpleWhole", "0.5", "WalkAnimationFinished", "1" }
-			: k.type == Krinkle.EnumType.Water ? new[] { "WalkWaterSplash", "0.5" } : new string[0];
+		(string, float)[] walkEvents = k.brain == Brain.Underground ? new[] { ("WalkMakeSimpleWhole", 0.5f), ("WalkAnimationFinished", 1f) }
+			: k.type == Krinkle.EnumType.Water ? new[] { ("WalkWaterSplash", 0.5f) } : new (string, float)[0];
 		driver.walk = Clip(anim, "Walk", 1f, walkEvents);
-		driver.knockBack = Clip(anim, "KnockBack", 0.8f, "KnockBackAnimationFinished", "0.8");
-		driver.forwardDeaths.Add(Clip(anim, "Death", 1f, "DeathAnimationFinished", "1"));
-		driver.backwardDeaths.Add(Clip(anim, "DeathBack", 1f, "DeathAnimationFinished", "1"));
+		driver.knockBack = Clip(anim, "KnockBack", 0.8f, ("KnockBackAnimationFinished", 0.8f));
+		driver.forwardDeaths.Add(Clip(anim, "Death", 1f, ("DeathAnimationFinished", 1f)));
+		driver.backwardDeaths.Add(Clip(anim, "DeathBack", 1f, ("DeathAnimationFinished", 1f)));
 		driver.airborne = anim["Airborne"].clip;
 		driver.jump = anim["Jump"].clip;
 		driver.attacks.Add(anim["Attack"].clip);
@@ -381,7 +380,7 @@ public static class Stage
 		a.health = health;
 		a.ai = ai;
 		a.bounce = Clip(anim, "Barrel_Bounce", 0.5f);
-		a.death = Clip(anim, "Barrel_Break", 1f, "DeathAnimationFinished", "1");
+		a.death = Clip(anim, "Barrel_Break", 1f, ("DeathAnimationFinished", 1f));
 		BarrelFX fx = model.AddComponent<BarrelFX>();
 		fx.health = health;
 		fx.ai = ai;
@@ -554,8 +553,9 @@ public static class Stage
 		{
 			GameObject multiplier = Builder.Child(go, "Panel/Combo/x" + x);
 			combo.multiplierMats.Add(multiplier.AddComponent<MeshRenderer>());
+			// When the combo ends its multiplier shrinks away, then the combo counts its bonus.
 			TweenScale pop = multiplier.AddComponent<TweenScale>();
-			pop.to = Vector3.one * 1.3f;
+			pop.to = Vector3.zero;
 			pop.duration = 0.3f;
 			pop.eventReceiver = combo.gameObject;
 			pop.callWhenFinished = "FinishedScaleAnimation";

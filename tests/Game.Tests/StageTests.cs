@@ -292,11 +292,15 @@ public class StageTests : EngineTest
 		Run(0.5f);
 		int counted = int.Parse(score.text.Trim());
 		Assert.InRange(counted, 11, 19);
-		// The combo ends 1.5 s after the last kill and its bonus counts up in a second.
+		// The combo ends 1.5 s after the last kill: its x2 shrinks away, its bonus counts on the score.
 		Run(1.5f);
 		Assert.Equal(40, GameManager.Score);
-		Run(1f);
+		Run(0.2f);
+		Assert.Equal(Vector3.zero, hud.combo.multipliers[0].transform.localScale);
+		Assert.Equal("20", hud.combo.score.labels[0].text.Trim());
+		Run(0.8f);
 		Assert.Equal("40", score.text.Trim());
+		Assert.Equal("", hud.combo.score.labels[0].text);
 	}
 
 	[Fact]
