@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,12 +23,6 @@ public class EnergyBolt : ManaSpell
 		public float timeLeft;
 	}
 
-	class Effect
-	{
-		public GameObject go;
-		public float timeLeft;
-	}
-
 	public static EnergyBolt Instance { get; private set; }
 
 	public List<SpellUpgrade> upgrades = new List<SpellUpgrade>();
@@ -47,92 +42,10 @@ public class EnergyBolt : ManaSpell
 
 	readonly SpellUpgrade defaultUpgrade = new SpellUpgrade { damage = 10, shots = 5, manaRegen = 0.1f, destroyTime = 5, brokenRingTime = 7 };
 	readonly List<Bolt> bolts = new List<Bolt>();
-	readonly List<Effect> effects = new List<Effect>();
-	float chargeTarget = -1;
 
-	#region Stats
-
-	SpellUpgrade Upgrade
-	{
-		get { return upgrades.Count > 0 ? upgrades[Level] : defaultUpgrade; }
-	}
-
-	SpellUpgrade NextUpgrade
-	{
-		get { return upgrades.Count > 0 ? upgrades[Mathf.Min(Level + 1, upgrades.Count - 1)] : defaultUpgrade; }
-	}
-
-	/// <summary>
-	/// The workshop level of the bolt, kept in the save (level_bolt) and clamped to the upgrades list.
-	/// </summary>
-	public override int Level
-	{
-		get
-		{
-			int saved = SavedLevel;
-			if (saved >= 0 && saved != level)
-			{
-				level = saved;
-				UpdateAttributes();
-			}
-			if (upgrades.Count == 0) return 0;
-			return Mathf.Clamp(level, 0, upgrades.Count - 1);
-		}
-		set
-		{
-			level = value;
-			SavedLevel = value;
-			UpdateAttributes();
-		}
-	}
-
-	int SavedLevel
-	{
-		get
-		{
-			if (SaveGameVita.Instance == null || SaveGameVita.Instance.saveDataVita == null) return -1;
-			return SaveGameVita.Instance.saveDataVita.data.workshopUpgradeInfo.level_bolt;
-		}
-		set
-		{
-			if (SaveGameVita.Instance == null || SaveGameVita.Instance.saveDataVita == null) return;
-			SaveGameVita.Instance.saveDataVita.data.workshopUpgradeInfo.level_bolt = value;
-		}
-	}
-
-	Damage Damage { get { return new Damage(spellType, Upgrade.damage, false); } }
-	float Radius { get { return Upgrade.radius; } }
-	float Duration { get { return Upgrade.destroyTime; } }
-	/// <summary>Share of the pool one bolt costs: a full pool holds 'shots' bolts.</summary>
-	float ManaCost { get { return 1f / Mathf.Max(1f, Upgrade.shots); } }
-
-	protected override float BrokenRingTime
-	{
-		get { return Upgrade.brokenRingTime > 0 ? Upgrade.brokenRingTime : base.BrokenRingTime; }
-	}
-
-	public int WorkshopDamage { get { return Upgrade.workshopDamage; } }
-	public int WorkshopArea { get { return Upgrade.workshopArea; } }
-	public int WorkshopManaRegen { get { return Upgrade.workshopManaRegen; } }
-	public int WorkshopManaPool { get { return Upgrade.workshopManaPool; } }
-	public int WorkshopDuration { get { return Upgrade.workshopDuration; } }
-	public int NextWorkshopDamage { get { return NextUpgrade.workshopDamage; } }
-	public int NextWorkshopArea { get { return NextUpgrade.workshopArea; } }
-	public int NextWorkshopManaRegen { get { return NextUpgrade.workshopManaRegen; } }
-	public int NextWorkshopManaPool { get { return NextUpgrade.workshopManaPool; } }
-	public int NextWorkshopDuration { get { return NextUpgrade.workshopDuration; } }
-
-	void UpdateAttributes()
-	{
-		if (mana == null) return;
-		SpellUpgrade u = Upgrade;
-		UpdateManaAttributes(u.manaRegen);
-		mana.ManaCost = ManaCost;
-	}
-
-	#endregion
-
-	#region Life cycle
+	protected override IList Upgrades { get { return upgrades; } }
+	protected override ManaSpell.SpellUpgrade DefaultUpgrade { get { return defaultUpgrade; } }
+	float Radius { get { return ((SpellUpgrade)CurrentUpgrade).radius; } }
 
 	protected override void Awake()
 	{
@@ -150,75 +63,19 @@ public class EnergyBolt : ManaSpell
 
 	protected override void OnGameInit()
 	{
-		bool wasBroken = isRingBroken;
-		base.OnGameInit();
-		UpdateAttributes();
 		ResetSpellState();
-		if (wasBroken) SkillManager.FinishBrokenRing(spellType);
+		base.OnGameInit();
 	}
 
-	/// <summary>
-	/// New game: bolts and explosions removed, regen delay and broken ring cleared, pool refilled.
-	/// Called at game init and by ResetObject.
-	/// </summary>
-	void ResetSpellState()
+	protected override void ResetSpellState()
 	{
 		foreach (Bolt b in bolts) if (b.go != null) Spawner.Destroy(b.go);
 		bolts.Clear();
-		foreach (Effect e in effects) if (e.go != null) Spawner.Destroy(e.go);
-		effects.Clear();
-
-		if (isRingBroken)
-		{
-			isRingBroken = false;
-			SkillManager.FinishBrokenRing(spellType);
-		}
-		regenDelayOn = false;
-		waitTime = 0;
-		chargeTarget = -1;
-		UpdateAttributes();
-		if (mana != null)
-		{
-			mana.enabled = true;
-			// A ring meant to start empty is left to the HUD, which empties it when it opens.
-			if (!mana.initEmpty) mana.FastRefill();
-		}
+		base.ResetSpellState();
 	}
 
-	void Update()
+	protected override void UpdateSpell(float dt)
 	{
-		if (GameCycle.paused) return;
-		float dt = Time.deltaTime;
-
-		if (isRingBroken)
-		{
-			// The ring mends after BrokenRingTime; refill starts again from there.
-			waitTime += dt;
-			if (waitTime >= BrokenRingTime)
-			{
-				isRingBroken = false;
-				regenDelayOn = false;
-				waitTime = 0;
-				mana.enabled = true;
-				SkillManager.FinishBrokenRing(spellType);
-			}
-		}
-		else if (regenDelayOn)
-		{
-			waitTime += dt;
-			if (waitTime >= regenDelay)
-			{
-				regenDelayOn = false;
-				mana.enabled = true;
-			}
-		}
-
-		if (chargeTarget >= 0 && mana.CurrentMana >= chargeTarget)
-		{
-			chargeTarget = -1;
-			UpdateAttributes();
-		}
-
 		for (int i = bolts.Count - 1; i >= 0; i--)
 		{
 			Bolt b = bolts[i];
@@ -230,28 +87,6 @@ public class EnergyBolt : ManaSpell
 			b.timeLeft -= dt;
 			if (b.timeLeft <= 0) Explode(b.go);
 		}
-
-		for (int i = effects.Count - 1; i >= 0; i--)
-		{
-			Effect e = effects[i];
-			e.timeLeft -= dt;
-			if (e.timeLeft <= 0 || e.go == null)
-			{
-				effects.RemoveAt(i);
-				if (e.go != null) Spawner.Destroy(e.go);
-			}
-		}
-	}
-
-	#endregion
-
-	#region Casting
-
-	bool Locked
-	{
-		// In a tutorial every spell is locked (LockAllSpells) except the ones whose own lock the
-		// tutorial has cleared.
-		get { return LockInteraction.LockAllSpells && LockInteraction.LockEnergyBolt; }
 	}
 
 	/// <summary>
@@ -261,20 +96,7 @@ public class EnergyBolt : ManaSpell
 	/// </summary>
 	public void Cast(Vector3 point, bool forced)
 	{
-		if (!enabled) return;
-		if (!forced && Locked) return;
-		if (GameCycle.paused) return;
-
-		SkillManager.TrySpellCast(this);
-
-		float cost = ManaCost;
-		if (!CanCast(cost))
-		{
-			if (!disabledByMoon) SpawnTimed(lowManaPrefab, point, 1f);
-			return;
-		}
-
-		SpendMana(cost);
+		if (!MayCast(forced) || !Pay(ManaCost, point)) return;
 
 		if (boltPrefab == null)
 		{
@@ -282,8 +104,7 @@ public class EnergyBolt : ManaSpell
 		}
 		else
 		{
-			GameObject bolt = Spawner.Spawn(boltPrefab, point, boltPrefab.transform.rotation);
-			if (!bolt.activeSelf) bolt.SetActive(true);
+			GameObject bolt = SpawnActive(boltPrefab, point);
 			bolts.Add(new Bolt { go = bolt, timeLeft = Duration });
 
 			EnergyBoltMineScale mine = bolt.GetComponentInChildren<EnergyBoltMineScale>();
@@ -293,7 +114,7 @@ public class EnergyBolt : ManaSpell
 			}
 		}
 
-		SkillManager.SpellCast(this);
+		Casted(point);
 	}
 
 	/// <summary>The bolt touched an anti-magic area: it goes away without exploding.</summary>
@@ -303,7 +124,7 @@ public class EnergyBolt : ManaSpell
 		if (index < 0) return;
 
 		bolts.RemoveAt(index);
-		SpawnTimed(cancelPrefab, bolt.transform.position, 1f);
+		Keep(SpawnActive(cancelPrefab, bolt.transform.position), 1f);
 		Spawner.Destroy(bolt);
 	}
 
@@ -326,63 +147,12 @@ public class EnergyBolt : ManaSpell
 
 	void SpawnExplosion(Vector3 position)
 	{
-		if (explosionPrefab == null) return;
-
-		GameObject explosion = Spawner.Spawn(explosionPrefab, position, explosionPrefab.transform.rotation);
-
 		// The hit area is the collider, sized to the upgrade's radius; the visuals keep their scale.
-		SphereCollider sphere = explosion.GetComponent<SphereCollider>();
-		BoxCollider box = explosion.GetComponent<BoxCollider>();
-		Vector3 scale = explosion.transform.lossyScale;
-		if (sphere != null)
-		{
-			sphere.isTrigger = true;
-			sphere.radius = Radius / Mathf.Max(0.0001f, Mathf.Abs(scale.x));
-		}
-		else if (box != null)
-		{
-			box.isTrigger = true;
-			box.size = new Vector3(2 * Radius / Mathf.Max(0.0001f, Mathf.Abs(scale.x)), box.size.y, 2 * Radius / Mathf.Max(0.0001f, Mathf.Abs(scale.z)));
-		}
-
-		Attack attack = explosion.GetComponent<Attack>();
-		if (attack != null) attack.Dmg = Damage;
-
-		// Set up before the next physics step, when the trigger first meets the enemies.
-		if (!explosion.activeSelf) explosion.SetActive(true);
-		effects.Add(new Effect { go = explosion, timeLeft = explosionTime });
+		Keep(SpawnArea(explosionPrefab, position, 2 * Radius, 2 * Radius), explosionTime);
 	}
 
-	void SpawnTimed(GameObject prefab, Vector3 position, float time)
-	{
-		if (prefab == null) return;
-		GameObject go = Spawner.Spawn(prefab, position, prefab.transform.rotation);
-		if (!go.activeSelf) go.SetActive(true);
-		effects.Add(new Effect { go = go, timeLeft = time });
-	}
-
-	/// <summary>
-	/// Refills the pool by a share (1 = full, as the rage power-up gives), quickly rather than at
-	/// once; it also ends a pending regen delay.
-	/// </summary>
 	public override void Charge(float percentage)
 	{
-		if (percentage <= 0 || mana == null) return;
-
-		regenDelayOn = false;
-		if (percentage >= 1)
-		{
-			chargeTarget = -1;
-			UpdateAttributes();
-			mana.FastRefill();
-		}
-		else
-		{
-			chargeTarget = Mathf.Min(1f, mana.CurrentMana + percentage);
-			mana.refillRatePerSec = 4f;
-		}
-		mana.enabled = true;
+		Refill(percentage);
 	}
-
-	#endregion
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,18 +22,6 @@ public class Mud : ManaSpell
 		public float slowFactor = 0.5f;
 	}
 
-	class Strip
-	{
-		public List<GameObject> pieces = new List<GameObject>();
-		public float timeLeft;
-	}
-
-	class Effect
-	{
-		public GameObject go;
-		public float timeLeft;
-	}
-
 	/// <summary>Raised with "Mud" each time a strip is cast.</summary>
 	public static event Action<string> CastMud;
 
@@ -52,95 +41,18 @@ public class Mud : ManaSpell
 	public float minLength = 1f;
 
 	readonly SpellUpgrade defaultUpgrade = new SpellUpgrade { damage = 5, shots = 3, manaRegen = 0.1f, destroyTime = 5, brokenRingTime = 7 };
-	readonly List<Strip> strips = new List<Strip>();
-	readonly List<Effect> effects = new List<Effect>();
+	/// <summary>The pieces of the strips on the ground.</summary>
+	readonly List<GameObject> pieces = new List<GameObject>();
 	/// <summary>Enemies slowed by the mud, with the speed they had before.</summary>
 	readonly Dictionary<MovementMotor, float> slowed = new Dictionary<MovementMotor, float>();
-	float chargeTarget = -1;
 
-	#region Stats
-
-	SpellUpgrade Upgrade
-	{
-		get { return upgrades.Count > 0 ? upgrades[Level] : defaultUpgrade; }
-	}
-
-	SpellUpgrade NextUpgrade
-	{
-		get { return upgrades.Count > 0 ? upgrades[Mathf.Min(Level + 1, upgrades.Count - 1)] : defaultUpgrade; }
-	}
-
-	/// <summary>Workshop level, kept in the save (level_mud), clamped to the upgrades list.</summary>
-	public override int Level
-	{
-		get
-		{
-			int saved = SavedLevel;
-			if (saved >= 0 && saved != level)
-			{
-				level = saved;
-				UpdateAttributes();
-			}
-			if (upgrades.Count == 0) return 0;
-			return Mathf.Clamp(level, 0, upgrades.Count - 1);
-		}
-		set
-		{
-			level = value;
-			SavedLevel = value;
-			UpdateAttributes();
-		}
-	}
-
-	int SavedLevel
-	{
-		get
-		{
-			if (SaveGameVita.Instance == null || SaveGameVita.Instance.saveDataVita == null) return -1;
-			return SaveGameVita.Instance.saveDataVita.data.workshopUpgradeInfo.level_mud;
-		}
-		set
-		{
-			if (SaveGameVita.Instance == null || SaveGameVita.Instance.saveDataVita == null) return;
-			SaveGameVita.Instance.saveDataVita.data.workshopUpgradeInfo.level_mud = value;
-		}
-	}
-
-	Damage Damage { get { return new Damage(spellType, Upgrade.damage, false); } }
-	public float LengthMax { get { return Mathf.Max(minLength, Upgrade.lengthMax); } }
-	public float Depth { get { return Upgrade.depth; } }
-	float SlowFactor { get { return Mathf.Clamp01(Upgrade.slowFactor); } }
-	float Duration { get { return Upgrade.destroyTime; } }
+	protected override IList Upgrades { get { return upgrades; } }
+	protected override ManaSpell.SpellUpgrade DefaultUpgrade { get { return defaultUpgrade; } }
+	public float LengthMax { get { return Mathf.Max(minLength, ((SpellUpgrade)CurrentUpgrade).lengthMax); } }
+	public float Depth { get { return ((SpellUpgrade)CurrentUpgrade).depth; } }
+	float SlowFactor { get { return Mathf.Clamp01(((SpellUpgrade)CurrentUpgrade).slowFactor); } }
 	/// <summary>A full pool pays for 'shots' strips of the longest length.</summary>
-	float ManaCost { get { return 1f / Mathf.Max(1f, Upgrade.shots); } }
-	float ManaCostPerMeter { get { return ManaCost / LengthMax; } }
-
-	protected override float BrokenRingTime
-	{
-		get { return Upgrade.brokenRingTime > 0 ? Upgrade.brokenRingTime : base.BrokenRingTime; }
-	}
-
-	public int WorkshopDamage { get { return Upgrade.workshopDamage; } }
-	public int WorkshopArea { get { return Upgrade.workshopArea; } }
-	public int WorkshopManaRegen { get { return Upgrade.workshopManaRegen; } }
-	public int WorkshopManaPool { get { return Upgrade.workshopManaPool; } }
-	public int WorkshopDuration { get { return Upgrade.workshopDuration; } }
-	public int NextWorkshopDamage { get { return NextUpgrade.workshopDamage; } }
-	public int NextWorkshopArea { get { return NextUpgrade.workshopArea; } }
-	public int NextWorkshopManaRegen { get { return NextUpgrade.workshopManaRegen; } }
-	public int NextWorkshopManaPool { get { return NextUpgrade.workshopManaPool; } }
-	public int NextWorkshopDuration { get { return NextUpgrade.workshopDuration; } }
-
-	void UpdateAttributes()
-	{
-		if (mana == null) return;
-		UpdateManaAttributes(Upgrade.manaRegen, ManaCostPerMeter);
-		mana.ManaCost = ManaCost;
-	}
-
-	#endregion
-
-	#region Life cycle
+	protected override float ManaCostPerMeter { get { return ManaCost / LengthMax; } }
 
 	protected override void Awake()
 	{
@@ -160,107 +72,22 @@ public class Mud : ManaSpell
 
 	protected override void OnGameInit()
 	{
-		bool wasBroken = isRingBroken;
-		base.OnGameInit();
-		UpdateAttributes();
 		ResetSpellState();
-		if (wasBroken) SkillManager.FinishBrokenRing(spellType);
+		base.OnGameInit();
 	}
 
-	/// <summary>
-	/// New game: strips removed, slowed enemies released, regen delay and broken ring cleared, pool refilled. Called at game
-	/// init and by ResetObject.
-	/// </summary>
-	void ResetSpellState()
+	/// <summary>New game: as every spell, and the slowed enemies get their speed back.</summary>
+	protected override void ResetSpellState()
 	{
-		foreach (Strip w in strips) RemoveStrip(w);
-		strips.Clear();
+		base.ResetSpellState();
+		pieces.Clear();
 		RestoreAll();
-		foreach (Effect e in effects) if (e.go != null) Spawner.Destroy(e.go);
-		effects.Clear();
-
-		if (isRingBroken)
-		{
-			isRingBroken = false;
-			SkillManager.FinishBrokenRing(spellType);
-		}
-		regenDelayOn = false;
-		waitTime = 0;
-		chargeTarget = -1;
-		UpdateAttributes();
-		if (mana != null)
-		{
-			mana.enabled = true;
-			// A ring meant to start empty is left to the HUD, which empties it when it opens.
-			if (!mana.initEmpty) mana.FastRefill();
-		}
 	}
 
-	void Update()
+	protected override void UpdateSpell(float dt)
 	{
-		if (GameCycle.paused) return;
-		float dt = Time.deltaTime;
-
-		if (isRingBroken)
-		{
-			waitTime += dt;
-			if (waitTime >= BrokenRingTime)
-			{
-				isRingBroken = false;
-				regenDelayOn = false;
-				waitTime = 0;
-				mana.enabled = true;
-				SkillManager.FinishBrokenRing(spellType);
-			}
-		}
-		else if (regenDelayOn)
-		{
-			waitTime += dt;
-			if (waitTime >= regenDelay)
-			{
-				regenDelayOn = false;
-				mana.enabled = true;
-			}
-		}
-
-		if (chargeTarget >= 0 && mana.CurrentMana >= chargeTarget)
-		{
-			chargeTarget = -1;
-			UpdateAttributes();
-		}
-
-		for (int i = strips.Count - 1; i >= 0; i--)
-		{
-			Strip w = strips[i];
-			w.timeLeft -= dt;
-			if (w.timeLeft <= 0)
-			{
-				strips.RemoveAt(i);
-				RemoveStrip(w);
-			}
-		}
-
+		pieces.RemoveAll(p => p == null || !p.activeInHierarchy);
 		UpdateSlowed();
-
-		for (int i = effects.Count - 1; i >= 0; i--)
-		{
-			Effect e = effects[i];
-			e.timeLeft -= dt;
-			if (e.timeLeft <= 0 || e.go == null)
-			{
-				effects.RemoveAt(i);
-				if (e.go != null) Spawner.Destroy(e.go);
-			}
-		}
-	}
-
-	void RemoveStrip(Strip w)
-	{
-		foreach (GameObject piece in w.pieces)
-		{
-			if (piece != null && piece.activeInHierarchy) Spawner.Destroy(piece);
-		}
-		w.pieces.Clear();
 	}
 
 	/// <summary>
@@ -270,7 +97,7 @@ public class Mud : ManaSpell
 	void UpdateSlowed()
 	{
 		List<MovementMotor> inside = new List<MovementMotor>();
-		if (strips.Count > 0)
+		if (pieces.Count > 0)
 		{
 			foreach (MovementMotor motor in FindObjectsOfType(typeof(MovementMotor)))
 			{
@@ -297,17 +124,13 @@ public class Mud : ManaSpell
 
 	bool IsInMud(Vector3 position)
 	{
-		foreach (Strip w in strips)
+		foreach (GameObject piece in pieces)
 		{
-			foreach (GameObject piece in w.pieces)
+			Collider c = piece.GetComponent<Collider>();
+			Bounds b = c != null ? c.bounds : new Bounds(piece.transform.position, piece.transform.lossyScale);
+			if (position.x >= b.min.x && position.x <= b.max.x && position.z >= b.min.z && position.z <= b.max.z)
 			{
-				if (piece == null || !piece.activeInHierarchy) continue;
-				Collider c = piece.GetComponent<Collider>();
-				Bounds b = c != null ? c.bounds : new Bounds(piece.transform.position, piece.transform.lossyScale);
-				if (position.x >= b.min.x && position.x <= b.max.x && position.z >= b.min.z && position.z <= b.max.z)
-				{
-					return true;
-				}
+				return true;
 			}
 		}
 		return false;
@@ -328,143 +151,39 @@ public class Mud : ManaSpell
 		foreach (MovementMotor motor in new List<MovementMotor>(slowed.Keys)) Restore(motor);
 	}
 
-	#endregion
-
-	#region Casting
-
-	bool Locked
-	{
-		get { return LockInteraction.LockAllSpells && LockInteraction.LockMud; }
-	}
-
 	/// <summary>
 	/// Lays a strip along x from from.x towards to.x (at least minLength, at most LengthMax long),
 	/// on the row halfway between the two points. Costs ManaCostPerMeter per metre.
 	/// </summary>
 	public void Cast(Vector3 from, Vector3 to)
 	{
-		if (!enabled) return;
-		if (Locked) return;
-		if (GameCycle.paused) return;
-
-		SkillManager.TrySpellCast(this);
-
-		float dx = to.x - from.x;
-		float dir = dx >= 0 ? 1f : -1f;
-		float length = Mathf.Clamp(Mathf.Abs(dx), minLength, LengthMax);
-		float z = (from.z + to.z) * 0.5f;
+		float left, right, z;
+		SwipeSpan(from, to, minLength, LengthMax, out left, out right, out z);
 		float y = from.y;
-		float left = Mathf.Min(from.x, from.x + dir * length);
-		float right = Mathf.Max(from.x, from.x + dir * length);
+		if (!MayCast(false) || !Pay((right - left) * ManaCostPerMeter, new Vector3((left + right) * 0.5f, y, z))) return;
 
-		float cost = length * ManaCostPerMeter;
-		if (!CanCast(cost))
-		{
-			if (!disabledByMoon) SpawnTimed(lowManaPrefab, new Vector3((left + right) * 0.5f, y, z), 1f);
-			return;
-		}
-
-		SpendMana(cost);
-
-		Strip strip = new Strip { timeLeft = Duration };
-		List<Range> pieces = Range.subtract_reverse(new List<Range> { new Range(left, right) }, AntiEarthRanges(z));
-		foreach (Range piece in pieces)
-		{
-			GameObject go = SpawnPiece(piece.x1, piece.x2, y, z);
-			if (go != null) strip.pieces.Add(go);
-		}
-		strips.Add(strip);
+		List<GameObject> strip = SpawnStrip(stripPrefab, left, right, y, z, Depth);
+		// The king's earthquake stops at mud (it looks for this tag).
+		foreach (GameObject piece in strip) piece.tag = "Mud";
+		pieces.AddRange(strip);
 
 		// The splitter draws the mud; it takes the strip left to right.
-		if (splitter != null && mudPrefab != null && trailPrefab != null && strip.pieces.Count > 0)
+		if (splitter != null && mudPrefab != null && trailPrefab != null && strip.Count > 0)
 		{
-			GameObject key = strip.pieces[0];
 			Vector3 leftEnd = new Vector3(left, y, z);
 			Vector3 rightEnd = new Vector3(right, y, z);
-			Vector3 scale = new Vector3(length, 1f, Depth);
-			splitter.mudInit(key, leftEnd, rightEnd, scale, mudPrefab, trailPrefab);
-			splitter.mudSetSize(key, leftEnd, rightEnd, scale);
-			splitter.mudDestroyOnTimeout(key, Duration);
+			Vector3 scale = new Vector3(right - left, 1f, Depth);
+			splitter.mudInit(strip[0], leftEnd, rightEnd, scale, mudPrefab, trailPrefab);
+			splitter.mudSetSize(strip[0], leftEnd, rightEnd, scale);
+			splitter.mudDestroyOnTimeout(strip[0], Duration);
 		}
 
 		if (CastMud != null) CastMud("Mud");
-		SkillManager.SpellCast(this);
+		Casted(new Vector3((left + right) * 0.5f, y, z));
 	}
 
-	GameObject SpawnPiece(float x1, float x2, float y, float z)
-	{
-		if (stripPrefab == null || x2 - x1 <= 0.0001f) return null;
-
-		float length = x2 - x1;
-		GameObject go = Spawner.Spawn(stripPrefab, new Vector3((x1 + x2) * 0.5f, y, z), stripPrefab.transform.rotation);
-
-		BoxCollider box = go.GetComponent<BoxCollider>();
-		Vector3 scale = go.transform.lossyScale;
-		if (box != null)
-		{
-			box.isTrigger = true;
-			box.size = new Vector3(length / Mathf.Max(0.0001f, Mathf.Abs(scale.x)), box.size.y, Depth / Mathf.Max(0.0001f, Mathf.Abs(scale.z)));
-		}
-		else
-		{
-			go.transform.localScale = new Vector3(length, go.transform.localScale.y, Depth);
-		}
-
-		Attack attack = go.GetComponent<Attack>();
-		if (attack != null) attack.Dmg = Damage;
-
-		// The king's earthquake stops at mud (it looks for this tag).
-		go.tag = "Mud";
-		if (!go.activeSelf) go.SetActive(true);
-		return go;
-	}
-
-	/// <summary>x ranges (left, right) of the anti-earth areas crossing the row z.</summary>
-	static List<Range> AntiEarthRanges(float z)
-	{
-		List<Range> ranges = new List<Range>();
-		int layer = LayerMask.NameToLayer("EnemiesTrigger");
-		if (layer < 0) return ranges;
-
-		Ray ray = new Ray(new Vector3(-99f, 0.5f, z), Vector3.right);
-		List<Collider> blockers = new List<Collider>();
-		foreach (RaycastHit hit in Physics.RaycastAll(ray, 9999f, 1 << layer))
-		{
-			AntiMagicArea area = hit.collider.GetComponent<AntiMagicArea>();
-			if (area && area.antiMagicProperties.antiEarth) blockers.Add(hit.collider);
-		}
-		blockers.Sort((a, b) => a.bounds.min.x.CompareTo(b.bounds.min.x));
-		foreach (Collider c in blockers) ranges.Add(new Range(c.bounds.min.x, c.bounds.max.x));
-		return ranges;
-	}
-
-	void SpawnTimed(GameObject prefab, Vector3 position, float time)
-	{
-		if (prefab == null) return;
-		GameObject go = Spawner.Spawn(prefab, position, prefab.transform.rotation);
-		if (!go.activeSelf) go.SetActive(true);
-		effects.Add(new Effect { go = go, timeLeft = time });
-	}
-
-	/// <summary>Refills the pool by a share (1 = full), quickly; ends a pending regen delay.</summary>
 	public override void Charge(float percentage)
 	{
-		if (percentage <= 0 || mana == null) return;
-
-		regenDelayOn = false;
-		if (percentage >= 1)
-		{
-			chargeTarget = -1;
-			UpdateAttributes();
-			mana.FastRefill();
-		}
-		else
-		{
-			chargeTarget = Mathf.Min(1f, mana.CurrentMana + percentage);
-			mana.refillRatePerSec = 4f;
-		}
-		mana.enabled = true;
+		Refill(percentage);
 	}
-
-	#endregion
 }
