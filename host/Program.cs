@@ -14,7 +14,12 @@ public static class Program
 		"  --frames N    frames to run instead of seconds\n" +
 		"  --fps F       frames per second (default 30)\n" +
 		"  --key T:KEY   press KEY (a KeyCode name, e.g. Return) at T seconds; repeatable\n" +
-		"  --save FILE   the save file to use (default: the game's file in the user's data folder)";
+		"  --save FILE   the save file to use (default: the game's file in the user's data folder)\n" +
+		"  --tap T:X:Y, --hold T:X:Y, --swipe T:X1:Y1:X2:Y2   the mouse (finger 0) at screen pixels: a tap,\n" +
+		"                a press held still 0.8 s, or a drag over 0.15 s, starting at T seconds; repeatable";
+
+	/// <summary>Pointer script from --tap/--hold/--swipe: at each time, the mouse position and button.</summary>
+	static readonly List<KeyValuePair<float, Vector3>> pointer = new List<KeyValuePair<float, Vector3>>();
 
 	public static int Main(string[] args)
 	{
@@ -35,6 +40,13 @@ public static class Program
 						keys.Add(new KeyValuePair<float, KeyCode>(float.Parse(parts[0], CultureInfo.InvariantCulture), (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true)));
 						break;
 					case "--save": SaveGameVita.DefaultSavePath = args[++i]; break;
+					case "--tap": case "--hold": case "--swipe":
+						float[] v = Array.ConvertAll(args[++i].Split(':'), x => float.Parse(x, CultureInfo.InvariantCulture));
+						float length = args[i - 1] == "--hold" ? 0.8f : 0.15f;
+						Vector2 from = new Vector2(v[1], v[2]), to = args[i - 1] == "--swipe" ? new Vector2(v[3], v[4]) : from;
+						for (int s = 0; s <= 5; s++) pointer.Add(new KeyValuePair<float, Vector3>(v[0] + length * s / 5, (Vector3)Vector2.Lerp(from, to, s / 5f) + Vector3.forward));
+						pointer.Add(new KeyValuePair<float, Vector3>(v[0] + length + 0.05f, to));
+						break;
 					default: throw new ArgumentException("unknown option " + args[i]);
 				}
 			}
@@ -64,6 +76,14 @@ public static class Program
 				{
 					Console.WriteLine("[host] " + Time.realtimeSinceStartup.ToString("0.00", CultureInfo.InvariantCulture) + "s press " + k.Value);
 					Input.PressKey(k.Value);
+				}
+			foreach (KeyValuePair<float, Vector3> p in pointer)
+				if (p.Key >= Time.realtimeSinceStartup && p.Key < Time.realtimeSinceStartup + dt)
+				{
+					// z = 1: button down, 0: released.
+					if ((p.Value.z > 0) != Input.GetMouseButton(0)) Console.WriteLine("[host] " + Time.realtimeSinceStartup.ToString("0.00", CultureInfo.InvariantCulture) + "s mouse " + (p.Value.z > 0 ? "down" : "up") + " at " + p.Value.x + "," + p.Value.y);
+					Input.SetMousePosition(new Vector3(p.Value.x, p.Value.y, 0));
+					Input.SetMouseButton(0, p.Value.z > 0);
 				}
 			Engine.Step(dt);
 		}

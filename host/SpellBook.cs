@@ -1,9 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
-/// <summary>Builds the spells, power-ups and the SkillManager.</summary>
+/// <summary>
+/// Builds the player's part of the start scene: the SkillManager with its spells (each with its
+/// mana ring or cooldown, upgrade table and effect prefabs, every effect carrying its spell light)
+/// and power-ups, the pick-ups that broken barrels drop (resources "PickUps/&lt;type&gt;"), the
+/// moon, the light manager, the HUD's spell rings, and the rear-touch and pointer-tracking input.
+/// </summary>
 public static class SpellBook
 {
+	static readonly Element[] RingElements = { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder };
+
 	public static void Build()
 	{
+		GameObject lights = Builder.Make("LightManager", null, typeof(LightManager));
+
+		GameObject root = Builder.Make("SkillManager", null, typeof(SkillManager));
+		SkillManager skills = root.GetComponent<SkillManager>();
+
+		EnergyBolt bolt = skills.energyBolt = Spell<EnergyBolt>(root, 1);
+		bolt.upgrades = Upgrades<EnergyBolt.SpellUpgrade>(10, 5, 5, (u, i) => u.radius = 2f + 0.25f * i);
+		bolt.boltPrefab = Builder.Prefab("EnergyBoltMine", typeof(EnergyBoltMineScale));
+		bolt.boltPrefab.GetComponent<EnergyBoltMineScale>().target = Builder.Child(bolt.boltPrefab, "Mesh", typeof(MeshRenderer)).transform;
+		Builder.Child(bolt.boltPrefab, "Trigger", typeof(SphereCollider), typeof(EnergyBoltExplodeTrigger)).GetComponent<SphereCollider>().isTrigger = true;
+		bolt.explosionPrefab = Effect("EnergyBoltExplosion", new Color(0.4f, 0.6f, 1f), typeof(SphereCollider), typeof(Attack), typeof(SpellLightScaleTweener));
+		SpellLightScaleTweener flash = bolt.explosionPrefab.GetComponent<SpellLightScaleTweener>();
+		flash.from = new Vector2(0.5f, 0.5f);
+		flash.to = new Vector2(1.5f, 1.5f);
+		flash.duration = 0.5f;
+		bolt.cancelPrefab = Builder.Prefab("EnergyBoltFizzle", typeof(ParticleSystem));
+
+		FireWall fire = skills.fireWall = Spell<FireWall>(root, 3, typeof(FireWallAntiMagicAreaSplitter));
+		fire.upgrades = Upgrades<FireWall.SpellUpgrade>(15, 3, 5, (u, i) => u.lengthMax = 6f + i);
+		fire.wallPrefab = Effect("FireWallPiece", new Color(1f, 0.5f, 0.1f), typeof(BoxCollider), typeof(Attack));
+		Attraction(fire.wallPrefab, Element.Fire);
+		fire.flamePrefab = Flame("FireWallFlame");
+		fire.trailPrefab = Builder.Prefab("FireWallTrail", typeof(ParticleSystem));
+
+		Mud mud = skills.mud = Spell<Mud>(root, 23, typeof(MudAntiMagicAreaSplitter));
+		mud.upgrades = Upgrades<Mud.SpellUpgrade>(5, 3, 6, (u, i) => u.lengthMax = 6f + i);
+		mud.stripPrefab = Effect("MudStrip", new Color(0.5f, 0.35f, 0.2f), typeof(BoxCollider), typeof(Attack));
+		Attraction(mud.stripPrefab, Element.Earth);
+		mud.mudPrefab = Flame("MudMesh");
+		mud.trailPrefab = Builder.Prefab("MudTrail", typeof(ParticleSystem));
+
+		WaveOfAir wind = skills.waveOfAir = Spell<WaveOfAir>(root, 11);
+		wind.upgrades = Upgrades<WaveOfAir.SpellUpgrade>(5, 4, 2, (u, i) => u.knockback = 4f + i);
+		wind.gustPrefab = Effect("Gust", new Color(0.9f, 0.95f, 1f), typeof(BoxCollider), typeof(Attack), typeof(Rigidbody), typeof(WindMoveAheadAndDestroy));
+		wind.gustPrefab.tag = "Wind";
+		wind.gustPrefab.transform.rotation = Quaternion.Euler(0, 180, 0);
+		WindMoveAheadAndDestroy gust = wind.gustPrefab.GetComponent<WindMoveAheadAndDestroy>();
+		gust.speed = 15f;
+		gust.travelDistance = 20f;
+
+		CrownOfIce ice = skills.crownOfIce = Spell<CrownOfIce>(root, 27);
+		ice.upgrades = Upgrades<CrownOfIce.SpellUpgrade>(5, 3, 3, (u, i) => u.radius = 2.5f + 0.25f * i);
+		ice.crownPrefab = Effect("IceCrown", new Color(0.6f, 0.9f, 1f), typeof(SphereCollider), typeof(Attack));
+		ice.crownPrefab.tag = "Ice";
+
+		GameObject low = Builder.Prefab("LowMana", typeof(ParticleSystem));
+		foreach (ManaSpell spell in new ManaSpell[] { bolt, fire, mud, wind, ice }) spell.lowManaPrefab = low;
+
+		Thunder thunder = skills.thunder = Builder.Child(root, "Thunder", typeof(Thunder)).GetComponent<Thunder>();
+		thunder.enabledOnWave = 35;
+		thunder.GetComponent<Cooldown>().Spell = thunder;
+		thunder.upgrades = new List<Thunder.SpellUpgrade> {
+			new Thunder.SpellUpgrade { damage = 60, destroyTime = 1, cooldown = 20 },
+			new Thunder.SpellUpgrade { damage = 100, destroyTime = 1, cooldown = 15 },
+		};
+		thunder.prefabSmall = Effect("ThunderSmall", new Color(1f, 1f, 0.6f), typeof(BoxCollider), typeof(Attack), typeof(VibrationOnEnable));
+		thunder.prefabSmall.GetComponent<BoxCollider>().size = new Vector3(16, 4, 64);
+		thunder.prefabSmall.GetComponent<VibrationOnEnable>().vibration = RaltazoPSMoveGestures.Vibration.Long;
+		thunder.prefabLarge = Effect("ThunderLarge", new Color(1f, 1f, 0.6f), typeof(BoxCollider), typeof(Attack), typeof(VibrationOnEnable));
+		thunder.prefabLarge.GetComponent<BoxCollider>().size = new Vector3(20, 4, 80);
+		thunder.prefabLarge.GetComponent<VibrationOnEnable>().vibration = RaltazoPSMoveGestures.Vibration.Long;
+
+		// The power-ups, each spawning its effect where it is used.
+		skills.castleRepair = PowerUp<CastleRepair>(root, "CastleRepair", typeof(Repair), typeof(FXToTime));
+		skills.chargingThunder = PowerUp<ChargingThunder>(root, "ChargingThunder", typeof(Recharge), typeof(FXToTime));
+		skills.rage = PowerUp<Rage>(root, "Rage", typeof(RageSpells), typeof(FXToTime));
+		skills.timeStop = PowerUp<TimeStop>(root, "TimeStop", typeof(Stop), typeof(BoxCollider), typeof(FXToTime));
+		BoxCollider stopArea = skills.timeStop.prefab.GetComponent<BoxCollider>();
+		stopArea.isTrigger = true;
+		stopArea.size = new Vector3(20, 4, 80);
+		skills.food = PowerUp<Food>(root, "Food", typeof(Health), typeof(BoxCollider), typeof(FXToTime));
+		skills.food.prefab.GetComponent<Health>().life = skills.food.prefab.GetComponent<Health>().maxLife = 50;
+		skills.food.prefab.GetComponent<FXToTime>().timeToRemoveSec = 20;
+		GameObject lure = Builder.Child(skills.food.prefab, "Lure", typeof(SphereCollider), typeof(FoodAtraction));
+		lure.GetComponent<SphereCollider>().isTrigger = true;
+		lure.GetComponent<SphereCollider>().radius = 8;
+		lure.GetComponent<FoodAtraction>().health = skills.food.prefab.GetComponent<Health>();
+
+		// What a broken barrel leaves: a pick-up to tap.
+		foreach (PowerUp.Type type in Enum.GetValues(typeof(PowerUp.Type)))
+		{
+			GameObject pick = Builder.Prefab("PickUp" + type, typeof(PickPowerUp), typeof(BoxCollider));
+			pick.GetComponent<PickPowerUp>().type = type;
+			pick.GetComponent<PickPowerUp>().lifeTime = 10;
+			pick.GetComponent<BoxCollider>().isTrigger = true;
+			pick.GetComponent<BoxCollider>().center = new Vector3(0, 0.75f, 0);
+			pick.GetComponent<BoxCollider>().size = new Vector3(1.5f, 1.5f, 1.5f);
+			Resources.Register("PickUps/" + type, pick);
+		}
+
+		GameObject moon = Builder.Make("Moon", null, typeof(Moon));
+		Moon sky = moon.GetComponent<Moon>();
+		sky.moonObject = Builder.Child(moon, "MoonMesh", typeof(MeshRenderer));
+		sky.schedule.Add(new Moon.Entry { stage = 28, element = Element.Fire, time = 20 });
+		sky.schedule.Add(new Moon.Entry { stage = 31, element = Element.Water, time = 30 });
+		sky.schedule.Add(new Moon.Entry { stage = 37, element = Element.Earth, time = 25 });
+
+		// Rear touch (the mouse with Left Shift) casts ice; the pointer tracker follows the pad's motion.
+		GameObject input = Builder.Make("SpellInput", null, typeof(RaltazoPSVitaBackTouchGestures));
+		input.GetComponent<RaltazoPSVitaBackTouchGestures>().vitaTouchIce = true;
+		RaltazoInput hub = (RaltazoInput)UnityEngine.Object.FindObjectOfType(typeof(RaltazoInput));
+		if (hub != null) input.AddComponent<RaltazoPSMoveTracker>().RaltazoInput = hub;
+
+		// The HUD's rings, activated with the UI when there is one.
+		GameObject bar = Builder.Make("HudSpells", Scenes.Ui, typeof(UIHudSpells));
+		foreach (Element e in RingElements) Ring(bar, e);
+		if (Scenes.Ui != null) bar.SetActive(true);
+
+		foreach (GameObject go in new[] { lights, root, moon, input, bar })
+			if (go.transform.parent == null) go.SetActive(true);
+	}
+
+	/// <summary>A spell child of the SkillManager with its Mana ring and ResetObject; the spell's element is set by its class.</summary>
+	static T Spell<T>(GameObject root, int enabledOnWave, params Type[] more) where T : ManaSpell
+	{
+		GameObject go = Builder.Child(root, typeof(T).Name, typeof(T));
+		// The ring requires a spell, which adds a plain Spell before the real one: the scene has only the real one.
+		foreach (Spell s in go.GetComponents<Spell>())
+			if (s.GetType() == typeof(Spell)) UnityEngine.Object.DestroyImmediate(s);
+		foreach (Type t in more) go.AddComponent(t);
+		go.AddComponent<ResetObject>().enabled = false;
+		T spell = go.GetComponent<T>();
+		spell.enabledOnWave = enabledOnWave;
+		return spell;
+	}
+
+	/// <summary>
+	/// Five workshop levels: damage grows by a quarter, one more shot in the pool, faster refill,
+	/// shorter broken ring; own sets the spell's own stats.
+	/// </summary>
+	static List<T> Upgrades<T>(float damage, float shots, float time, Action<T, int> own) where T : ManaSpell.SpellUpgrade, new()
+	{
+		List<T> list = new List<T>();
+		for (int i = 0; i < 5; i++)
+		{
+			T u = new T {
+				damage = damage * (1f + 0.25f * i), shots = shots + i, manaRegen = 0.1f + 0.02f * i, destroyTime = time, brokenRingTime = 7 - i,
+				workshopDamage = i + 1, workshopArea = i + 1, workshopManaRegen = i + 1, workshopManaPool = i + 1, workshopDuration = i + 1,
+			};
+			own(u, i);
+			list.Add(u);
+		}
+		return list;
+	}
+
+	/// <summary>An effect prefab whose collider is a trigger, lit by a spell light of that colour while it lives.</summary>
+	static GameObject Effect(string name, Color color, params Type[] components)
+	{
+		GameObject go = Builder.Prefab(name, components);
+		foreach (Collider c in go.GetComponents<Collider>()) c.isTrigger = true;
+		Light(go.AddComponent<SpellLight>(), color, new Vector2(3, 6));
+		return go;
+	}
+
+	/// <summary>The spell light's serialized values, as the prefab asset holds them.</summary>
+	static void Light(SpellLight light, Color color, Vector2 range)
+	{
+		foreach (KeyValuePair<string, object> v in new Dictionary<string, object> {
+			{ "m_lightColor", color }, { "m_lightRange", range }, { "m_diffuseIntensity", 1f }, { "m_specularIntensity", 0.5f } })
+			typeof(SpellLight).GetField(v.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(light, v.Value);
+	}
+
+	/// <summary>A trigger around the effect that draws krinkles of its element.</summary>
+	static void Attraction(GameObject effect, Element element)
+	{
+		GameObject area = Builder.Child(effect, "Attraction", typeof(SphereCollider), typeof(ElementAtraction));
+		area.GetComponent<SphereCollider>().isTrigger = true;
+		area.GetComponent<SphereCollider>().radius = 5;
+		area.GetComponent<ElementAtraction>().element = element;
+	}
+
+	/// <summary>A mesh for the anti-magic splitters: particles sized by AdjustParticle's clip.</summary>
+	static GameObject Flame(string name)
+	{
+		GameObject go = Builder.Prefab(name, typeof(ParticleSystem), typeof(AdjustParticle));
+		go.GetComponent<AdjustParticle>().animationComponent = Builder.Clips(go, 1f, "AdjustParticleAnimation");
+		return go;
+	}
+
+	static T PowerUp<T>(GameObject root, string name, params Type[] effect) where T : PowerUp
+	{
+		T powerUp = Builder.Child(root, name, typeof(T)).GetComponent<T>();
+		GameObject prefab = Builder.Prefab(name + "Effect", effect);
+		FXToTime timer = prefab.GetComponent<FXToTime>();
+		if (timer != null) timer.timeToRemoveSec = 1;
+		typeof(T).GetField("prefab").SetValue(powerUp, prefab);
+		return powerUp;
+	}
+
+	/// <summary>A HUD ring: its gem filling with mana, broken sprite (not for thunder), alert and moon eclipse.</summary>
+	static void Ring(GameObject bar, Element element)
+	{
+		GameObject go = Builder.Child(bar, element + "Ring");
+		UISpellsContent ring = go.AddComponent<UISpellsContent>();
+		typeof(UISpellsContent).GetField("element", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ring, element);
+		Builder.Child(go, "alert", typeof(UISprite), typeof(TweenColor)).GetComponent<TweenColor>().enabled = false;
+		Builder.Wire(ring, 1);
+		if (element == Element.Thunder) typeof(UISpellsContent).GetField("gemBroken", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ring, null);
+		UIHudSkillsEclipse eclipse = go.GetComponentsInChildren<UIHudSkillsEclipse>(true)[0];
+		Builder.Wire(eclipse, 1);
 	}
 }

@@ -115,6 +115,7 @@ public class Health : MonoBehaviour
 			dead = true;
 		}
 
+		Debug.Log(name + " takes " + amount + " " + damage.type + " damage" + (died ? ", dies" : ", life " + life));
 		if (OnDamage != null) OnDamage(damage);
 		if (died && OnDeath != null) OnDeath(damage);
 	}

@@ -45,6 +45,7 @@ public abstract class PowerUp : MonoBehaviour
 			return;
 		}
 
+		Debug.Log("Power-up " + type + " used at " + point);
 		Create(point);
 		SkillManager.PowerUpUsed(this);
 	}

@@ -58,6 +58,7 @@ public class Thunder : CooldownSpell {
 
         // Starting the cooldown after spawning blocks another cast until it runs out.
         cooldown.enabled = true;
+        Debug.Log("Cast Thunder at " + position);
         SkillManager.SpellCast(this);
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for the FingerGestures input plugin (not the plugin itself): turns the touches, or the
 // left mouse button when no finger is on the screen (finger 0), into the gesture messages the plugin
-// sends to the scripts on its own object.
+// sends to the scripts on its own object, and OnTap to the object under a tapping finger.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -125,6 +125,9 @@ public class FingerGesturesInput : MonoBehaviour
 		float velocity = f.moving ? distance / Mathf.Max(now - f.moveTime, 1e-3f) : 0f;
 		if (held <= tapMaxDuration && distance <= tapMaxDistance)
 		{
+			// The plugin also tells the object under the finger (its raycast selection) it was tapped.
+			GameObject selection = Selection(pos);
+			if (selection != null) selection.SendMessage("OnTap", SendMessageOptions.DontRequireReceiver);
 			Send("OnTap", id, pos);
 		}
 		else if (distance >= swipeMinDistance && velocity >= swipeMinVelocity)
@@ -132,6 +135,17 @@ public class FingerGesturesInput : MonoBehaviour
 			Send("OnSwipe", id, f.start, Direction(delta), velocity);
 		}
 		Send("OnUp", id, pos, held);
+	}
+
+	/// <summary>The nearest collider under the screen point, seen from the main camera.</summary>
+	static GameObject Selection(Vector2 pos)
+	{
+		foreach (Camera cam in (Camera[])UnityEngine.Object.FindObjectsOfType(typeof(Camera)))
+		{
+			RaycastHit hit;
+			if (cam.CompareTag("MainCamera") && Physics.Raycast(cam.ScreenPointToRay(pos), out hit)) return hit.collider.gameObject;
+		}
+		return null;
 	}
 
 	static FingerGestures.SwipeDirection Direction(Vector2 delta)
