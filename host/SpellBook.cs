@@ -7,16 +7,21 @@ using UnityEngine;
 /// Builds the player's part of the start scene: the SkillManager with its spells (each with its
 /// mana ring or cooldown, upgrade table and effect prefabs, every effect carrying its spell light)
 /// and power-ups, the pick-ups that broken barrels drop (resources "PickUps/&lt;type&gt;"), the
-/// moon, the light manager, the HUD's spell rings, and the rear-touch and pointer-tracking input.
+/// moons' schedule (on the stage scenes' moon), the HUD's spell rings, and the rear-touch and
+/// pointer-tracking input. The stage scenes hold the light manager the spell lights report to.
 /// </summary>
 public static class SpellBook
 {
+	static readonly Moon.Entry[] Moons = {
+		new Moon.Entry { stage = 28, element = Element.Fire, time = 20 },
+		new Moon.Entry { stage = 31, element = Element.Water, time = 30 },
+		new Moon.Entry { stage = 37, element = Element.Earth, time = 25 },
+	};
+
 	static readonly Element[] RingElements = { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder };
 
 	public static void Build()
 	{
-		GameObject lights = Builder.Make("LightManager", null, typeof(LightManager));
-
 		GameObject root = Builder.Make("SkillManager", null, typeof(SkillManager));
 		SkillManager skills = root.GetComponent<SkillManager>();
 
@@ -105,12 +110,8 @@ public static class SpellBook
 			Resources.Register("PickUps/" + type, pick);
 		}
 
-		GameObject moon = Builder.Make("Moon", null, typeof(Moon));
-		Moon sky = moon.GetComponent<Moon>();
-		sky.moonObject = Builder.Child(moon, "MoonMesh", typeof(MeshRenderer));
-		sky.schedule.Add(new Moon.Entry { stage = 28, element = Element.Fire, time = 20 });
-		sky.schedule.Add(new Moon.Entry { stage = 31, element = Element.Water, time = 30 });
-		sky.schedule.Add(new Moon.Entry { stage = 37, element = Element.Earth, time = 25 });
+		// The moons of the stages after the moon tutorial, on the moon of the stage scene.
+		Stage.SceneParts.Add(scene => { if (Moon.Instance != null) Moon.Instance.schedule.AddRange(Moons); });
 
 		// Rear touch (the mouse with Left Shift) casts ice; the pointer tracker follows the pad's motion.
 		GameObject input = Builder.Make("SpellInput", null, typeof(RaltazoPSVitaBackTouchGestures));
@@ -123,7 +124,7 @@ public static class SpellBook
 		foreach (Element e in RingElements) Ring(bar, e);
 		if (Scenes.Ui != null) bar.SetActive(true);
 
-		foreach (GameObject go in new[] { lights, root, moon, input, bar })
+		foreach (GameObject go in new[] { root, input, bar })
 			if (go.transform.parent == null) go.SetActive(true);
 	}
 
