@@ -69,6 +69,7 @@ public static class SpellBook
 		foreach (ManaSpell spell in new ManaSpell[] { bolt, fire, mud, wind, ice }) spell.lowManaPrefab = low;
 
 		Thunder thunder = skills.thunder = Builder.Child(root, "Thunder", typeof(Thunder)).GetComponent<Thunder>();
+		thunder.spellType = Element.Thunder;
 		thunder.enabledOnWave = 35;
 		thunder.GetComponent<Cooldown>().Spell = thunder;
 		thunder.upgrades = new List<Thunder.SpellUpgrade> {
@@ -98,10 +99,13 @@ public static class SpellBook
 		lure.GetComponent<SphereCollider>().radius = 8;
 		lure.GetComponent<FoodAtraction>().health = skills.food.prefab.GetComponent<Health>();
 
-		// What a broken barrel leaves: a pick-up to tap.
+		// What a broken barrel leaves: a pick-up to tap (taps select the objects on the UI layer).
+		FingerGesturesInput fingers = (FingerGesturesInput)UnityEngine.Object.FindObjectOfType(typeof(FingerGesturesInput));
+		if (fingers != null) fingers.selectionLayers = 1 << LayerMask.NameToLayer("UI");
 		foreach (PowerUp.Type type in Enum.GetValues(typeof(PowerUp.Type)))
 		{
 			GameObject pick = Builder.Prefab("PickUp" + type, typeof(PickPowerUp), typeof(BoxCollider));
+			pick.layer = LayerMask.NameToLayer("UI");
 			pick.GetComponent<PickPowerUp>().type = type;
 			pick.GetComponent<PickPowerUp>().lifeTime = 10;
 			pick.GetComponent<BoxCollider>().isTrigger = true;
@@ -111,7 +115,7 @@ public static class SpellBook
 		}
 
 		// The moons of the stages after the moon tutorial, on the moon of the stage scene.
-		Stage.SceneParts.Add(scene => { if (Moon.Instance != null) Moon.Instance.schedule.AddRange(Moons); });
+		if (!Stage.SceneParts.Contains(AddMoons)) Stage.SceneParts.Add(AddMoons);
 
 		// Rear touch (the mouse with Left Shift) casts ice; the pointer tracker follows the pad's motion.
 		GameObject input = Builder.Make("SpellInput", null, typeof(RaltazoPSVitaBackTouchGestures));
@@ -126,6 +130,11 @@ public static class SpellBook
 
 		foreach (GameObject go in new[] { root, input, bar })
 			if (go.transform.parent == null) go.SetActive(true);
+	}
+
+	static void AddMoons(string scene)
+	{
+		if (Moon.Instance != null) Moon.Instance.schedule.AddRange(Moons);
 	}
 
 	/// <summary>A spell child of the SkillManager with its Mana ring and ResetObject; the spell's element is set by its class.</summary>

@@ -25,6 +25,8 @@ public class FingerGesturesInput : MonoBehaviour
 	public float swipeMinDistance = 40f;
 	/// <summary>Pixels per second, measured from the moment the finger started moving.</summary>
 	public float swipeMinVelocity = 200f;
+	/// <summary>The layers whose colliders can be tapped (the plugin's raycaster mask).</summary>
+	public int selectionLayers = Physics.DefaultRaycastLayers;
 
 	class Finger
 	{
@@ -138,12 +140,12 @@ public class FingerGesturesInput : MonoBehaviour
 	}
 
 	/// <summary>The nearest collider under the screen point, seen from the main camera.</summary>
-	static GameObject Selection(Vector2 pos)
+	GameObject Selection(Vector2 pos)
 	{
 		foreach (Camera cam in (Camera[])UnityEngine.Object.FindObjectsOfType(typeof(Camera)))
 		{
 			RaycastHit hit;
-			if (cam.CompareTag("MainCamera") && Physics.Raycast(cam.ScreenPointToRay(pos), out hit)) return hit.collider.gameObject;
+			if (cam.CompareTag("MainCamera") && Physics.Raycast(cam.ScreenPointToRay(pos), out hit, Mathf.Infinity, selectionLayers)) return hit.collider.gameObject;
 		}
 		return null;
 	}
