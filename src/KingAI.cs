@@ -271,7 +271,8 @@ public class KingAI : BossAI
 
     void Update()
     {
-        if (onPresentation)
+        // A fallen king (his death clip still playing) no longer attacks.
+        if (onPresentation || health.Dead)
             return;
 
         if (!timeOver)
@@ -447,8 +448,6 @@ public class KingAI : BossAI
         // so the same position gives the action id.
         int finalActionIndex = actions[attackIndex];
 
-        Debug.Log(finalActionIndex);
-
         switch (finalActionIndex)
         {
             case 0:
@@ -481,30 +480,22 @@ public class KingAI : BossAI
         }
         else
         {
-            // The new entry is the sum of every stored entry plus the new chance. The entries are
-            // already totals, so with chances 10, 20 and 30 the list becomes 10, 30 and 70 rather
-            // than 10, 30 and 60.
-            int total = 0;
-            foreach(int i in p_attackListChance)
-            {
-                total += i;
-            }
-            total += p_chance;
-            p_attackListChance.Add(total);
+            // The new entry is the last total plus the new chance: chances 10, 20 and 30 give 10,
+            // 30 and 60.
+            p_attackListChance.Add(p_attackListChance[p_attackListChance.Count - 1] + p_chance);
         }
         return p_attackListChance;
     }
 
     int AttackIndex(List<int> p_attackListChance)
     {
-        // Picks a roll in [0, total) and returns the first slot whose running total is at least
-        // the roll. With cumulative totals 10, 30 and 60, a roll of 10 returns slot 0, so each
-        // slot's lower edge is inclusive.
+        // Picks a roll in [0, total) and returns the first slot whose running total is above the
+        // roll. With totals 10, 30 and 60, rolls 0-9 pick slot 0, 10-29 slot 1 and 30-59 slot 2.
         int chanceSelectedIndex = UnityEngine.Random.Range(0, p_attackListChance[p_attackListChance.Count - 1]);
         int ii = 0;
         for (int i = ii; i < p_attackListChance.Count; i++)
         {
-            if (p_attackListChance[i] >= chanceSelectedIndex)
+            if (p_attackListChance[i] > chanceSelectedIndex)
             {
                 ii = i;
                 break;
@@ -545,6 +536,7 @@ public class KingAI : BossAI
     void UnbalanceBegin()
     {
         isUnbalance = true;
+        Debug.Log("[King] unbalanced");
 
         InitiateAttack();
         behaviourUnbalance.enabled = true;
@@ -556,6 +548,7 @@ public class KingAI : BossAI
     void GotStunned()
     {
         isKnockedback = true;
+        Debug.Log("[King] stunned");
 
         InitiateAttack();
         behaviourStun.enabled = true;
@@ -570,6 +563,7 @@ public class KingAI : BossAI
 
     void QuakeAttack()
     {
+        Debug.Log("[King] attack: quake");
         InitiateAttack();
         lastQuakeTime = 0;
         spitKrinklesCombo = 0;
@@ -584,6 +578,7 @@ public class KingAI : BossAI
 
     void RainAttack()
     {
+        Debug.Log("[King] attack: rain");
         InitiateAttack();
         lastRainTime = 0;
         spitKrinklesCombo = 0;
@@ -598,6 +593,7 @@ public class KingAI : BossAI
 
     void WindAttack()
     {
+        Debug.Log("[King] attack: wind");
         InitiateAttack();
         lastWindTime = 0;
         spitKrinklesCombo = 0;
@@ -640,6 +636,7 @@ public class KingAI : BossAI
 
     void SpitKrinklesAttack(bool combo)
     {
+        Debug.Log(combo ? "[King] attack: spit krinkles, then wind" : "[King] attack: spit krinkles");
         InitiateAttack();
 
         // A plain spit counts toward its combo. The wind variant clears the spit combo instead.
@@ -677,6 +674,7 @@ public class KingAI : BossAI
     void CanDie()
     {
         timeOver = true;
+        Debug.Log("[King] time over");
 
         UIKingTimer.Instance.TimerAnimation(1);
 
@@ -710,6 +708,7 @@ public class KingAI : BossAI
             return;
 
         isKnockedback = true;
+        Debug.Log("[King] knocked back");
         // A negative loop clock delays the next RandomAttack by the knockback duration plus the
         // next loop time.
         lastLoopTime = -currentParameters.knockbackDuration;

@@ -167,8 +167,6 @@ public class KingSittingAI : MonoBehaviour
 
             int finalActionIndex = actions[attackIndex];
 
-            Debug.Log(finalActionIndex);
-
             switch (finalActionIndex)
             {
                 case 0:
@@ -194,13 +192,8 @@ public class KingSittingAI : MonoBehaviour
         }
         else
         {
-            int total = 0;
-            foreach(int i in p_attackListChance)
-            {
-                total += i;
-            }
-            total += p_chance;
-            p_attackListChance.Add(total);
+            // Running totals, as in KingAI.
+            p_attackListChance.Add(p_attackListChance[p_attackListChance.Count - 1] + p_chance);
         }
         return p_attackListChance;
     }
@@ -211,7 +204,7 @@ public class KingSittingAI : MonoBehaviour
         int ii = 0;
         for (int i = ii; i < p_attackListChance.Count; i++)
         {
-            if (p_attackListChance[i] >= chanceSelectedIndex)
+            if (p_attackListChance[i] > chanceSelectedIndex)
             {
                 ii = i;
                 break;
@@ -317,6 +310,7 @@ public class KingSittingAI : MonoBehaviour
 
     void QuakeAttack()
     {
+        Debug.Log("[Seated King] attack: quake");
         lastQuakeTime = 0;
         rainCombo = 0;
         windCombo = 0;
@@ -334,6 +328,7 @@ public class KingSittingAI : MonoBehaviour
 
     void RainAttack()
     {
+        Debug.Log("[Seated King] attack: rain");
         lastRainTime = 0;
         quakeCombo = 0;
         windCombo = 0;
@@ -347,6 +342,7 @@ public class KingSittingAI : MonoBehaviour
 
     void WindAttack()
     {
+        Debug.Log("[Seated King] attack: wind");
         lastWindTime = 0;
         quakeCombo = 0;
         rainCombo = 0;

@@ -219,6 +219,7 @@ public class RobotAI : BossAI
 		if (health.Dead)
 			return;
 		behaviours.ForEach(b => b.enabled = false);
+		Debug.Log("[Robot] attack: shield");
 		behaviourShield.enabled = true;
 		lastShieldTime = 0;
 		// A shield resets the bomb combo, so bombComboLimit caps how many bombs can follow in a
@@ -253,6 +254,7 @@ public class RobotAI : BossAI
 		if (health.Dead)
 			return;
 		behaviours.ForEach(b => b.enabled = false);
+		Debug.Log("[Robot] attack: bomb");
 		behaviourBomb.enabled = true;
 		comboBombs++;
 		if (OnStartBombAttack != null)
@@ -291,6 +293,7 @@ public class RobotAI : BossAI
 			return;
 		behaviourOverheat.duration = currentParameters.overheatDuration;
 		behaviours.ForEach(b => b.enabled = false);
+		Debug.Log("[Robot] overheated");
 		behaviourOverheat.enabled = true;
 		isOverheat = true;
 		if (OnStartOverheat != null)
@@ -314,6 +317,7 @@ public class RobotAI : BossAI
 			return;
 		behaviours.ForEach(b => b.enabled = false);
 		behaviourBossKnockback.enabled = true;
+		Debug.Log("[Robot] knocked back");
 
 		// Notify controller
 		if (OnKnockbackBegin != null)

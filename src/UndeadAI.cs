@@ -183,8 +183,7 @@ public class UndeadAI : BossAI
 	}
 
 	/// <summary>
-	/// Appends a running total: weights 10, 20 and 30 give the list [10, 30, 60]. With one existing
-	/// entry the sum is still correct; once there are two or more, earlier totals are summed again.
+	/// Appends a running total: weights 10, 20 and 30 give the list [10, 30, 60].
 	/// </summary>
 	private List<int> FillAttackListChance ( List<int> p_attackListChance, int p_chance )
 	{
@@ -194,14 +193,7 @@ public class UndeadAI : BossAI
 		}
 		else
 		{
-			int listCount = 0;
-
-			foreach (int chance in p_attackListChance)
-			{
-				listCount += chance;
-			}
-			listCount += p_chance;
-			p_attackListChance.Add(listCount);
+			p_attackListChance.Add(p_attackListChance[p_attackListChance.Count - 1] + p_chance);
 		}
 
 		return p_attackListChance;
@@ -209,13 +201,12 @@ public class UndeadAI : BossAI
 
 	private int AttackIndex ( List<int> p_attackListChance )
 	{
-		// The random value falls in [0, last total); the first total that is at least the value is
-		// chosen.
+		// The random value falls in [0, last total); the first total above the value is chosen.
 		int randomIndex = UnityEngine.Random.Range(0, p_attackListChance[p_attackListChance.Count - 1]); // It's min inclusive, max exclusive
 		int j = 0;
 		for (int i = j; i < p_attackListChance.Count; i++)
 		{
-			if (p_attackListChance[i] >= (randomIndex))
+			if (p_attackListChance[i] > (randomIndex))
 			{
 				j = i;
 				break;
@@ -282,7 +273,6 @@ public class UndeadAI : BossAI
 			int index = AttackIndex(attackListChance);
 			int randomIndex = attackIndexList[index];
 
-			Debug.Log(randomIndex);
 			switch (randomIndex)
 			{
 				// Mist Attack
@@ -328,6 +318,7 @@ public class UndeadAI : BossAI
 
 	public void CastMist ()
 	{
+		Debug.Log("[Undead] attack: mist");
 		SoundFXManager.Play("Undead_CastMist");
 		InitiateAttack();
 		lastMistTime = 0f;
@@ -434,6 +425,7 @@ public class UndeadAI : BossAI
 		
 		// Each half of a double shot counts towards acidCombo.
 		acidCombo++;
+		Debug.Log("[Undead] attack: acid spit " + (shot == 0 ? "centre" : shot == 1 ? "left" : "right"));
 		behaviourAcidSpit.enabled = true;
 		if (OnAcidAttack != null)
 			OnAcidAttack(shot);
@@ -461,6 +453,7 @@ public class UndeadAI : BossAI
 
 	private void Regen ()
 	{
+		Debug.Log("[Undead] attack: swallow");
 		SoundFXManager.Play("Undead_Regen");
 		InitiateAttack();
 		regenCombo++;
@@ -476,6 +469,7 @@ public class UndeadAI : BossAI
 	{
 		if (health.Dead)
 			return;
+		Debug.Log("[Undead] knocked back");
 		// A negative timer delays the next attack until knockbackDuration has passed.
 		lastLoopTime = -currentParameters.knockbackDuration;
 		behaviours.ForEach(b => b.enabled = false);

@@ -1,0 +1,238 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class BossTests : EngineTest {
+
+	Castle castle;
+
+	/// <summary>
+	/// The boss stage around the bosses: managers and input, the stage (ground, castle, LevelManager
+	/// with the stage data), a HUD with the boss parts, the camera's presentation; then the boss part.
+	/// </summary>
+	void Arena() {
+		Title.BuildManagers();
+		new GameObject("Save").AddComponent<SaveGameVita>();
+		GameObject input = new GameObject("RaltazoInput");
+		input.SetActive(false);
+		input.AddComponent<RaltazoInput>();
+		GameObject pad = new GameObject("Pad");
+		pad.transform.parent = input.transform;
+		pad.AddComponent<RaltazoPS3MoveBall>();
+		input.SetActive(true);
+
+		GameObject ground = new GameObject("Ground");
+		ground.layer = LayerMask.NameToLayer("Environment");
+		BoxCollider box = ground.AddComponent<BoxCollider>();
+		box.center = new Vector3(0, -1, 0);
+		box.size = new Vector3(20, 2, 90);
+		GameObject c = new GameObject("Castle");
+		c.SetActive(false);
+		c.tag = "Castle";
+		castle = c.AddComponent<Castle>();
+		castle.maxLife = 1000;
+		BoxCollider band = c.AddComponent<BoxCollider>();
+		band.isTrigger = true;
+		band.center = new Vector3(0, 1, 30.5f);
+		band.size = new Vector3(20, 4, 3);
+		c.SetActive(true);
+		Resources.Register("Data/Squads", new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "Squads.xml"))));
+
+		Bosses.BuildHazards();
+		Bosses.BuildPrefabs();
+		Bosses.RegisterData();
+		Bosses.BuildCamera(Scenes.Camera.gameObject);
+		Bosses.BuildHud(new GameObject("HUD").transform);
+
+		GameObject stage = new GameObject("Stage");
+		stage.SetActive(false);
+		LevelManager level = stage.AddComponent<LevelManager>();
+		level.castle = castle;
+		level.resultsScreen = null;
+		level.krinklePrefabs.AddRange(Bosses.Prefabs);
+		level.krinklePrefabs.Add(Bosses.Minion);
+		stage.SetActive(true);
+	}
+
+	static void Play(int stage) {
+		LevelParameter.LevelToLoad = stage;
+		GameCycle.InitGame();
+	}
+
+	static T Prefab<T>(GameObject boss) where T : Component { return boss.transform.Find("AI").GetComponent<T>(); }
+
+	static T Live<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+	static int Count<T>() where T : Object { return Object.FindObjectsOfType<T>().Length; }
+
+	static bool RunUntil(Func<bool> done, float seconds) {
+		for (float t = 0; t < seconds && !done(); t += 1f / 30f) Engine.Step(1f / 30f);
+		return done();
+	}
+
+	/// <summary>A player's gust of wind (tagged "Wind") blowing toward the spawn side from z.</summary>
+	static GameObject Gust(float z) {
+		GameObject go = new GameObject("Gust");
+		go.SetActive(false);
+		go.tag = "Wind";
+		go.transform.position = new Vector3(0, 0, z);
+		go.transform.rotation = Quaternion.Euler(0, 180, 0);
+		go.AddComponent<Rigidbody>();
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(20, 3, 1);
+		go.AddComponent<WindMoveAheadAndDestroy>();
+		go.SetActive(true);
+		return go;
+	}
+
+	[Fact]
+	public void KingAttacksByChanceOnTheClockShowsHisWeaknessAndIsUnbalancedKnockedBackAndStunned() {
+		Arena();
+		Prefab<KingAI>(Bosses.King).timeRanges.ForEach(r => r.rainChance = 0);
+		Play(59);
+		Run(5);
+		KingAI king = Live<KingAI>();
+		Assert.Contains("[King] attack: spit krinkles", Log.ToString());
+		Run(1);
+		Assert.Equal(2, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("KingMinion")));
+
+		// The crown shows the current weakness; a hit of that element breaks the gem.
+		Transform crown = king.transform.parent.Find("Model/Crown");
+		string jewel = "c_king_crown_jewel_" + king.CurrentWeakness.ToString().ToLower();
+		Assert.Equal(new[] { jewel }, crown.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+		king.health.TakeDamage(new Damage(king.CurrentWeakness, 10, true));
+		Assert.True(king.gemBroken.gameObject.activeSelf);
+
+		// Spike unbalances him (once the stun clock allows), wind then knocks him back (the
+		// achievement), enough damage stuns him.
+		Run(4);
+		king.health.TakeDamage(new Damage(Element.Spike, 10, true));
+		Assert.True(king.IsUnbalance && king.behaviourUnbalance.enabled);
+		king.health.TakeDamage(new Damage(Element.Air, 10, true));
+		Assert.True(king.IsKnockedback && king.behaviourBossKnockback.enabled);
+		Run(4);
+		Assert.Contains("Achievement earned: tornado_against_tornado_king", Log.ToString());
+		Assert.False(king.IsKnockedback || king.IsUnbalance);
+		Run(5);
+		king.health.TakeDamage(new Damage(Element.Fire, 60, true));
+		Assert.True(king.IsKnockedback && king.behaviourStun.enabled);
+		Assert.Contains("[King] stunned", Log.ToString());
+
+		// Attacks by their chances (rain has none), while the clock runs down.
+		float bar = UIKingTimer.Instance.timerBar.fillAmount;
+		Run(20);
+		Assert.True(UIKingTimer.Instance.timerBar.fillAmount < bar);
+		foreach (string attack in new[] { "quake", "wind", "spit krinkles, then wind" })
+			Assert.Contains("[King] attack: " + attack + "\n", Log.ToString().Replace("\r", ""));
+		Assert.DoesNotContain("[King] attack: rain", Log.ToString());
+
+		// Time over: he falls, the stage is won and he attacks no more.
+		Assert.True(RunUntil(() => king.health.Dead, 20));
+		Assert.Equal(0f, UIKingTimer.Instance.timerBar.fillAmount);
+		Assert.True(UIKingTimer.Instance.timeOverObject.activeSelf);
+		Assert.Contains("[LevelManager] Stage 60 won", Log.ToString());
+		int attacks = Log.ToString().Split("[King] attack").Length;
+		Run(6);
+		Assert.Equal(attacks, Log.ToString().Split("[King] attack").Length);
+	}
+
+	[Fact]
+	public void SeatedKingIsPresentedCallsHazardsOnHisLoopAndGoesWithTheGame() {
+		Arena();
+		// The first forest stage (wave 41 opens with his presentation): one minion.
+		Resources.Register("Data/Stage40", new TextAsset("<Stage><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>KingMinion</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
+		Play(40);
+		GameObject king = Object.Instantiate(Bosses.SeatedKing);
+		Engine.Step(1f / 30f);
+		Assert.True(RaltazoInput.Instance.OnBossPresentation);
+		Assert.Contains("Stage behavior Forest selected.", Log.ToString());
+		Run(3);
+		Assert.DoesNotContain("[Seated King] attack", Log.ToString());
+
+		Run(30);
+		Assert.False(RaltazoInput.Instance.OnBossPresentation);
+		foreach (string attack in new[] { "quake", "rain", "wind" })
+			Assert.Contains("[Seated King] attack: " + attack, Log.ToString());
+		Assert.True(castle.Life < castle.MaxLife);
+		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "SwampWater(Clone)");
+
+		GameCycle.FinishGame();
+		Assert.True(king.GetComponentInChildren<Animation>().IsPlaying("idleGood"));
+		GameCycle.UnloadGame();
+		Engine.Step(1f / 30f);
+		Assert.True(Gone(king));
+		Assert.Equal(0, Count<KingEarthquakeUnity>());
+	}
+
+	[Fact]
+	public void RobotShieldsBombsGetsItsBombBackByTheWindOverheatsAndShowsItsHealth() {
+		Arena();
+		Play(19);
+		Run(5);
+		RobotAI robot = Live<RobotAI>();
+		Assert.Contains("[Robot] attack: shield", Log.ToString());
+		Assert.True(robot.behaviourShield.IsShieldActive && robot.health.Invincible);
+		robot.health.TakeDamage(new Damage(Element.Fire, 30, true));
+		Assert.Equal(300f, robot.health.Life);
+
+		// A bomb rolls at the castle; a gust sends it back into the robot.
+		Assert.True(RunUntil(() => Count<RobotBomb>() > 0, 15));
+		RobotBomb bomb = Live<RobotBomb>();
+		Run(1);
+		Gust(bomb.transform.position.z + 2);
+		Assert.True(RunUntil(() => Gone(bomb), 3));
+		Assert.Contains("Achievement earned: mecha_bomb_back_by_tornado", Log.ToString());
+		Assert.Contains("[Robot] knocked back", Log.ToString());
+		Assert.Equal(260f, robot.health.Life);
+		Assert.False(robot.behaviourShield.IsShieldActive);
+
+		// Out of the knockback, two quick heavy hits overheat it; the bar follows its life.
+		Assert.True(RunUntil(() => !robot.behaviourBossKnockback.enabled, 6));
+		robot.health.TakeDamage(new Damage(Element.Fire, 30, true));
+		Run(0.5f);
+		robot.health.TakeDamage(new Damage(Element.Fire, 25, true));
+		Assert.True(robot.behaviourOverheat.enabled);
+		Assert.Contains("[Robot] overheated", Log.ToString());
+		Run(2);
+		Assert.Equal(205f / 300f, UIRobotHeath.Instance.mainHealth.fillAmount, 3);
+		Assert.True(UIRobotHeath.Instance.secondLayerHealth.fillAmount < 1f);
+	}
+
+	[Fact]
+	public void UndeadSpitsAcidRaisesMinionsInItsMistSwallowsKrinklesAndIsKnockedBack() {
+		Arena();
+		Play(39);
+		Run(5);
+		UndeadAI undead = Live<UndeadAI>();
+		Transform body = undead.transform.parent;
+		Assert.Contains("[Undead] attack: mist", Log.ToString());
+		Run(2);
+		Assert.Equal(2, Count<MiniUndeadAI>());
+
+		// In front of its mouth: a krinkle to swallow (life back) and a burning one (upsets it).
+		undead.health.TakeDamage(new Damage(Element.Fire, 100, true));
+		Assert.Equal(0.75f, UIUndeadHeath.Instance.mainHealth.fillAmount);
+		foreach (bool burning in new[] { false, true }) {
+			GameObject k = Object.Instantiate(Bosses.Minion, body.position + new Vector3(burning ? 1 : -1, 0, 5), Quaternion.identity);
+			k.GetComponent<MovementMotor>().speed = 0;
+			if (burning) k.GetComponent<Krinkle>().type = Krinkle.EnumType.Fire;
+		}
+		Assert.True(RunUntil(() => Log.ToString().Contains("[Undead] attack: swallow"), 30));
+		float z = body.position.z;
+		Assert.True(RunUntil(() => Log.ToString().Contains("[Undead] knocked back"), 4));
+		Assert.Equal(0, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("KingMinion")));
+		Assert.True(undead.health.Life > 300);
+		Assert.Equal(undead.health.Life / 400, UIUndeadHeath.Instance.secondLayerHealth.fillAmount);
+		Run(1.5f);
+		Assert.True(body.position.z < z);
+		Assert.True(RunUntil(() => !undead.IsKnockedback, 5));
+
+		// Acid spit on the castle.
+		Assert.True(RunUntil(() => castle.Life < castle.MaxLife, 30));
+		Assert.Contains("[Undead] attack: acid spit", Log.ToString());
+	}
+}
