@@ -235,4 +235,146 @@ public class BossTests : EngineTest {
 		Assert.True(RunUntil(() => castle.Life < castle.MaxLife, 30));
 		Assert.Contains("[Undead] attack: acid spit", Log.ToString());
 	}
+
+	[Fact]
+	public void PresentationBlocksInputThenTheFallenBossAndItsMinionsAreRemoved() {
+		Arena();
+		CameraAnimation camera = CameraAnimation.Instance;
+		camera.presentationSpeed = 2;
+		SmartInputControllerPanZoom pan = Live<SmartInputControllerPanZoom>();
+		float speed = 0;
+		Action<float> presented = s => speed = s;
+		CameraAnimation.OnBossPresentation += presented;
+		int presses = 0;
+		RaltazoInput.Instance.OnButtonPress += b => presses++;
+		try {
+			Play(59);
+			Input.SetKey(KeyCode.D, true);
+			Run(1);
+			KingAI king = Live<KingAI>();
+			Animation clips = king.transform.parent.GetComponentInChildren<Animation>();
+			Assert.True(RaltazoInput.Instance.OnBossPresentation && !pan.enabled);
+			Assert.Equal(2f, speed);
+			Assert.True(clips.IsPlaying("presentation") && clips["presentation"].speed == 2f);
+			Assert.Equal(0, presses);
+			Assert.Equal(0, Count<KrinkleAI>());
+
+			Run(1.5f);
+			Assert.False(RaltazoInput.Instance.OnBossPresentation);
+			Assert.True(pan.enabled);
+			Assert.Equal(1, presses);
+			Run(2);
+			Assert.Equal(2, Count<KrinkleAI>());
+
+			// Beaten: the wave (and stage) ends, the crown falls, the minions go, then the body.
+			king.health.TakeDamage(new Damage(Element.Fire, 5000, true));
+			Assert.Contains("[LevelManager] Stage 60 won", Log.ToString());
+			Assert.True(king.transform.parent.Find("Model/FallingCrown").gameObject.activeSelf);
+			Run(1);
+			Assert.Equal(0, Count<KrinkleAI>());
+			Assert.NotNull(Live<KingAI>());
+			Run(1.5f);
+			Assert.Null(Live<KingAI>());
+			Assert.Empty(GameManager.LevelManager.CurrentWave.SpawnedKrinkles);
+		} finally {
+			CameraAnimation.OnBossPresentation -= presented;
+		}
+	}
+
+	static int Named(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
+
+	[Fact]
+	public void HazardsQuakeWithRumbleRainAndWindAgainstAGust() {
+		Arena();
+		Play(59);
+		Vector3 view = Scenes.Camera.transform.position;
+
+		Environment.CastEarthquake(4);
+		Assert.True(Vibration.IsOn);
+		Assert.Equal(0.6f, Vibration.Strength);
+		Assert.Equal(4, Named("Leaves(Clone)"));
+		Engine.Step(1f / 30f);
+		Assert.NotEqual(view, Scenes.Camera.transform.position);
+		Run(2);
+		Assert.False(Vibration.IsOn);
+		Assert.Equal(view, Scenes.Camera.transform.position);
+
+		// The King's quake waves rumble the pad until the last one is gone (on the castle).
+		Live<KingAI>().behaviourQuake.enabled = true;
+		Run(1);
+		Assert.Equal(3, Count<KingEarthquakeUnity>());
+		Assert.True(Vibration.IsOn && Vibration.Strength == 0.1f);
+		Assert.True(RunUntil(() => Count<KingEarthquakeUnity>() == 0, 15));
+		Assert.False(Vibration.IsOn);
+		Assert.Equal(castle.MaxLife - 6, castle.Life);
+
+		Environment.CastRain(3);
+		Assert.Equal(3, Named("SwampWater(Clone)"));
+		Assert.Equal(1, Named("Rain(Clone)"));
+		Environment.CastTornado();
+		Assert.Equal(1, Named("Wind(Clone)"));
+
+		// A tornado and a gust of wind stop each other.
+		GameObject tornado = Object.Instantiate(Prefab<KingAI>(Bosses.King).behaviourWind.GetComponent<WindController>().tornado, new Vector3(0, 0, -10), Quaternion.identity);
+		GameObject gust = Gust(0);
+		Assert.True(RunUntil(() => Gone(tornado), 3));
+		Assert.True(Gone(gust));
+
+		GameCycle.UnloadGame();
+		Engine.Step(1f / 30f);
+		Assert.Equal(0, Named("SwampWater(Clone)") + Named("Leaves(Clone)"));
+	}
+
+	/// <summary>Unbalances the King (Spike), then knocks him back (wind) until he is up again.</summary>
+	static void KnockBackTheKing() {
+		KingAI king = Live<KingAI>();
+		king.health.TakeDamage(new Damage(Element.Spike, 1, true));
+		king.health.TakeDamage(new Damage(Element.Air, 1, true));
+		Assert.True(king.IsKnockedback);
+		Assert.True(RunUntil(() => !king.IsKnockedback, 5));
+	}
+
+	[Fact]
+	public void AchievementsAreEarnedOnceAndKeptBesideTheSave() {
+		Arena();
+		Play(59);
+		Run(10);
+		KnockBackTheKing();
+		Run(6);
+		KnockBackTheKing();
+		string record = Path.Combine(Path.GetDirectoryName(SaveFile), "achievements.txt");
+		Assert.Single(Log.ToString().Split('\n'), l => l.StartsWith("Achievement earned: tornado_against_tornado_king"));
+		Assert.Equal(new[] { "tornado_against_tornado_king" }, File.ReadAllLines(record));
+		Assert.Empty(Engine.Exceptions);
+
+		// Another session with the same save: the trophy is already there.
+		Engine.Reset();
+		Engine.Log = Log;
+		Arena();
+		Play(59);
+		Run(10);
+		KnockBackTheKing();
+		AchievementManager.EarnAchievement("beat_king");
+		Assert.Single(Log.ToString().Split('\n'), l => l.StartsWith("Achievement earned: tornado_against_tornado_king"));
+		Assert.Equal(new[] { "tornado_against_tornado_king", "beat_king" }, File.ReadAllLines(record));
+	}
+
+	[Fact]
+	public void AttacksArePickedInProportionToTheirChances() {
+		Arena();
+		KingSittingAI.Parameters p = Bosses.SeatedKing.GetComponent<KingSittingAI>().stageBehaviorRanges[0];
+		p.loopTimeMin = p.loopTimeMax = 0.05f;
+		p.quakeMinCastTime = p.rainMinCastTime = 0;
+		p.quakeMaxCombo = p.rainMaxCombo = 1000;
+		p.quakeChance = 1;
+		p.rainChance = 3;
+		p.windChance = p.quakeAmount = p.quakeSpawnLeavesNumber = p.rainSpawnSwampWaterNumber = 0;
+		Play(59);
+		Object.Instantiate(Bosses.SeatedKing);
+		Run(15);
+		string[] log = Log.ToString().Split('\n');
+		int quakes = log.Count(l => l.StartsWith("[Seated King] attack: quake")), rains = log.Count(l => l.StartsWith("[Seated King] attack: rain"));
+		Assert.True(quakes + rains > 200);
+		Assert.InRange(rains / (float)(quakes + rains), 0.7f, 0.8f);
+	}
 }
