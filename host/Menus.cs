@@ -1,9 +1,573 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
-/// <summary>Builds the menu screens around the stages.</summary>
+/// <summary>
+/// Builds the menu screens around the stages, named as the game opens them. Screens whose script
+/// needs its Awake before its first Open, or keeps the state of one visit (the results, gate,
+/// workshop, settings, screen adjustment, help and videos), are prefabs at UI/&lt;name&gt;: the
+/// UIManager makes a fresh one for each visit. The others lie under the UI object, inactive.
+/// Also the workshop's upgrade records and the krinkle preview of the level selection.
+/// </summary>
 public static class Menus
 {
+	/// <summary>The screens lie away from the stage, so their colliders never touch it.</summary>
+	static readonly Vector3 ScreenPlace = new Vector3(0, 1000, 0);
+
+	/// <summary>Layer of the menus' own cameras, so that no stage camera search finds them.</summary>
+	const int UiLayer = 15;
+
+	/// <summary>The upgrade records: id, element, then (price, stage to unlock) for levels II to V.</summary>
+	static readonly object[][] Products = {
+		new object[] { "bolt", Element.Energy, 1, 2, 2, 8, 3, 16, 4, 30 },
+		new object[] { "fire", Element.Fire, 1, 6, 2, 12, 3, 22, 4, 36 },
+		new object[] { "wind", Element.Air, 1, 14, 2, 20, 3, 30, 4, 44 },
+		new object[] { "mud", Element.Earth, 1, 26, 2, 32, 3, 40, 4, 50 },
+		new object[] { "ice", Element.Water, 1, 30, 2, 36, 3, 44, 4, 54 },
+		new object[] { "castle", Element.None, 2, 10, 3, 25, 4, 40, 5, 50 },
+	};
+
+	/// <summary>The help pages and their topics, in the game's order of unlocking.</summary>
+	static readonly string[][] HelpPages = {
+		new[] { "EnergyBlast", "Scroll" }, new[] { "FireWall" }, new[] { "Broken Ring" },
+		new[] { "Barrel", "Food", "Extra Life", "ExtraLife" }, new[] { "WindBlast" },
+		new[] { "BoltOnWater", "FireOnWater", "MudOnWater", "IceOnWater" }, new[] { "Mud" },
+		new[] { "Moon", "Ice" }, new[] { "Thunder", "ThunderRecharge" },
+		new[] { "WindOnLeaves", "IceOnLeaves", "FireOnLeaves", "MudOnLeaves" }, new[] { "Spell Overload", "Slow Time" },
+	};
+
+	/// <summary>The preview krinkles (resources Preview/&lt;name&gt;): name key and resistance.</summary>
+	public static readonly string[][] PreviewKrinkles = {
+		new[] { "Normal", "krinkle", "" }, new[] { "Fire", "fire", "F" }, new[] { "Air", "air", "A" },
+		new[] { "Earth", "earth", "E" }, new[] { "Water", "water", "W" }, new[] { "Robot", "robot", "F" },
+	};
+
 	public static void Build()
 	{
+		GameObject workshop = BuildWorkshopRecords();
+		GameObject preview = BuildPreview();
+		foreach (string suffix in new[] { "", "_K" })
+		{
+			BuildMap("MapSelection" + suffix);
+			BuildLevelSelection("LevelSelection" + suffix);
+		}
+		BuildResults();
+		BuildGate();
+		BuildGateNear();
+		BuildWorkshop();
+		BuildSettings();
+		BuildResolution();
+		BuildConfirm();
+		BuildCredits();
+		BuildHelp();
+		BuildVideos();
+		BuildPause();
+		workshop.SetActive(true);
+		preview.SetActive(true);
+	}
+
+	// ---- helpers ----
+
+	/// <summary>Sets a field (public or serialized private) of a script.</summary>
+	static void Set(object target, string field, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null)
+			{
+				f.SetValue(target, value);
+				return;
+			}
+		}
+		throw new ArgumentException(target.GetType().Name + " has no field " + field);
+	}
+
+	/// <summary>A screen under the UI object (inactive), or a prefab screen registered at UI/name.</summary>
+	static T Screen<T>(string name, bool prefab) where T : UIScreen
+	{
+		GameObject go;
+		if (prefab)
+		{
+			go = Builder.Prefab(name, typeof(T));
+			Resources.Register("UI/" + name, go);
+		}
+		else
+		{
+			go = Builder.Make(name, Scenes.Ui, typeof(T));
+		}
+		go.transform.localPosition = ScreenPlace;
+		return go.GetComponent<T>();
+	}
+
+	static UILabel Label(GameObject parent, string path)
+	{
+		return Builder.Child(parent, path, typeof(UILabel)).GetComponent<UILabel>();
+	}
+
+	static UISprite Sprite(GameObject parent, string path)
+	{
+		return Builder.Child(parent, path, typeof(UISprite)).GetComponent<UISprite>();
+	}
+
+	static List<UILabel> Labels(GameObject parent, string path, params string[] names)
+	{
+		List<UILabel> list = new List<UILabel>();
+		foreach (string n in names) list.Add(Label(parent, path + "/" + n));
+		return list;
+	}
+
+	/// <summary>
+	/// A button: collider, the button script (its _id and parent set when it has them) and a
+	/// background sprite child.
+	/// </summary>
+	static T Button<T>(GameObject parent, string path, int id, Component screen) where T : Component
+	{
+		GameObject go = Builder.Child(parent, path, typeof(BoxCollider), typeof(T));
+		Sprite(go, "Background");
+		T button = go.GetComponent<T>();
+		FieldInfo f = typeof(T).GetField("_id");
+		if (f != null) f.SetValue(button, id);
+		f = typeof(T).GetField("parent");
+		if (f != null && screen != null) f.SetValue(button, screen);
+		return button;
+	}
+
+	/// <summary>A button that sends function to target when clicked.</summary>
+	static GameObject MessageButton(GameObject parent, string path, GameObject target, string function)
+	{
+		GameObject go = Builder.Child(parent, path, typeof(BoxCollider), typeof(UIButtonScaleSelection), typeof(UIButtonMessage));
+		Sprite(go, "Background");
+		UIButtonMessage message = go.GetComponent<UIButtonMessage>();
+		message.target = target;
+		message.functionName = function;
+		return go;
+	}
+
+	static Camera UiCamera(GameObject parent, string path)
+	{
+		GameObject go = Builder.Child(parent, path, typeof(Camera));
+		go.transform.localPosition = new Vector3(0, 0, -10);
+		Camera cam = go.GetComponent<Camera>();
+		cam.orthographic = true;
+		cam.orthographicSize = 1f;
+		cam.cullingMask = 1 << UiLayer;
+		return cam;
+	}
+
+	/// <summary>The engine's part of an animator controller: a trigger plays the clip of its name.</summary>
+	static void TriggerClip(GameObject go, string trigger, float length, string eventFunction)
+	{
+		go.AddComponent<Animator>();
+		Animation a = Builder.Clips(go, length, trigger);
+		a.playAutomatically = false;
+		Builder.Event(a, trigger, length, eventFunction);
+		go.AddComponent<AnimatorTriggerClips>().triggers.Add(trigger);
+	}
+
+	/// <summary>A delayed animation (Animator with its "Stop" bool) that reports after its clip.</summary>
+	static DelayAnimation Delayed(GameObject parent, string path, float delay)
+	{
+		GameObject go = Builder.Child(parent, path, typeof(Animator), typeof(DelayAnimation));
+		Sprite(go, "Sprite");
+		DelayAnimation d = go.GetComponent<DelayAnimation>();
+		d.animatorObject = go.GetComponent<Animator>();
+		d.stopPropertyName = "Stop";
+		d.delay = delay;
+		return d;
+	}
+
+	// ---- workshop records and preview (live objects) ----
+
+	static GameObject BuildWorkshopRecords()
+	{
+		GameObject go = Builder.Make("WorkshopUpgrades", null, typeof(UINamespace.Workshop));
+		UINamespace.Workshop workshop = go.GetComponent<UINamespace.Workshop>();
+		string[] fields = { "boltUpgrades", "fireUpgrades", "windUpgrades", "mudUpgrades", "iceUpgrades", "castleUpgrades" };
+		for (int i = 0; i < Products.Length; i++)
+		{
+			object[] row = Products[i];
+			WorkshopProduct p = Builder.Child(go, (string)row[0], typeof(WorkshopProduct)).GetComponent<WorkshopProduct>();
+			p.id = (string)row[0];
+			p.spellElement = (Element)row[1];
+			p.upgrades = new List<WorkshopProduct.Upgrade> { new WorkshopProduct.Upgrade() };
+			for (int j = 2; j < row.Length; j += 2)
+				p.upgrades.Add(new WorkshopProduct.Upgrade { price = (int)row[j], stageToUnlock = (int)row[j + 1] });
+			Set(workshop, fields[i], p);
+		}
+		return go;
+	}
+
+	/// <summary>
+	/// The krinkle preview of the level selection: its selection and info window, and the preview
+	/// krinkle prefabs (Preview/&lt;name&gt;) that PresentationManager shows.
+	/// </summary>
+	static GameObject BuildPreview()
+	{
+		GameObject go = Builder.Make("KrinklePreview", null, typeof(PreviewBehavior));
+		go.transform.position = new Vector3(0, 2000, 0);
+		PreviewBehavior preview = go.GetComponent<PreviewBehavior>();
+		preview.previewCamera = UiCamera(go, "PreviewCamera");
+		preview.infoWindow = Builder.Wire(Builder.Child(go, "InfoWindow", typeof(UIInfoWindow)).GetComponent<UIInfoWindow>());
+		foreach (string[] k in PreviewKrinkles)
+		{
+			GameObject prefab = Builder.Prefab(k[0], typeof(BoxCollider), typeof(InfoKrinkle));
+			prefab.layer = UiLayer;
+			InfoKrinkle info = prefab.GetComponent<InfoKrinkle>();
+			info.nameKey = k[1];
+			info.resistance = k[2];
+			info.borderMaterial = new List<MeshRenderer> { Builder.Child(prefab, "Border", typeof(MeshRenderer)).GetComponent<MeshRenderer>() };
+			Resources.Register("Preview/" + k[0], prefab);
+		}
+		return go;
+	}
+
+	// ---- map and level selection ----
+
+	static void BuildMap(string name)
+	{
+		UIMapSelect map = Screen<UIMapSelect>(name, false);
+		foreach (string action in new[] { "Play", "Workshop", "Help", "Videos", "Settings" })
+		{
+			GameObject b = MessageButton(map.gameObject, "Options/" + action, map.gameObject, action);
+			map.options.Add(new UIMapSelect.MapOption { button = b.GetComponent<UIButtonScaleSelection>(), action = action });
+		}
+	}
+
+	static void BuildLevelSelection(string name)
+	{
+		UIScreen screen = Screen<UIScreen>(name, false);
+		GameObject go = screen.gameObject;
+		UIStageCardsSelection cards = Builder.Child(go, "Cards", typeof(UIStageCardsSelection)).GetComponent<UIStageCardsSelection>();
+		for (int i = 0; i < GameConfig.StagesTotalCount; i++)
+		{
+			UIStageCardsButtonScale card = Builder.Child(cards.gameObject, "Card" + (i + 1).ToString("00"), typeof(BoxCollider), typeof(UIStageCardsButtonScale)).GetComponent<UIStageCardsButtonScale>();
+			card.transform.localPosition = new Vector3((i % cards.columns) * 2, -(i / cards.columns) * 2, 0);
+			foreach (string part in new[] { "Stagecard", "Star1/IconStar", "Star2/IconStar", "Star3/IconStar", "FlawlessVictory/Crown" })
+				Sprite(card.gameObject, part);
+			card.m_stageID = (i + 1).ToString();
+			card.m_stageNumberLabel = Label(card.gameObject, "Number");
+			cards.cards.Add(card);
+		}
+		MessageButton(go, "PlayButton", cards.gameObject, "Play");
+
+		// The scroll bar follows the picked card and the finger (FingerGestures sends OnFingerMove).
+		GameObject bar = Builder.Child(go, "ScrollBar", typeof(UIScrollBar1), typeof(FingerGesturesInput), typeof(FingerGestureScrollBarForceReposition));
+		bar.layer = UiLayer;
+		UIScrollBar1 scroll = bar.GetComponent<UIScrollBar1>();
+		scroll.background = Builder.Child(bar, "Background", typeof(UISprite), typeof(BoxCollider)).transform;
+		scroll.background.localScale = new Vector3(0.2f, 1.6f, 1f);
+		scroll.foreground = Builder.Child(bar, "Foreground", typeof(UISprite)).transform;
+		scroll.direction = UIScrollBar1.Direction.Vertical;
+		scroll.barSize = 0.25f;
+		scroll.uiCamera = UiCamera(bar, "Camera");
+		scroll.content = cards.transform;
+		scroll.contentTo = new Vector3(0, 2 * (GameConfig.StagesTotalCount / cards.columns - 1), 0);
+		FingerGestureScrollBarForceReposition reposition = bar.GetComponent<FingerGestureScrollBarForceReposition>();
+		reposition.scrollBar = scroll;
+		reposition.backgroundCollider = scroll.background.GetComponent<BoxCollider>();
+		cards.scrollBar = scroll;
+	}
+
+	// ---- results, gate ----
+
+	static void BuildResults()
+	{
+		UIResultsScreen results = Screen<UIResultsScreen>("GameResults", true);
+		GameObject go = results.gameObject;
+
+		UIResultsChest chest = go.AddComponent<UIResultsChest>();
+		for (int i = 0; i < 3; i++) chest.lockStars.Add(Delayed(go, "Chest/LockStar" + (i + 1), 0.3f));
+		chest.unlockAnimation = Delayed(go, "Chest/Unlock", 0.2f);
+		Builder.Wire(chest);
+		results.chest = chest;
+
+		UILabelNumberAnimation score = Builder.Child(go, "Score", typeof(UILabelNumberAnimation)).GetComponent<UILabelNumberAnimation>();
+		score.labels = new[] { Label(go, "Score/Label") };
+		score.duration = 2f;
+		results.scoreLabels = score;
+		results.resultLabel = Label(go, "Result");
+		results.resultLabelAnimation = results.resultLabel.gameObject.AddComponent<Animator>();
+		TweenScale flawless = Builder.Child(go, "Flawless", typeof(TweenScale)).GetComponent<TweenScale>();
+		flawless.from = Vector3.zero;
+		flawless.delay = 1f;
+		flawless.duration = 0.5f;
+		flawless.enabled = false;
+		results.flawlessAnimation = flawless;
+		results.starsIncoming = Delayed(go, "StarsIncoming", 0.2f);
+		for (int i = 0; i < 3; i++)
+		{
+			FillSpriteAnimation star = Builder.Child(go, "Stars/Star" + (i + 1), typeof(UIFilledSprite), typeof(FillSpriteAnimation)).GetComponent<FillSpriteAnimation>();
+			star.sprite = star.GetComponent<UIFilledSprite>();
+			star.fullObject = Builder.Child(star.gameObject, "Full");
+			star.eventReceiver = go;
+			star.duration = 0.5f;
+			star.delay = 0.5f + 0.5f * i;
+			results.newStarAnimations.Add(star);
+			results.starSounds.Add("Victory_Star" + (i + 1));
+		}
+		string[] names = { "Workshop", "LevelSelect", "Retry", "Next" };
+		for (int i = 0; i < names.Length; i++)
+		{
+			results.buttons.Add(Button<UIResultButtomScale>(go, "Buttons/" + names[i], i, results));
+			results.buttonLabels.Add(Label(go, "ButtonLabels/" + names[i]));
+		}
+		Builder.Wire(results);
+		foreach (string art in new[] { "krinkleDefeat", "krinkleVictory", "robotVictory", "robotDefeat", "undeadVictory", "undeadDefeat", "kingVictory", "kingDefeated", "wizardDefeat", "wizardVictory", "skipButton" })
+			go.transform.Find(art).gameObject.SetActive(false);
+	}
+
+	/// <summary>Ten gems that light up by message; the spinning one reports the end of its spin.</summary>
+	static List<GameObject> Gems(GameObject parent)
+	{
+		List<GameObject> gems = new List<GameObject>();
+		for (int i = 0; i < 10; i++)
+		{
+			GameObject gem = Builder.Child(parent, "Gems/Gem" + (i + 1), typeof(MeshRenderer), typeof(UIResultGate_Gem));
+			UIResultGate_Gem g = gem.GetComponent<UIResultGate_Gem>();
+			g.bright = Builder.Child(gem, "Bright");
+			g.animation = Builder.Child(gem, "Spin", typeof(UIResultGate_AnimationListener));
+			g.animation.GetComponent<UIResultGate_AnimationListener>().gemController = g;
+			Animation spin = Builder.Clips(g.animation, 1f, "Spin");
+			spin.clip = spin["Spin"].clip;
+			Builder.Event(spin, "Spin", 1f, "EndSpinGemAnimation");
+			gems.Add(gem);
+		}
+		return gems;
+	}
+
+	static void BuildGate()
+	{
+		UIResultGate gate = Screen<UIResultGate>("GameResultsGate", true);
+		GameObject go = gate.gameObject;
+		gate.Gemas = Gems(go);
+		gate.gate3d = Builder.Child(go, "Gate3D");
+		GameObject door = Builder.Child(go, "Gate3D/Door", typeof(UIResultGate_AnimationListener));
+		door.GetComponent<UIResultGate_AnimationListener>().resultGate = gate;
+		TriggerClip(door, "OpenGate", 1.5f, "EndDoorOpenAnimation");
+		gate.animator = door.GetComponent<Animator>();
+		string[] names = { "LevelSelect", "Retry", "Next" };
+		for (int i = 0; i < names.Length; i++)
+		{
+			gate.buttons.Add(Button<UIResultButtomScale>(go, "Buttons/" + names[i], i, gate));
+			gate.buttonLabels.Add(Label(go, "ButtonLabels/" + names[i]));
+		}
+	}
+
+	static void BuildGateNear()
+	{
+		UIResultGateNear near = Screen<UIResultGateNear>("GameResultsGateNear", true);
+		near.Gemas = Gems(near.gameObject);
+		near.totalGemLabels.Add(Label(near.gameObject, "Gems"));
+	}
+
+	// ---- workshop ----
+
+	static UIWorkshopPoint Point<T>(GameObject parent, string path, int pips) where T : UIWorkshopPoint
+	{
+		T point = Builder.Child(parent, path, typeof(T)).GetComponent<T>();
+		Set(point, "label", Label(point.gameObject, "Label"));
+		UISprite[] full = new UISprite[pips], next = new UISprite[pips];
+		for (int i = 0; i < pips; i++)
+		{
+			full[i] = Sprite(point.gameObject, "Full" + i);
+			next[i] = Sprite(point.gameObject, "Next" + i);
+		}
+		Set(point, "full", full);
+		Set(point, "nextUpgrades", next);
+		if (point is UIWorkshopPointGem)
+		{
+			Set(point, "regularColor", Color.white);
+			Set(point, "lockedColor", new Color(0.33f, 0.33f, 0.33f));
+		}
+		return point;
+	}
+
+	static void BuildWorkshop()
+	{
+		UIWorkshop screen = Screen<UIWorkshop>("Workshop", true);
+		GameObject go = screen.gameObject;
+		Set(screen, "gemsLabel", new[] { Label(go, "Gems") });
+		Set(screen, "selectedItemLabel", new[] { Label(go, "SelectedItem") });
+		UIWorkshopPoint[] points = new UIWorkshopPoint[5];
+		for (int i = 0; i < 5; i++) points[i] = Point<UIWorkshopPoint>(go, "Stats/Row" + i, 5);
+		Set(screen, "points", points);
+		foreach (string field in new[] { "itemLevel", "itemLevelCastle" })
+		{
+			UIWorkshopPointGem[] gems = new UIWorkshopPointGem[5];
+			for (int i = 0; i < 5; i++) gems[i] = (UIWorkshopPointGem)Point<UIWorkshopPointGem>(go, field + "Parent/Gem" + i, 1);
+			Set(screen, field, gems);
+			Set(screen, field + "Parent", Builder.Child(go, field + "Parent"));
+		}
+		Set(screen, "camera3DItens", UiCamera(go, "ItemsCamera"));
+		Transform selected = Builder.Child(go, "SelectedItem3D").transform;
+		selected.localPosition = new Vector3(0, 0.5f, 0);
+		Set(screen, "selectedItemTransform", selected);
+
+		string[] items = { "energy", "fire", "air", "mud", "ice", "castle" };
+		for (int i = 0; i < items.Length; i++)
+		{
+			GameObject item = Builder.Child(go, "Items/" + items[i], typeof(BoxCollider), typeof(TweenPosition), typeof(TweenScale), typeof(UIWorkshopItem));
+			item.layer = UiLayer;
+			item.transform.localPosition = new Vector3(-0.75f + 0.3f * i, -0.5f, 0);
+			item.transform.localScale = Vector3.one * 0.75f;
+			TweenPosition move = item.GetComponent<TweenPosition>();
+			move.from = item.transform.localPosition;
+			move.to = selected.localPosition;
+			move.duration = 0.3f;
+			move.enabled = false;
+			TweenScale grow = item.GetComponent<TweenScale>();
+			grow.from = Vector3.one * 0.75f;
+			grow.to = Vector3.one * 1.3f;
+			grow.duration = 0.3f;
+			grow.enabled = false;
+			UIWorkshopItem w = Builder.Wire(item.GetComponent<UIWorkshopItem>());
+			w.itemName = "workshop_item_" + items[i];
+			w.selectedFXObjects.Add(Builder.Child(item, "SelectedFX"));
+			Set(screen, items[i] + "Item", w);
+			Set(screen, items[i] + "ItemLevelLabel", new[] { Label(go, "Plaques/" + items[i]) });
+		}
+
+		// The shop items of each ring (prices in gems).
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject product = Builder.Child(go, "Shop/" + items[i], typeof(SpellProduct));
+			SpellProduct p = product.GetComponent<SpellProduct>();
+			p.item1 = Builder.Child(product, "Spell_Item1", typeof(SingleItem)).GetComponent<SingleItem>();
+			p.item2 = Builder.Child(product, "Spell_Item2", typeof(SingleItem)).GetComponent<SingleItem>();
+			p.item3 = Builder.Child(product, "Spell_Item3", typeof(SingleItem)).GetComponent<SingleItem>();
+			p.item1.price = 5;
+			p.item2.price = 10;
+			p.item3.price = 20;
+			p.upgrade = Builder.Child(product, "Spell_Upgrade", typeof(UpgradeItem)).GetComponent<UpgradeItem>();
+		}
+	}
+
+	// ---- settings, screen adjustment, confirmation, credits ----
+
+	static void BuildSettings()
+	{
+		UISettings settings = Screen<UISettings>("Settings", true);
+		GameObject go = settings.gameObject;
+		settings.sliderSpeed = 0.1f;
+		settings.sliderMusic = Builder.Child(go, "MusicSlider", typeof(UISlider)).GetComponent<UISlider>();
+		settings.sliderFX = Builder.Child(go, "FXSlider", typeof(UISlider)).GetComponent<UISlider>();
+		string[] names = { "EraseData", "Close", "Credits", "MusicSlider/Thumb", "FXSlider/Thumb" };
+		for (int i = 0; i < names.Length; i++)
+			settings.buttons.Add(Button<UISettingsBottonScale>(go, names[i], i, settings));
+		MessageButton(go, "ScreenAdjustment", go, "ToScreenAdjustment");
+	}
+
+	static void BuildResolution()
+	{
+		UIScreenResolution screen = Screen<UIScreenResolution>("SetResolution", true);
+		GameObject go = screen.gameObject;
+		screen.ajustlimit = 100;
+		screen.sliderSpeed = 5;
+		screen.closeLabel = Builder.Child(go, "CloseLabel");
+		screen.confirmLabel = Label(go, "ConfirmLabel").transform;
+		screen.confirmLabel.localPosition = new Vector3(100, -200, 0);
+		foreach (float x in new[] { -200f, 200f })
+		{
+			Transform edge = Sprite(go, x < 0 ? "LeftEdge" : "RightEdge").transform;
+			edge.localPosition = new Vector3(x, 0, 0);
+			screen.interfaceAjustbleItems.Add(edge);
+		}
+	}
+
+	static void BuildConfirm()
+	{
+		UIConfirmationScreen confirm = Screen<UIConfirmationScreen>("Confirm", false);
+		confirm.messageLabels.Add(Label(confirm.gameObject, "Message"));
+		confirm.titleLabels.Add(Label(confirm.gameObject, "Title"));
+		confirm.buttons.Add(Button<UIConfirmationButtonScale>(confirm.gameObject, "Yes", 0, confirm));
+		confirm.buttons.Add(Button<UIConfirmationButtonScale>(confirm.gameObject, "No", 1, confirm));
+	}
+
+	static void BuildCredits()
+	{
+		UICredits credits = Screen<UICredits>("Credits", false);
+		credits.content = Label(credits.gameObject, "Content").transform;
+		credits.startY = -400;
+		credits.endY = 400;
+		credits.duration = 20;
+	}
+
+	// ---- help, videos, pause ----
+
+	static void BuildHelp()
+	{
+		UIHelpScreen help = Screen<UIHelpScreen>("Help", true);
+		GameObject go = help.gameObject;
+		help.helpScreen = Builder.Child(go, "Pages");
+		help.listScreen = Builder.Child(go, "List");
+		help.leftButton = MessageButton(go, "Pages/Left", go, "Previous");
+		help.rightButton = MessageButton(go, "Pages/Right", go, "Next");
+		for (int i = 0; i < HelpPages.Length; i++)
+		{
+			UIHelpScreen.HelpPage page = new UIHelpScreen.HelpPage { pageObject = Builder.Child(go, "Pages/Page" + i), contents = new List<UIHelpScreen.HelpContent>() };
+			foreach (string topic in HelpPages[i])
+				page.contents.Add(new UIHelpScreen.HelpContent { name = topic, content = Label(page.pageObject, topic).gameObject });
+			help.pages.Add(page);
+			help.m_navegationDeselected.Add(Sprite(go, "Pages/Dots/Dot" + i));
+			help.m_navegationSelected.Add(Sprite(go, "Pages/Dots/Dot" + i + "/Selected"));
+		}
+		for (int i = 0; i < 8; i++)
+		{
+			UIHelpButtonScale b = Button<UIHelpButtonScale>(go, "List/Topic" + i, i, help);
+			b.buttonBG = Builder.Child(b.gameObject, "BG", typeof(UISlicedSprite)).GetComponent<UISlicedSprite>();
+			b.labels.Add(Label(b.gameObject, "Label"));
+			b.localizationKey = i == 7 ? "help_close" : "help_topic_" + i;
+			help.m_buttonsList.Add(b);
+		}
+		help.m_buttonHelp = Button<UIHelpButtonScale>(go, "Pages/List", 8, help);
+	}
+
+	static void BuildVideos()
+	{
+		UIVideoScreen videos = Screen<UIVideoScreen>("Videos", true);
+		for (int i = 0; i < 4; i++)
+		{
+			UIVideoButtonScale b = Button<UIVideoButtonScale>(videos.gameObject, "Tiles/video" + (i + 1), i, videos);
+			b.selectedSprite = Sprite(b.gameObject, "Selected");
+			b.unselectedSprite = Sprite(b.gameObject, "Unselected");
+			b.lockedSprite = Sprite(b.gameObject, "Locked");
+			b.labels.Add(Label(b.gameObject, "Label"));
+			b.localizationKey = "videos_video" + (i + 1);
+			videos.m_buttonsList.Add(b);
+		}
+	}
+
+	/// <summary>The pause popup listens for the pause key from the start, so it is built active.</summary>
+	static void BuildPause()
+	{
+		UIPauseScreen pause = Screen<UIPauseScreen>("Pause", false);
+		string[] names = { "Resume", "Retry", "Help", "LevelSelect" };
+		for (int i = 0; i < names.Length; i++)
+			pause.buttons.Add(Button<UIPauseButtonScale>(pause.gameObject, "Buttons/" + names[i], i, pause));
+		pause.gameObject.SetActive(true);
+	}
+}
+
+/// <summary>
+/// The engine's part of an animator controller whose triggers start clips: when one of the
+/// triggers is set on this object's Animator, the clip of that name plays on its Animation (the
+/// clip's events are asset data, given by the host).
+/// </summary>
+public class AnimatorTriggerClips : MonoBehaviour
+{
+	public List<string> triggers = new List<string>();
+
+	void Update()
+	{
+		Animator animator = GetComponent<Animator>();
+		foreach (string trigger in triggers)
+		{
+			if (animator == null || !animator.GetBool(trigger))
+				continue;
+			animator.ResetTrigger(trigger);
+			GetComponent<Animation>().Play(trigger);
+		}
 	}
 }
