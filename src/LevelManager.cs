@@ -159,7 +159,8 @@ public class LevelManager : MonoBehaviour
 			Destroy(wave.gameObject);
 		}
 		waves.Clear();
-		currentWave = null;
+		// CurrentWave stays (destroyed, its values readable) until the next stage is prepared: the
+		// results screen reads its ID after unloading the stage for a retry or the next stage.
 	}
 
 	void BeginWave(int index)

@@ -77,10 +77,22 @@ public class PreviewBehavior : MonoBehaviour
 		}
 	}
 
+	/// <summary>True while the level selection's cards are shown: the preview krinkles stay in
+	/// place meanwhile, but are picked only there.</summary>
+	private static bool Shown
+	{
+		get { return UIStageCardsSelection.Instance != null && UIStageCardsSelection.Instance.isActiveAndEnabled; }
+	}
+
 	private void Update()
 	{
 		Hook();
-		if (LockInteraction.LockedInput() || !Input.GetMouseButtonDown(0))
+		if (!Shown && selected >= 0)
+		{
+			DisableKrinkleList();
+			HideInfoWindow();
+		}
+		if (!Shown || LockInteraction.LockedInput() || !Input.GetMouseButtonDown(0))
 		{
 			return;
 		}
@@ -106,7 +118,7 @@ public class PreviewBehavior : MonoBehaviour
 
 	private void OnButtonPress(RaltazoInput.Button button)
 	{
-		if (!RaltazoInput.useCursor || LockInteraction.LockedInput())
+		if (!RaltazoInput.useCursor || !Shown || LockInteraction.LockedInput())
 		{
 			return;
 		}

@@ -47,6 +47,8 @@ public class UIStageCardsSelection : MonoBehaviour
 
 	private void OnEnable()
 	{
+		// Each level selection (touch and keyboard layouts) has its cards: the shown one answers.
+		Instance = this;
 		if (hookedInput == null && RaltazoInput.Instance != null)
 		{
 			hookedInput = RaltazoInput.Instance;
