@@ -59,6 +59,7 @@ public class UITutorialScreen : UIScreen
             }
 
             rootObject.SetActive(true);
+            Debug.Log("Tutorial " + rootObject.name + ": " + text);
 
             forwardButtonCollider.enabled = false;
 
@@ -173,8 +174,12 @@ public class UITutorialScreen : UIScreen
 
         base.Open();
 
+        // Awake opens the screen too: the handler is added once.
         if (RaltazoInput.Instance != null)
+        {
+            RaltazoInput.Instance.OnButtonPress -= OnButtonPress;
             RaltazoInput.Instance.OnButtonPress += OnButtonPress;
+        }
     }
 
     void HelpClose()
