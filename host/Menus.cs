@@ -290,9 +290,12 @@ public static class Menus
 		results.resultLabel = Label(go, "Result");
 		results.resultLabelAnimation = results.resultLabel.gameObject.AddComponent<Animator>();
 		TweenScale flawless = Builder.Child(go, "Flawless", typeof(TweenScale)).GetComponent<TweenScale>();
+		// The crown comes after the count (2 s) and then adds the no-damage bonus to it.
 		flawless.from = Vector3.zero;
-		flawless.delay = 1f;
+		flawless.delay = 2.2f;
 		flawless.duration = 0.5f;
+		flawless.eventReceiver = go;
+		flawless.callWhenFinished = "AddFlawlessBonus";
 		flawless.enabled = false;
 		results.flawlessAnimation = flawless;
 		results.starsIncoming = Delayed(go, "StarsIncoming", 0.2f);

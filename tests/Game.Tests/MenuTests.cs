@@ -154,9 +154,11 @@ public class MenuTests : EngineTest {
 		EndStage(59, 150, true, false);
 		Run(2.5f);
 		Press(Cross, 4f);
-		Assert.Contains("Video forestFinish (can skip)", LogText);
+		// The king's video is seen once before it can be skipped.
+		Assert.Contains("Video forestFinish\n", LogText);
 		Assert.Contains("Screen Credits", LogText);
 		Press(Cross, 1f);
+		Assert.Contains("Visual scene loaded: King (stage 60)", LogText);
 		Assert.Equal("MapSelection", Find<UIMapSelect>().name);
 		Assert.True(Find<UIMapSelect>().IsOpen);
 	}
