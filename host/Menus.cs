@@ -38,6 +38,12 @@ public static class Menus
 	};
 
 	/// <summary>The preview krinkles (resources Preview/&lt;name&gt;): name key and resistance.</summary>
+	/// <summary>The krinkles presented for each range of stages (1-based IDs) on the level selection.</summary>
+	static readonly object[][] Previews = {
+		new object[] { 1, 5, "Normal" }, new object[] { 6, 19, "Normal", "Fire", "Air" }, new object[] { 20, 20, "Robot" },
+		new object[] { 21, 39, "Normal", "Earth", "Water" }, new object[] { 40, 60, "Normal", "Fire", "Air", "Earth", "Water" },
+	};
+
 	public static readonly string[][] PreviewKrinkles = {
 		new[] { "Normal", "krinkle", "" }, new[] { "Fire", "fire", "F" }, new[] { "Air", "air", "A" },
 		new[] { "Earth", "earth", "E" }, new[] { "Water", "water", "W" }, new[] { "Robot", "robot", "F" },
@@ -63,6 +69,7 @@ public static class Menus
 		BuildHelp();
 		BuildVideos();
 		BuildPause();
+		BuildIntroMessage();
 		workshop.SetActive(true);
 		preview.SetActive(true);
 	}
@@ -205,10 +212,17 @@ public static class Menus
 	/// </summary>
 	static GameObject BuildPreview()
 	{
-		GameObject go = Builder.Make("KrinklePreview", null, typeof(PreviewBehavior));
+		GameObject go = Builder.Make("KrinklePreview", null, typeof(PresentationManager), typeof(PreviewBehavior));
 		go.transform.position = new Vector3(0, 2000, 0);
+		foreach (object[] row in Previews)
+		{
+			PresentationManager.Preview p = new PresentationManager.Preview { firstStage = (int)row[0], lastStage = (int)row[1] };
+			for (int i = 2; i < row.Length; i++) p.krinkles.Add("Preview/" + row[i]);
+			go.GetComponent<PresentationManager>().previews.Add(p);
+		}
 		PreviewBehavior preview = go.GetComponent<PreviewBehavior>();
 		preview.previewCamera = UiCamera(go, "PreviewCamera");
+		preview.previewCamera.orthographicSize = 3f;
 		preview.infoWindow = Builder.Wire(Builder.Child(go, "InfoWindow", typeof(UIInfoWindow)).GetComponent<UIInfoWindow>());
 		foreach (string[] k in PreviewKrinkles)
 		{
@@ -540,6 +554,18 @@ public static class Menus
 			b.localizationKey = "videos_video" + (i + 1);
 			videos.m_buttonsList.Add(b);
 		}
+	}
+
+	/// <summary>
+	/// The message after the input layout is switched in the settings: the interface is made again
+	/// from the title ("press start" leads to the map), so it is a title screen of its own.
+	/// </summary>
+	static void BuildIntroMessage()
+	{
+		StartScreen screen = Screen<StartScreen>("IntroMessage", true);
+		Label(screen.gameObject, "Message").text = "settings_input_changed";
+		screen.pressStart = Builder.Child(screen.gameObject, "PressStart", typeof(UILabel));
+		screen.pressStart.SetActive(false);
 	}
 
 	/// <summary>The pause popup listens for the pause key from the start, so it is built active.</summary>

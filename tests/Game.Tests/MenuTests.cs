@@ -262,4 +262,266 @@ public class MenuTests : EngineTest {
 		Assert.True(product.upgrade.Bought);
 		Assert.Equal(0, product.upgrade.Price);
 	}
+
+	// ---- 4. settings ----
+
+	/// <summary>The left stick held for some frames (the cursor reads it one frame later, so one more update).</summary>
+	static void Stick(float x, int frames) {
+		Input.SetAxis("HorizontalJoyX_A", x);
+		for (int i = 0; i < frames; i++) Engine.Step(1f / 30f);
+		Input.SetAxis("HorizontalJoyX_A", 0);
+		Run(0.2f);
+	}
+
+	[Fact]
+	public void SettingsSetTheVolumesShowTheCreditsAndAdjustTheTvEdgeAllSaved() {
+		Start();
+		Open("MapSelection");
+		Pad(-1, 0);
+		Press(Cross);
+		Assert.Contains("Screen Settings (over MapSelection)", LogText);
+
+		// Up from Close: Credits, then the music slider, then the effects slider.
+		Pad(0, 1, 2);
+		Stick(-1, 2);
+		Pad(0, 1);
+		Stick(-1, 1);
+		Press(Circle);
+		Assert.Equal(0.7f, Saved.volumeMusic, 3);
+		Assert.Equal(0.8f, Saved.volumeFX, 3);
+		Assert.True(Find<UIMapSelect>().IsOpen);
+
+		Press(Cross);
+		Pad(0, 1);
+		Press(Cross);
+		Assert.Contains("Screen Credits", LogText);
+		Press(Cross);
+		Assert.NotNull(Find<UISettings>());
+		Assert.False(Find<UICredits>() != null && Find<UICredits>().IsOpen);
+
+		// The TV edge: the stick moves the edges out, Circle asks, Yes keeps it.
+		Child(Find<UISettings>(), "ScreenAdjustment").SendMessage("OnClick");
+		Run(0.3f);
+		UIScreenResolution edge = Find<UIScreenResolution>();
+		Stick(1, 2);
+		Assert.Equal(-215f, edge.interfaceAjustbleItems[0].localPosition.x, 3);
+		Assert.Equal(215f, edge.interfaceAjustbleItems[1].localPosition.x, 3);
+		Press(Circle);
+		Assert.Contains("Screen Confirm (over SetResolution)", LogText);
+		Pad(-1, 0);
+		Press(Cross);
+		Assert.Equal(15f, Saved.screenDisplacement);
+		Assert.True(Saved.resolutionComplete);
+		Assert.True(Find<UISettings>().IsOpen);
+	}
+
+	[Fact]
+	public void SettingsEraseTheProgressOnlyOnYesAndSwitchTheKeyboard() {
+		Start(d => { Stars(d, 0, 4, 3); d.volumeMusic = 0.4f; });
+		Open("MapSelection");
+		Pad(-1, 0);
+		Press(Cross);
+
+		// Erase: No goes back to the settings, Yes erases the progress and keeps the settings.
+		Pad(-1, 0);
+		Press(Cross);
+		Assert.Contains("Screen Confirm", LogText);
+		Press(Cross);
+		Assert.True(Find<UISettings>().IsOpen);
+		Assert.Equal(3, Saved.gameProgression.stage[4].starsCount);
+		Pad(-1, 0);
+		Press(Cross);
+		Pad(-1, 0);
+		Press(Cross);
+		Assert.Contains("Progress erased", LogText);
+		Assert.Contains("Screen StartScreen", LogText);
+		Assert.Equal(0, Saved.gameProgression.stage[4].starsCount);
+		Assert.Equal(0.4f, Saved.volumeMusic);
+
+		// The keyboard switch (Space) is saved and the interface starts again from its message.
+		Open("MapSelection");
+		Press(Cross, 0.1f);
+		Open("Settings");
+		Press(KeyCode.Space);
+		Assert.True(Saved.pcUseKeyboard);
+		Assert.Contains("Input prompts: keyboard", LogText);
+		Assert.True(Find<StartScreen>().name == "IntroMessage");
+	}
+
+	// ---- 5. help ----
+
+	[Fact]
+	public void HelpShowsTheTopicsOfTheStageReachedInItsListAndPages() {
+		Start(d => d.gameProgression.currentStage = 2);
+		Open("MapSelection");
+		Pad(1, 0, 2);
+		Press(Cross);
+		UIHelpScreen help = Find<UIHelpScreen>();
+		Assert.Equal(new[] { "EnergyBlast", "Scroll", "FireWall" }, UIHelpScreen.contentToShow);
+		Assert.Equal(new[] { "help_topic_0", "help_topic_1", "???", "???", "???", "???", "???", "help_close" },
+			help.m_buttonsList.Select(b => b.labels[0].text).ToArray());
+		Assert.Equal(new[] { Color.white, Color.white, new Color(0.33f, 0.33f, 0.33f) }, help.m_navegationDeselected.Take(3).Select(d => d.color).ToArray());
+
+		// The first topic opens its page; R1 and L1 turn the pages, Circle goes back to the list.
+		Press(Cross);
+		Assert.True(help.pages[0].pageObject.activeSelf);
+		Assert.False(help.listScreen.activeSelf);
+		Press(R1);
+		Assert.False(help.pages[0].pageObject.activeSelf);
+		Assert.True(help.pages[1].pageObject.activeSelf);
+		Assert.True(help.m_navegationSelected[1].enabled);
+		Press(R1);
+		Assert.True(help.pages[1].pageObject.activeSelf);
+		Press(L1);
+		Assert.True(help.pages[0].pageObject.activeSelf);
+		Press(Circle);
+		Assert.True(help.listScreen.activeSelf);
+
+		// Down to the close entry (the third of three) and out.
+		Pad(0, -1, 2);
+		Press(Cross);
+		Assert.True(Find<UIMapSelect>().IsOpen);
+	}
+
+	// ---- 6. videos ----
+
+	[Fact]
+	public void TheGalleryPlaysTheUnlockedVideosOnly() {
+		Start(d => Stars(d, 0, 24, 1));
+		Open("MapSelection");
+		Pad(1, 0, 3);
+		Press(Cross);
+		UIVideoScreen videos = Find<UIVideoScreen>();
+		UIVideoButtonScale[] tiles = videos.m_buttonsList.ToArray();
+		Assert.Equal(new[] { true, true, false, false }, tiles.Select(t => t.GetComponent<BoxCollider>().enabled).ToArray());
+		Assert.Equal(new[] { false, false, true, true }, tiles.Select(t => t.lockedSprite.enabled).ToArray());
+		Assert.True(tiles[0].selectedSprite.enabled);
+
+		Press(Cross, 0.5f);
+		Assert.Contains("Video intro (can skip)", LogText);
+		Pad(1, 0);
+		Run(3f);
+		Assert.True(tiles[0].selectedSprite.enabled);
+		Pad(1, 0);
+		Press(Cross, 0.5f);
+		Assert.Contains("Video castleFinish (can skip)", LogText);
+		Run(3f);
+		// Only the two unlocked tiles take turns.
+		Pad(1, 0);
+		Assert.True(tiles[0].selectedSprite.enabled);
+		Assert.DoesNotContain("Video swampFinish", LogText);
+	}
+
+	// ---- 7. stage cards, preview, scroll bar, pause ----
+
+	/// <summary>Where an orthographic camera shows a point on the screen.</summary>
+	static Vector3 ScreenOf(Camera cam, Vector3 world) {
+		Vector3 local = cam.transform.InverseTransformPoint(world);
+		float aspect = (float)Screen.width / Screen.height;
+		return new Vector3((local.x / (cam.orthographicSize * aspect) + 1) * 0.5f * Screen.width, (local.y / cam.orthographicSize + 1) * 0.5f * Screen.height, 0);
+	}
+
+	static void Mouse(float x, float y, bool down) {
+		Input.SetMousePosition(new Vector3(x, y, 0));
+		Input.SetMouseButton(0, down);
+		Engine.Step(1f / 30f);
+	}
+
+	[Fact]
+	public void StageCardsShowTheSavedStarsThePreviewKrinklesTellWhatTheyAreAndTheScrollBarFollowsTheFinger() {
+		Start(d => { Stars(d, 0, 6, 1); Stars(d, 1, 1, 2); Stars(d, 0, 0, 3); d.gameProgression.stage[0].flawlessVictory = true; });
+		UILevelSelection.index = 8;
+		Open("MapSelection");
+		Press(Cross);
+		UIStageCardsSelection cards = Find<UIStageCardsSelection>();
+		Func<int, bool[]> look = i => new[] { "Star1/IconStar", "Star2/IconStar", "Star3/IconStar", "FlawlessVictory/Crown" }
+			.Select(p => cards.cards[i].transform.Find(p).GetComponent<UISprite>().enabled).ToArray();
+		Assert.Equal(new[] { true, true, true, true }, look(0));
+		Assert.Equal(new[] { true, true, false, false }, look(1));
+		Assert.True(cards.cards[7].GetComponent<BoxCollider>().enabled);
+		Assert.False(cards.cards[8].GetComponent<BoxCollider>().enabled);
+		Assert.Equal(new Color(0.33f, 0.33f, 0.33f), cards.cards[8].m_stageNumberLabel.color);
+		Assert.Equal("stagecard_selected", cards.cards[7].transform.Find("Stagecard").GetComponent<UISprite>().spriteName);
+
+		// The arrows pick another unlocked card (not a locked one); the scroll bar follows it.
+		Pad(1, 0);
+		Pad(-1, 0, 2);
+		Assert.Equal(6, UILevelSelection.index);
+		Assert.Equal("stagecard_body", cards.cards[7].transform.Find("Stagecard").GetComponent<UISprite>().spriteName);
+		Assert.Equal(5f / 59, cards.scrollBar.scrollValue, 4);
+
+		// The preview krinkles of stage 6: R1 and L1 pick one, a click too; the window tells which.
+		PreviewBehavior preview = Find<PreviewBehavior>();
+		Assert.Equal(3, preview.infoKrinkleList.Count);
+		Press(R1);
+		Press(R1);
+		Assert.Equal("levelSelection_krinklepopup_text_name_fire", preview.infoWindow.title.text);
+		Assert.Equal("F", preview.infoWindow.resistanceIcon.text);
+		Assert.True(preview.infoKrinkleList[1].borderMaterial[0].enabled);
+		Vector3 air = ScreenOf(preview.previewCamera, preview.infoKrinkleList[2].transform.position);
+		Mouse(air.x, air.y, true);
+		Mouse(air.x, air.y, false);
+		Assert.Equal("levelSelection_krinklepopup_text_name_air", preview.infoWindow.title.text);
+		Assert.False(preview.infoKrinkleList[1].borderMaterial[0].enabled);
+		Press(L1);
+		Press(L1);
+		Assert.Equal("levelSelection_krinklepopup_text_name_krinkle", preview.infoWindow.title.text);
+		Assert.Equal("", preview.infoWindow.resistance.text);
+
+		// A finger on the bar drags it: the thumb stays under it, within the track.
+		UIScrollBar1 bar = cards.scrollBar;
+		Vector3 mid = ScreenOf(bar.uiCamera, bar.background.position);
+		Mouse(mid.x, mid.y, true);
+		Mouse(mid.x, mid.y + 10, true);
+		Mouse(mid.x, mid.y + 20, true);
+		Assert.True(bar.scrollValue < 0.5f);
+		Mouse(mid.x, 0, true);
+		Assert.Equal(1f, bar.scrollValue);
+		Mouse(mid.x, 0, false);
+		Run(0.2f);
+		Assert.Equal(1f, bar.scrollValue);
+		Assert.Equal(bar.background.localPosition.y - 0.6f, bar.foreground.localPosition.y, 3);
+
+		Press(Cross, 0.5f);
+		Assert.Equal(5, LevelParameter.LevelToLoad);
+		Assert.Contains("Game started: stage 6", LogText);
+	}
+
+	[Fact]
+	public void PauseResumesRetriesHelpsAndLeavesForTheLevelSelection() {
+		Start(d => Stars(d, 0, 0, 1));
+		Stage.BuildScene("Castle");
+		Open("HUD");
+		GameCycle.InitGame();
+		Run(0.5f);
+
+		Press(StartKey);
+		Assert.Contains("Screen Pause (over HUD)", LogText);
+		Assert.True(GameCycle.paused);
+		Assert.Equal(0f, Time.timeScale);
+		Press(StartKey);
+		Assert.False(GameCycle.paused);
+		Assert.Equal(1f, Time.timeScale);
+
+		// Help, and back to the pause with the game still paused.
+		Press(StartKey);
+		Pad(0, -1, 2);
+		Press(Cross);
+		Assert.True(Find<UIHelpScreen>().IsOpen);
+		Press(Circle);
+		Assert.True(UIPauseScreen.Instance.IsOpen);
+		Assert.True(GameCycle.paused);
+
+		Pad(0, -1);
+		Press(Cross, 1f);
+		Assert.Equal(2, Log.ToString().Split("Game started: stage 1").Length - 1);
+		Assert.False(GameCycle.paused);
+
+		Press(StartKey);
+		Pad(0, 1);
+		Press(Cross, 0.5f);
+		Assert.Contains("Screen LevelSelection", LogText);
+		Assert.False(GameCycle.playing);
+		Assert.Equal(1f, Time.timeScale);
+	}
 }
