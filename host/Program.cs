@@ -16,10 +16,14 @@ public static class Program
 		"  --key T:KEY   press KEY (a KeyCode name, e.g. Return) at T seconds; repeatable\n" +
 		"  --save FILE   the save file to use (default: the game's file in the user's data folder)\n" +
 		"  --tap T:X:Y, --hold T:X:Y, --swipe T:X1:Y1:X2:Y2   the mouse (finger 0) at screen pixels: a tap,\n" +
-		"                a press held still 0.8 s, or a drag over 0.15 s, starting at T seconds; repeatable";
+		"                a press held still 0.8 s, or a drag over 0.15 s, starting at T seconds; repeatable\n" +
+		"  --axis T:NAME:V   set the input axis NAME (e.g. VerticalJoyY_A, the left stick) to V at T seconds; repeatable";
 
 	/// <summary>Pointer script from --tap/--hold/--swipe: at each time, the mouse position and button.</summary>
 	static readonly List<KeyValuePair<float, Vector3>> pointer = new List<KeyValuePair<float, Vector3>>();
+
+	/// <summary>Axis script from --axis: at each time, an axis name and its value.</summary>
+	static readonly List<KeyValuePair<float, string[]>> axes = new List<KeyValuePair<float, string[]>>();
 
 	public static int Main(string[] args)
 	{
@@ -46,6 +50,11 @@ public static class Program
 						Vector2 from = new Vector2(v[1], v[2]), to = args[i - 1] == "--swipe" ? new Vector2(v[3], v[4]) : from;
 						for (int s = 0; s <= 5; s++) pointer.Add(new KeyValuePair<float, Vector3>(v[0] + length * s / 5, (Vector3)Vector2.Lerp(from, to, s / 5f) + Vector3.forward));
 						pointer.Add(new KeyValuePair<float, Vector3>(v[0] + length + 0.05f, to));
+						break;
+					case "--axis":
+						string[] axis = args[++i].Split(':');
+						float.Parse(axis[2], CultureInfo.InvariantCulture);
+						axes.Add(new KeyValuePair<float, string[]>(float.Parse(axis[0], CultureInfo.InvariantCulture), axis));
 						break;
 					default: throw new ArgumentException("unknown option " + args[i]);
 				}
@@ -84,6 +93,12 @@ public static class Program
 					if ((p.Value.z > 0) != Input.GetMouseButton(0)) Console.WriteLine("[host] " + Time.realtimeSinceStartup.ToString("0.00", CultureInfo.InvariantCulture) + "s mouse " + (p.Value.z > 0 ? "down" : "up") + " at " + p.Value.x + "," + p.Value.y);
 					Input.SetMousePosition(new Vector3(p.Value.x, p.Value.y, 0));
 					Input.SetMouseButton(0, p.Value.z > 0);
+				}
+			foreach (KeyValuePair<float, string[]> a in axes)
+				if (a.Key >= Time.realtimeSinceStartup && a.Key < Time.realtimeSinceStartup + dt)
+				{
+					Console.WriteLine("[host] " + Time.realtimeSinceStartup.ToString("0.00", CultureInfo.InvariantCulture) + "s axis " + a.Value[1] + " " + a.Value[2]);
+					Input.SetAxis(a.Value[1], float.Parse(a.Value[2], CultureInfo.InvariantCulture));
 				}
 			Engine.Step(dt);
 		}
