@@ -231,13 +231,15 @@ public static class TutorialManager
 	}
 
 	/// <summary>
-	/// Waits until the stage's wave exists (the steps read it as they start) and, for the king's
-	/// tutorial, until the king is there.
+	/// Waits until the stage's wave exists (the steps read it as they start) and has sent its first
+	/// krinkle (the energy bolt's lesson pauses the wave at once and needs one on the field) and,
+	/// for the king's tutorial, until the king is there.
 	/// </summary>
 	static IEnumerator StartWhenReady(string path)
 	{
 		bool king = path.EndsWith("TutorialKingKrinkle");
 		while (GameManager.LevelManager == null || GameManager.LevelManager.CurrentWave == null
+			|| GameManager.LevelManager.CurrentWave.SpawnedKrinkles.Count == 0
 			|| (king && Object.FindObjectOfType(typeof(KingAI)) == null))
 		{
 			yield return null;
