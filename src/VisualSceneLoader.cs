@@ -85,16 +85,12 @@ public class VisualSceneLoader : MonoBehaviour
 
 	Entry EntryFor(int stage)
 	{
-		Entry last = null;
 		foreach (Entry entry in entries)
 		{
 			if (stage >= entry.firstStage && stage <= entry.lastStage)
 				return entry;
-			// Past every stage (after the last one is won): the scene of the last area.
-			if (stage > entry.lastStage && (last == null || entry.lastStage > last.lastStage))
-				last = entry;
 		}
-		return last;
+		return null;
 	}
 
 	void LoadStageScene(int stage)

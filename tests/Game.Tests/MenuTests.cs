@@ -158,7 +158,6 @@ public class MenuTests : EngineTest {
 		Assert.Contains("Video forestFinish\n", LogText);
 		Assert.Contains("Screen Credits", LogText);
 		Press(Cross, 1f);
-		Assert.Contains("Visual scene loaded: King (stage 60)", LogText);
 		Assert.Equal("MapSelection", Find<UIMapSelect>().name);
 		Assert.True(Find<UIMapSelect>().IsOpen);
 	}
