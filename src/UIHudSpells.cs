@@ -5,9 +5,9 @@ using UnityEngine;
 /// The spell part of the HUD, as the tutorial screen has its own: each spell's ring
 /// (UISpellsContent; by default the rings under this object) shows its mana or thunder cooldown
 /// (emptied by a cast, filling, full again) and its broken ring; the ring itself shows the
-/// near-break alert and the moon's eclipse. Nothing changes on the rings while rage is on. The
-/// thunder button (UseThunder, or F5) casts the thunder; F1-F3 select the power-up held in slot
-/// 0-2, which the next tap on the field casts.
+/// near-break alert and the moon's eclipse. Nothing changes on the rings while rage is on. While the
+/// HUD is open, the thunder button (UseThunder, or F5) casts the thunder and F1-F3 select the
+/// power-up held in slot 0-2, which the next tap on the field casts.
 /// </summary>
 public class UIHudSpells : MonoBehaviour
 {
@@ -38,6 +38,8 @@ public class UIHudSpells : MonoBehaviour
 
 	void Update()
 	{
+		// The keys belong to the HUD: not while another screen (a tutorial's, the pause) is up.
+		if (UIHudNew.Instance == null || !UIHudNew.Instance.gameObject.activeInHierarchy) return;
 		if (!GameCycle.playing || GameCycle.paused || LockInteraction.LockedInput()) return;
 		if (Input.GetKeyDown(KeyCode.F5)) UseThunder();
 		for (int slot = 0; slot < 3; slot++)

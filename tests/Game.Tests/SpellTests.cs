@@ -40,6 +40,7 @@ public class SpellTests : EngineTest, System.IDisposable
 		data.tutorialBrokenRingIsDone = true;
 		Scenes.Ui.gameObject.SetActive(true);
 		LevelParameter.LevelToLoad = stage;
+		UIManager.ChangeToScreen("HUD_K");
 		Application.LoadLevelAdditive(scene);
 		GameCycle.InitGame();
 		Run(0.5f);
