@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -61,83 +60,20 @@ public static class AchievementManager
 		return ids;
 	}
 
+	/// <summary>The record lies beside the save game's file.</summary>
 	static string RecordPath()
 	{
-		return Path.Combine(SaveDirectory(), FileName);
-	}
-
-	/// <summary>
-	/// The folder of SaveGameVita's save file: the value of its path member (a string field or
-	/// property, static or on its Instance, whose name holds "Path"), else the program's folder.
-	/// </summary>
-	static string SaveDirectory()
-	{
-		string savePath = SaveGamePath();
-		if (!string.IsNullOrEmpty(savePath))
+		string save = SaveGameVita.Instance != null && !string.IsNullOrEmpty(SaveGameVita.Instance.savePath)
+			? SaveGameVita.Instance.savePath : SaveGameVita.DefaultSavePath;
+		try
 		{
-			try
-			{
-				string full = Path.GetFullPath(savePath);
-				if (Directory.Exists(full))
-					return full;
-				string folder = Path.GetDirectoryName(full);
-				if (!string.IsNullOrEmpty(folder))
-				{
-					Directory.CreateDirectory(folder);
-					return folder;
-				}
-			}
-			catch (Exception)
-			{
-			}
+			string folder = Path.GetDirectoryName(Path.GetFullPath(save));
+			Directory.CreateDirectory(folder);
+			return Path.Combine(folder, FileName);
 		}
-		return AppContext.BaseDirectory;
-	}
-
-	static string SaveGamePath()
-	{
-		const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-		Type type = typeof(SaveGameVita);
-		object instance = SaveGameVita.Instance;
-
-		string found = null;
-		foreach (MemberInfo member in type.GetMembers(flags))
+		catch (Exception)
 		{
-			string name = member.Name;
-			if (name.IndexOf("path", StringComparison.OrdinalIgnoreCase) < 0)
-				continue;
-
-			object value = null;
-			try
-			{
-				FieldInfo field = member as FieldInfo;
-				PropertyInfo property = member as PropertyInfo;
-				if (field != null && field.FieldType == typeof(string))
-				{
-					if (field.IsStatic || instance != null)
-						value = field.GetValue(field.IsStatic ? null : instance);
-				}
-				else if (property != null && property.PropertyType == typeof(string) && property.CanRead && property.GetIndexParameters().Length == 0)
-				{
-					MethodInfo getter = property.GetGetMethod(true);
-					if (getter.IsStatic || instance != null)
-						value = property.GetValue(getter.IsStatic ? null : instance, null);
-				}
-			}
-			catch (Exception)
-			{
-				value = null;
-			}
-
-			string text = value as string;
-			if (string.IsNullOrEmpty(text))
-				continue;
-			// A member named for the save (or its file) wins over any other path.
-			if (name.IndexOf("save", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("file", StringComparison.OrdinalIgnoreCase) >= 0)
-				return text;
-			if (found == null)
-				found = text;
+			return Path.Combine(AppContext.BaseDirectory, FileName);
 		}
-		return found;
 	}
 }
