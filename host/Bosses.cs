@@ -1,68 +1,39 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 
 /// <summary>
 /// Builds the bosses (the King, the seated King, the Robot, the Undead) with their attacks, clips
-/// and clip events, the hazard resources ("Environment/..."), the boss HUD parts on the HUD screens,
-/// the presentation on the gameplay camera, and the boss stages' data. The stage's LevelManager
-/// finds the boss prefabs by the names the stage data uses ("King", "Robot", "Undead").
+/// and clip events, the hazard resources ("Environment/..."), the boss HUD parts on the HUD screens
+/// and the presentation on the gameplay camera. The boss stages' data (src/Data/Stage19, 39, 59) is
+/// registered by the stage part with the rest; their squads name the boss prefabs.
 /// </summary>
 public static class Bosses
 {
-	public static GameObject King, Robot, Undead, SeatedKing, MiniUndead, Minion;
+	public static GameObject King, Robot, Undead, SeatedKing;
 
-	/// <summary>The prefabs the boss stages' squads name.</summary>
+	/// <summary>The prefabs the boss stages' squads name ("King", "Robot", "Undead").</summary>
 	public static readonly List<GameObject> Prefabs = new List<GameObject>();
-
-	/// <summary>Stage data files (src/Data) of the boss stages, 0-based indices.</summary>
-	static readonly int[] BossStages = { 19, 39, 59 };
 
 	static GameObject fxStun, fxShockWave, fxBurp, fxImpact, crystal, earthquake, tornado;
 
+	/// <summary>
+	/// After the stage part: the boss prefabs join the stage's krinkles (every stage scene's
+	/// LevelManager gets them), the seated King sits in the forest scene, the boss HUD parts go on
+	/// the HUD screens and the presentation on the gameplay camera.
+	/// </summary>
 	public static void Build()
 	{
 		BuildHazards();
 		BuildPrefabs();
+		foreach (GameObject boss in Prefabs) Stage.Krinkles[boss.name] = boss;
+		Stage.SceneParts.Add(scene => { if (scene == "Forest") UnityEngine.Object.Instantiate(SeatedKing); });
 		if (Scenes.Camera != null) BuildCamera(Scenes.Camera.gameObject);
-		if (Scenes.Ui != null)
-		{
-			foreach (string hud in new[] { "HUD", "HUD_K" })
-			{
-				Transform screen = Scenes.Ui.Find(hud);
-				if (screen != null) BuildHud(screen);
-			}
-		}
-		RegisterData();
-
-		// The stage scene's LevelManager is made when the scene loads: it gets the boss prefabs then.
-		GameObject hook = Builder.Make("BossPrefabs", null, typeof(StagePrefabs));
-		hook.GetComponent<StagePrefabs>().prefabs = new List<GameObject>(Prefabs);
-		hook.SetActive(true);
+		foreach (UIHudNew hud in Stage.Huds) BuildHud(hud.transform);
 	}
 
-	/// <summary>Puts the boss prefabs in the LevelManager's krinkle list when a stage is loaded (scene wiring).</summary>
-	public class StagePrefabs : MonoBehaviour
-	{
-		public List<GameObject> prefabs = new List<GameObject>();
-
-		void OnEnable() { GameCycle.OnGameLoaded += Fill; Fill(); }
-
-		void OnDisable() { GameCycle.OnGameLoaded -= Fill; }
-
-		void Update() { Fill(); }
-
-		void Fill()
-		{
-			LevelManager stage = GameManager.LevelManager;
-			if (stage == null) return;
-			foreach (GameObject p in prefabs)
-				if (p != null && stage.GetKrinkle(p.name) == null) stage.krinklePrefabs.Add(p);
-		}
-	}
-
+	/// <summary>The bosses and what they throw; their minions are the stage's krinkles of those names.</summary>
 	public static void BuildPrefabs()
 	{
 		Prefabs.Clear();
@@ -73,8 +44,6 @@ public static class Bosses
 		crystal = Builder.Prefab("Crystal", typeof(MeshRenderer));
 		earthquake = Attack<KingEarthquakeUnity>("KingEarthquake", 6f, 12f, new Vector3(1f, 1f, 1f));
 		tornado = Attack<KingTornado>("KingTornado", 4f, 16f, new Vector3(1.5f, 3f, 1.5f));
-		Minion = Krinkle("KingMinion", global::Krinkle.EnumType.Normal, typeof(KrinkleAI), typeof(BasicAnimation));
-		MiniUndead = Krinkle("MiniUndead", global::Krinkle.EnumType.Normal, typeof(MiniUndeadAI), typeof(MiniUndeadAnimation));
 		King = BuildKing();
 		Robot = BuildRobot();
 		Undead = BuildUndead();
@@ -82,7 +51,7 @@ public static class Bosses
 		Prefabs.AddRange(new[] { King, Robot, Undead });
 	}
 
-	#region Hazards, camera, HUD, data
+	#region Hazards, camera, HUD
 
 	/// <summary>The stage-wide hazards' effects and props (blank art), loaded by Environment.</summary>
 	public static void BuildHazards()
@@ -123,18 +92,6 @@ public static class Bosses
 			health.secondLayerHealth = Builder.Child(health.gameObject, "Second", typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
 			health.speed = 0.5f;
 			health.gameObject.SetActive(true);
-		}
-	}
-
-	/// <summary>The boss stages' data (src/Data/StageNN.xml) as resources "Data/StageNN", unless registered.</summary>
-	public static void RegisterData()
-	{
-		foreach (int stage in BossStages)
-		{
-			string path = WaveManager.StageResource(stage);
-			string file = Path.Combine(AppContext.BaseDirectory, path + ".xml");
-			if (Resources.Load(path) == null && File.Exists(file))
-				Resources.Register(path, new TextAsset(File.ReadAllText(file)));
 		}
 	}
 
@@ -225,45 +182,6 @@ public static class Bosses
 		return ai;
 	}
 
-	/// <summary>
-	/// A small krinkle (the King's spit minions, the Undead's mist minions): body, AI child with its
-	/// behaviours, model with clips. The mini undead rises from the ground instead of being launched.
-	/// </summary>
-	static GameObject Krinkle(string name, Krinkle.EnumType type, Type aiType, Type animType)
-	{
-		GameObject root = Body(name, type, "Enemies", 30f, 1f, 0.5f);
-		MovementMotor motor = root.GetComponent<MovementMotor>();
-		GameObject go = Builder.Child(root, "AI");
-		KrinkleAI ai = (KrinkleAI)go.AddComponent(aiType);
-		ai.health = root.GetComponent<Health>();
-		ai.motor = motor;
-		ai.krinkle = root.GetComponent<Krinkle>();
-		ai.krinkle.krinkleAI = ai;
-		ExternalForces forces = root.GetComponent<ExternalForces>();
-		ai.behaviourOnLaunch = Set(Behaviour<LaunchMoveController>(go, "Launch"), b => b.motor = motor);
-		ai.behaviourOnWalk = Set(Behaviour<BasicMoveController>(go, "Walk"), b => b.motor = motor);
-		ai.behaviourOnCastleAttack = Set(Behaviour<CastleAttackMoveController>(go, "CastleAttack"), b => { b.krinkle = ai.krinkle; b.motor = motor; b.externalForces = forces; });
-		ai.behaviourOnKnockBack = Set(Behaviour<KnockbackMoveController>(go, "Knockback"), b => b.motor = motor);
-		ai.behaviourOnFoodAttraction = Set(Behaviour<BasicAttackMoveController>(go, "Food"), b => { b.motor = motor; b.externalForces = forces; });
-		ai.behaviourOnTornado = Set(Behaviour<TornadoMoveController>(go, "Tornado"), b => b.force = 8f);
-		MiniUndeadAI mini = ai as MiniUndeadAI;
-		if (mini != null) mini.behaviourOnRaise = Set(Behaviour<RaiseMoveController>(go, "Raise"), b => { b.krinkle = ai.krinkle; b.health = ai.health; });
-
-		BasicAnimation anim = (BasicAnimation)Builder.Child(root, "Model", typeof(Animation), animType).GetComponent(animType);
-		anim.motor = motor;
-		anim.health = ai.health;
-		anim.externalForces = forces;
-		anim.ai = ai;
-		Animation clips = Clips(anim, "walk", 1f, "knockBack", 0.6f, "jump", 0.5f, "airborne", 0.5f, "raise", 0.5f);
-		Builder.Clips(anim.gameObject, 0.8f, "attack", "death");
-		anim.attacks.Add(clips["attack"].clip);
-		anim.forwardDeaths.Add(clips["death"].clip);
-		anim.backwardDeaths.Add(clips["death"].clip);
-		Builder.Event(clips, "death", 0.8f, "DeathAnimationFinished");
-		Builder.Event(clips, "knockBack", 0.6f, "KnockBackAnimationFinished");
-		return root;
-	}
-
 	#endregion
 
 	#region The King
@@ -297,7 +215,7 @@ public static class Bosses
 		KingKnockbackMoveController knockback;
 		KingAI ai = BossAi<KingAI, KingKnockbackMoveController>(root, out knockback);
 		GameObject go = ai.gameObject;
-		ai.gameDuration = 40f;
+		ai.gameDuration = 30f;
 		ai.finalLifeAmount = 0f;
 		ai.knockbackStrength = 6f;
 		ai.timeRanges = new List<KingAI.Parameters> { KingRange(0, 50, 3f, 5f, 1, 1, 1, 2, 1), KingRange(51, 100, 2f, 4f, 2, 1, 1, 2, 1) };
@@ -309,7 +227,10 @@ public static class Bosses
 		spit.motor = ai.motor;
 		spit.spawnPoint = Builder.Child(root, "Mouth").transform;
 		spit.spawnPoint.localPosition = new Vector3(0f, 3f, 1.5f);
-		spit.krinkleList = new List<SpitKrinklesController.KrinkleByType> { new SpitKrinklesController.KrinkleByType { krinkleType = SpitKrinkleType.Normal, krinklePrefab = Minion } };
+		spit.krinkleList = new List<SpitKrinklesController.KrinkleByType>();
+		foreach (SpitKrinkleType type in Enum.GetValues(typeof(SpitKrinkleType)))
+			if (Stage.Krinkles.ContainsKey(type.ToString()))
+				spit.krinkleList.Add(new SpitKrinklesController.KrinkleByType { krinkleType = type, krinklePrefab = Stage.Krinkles[type.ToString()] });
 		GameObject thrower = Builder.Prefab("KrinkleThrower", typeof(Rigidbody), typeof(KrinkleThrowerController));
 		Set(thrower.GetComponent<KrinkleThrowerController>(), t => { t.force = 9f; t.growTimer = 0.2f; t.enabled = false; });
 		spit.throwerController = thrower;
@@ -492,7 +413,7 @@ public static class Bosses
 		MistController mistController = cloud.GetComponent<MistController>();
 		mistController.ai = ai;
 		mistController.krinkle = ai.krinkle;
-		mistController.miniUndead = MiniUndead;
+		mistController.miniUndead = Stage.Krinkles["MiniUndead"];
 		mistController.mistHealth = 3;
 		mistController.mistDuration = 8f;
 		mistController.fartTimer = 0.5f;

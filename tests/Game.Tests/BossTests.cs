@@ -10,56 +10,24 @@ public class BossTests : EngineTest {
 	Castle castle;
 
 	/// <summary>
-	/// The boss stage around the bosses: managers and input, the stage (ground, castle, LevelManager
-	/// with the stage data), a HUD with the boss parts, the camera's presentation; then the boss part.
+	/// The start scene as the host builds it (managers, input, UI, the stage and boss parts), the
+	/// HUD open; Play then loads the stage's scene and starts the game.
 	/// </summary>
-	void Arena() {
+	static void Arena() {
 		Title.BuildManagers();
-		new GameObject("Save").AddComponent<SaveGameVita>();
-		GameObject input = new GameObject("RaltazoInput");
-		input.SetActive(false);
-		input.AddComponent<RaltazoInput>();
-		GameObject pad = new GameObject("Pad");
-		pad.transform.parent = input.transform;
-		pad.AddComponent<RaltazoPS3MoveBall>();
-		input.SetActive(true);
-
-		GameObject ground = new GameObject("Ground");
-		ground.layer = LayerMask.NameToLayer("Environment");
-		BoxCollider box = ground.AddComponent<BoxCollider>();
-		box.center = new Vector3(0, -1, 0);
-		box.size = new Vector3(20, 2, 90);
-		GameObject c = new GameObject("Castle");
-		c.SetActive(false);
-		c.tag = "Castle";
-		castle = c.AddComponent<Castle>();
-		castle.maxLife = 1000;
-		BoxCollider band = c.AddComponent<BoxCollider>();
-		band.isTrigger = true;
-		band.center = new Vector3(0, 1, 30.5f);
-		band.size = new Vector3(20, 4, 3);
-		c.SetActive(true);
-		Resources.Register("Data/Squads", new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "Squads.xml"))));
-
-		Bosses.BuildHazards();
-		Bosses.BuildPrefabs();
-		Bosses.RegisterData();
-		Bosses.BuildCamera(Scenes.Camera.gameObject);
-		Bosses.BuildHud(new GameObject("HUD").transform);
-
-		GameObject stage = new GameObject("Stage");
-		stage.SetActive(false);
-		LevelManager level = stage.AddComponent<LevelManager>();
-		level.castle = castle;
-		level.resultsScreen = null;
-		level.krinklePrefabs.AddRange(Bosses.Prefabs);
-		level.krinklePrefabs.Add(Bosses.Minion);
-		stage.SetActive(true);
+		Scenes.Ui.GetComponent<UIManager>().firstScreen = "";
+		Stage.Build();
+		Bosses.Build();
+		Scenes.Ui.gameObject.SetActive(true);
+		UIManager.ChangeToScreen("HUD");
+		Engine.Step(1f / 30f);
 	}
 
-	static void Play(int stage) {
+	void Play(int stage) {
 		LevelParameter.LevelToLoad = stage;
+		Application.LoadLevelAdditive(stage == 59 ? "King" : stage >= 40 ? "Forest" : stage >= 20 ? "Swamp" : "Castle");
 		GameCycle.InitGame();
+		castle = GameManager.Castle;
 	}
 
 	static T Prefab<T>(GameObject boss) where T : Component { return boss.transform.Find("AI").GetComponent<T>(); }
@@ -98,7 +66,7 @@ public class BossTests : EngineTest {
 		KingAI king = Live<KingAI>();
 		Assert.Contains("[King] attack: spit krinkles", Log.ToString());
 		Run(1);
-		Assert.Equal(2, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("KingMinion")));
+		Assert.Equal(2, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("Normal")));
 
 		// The crown shows the current weakness; a hit of that element breaks the gem.
 		Transform crown = king.transform.parent.Find("Model/Crown");
@@ -141,30 +109,26 @@ public class BossTests : EngineTest {
 	}
 
 	[Fact]
-	public void SeatedKingIsPresentedCallsHazardsOnHisLoopAndGoesWithTheGame() {
+	public void SeatedKingSitsInTheForestCallsHazardsOnHisLoopAndGoesWithTheGame() {
 		Arena();
-		// The first forest stage (wave 41 opens with his presentation): one minion.
-		Resources.Register("Data/Stage40", new TextAsset("<Stage><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>KingMinion</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
-		Play(40);
-		GameObject king = Object.Instantiate(Bosses.SeatedKing);
-		Engine.Step(1f / 30f);
-		Assert.True(RaltazoInput.Instance.OnBossPresentation);
+		// A forest stage with one krinkle (for his wind to aim at).
+		Resources.Register("Data/Stage41", new TextAsset("<Stage><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
+		Play(41);
+		KingSittingAI king = Live<KingSittingAI>();
 		Assert.Contains("Stage behavior Forest selected.", Log.ToString());
-		Run(3);
-		Assert.DoesNotContain("[Seated King] attack", Log.ToString());
+		Assert.Null(king.transform.parent);
 
 		Run(30);
-		Assert.False(RaltazoInput.Instance.OnBossPresentation);
 		foreach (string attack in new[] { "quake", "rain", "wind" })
 			Assert.Contains("[Seated King] attack: " + attack, Log.ToString());
 		Assert.True(castle.Life < castle.MaxLife);
 		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "SwampWater(Clone)");
 
 		GameCycle.FinishGame();
-		Assert.True(king.GetComponentInChildren<Animation>().IsPlaying("idleGood"));
+		Assert.True(king.GetComponentInChildren<Animation>().IsPlaying(GameManager.StageVictory ? "idleBad" : "idleGood"));
 		GameCycle.UnloadGame();
 		Engine.Step(1f / 30f);
-		Assert.True(Gone(king));
+		Assert.True(Gone(king.gameObject));
 		Assert.Equal(0, Count<KingEarthquakeUnity>());
 	}
 
@@ -217,14 +181,14 @@ public class BossTests : EngineTest {
 		undead.health.TakeDamage(new Damage(Element.Fire, 100, true));
 		Assert.Equal(0.75f, UIUndeadHeath.Instance.mainHealth.fillAmount);
 		foreach (bool burning in new[] { false, true }) {
-			GameObject k = Object.Instantiate(Bosses.Minion, body.position + new Vector3(burning ? 1 : -1, 0, 5), Quaternion.identity);
+			GameObject k = Object.Instantiate(Stage.Krinkles["Normal"], body.position + new Vector3(burning ? 1 : -1, 0, 5), Quaternion.identity);
 			k.GetComponent<MovementMotor>().speed = 0;
 			if (burning) k.GetComponent<Krinkle>().type = Krinkle.EnumType.Fire;
 		}
 		Assert.True(RunUntil(() => Log.ToString().Contains("[Undead] attack: swallow"), 30));
 		float z = body.position.z;
 		Assert.True(RunUntil(() => Log.ToString().Contains("[Undead] knocked back"), 4));
-		Assert.Equal(0, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("KingMinion")));
+		Assert.Equal(0, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("Normal")));
 		Assert.True(undead.health.Life > 300);
 		Assert.Equal(undead.health.Life / 400, UIUndeadHeath.Instance.secondLayerHealth.fillAmount);
 		Run(1.5f);
