@@ -191,9 +191,9 @@ public static class Bosses
 		return new KingAI.Parameters
 		{
 			timeRangeMin = from, timeRangeMax = to, loopTimeMin = loopMin, loopTimeMax = loopMax,
-			quakeChance = quake, quakeMaxCombo = 1, quakeMinCastTime = 6f, quakeDamagePerUnity = 2f, quakeAmountByWave = 3, quakeSpawnLeavesNumber = 4,
-			rainChance = rain, rainMaxCombo = 1, rainMinCastTime = 6f, rainSpawnSwampWaterNumber = 3,
-			windChance = wind, windMaxCombo = 1, windMinCastTime = 6f,
+			quakeChance = quake, quakeMaxCombo = 1, quakeMinCastTime = 2.5f, quakeDamagePerUnity = 2f, quakeAmountByWave = 3, quakeSpawnLeavesNumber = 4,
+			rainChance = rain, rainMaxCombo = 1, rainMinCastTime = 2.5f, rainSpawnSwampWaterNumber = 3,
+			windChance = wind, windMaxCombo = 1, windMinCastTime = 2.5f,
 			spitKrikleChance = spit, spitKrikleMaxCombo = 2, spitKrikleMinCastTime = 4f,
 			spitKrikleWindChance = spitWind, spitKrikleWindMinCastTime = 12f,
 			type_1 = SpitKrinkleType.Normal, type_1_amount = 2, type_2 = SpitKrinkleType.Normal, type_3 = SpitKrinkleType.Normal,

@@ -627,8 +627,8 @@ public class KingAI : BossAI
         lastLoopTime = 0;
         nextLoopTime = UnityEngine.Random.Range(currentParameters.loopTimeMin, currentParameters.loopTimeMax);
 
-        // The queued wind is dropped if the king was knocked back during the 2 s delay.
-        if (isKnockedback)
+        // The queued wind is dropped if the king was knocked back (or fell) during the 2 s delay.
+        if (isKnockedback || health.Dead)
             return;
 
         WindAttack();

@@ -250,6 +250,8 @@ public class BossTests : EngineTest {
 	[Fact]
 	public void HazardsQuakeWithRumbleRainAndWindAgainstAGust() {
 		Arena();
+		// The King only spits here: the quake below is the one asked of him.
+		Prefab<KingAI>(Bosses.King).timeRanges.ForEach(r => r.quakeChance = r.rainChance = r.windChance = r.spitKrikleWindChance = 0);
 		Play(59);
 		Vector3 view = Scenes.Camera.transform.position;
 
