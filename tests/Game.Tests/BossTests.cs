@@ -116,7 +116,6 @@ public class BossTests : EngineTest {
 		Play(41);
 		KingSittingAI king = Live<KingSittingAI>();
 		Assert.Contains("Stage behavior Forest selected.", Log.ToString());
-		Assert.Null(king.transform.parent);
 
 		Run(30);
 		foreach (string attack in new[] { "quake", "rain", "wind" })
@@ -248,7 +247,7 @@ public class BossTests : EngineTest {
 	static int Named(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
 
 	[Fact]
-	public void HazardsQuakeWithRumbleRainAndWindAgainstAGust() {
+	public void HazardsQuakeWithRumbleRainWindAgainstAGustAndUnbalance() {
 		Arena();
 		// The King only spits here: the quake below is the one asked of him.
 		Prefab<KingAI>(Bosses.King).timeRanges.ForEach(r => r.quakeChance = r.rainChance = r.windChance = r.spitKrikleWindChance = 0);
@@ -285,6 +284,15 @@ public class BossTests : EngineTest {
 		GameObject gust = Gust(0);
 		Assert.True(RunUntil(() => Gone(tornado), 3));
 		Assert.True(Gone(gust));
+
+		// A sting (Spike) unbalances the King: he totters, hurt, for a while, then walks on.
+		KingAI king = Live<KingAI>();
+		ParticleSystem hurt = king.transform.parent.Find("Model/Injury").GetComponent<ParticleSystem>();
+		king.health.TakeDamage(new Damage(Element.Spike, 1, true));
+		Assert.True(king.IsUnbalance && king.behaviourUnbalance.enabled && hurt.enableEmission);
+		Run(3.1f);
+		Assert.False(king.IsUnbalance || hurt.enableEmission);
+		Assert.True(king.behaviourOnWalk.enabled);
 
 		GameCycle.UnloadGame();
 		Engine.Step(1f / 30f);
