@@ -28,9 +28,15 @@ public static class Bosses
 		BuildHazards();
 		BuildPrefabs();
 		foreach (GameObject boss in Prefabs) Stage.Krinkles[boss.name] = boss;
-		Stage.SceneParts.Add(scene => { if (scene == "Forest") UnityEngine.Object.Instantiate(SeatedKing); });
+		if (!Stage.SceneParts.Contains(SeatedKingInForest)) Stage.SceneParts.Add(SeatedKingInForest);
 		if (Scenes.Camera != null) BuildCamera(Scenes.Camera.gameObject);
 		foreach (UIHudNew hud in Stage.Huds) BuildHud(hud.transform);
+	}
+
+	/// <summary>The forest scene's part: the seated King on his throne behind the spawn area.</summary>
+	static void SeatedKingInForest(string scene)
+	{
+		if (scene == "Forest") UnityEngine.Object.Instantiate(SeatedKing);
 	}
 
 	/// <summary>The bosses and what they throw; their minions are the stage's krinkles of those names.</summary>

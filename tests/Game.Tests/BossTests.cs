@@ -111,10 +111,10 @@ public class BossTests : EngineTest {
 	[Fact]
 	public void SeatedKingSitsInTheForestCallsHazardsOnHisLoopAndGoesWithTheGame() {
 		Arena();
-		// A forest stage with one krinkle (for his wind to aim at).
-		Resources.Register("Data/Stage41", new TextAsset("<Stage><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
+		// A forest stage with a barrier (for his wind to aim at).
+		Resources.Register("Data/Stage41", new TextAsset("<Stage><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Barrier</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
 		Play(41);
-		KingSittingAI king = Live<KingSittingAI>();
+		KingSittingAI king = Assert.Single(Object.FindObjectsOfType<KingSittingAI>());
 		Assert.Contains("Stage behavior Forest selected.", Log.ToString());
 
 		Run(30);
