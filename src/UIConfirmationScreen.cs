@@ -192,6 +192,7 @@ public class UIConfirmationScreen : UIScreen
 			return;
 		}
 		answered = true;
+		Debug.Log("Confirm " + (yes ? "yes" : "no") + ": " + message);
 		Unhook();
 		Action answer = yes ? onYes : onNo;
 		onYes = null;

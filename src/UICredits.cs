@@ -116,6 +116,7 @@ public class UICredits : UIScreen
 			return;
 		}
 		running = false;
+		Debug.Log("Credits ended");
 		MoveContent(1f);
 		if (RaltazoInput.Instance != null)
 		{

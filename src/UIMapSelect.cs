@@ -198,9 +198,14 @@ public class UIMapSelect : UIScreen
 		}
 	}
 
-	private bool CanAct()
+	private bool CanAct(string action)
 	{
-		return IsOpen && !secondaryLayer && !LockInteraction.LockedInput();
+		if (!IsOpen || secondaryLayer || LockInteraction.LockedInput())
+		{
+			return false;
+		}
+		Debug.Log("Map: " + action);
+		return true;
 	}
 
 	private string MapScreenName
@@ -212,7 +217,7 @@ public class UIMapSelect : UIScreen
 
 	private void Play()
 	{
-		if (!CanAct())
+		if (!CanAct("Play"))
 		{
 			return;
 		}
@@ -239,7 +244,7 @@ public class UIMapSelect : UIScreen
 	/// </summary>
 	private void Workshop()
 	{
-		if (!CanAct())
+		if (!CanAct("Workshop"))
 		{
 			return;
 		}
@@ -262,7 +267,7 @@ public class UIMapSelect : UIScreen
 	/// </summary>
 	private void Help()
 	{
-		if (!CanAct())
+		if (!CanAct("Help"))
 		{
 			return;
 		}
@@ -276,7 +281,7 @@ public class UIMapSelect : UIScreen
 
 	private void Videos()
 	{
-		if (!CanAct())
+		if (!CanAct("Videos"))
 		{
 			return;
 		}
@@ -287,7 +292,7 @@ public class UIMapSelect : UIScreen
 
 	private void Settings()
 	{
-		if (!CanAct())
+		if (!CanAct("Settings"))
 		{
 			return;
 		}

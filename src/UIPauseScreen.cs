@@ -104,6 +104,7 @@ public class UIPauseScreen : UIScreen
 		{
 			return;
 		}
+		Debug.Log("Pause");
 		SoundFXManager.Play("Button_Confirm", false);
 		PauseGame();
 		LoadingTurnOnOff.isFullscreenLoad = false;
@@ -246,6 +247,7 @@ public class UIPauseScreen : UIScreen
 			return;
 		}
 		acting = true;
+		Debug.Log("Pause: resume");
 		SoundFXManager.Play("Button_Back", false);
 		ResumeGame();
 		LoadingTurnOnOff.isFullscreenLoad = false;
@@ -263,6 +265,7 @@ public class UIPauseScreen : UIScreen
 			return;
 		}
 		acting = true;
+		Debug.Log("Pause: retry");
 		SoundFXManager.Play("Button_Confirm", false);
 		ResumeGame();
 		Time.timeScale = 1f;
@@ -299,6 +302,7 @@ public class UIPauseScreen : UIScreen
 			return;
 		}
 		acting = true;
+		Debug.Log("Pause: help");
 		SoundFXManager.Play("Button_Confirm", false);
 		UIHelpScreen.returnScreen = gameObject.name;
 		UIHelpScreen.initGame = false;
@@ -317,6 +321,7 @@ public class UIPauseScreen : UIScreen
 			return;
 		}
 		acting = true;
+		Debug.Log("Pause: level select");
 		SoundFXManager.Play("Button_Back", false);
 		ResumeGame();
 		Time.timeScale = 1f;

@@ -73,6 +73,7 @@ public class UIScreenResolution : UIScreen
         {
             saveData.screenDisplacement = currentDisplacement;
 			saveData.resolutionComplete = true;
+			Debug.Log("Screen edge saved: " + currentDisplacement);
             SaveGameVita.Instance.AutoSave(null, false);
         }
         base.Close();

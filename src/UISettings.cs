@@ -183,6 +183,7 @@ public class UISettings:UIScreen
 		// The save data is reassigned because SaveDataT may be a struct, in which case edits to
 		// the cached copy would not reach the save.
 		SaveGameVita.Instance.saveDataVita.data = saveData;
+		Debug.Log("Volumes saved: music " + volumeMusic + ", effects " + volumeFX);
 		SaveGameVita.Instance.AutoSave();
 	}
 	

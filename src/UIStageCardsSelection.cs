@@ -231,6 +231,7 @@ public class UIStageCardsSelection : MonoBehaviour
 			return;
 		}
 		loading = true;
+		Debug.Log("Stage card " + (stage + 1) + " played");
 		SoundFXManager.Play("Button_Confirm", false);
 		LevelParameter.LevelToLoad = stage;
 		UILevelSelection.index = stage + 1;

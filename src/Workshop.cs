@@ -170,6 +170,7 @@ namespace UINamespace
 			int price = product.UpgradePrice;
 			product.upgradeLevel++;
 			Changed(product, -price);
+			Debug.Log("Workshop: " + id + " up to level " + (product.upgradeLevel + 1) + " for " + price + " gems, " + AvailableGems + " left");
 		}
 
 		/// <summary>
@@ -185,6 +186,7 @@ namespace UINamespace
 			int refund = product.DowngradeReward;
 			product.upgradeLevel--;
 			Changed(product, Mathf.Max(0, refund));
+			Debug.Log("Workshop: " + id + " down to level " + (product.upgradeLevel + 1) + ", " + refund + " gems back, " + AvailableGems + " left");
 		}
 
 		/// <summary>
@@ -199,6 +201,7 @@ namespace UINamespace
 			}
 			WriteLevels(data);
 			loadedData = data;
+			Debug.Log("Workshop saved: " + AvailableGems + " gems available");
 			SaveGameVita.Instance.AutoSave();
 		}
 
