@@ -44,7 +44,7 @@ public static class Menus
 		new object[] { 21, 39, "Normal", "Earth", "Water" }, new object[] { 40, 60, "Normal", "Fire", "Air", "Earth", "Water" },
 	};
 
-	public static readonly string[][] PreviewKrinkles = {
+	static readonly string[][] PreviewKrinkles = {
 		new[] { "Normal", "krinkle", "" }, new[] { "Fire", "fire", "F" }, new[] { "Air", "air", "A" },
 		new[] { "Earth", "earth", "E" }, new[] { "Water", "water", "W" }, new[] { "Robot", "robot", "F" },
 	};
@@ -116,13 +116,6 @@ public static class Menus
 	static UISprite Sprite(GameObject parent, string path)
 	{
 		return Builder.Child(parent, path, typeof(UISprite)).GetComponent<UISprite>();
-	}
-
-	static List<UILabel> Labels(GameObject parent, string path, params string[] names)
-	{
-		List<UILabel> list = new List<UILabel>();
-		foreach (string n in names) list.Add(Label(parent, path + "/" + n));
-		return list;
 	}
 
 	/// <summary>

@@ -87,6 +87,7 @@ public static class Program
 		{
 			SaveDataVita.SaveDataT data = SaveGameVita.Instance.saveDataVita.data;
 			for (int i = 0; i < stage - 1; i++) data.gameProgression.stage[i].starsCount = Math.Max(1, data.gameProgression.stage[i].starsCount);
+			data.gameProgression.currentStage = stage - 1;
 			data.resumedGame = true;
 			LevelParameter.LevelToLoad = stage - 1;
 			Console.WriteLine("[host] stage " + stage + " picked, stages before it won");

@@ -183,7 +183,7 @@ public class UISettings:UIScreen
 		// The save data is reassigned because SaveDataT may be a struct, in which case edits to
 		// the cached copy would not reach the save.
 		SaveGameVita.Instance.saveDataVita.data = saveData;
-		Debug.Log("Volumes saved: music " + volumeMusic + ", effects " + volumeFX);
+		Debug.Log("Volumes saved: music " + volumeMusic.ToString("0.##") + ", effects " + volumeFX.ToString("0.##"));
 		SaveGameVita.Instance.AutoSave();
 	}
 	

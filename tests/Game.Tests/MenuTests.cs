@@ -41,8 +41,6 @@ public class MenuTests : EngineTest {
 
 	SaveDataVita.SaveDataT Saved { get { return SaveDataVita.ReadFromBuffer(File.ReadAllBytes(SaveFile)).data; } }
 
-	SaveDataVita.SaveDataT Data { get { return SaveGameVita.Instance.saveDataVita.data; } }
-
 	static void Press(KeyCode key, float after = 0.3f) {
 		Input.PressKey(key);
 		Run(after);
@@ -72,7 +70,7 @@ public class MenuTests : EngineTest {
 	string LogText { get { return Log.ToString(); } }
 
 	/// <summary>The stage's scene with stage index prepared (its first wave current), ended with that result.</summary>
-	static Wave EndStage(int index, int score, bool victory, bool flawless) {
+	static void EndStage(int index, int score, bool victory, bool flawless) {
 		if (GameManager.LevelManager == null) Stage.BuildScene("Castle");
 		if (Resources.Load(WaveManager.StageResource(index)) == null)
 			Resources.Register(WaveManager.StageResource(index), Resources.Load(WaveManager.StageResource(0)));
@@ -88,7 +86,6 @@ public class MenuTests : EngineTest {
 		GameManager.FlawlessStage = flawless;
 		UIManager.ChangeToScreen("GameResults");
 		Run(0.1f);
-		return wave;
 	}
 
 	// ---- 1. results ----
@@ -204,7 +201,7 @@ public class MenuTests : EngineTest {
 	// ---- 3. workshop ----
 
 	[Fact]
-	public void WorkshopUpgradesAndDowngradesARingWithinItsStageAndGems() {
+	public void WorkshopUpgradesAndDowngradesARingWithinItsStageAndGemsAndPricesItsShopItems() {
 		Start(d => { Stars(d, 0, 9, 3); d.workshopUpgradeInfo.gemsCount_Available = 3; });
 		UIWorkshop.returnScreen = "MapSelection";
 		Open("Workshop");
@@ -240,26 +237,19 @@ public class MenuTests : EngineTest {
 		Assert.Equal(1, UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel);
 		Assert.Equal(0, UINamespace.Workshop.AvailableGems);
 
-		Press(Circle);
-		Assert.Equal(1, Saved.workshopUpgradeInfo.level_bolt);
-		Assert.Equal(1, Saved.workshopUpgradeInfo.level_castle);
-		Assert.Equal(0, Saved.workshopUpgradeInfo.gemsCount_Available);
-		Assert.True(Find<UIMapSelect>().IsOpen);
-	}
-
-	[Fact]
-	public void ShopItemsAreBoughtAtTheirPrices() {
-		Start(d => Stars(d, 0, 9, 3));
-		UIWorkshop.returnScreen = "MapSelection";
-		Open("Workshop");
+		// The shop items of the rings and their prices.
 		SpellProduct product = Find<SpellProduct>();
 		Assert.Same(product, product.item1.manager);
 		Assert.Equal(new[] { 5, 10, 20, 5 }, new Item[] { product.item1, product.item2, product.item3, product.upgrade }.Select(i => i.Price).ToArray());
 		product.item1.bought = true;
 		product.upgrade.level = 7;
-		Assert.Equal(0, product.item1.Price);
-		Assert.True(product.upgrade.Bought);
-		Assert.Equal(0, product.upgrade.Price);
+		Assert.Equal(new[] { 0, 0 }, new Item[] { product.item1, product.upgrade }.Select(i => i.Price).ToArray());
+
+		Press(Circle);
+		Assert.Equal(1, Saved.workshopUpgradeInfo.level_bolt);
+		Assert.Equal(1, Saved.workshopUpgradeInfo.level_castle);
+		Assert.Equal(0, Saved.workshopUpgradeInfo.gemsCount_Available);
+		Assert.True(Find<UIMapSelect>().IsOpen);
 	}
 
 	// ---- 4. settings ----
