@@ -323,8 +323,9 @@ public static class Menus
 			results.buttons.Add(Button<UIResultButtomScale>(go, "Buttons/" + names[i], i, results));
 			results.buttonLabels.Add(Label(go, "ButtonLabels/" + names[i]));
 		}
+		results.skipButton = MessageButton(go, "Skip", go, "SkipResults");
 		Builder.Wire(results);
-		foreach (string art in new[] { "krinkleDefeat", "krinkleVictory", "robotVictory", "robotDefeat", "undeadVictory", "undeadDefeat", "kingVictory", "kingDefeated", "wizardDefeat", "wizardVictory", "skipButton" })
+		foreach (string art in new[] { "krinkleDefeat", "krinkleVictory", "robotVictory", "robotDefeat", "undeadVictory", "undeadDefeat", "kingVictory", "kingDefeated", "wizardDefeat", "wizardVictory", "Skip" })
 			go.transform.Find(art).gameObject.SetActive(false);
 	}
 
