@@ -240,9 +240,6 @@ public class TutorialEnergyBolt : TutorialStep {
 			RaltazoPSMoveGestures.Instance.ResetAxisStick();
 			CameraControl.StopForcedScroll();
 			CameraControl.OnCameraScrolled -= OnCameraScrolled;
-			Health krinkleHealth = currentWave.SpawnedKrinkles[0].GetComponent<Health>();
-			krinkleHealth.OnDeath += OnKrinkleDeath;
-			krinkleHealth.OnDamage += OnKrinkleDamage;
 		}
 	}
 
