@@ -19,8 +19,6 @@ public static class Program
 		"  --stage N     resume at stage N (0-based): the save is written resumed, stages before N won\n" +
 		"  --tap T:X:Y, --hold T:X:Y, --swipe T:X1:Y1:X2:Y2   the mouse (finger 0) at screen pixels: a tap,\n" +
 		"                a press held still 0.8 s, or a drag over 0.15 s, starting at T seconds; repeatable\n" +
-		"  --stage N     a save where the stages before N are won (one star) and N is the stage picked: the\n" +
-		"                title goes on as for a resumed game, to the map and stage N\n" +
 		"  --axis T:NAME:V   set the input axis NAME (e.g. VerticalJoyY_A, the left stick) to V at T seconds; repeatable";
 
 	/// <summary>Pointer script from --tap/--hold/--swipe: at each time, the mouse position and button.</summary>
@@ -28,9 +26,6 @@ public static class Program
 
 	/// <summary>Axis script from --axis: at each time, an axis name and its value.</summary>
 	static readonly List<KeyValuePair<float, string[]>> axes = new List<KeyValuePair<float, string[]>>();
-
-	/// <summary>The stage picked with --stage (1-based; 0: none).</summary>
-	static int stage;
 
 	public static int Main(string[] args)
 	{
@@ -59,7 +54,6 @@ public static class Program
 						for (int s = 0; s <= 5; s++) pointer.Add(new KeyValuePair<float, Vector3>(v[0] + length * s / 5, (Vector3)Vector2.Lerp(from, to, s / 5f) + Vector3.forward));
 						pointer.Add(new KeyValuePair<float, Vector3>(v[0] + length + 0.05f, to));
 						break;
-					case "--stage": stage = int.Parse(args[++i]); break;
 					case "--axis":
 						string[] axis = args[++i].Split(':');
 						float.Parse(axis[2], CultureInfo.InvariantCulture);
@@ -100,15 +94,6 @@ public static class Program
 	{
 		Engine.Reset();
 		Scenes.BuildStart();
-		if (stage > 0)
-		{
-			SaveDataVita.SaveDataT data = SaveGameVita.Instance.saveDataVita.data;
-			for (int i = 0; i < stage - 1; i++) data.gameProgression.stage[i].starsCount = Math.Max(1, data.gameProgression.stage[i].starsCount);
-			data.gameProgression.currentStage = stage - 1;
-			data.resumedGame = true;
-			LevelParameter.LevelToLoad = stage - 1;
-			Console.WriteLine("[host] stage " + stage + " picked, stages before it won");
-		}
 		Console.WriteLine("[host] running " + frames + " frames at " + (1f / dt).ToString("0.#", CultureInfo.InvariantCulture) + " fps");
 		for (int frame = 0; frame < frames; frame++)
 		{
