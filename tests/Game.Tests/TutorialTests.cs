@@ -28,6 +28,7 @@ public class TutorialTests : EngineTest, IDisposable
 		CameraControl.scroller = 1f;
 		CameraControl.StopForcedScroll();
 		Input.SetAxis("VerticalJoyY_A", 0f);
+		typeof(TutorialStep).GetField("lastTutorialShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "");
 	}
 
 	static SaveDataVita.SaveDataT Save { get { return SaveGameVita.Instance.saveDataVita.data; } }
@@ -36,7 +37,10 @@ public class TutorialTests : EngineTest, IDisposable
 
 	static Wave Wave { get { return GameManager.LevelManager.CurrentWave; } }
 
-	/// <summary>The start scene as the host builds it, then the stage begun as the stage cards begin it.</summary>
+	/// <summary>
+	/// The start scene as the host builds it, then the stage begun as the stage cards begin it, by a
+	/// player who won the stages before it.
+	/// </summary>
 	static void Play(int stage, Action<SaveDataVita.SaveDataT> save = null)
 	{
 		Scenes.BuildStart();
@@ -47,6 +51,7 @@ public class TutorialTests : EngineTest, IDisposable
 			Resources.Register(data, new TextAsset("<Stage timeBetweenWaves=\"3\"><Waves><Wave><Squads>" +
 				"<Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad>" +
 				"<Squad pattern=\"Pair\" spawnTime=\"40\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
+		for (int i = 0; i < stage; i++) Save.gameProgression.stage[i].starsCount = 1;
 		if (save != null) save(Save);
 		LevelParameter.LevelToLoad = stage;
 		UIManager.ChangeToScreen("HUD_K");
@@ -85,6 +90,19 @@ public class TutorialTests : EngineTest, IDisposable
 		Engine.Step(Dt);
 	}
 
+	/// <summary>The mouse pressed at from, moved to to over the given seconds, released: a swipe, or a hold when still.</summary>
+	static void Drag(Vector2 from, Vector2 to, float seconds)
+	{
+		Input.SetMouseButton(0, true);
+		for (float t = 0; t <= seconds; t += Dt)
+		{
+			Input.SetMousePosition(Vector2.Lerp(from, to, t / seconds));
+			Engine.Step(Dt);
+		}
+		Input.SetMouseButton(0, false);
+		Engine.Step(Dt);
+	}
+
 	static void Press(KeyCode key)
 	{
 		Input.PressKey(key);
@@ -101,16 +119,39 @@ public class TutorialTests : EngineTest, IDisposable
 		}
 	}
 
-	/// <summary>A screen pixel whose ray hits the collider.</summary>
-	static Vector2 PixelOn(Collider c)
+	/// <summary>A screen pixel whose ray meets the collider first (among the layers of mask), near its ground point.</summary>
+	static Vector2 PixelOn(Collider c, int mask = Physics.DefaultRaycastLayers)
 	{
-		for (int y = 0; y < UnityEngine.Screen.height; y += 8)
-			for (int x = 0; x < UnityEngine.Screen.width; x += 8)
+		Vector2 near = PixelAt(c.transform.position);
+		for (int i = 0; i <= 40; i += 4)
+			foreach (Vector2 p in new[] { near + new Vector2(0, i), near - new Vector2(0, i) })
 			{
 				RaycastHit hit;
-				if (CurveComponent.Raycast(new Vector3(x, y, 0), out hit, 1 << c.gameObject.layer) && hit.collider == c) return new Vector2(x, y);
+				if (CurveComponent.Raycast(p, out hit, mask) && hit.collider == c) return p;
 			}
 		throw new Exception("not on screen: " + c.name);
+	}
+
+	/// <summary>The screen pixel over the ground point nearest to the given point (a coarse search, then a fine one).</summary>
+	static Vector2 PixelAt(Vector3 point)
+	{
+		Vector2 best = new Vector2(480, 272);
+		for (int step = 32; step >= 4; step /= 2)
+		{
+			Vector2 centre = best;
+			float nearest = float.MaxValue;
+			int reach = step == 32 ? 16 : 2;
+			for (int i = -reach; i <= reach; i++)
+				for (int j = -reach; j <= reach; j++)
+				{
+					Vector2 p = centre + new Vector2(i, j) * step;
+					Vector3 ground;
+					CurveComponent.GetCollisionPoint(p, out ground);
+					float d = new Vector2(ground.x - point.x, ground.z - point.z).magnitude;
+					if (d < nearest) { nearest = d; best = p; }
+				}
+		}
+		return best;
 	}
 
 	static bool Finished()
@@ -179,7 +220,7 @@ public class TutorialTests : EngineTest, IDisposable
 		// A hit that leaves the krinkle alive: the bolt is cast on the area, then the lesson again.
 		Health health = krinkle.GetComponent<Health>();
 		health.life = 25f;
-		Vector2 pixel = PixelOn(area.GetComponent<Collider>());
+		Vector2 pixel = PixelOn(area.GetComponent<Collider>(), 1 << area.gameObject.layer);
 		Click(pixel.x, pixel.y);
 		Assert.True(Until(() => health.life < 25f, 3f));
 		Assert.Contains("Cast Energy at " + area.transform.position, Log.ToString());
@@ -193,7 +234,7 @@ public class TutorialTests : EngineTest, IDisposable
 		// The killing hit: the closing bubble, then the HUD comes back and nothing is locked.
 		Assert.True(Until(() => (area = UnityEngine.Object.FindObjectOfType<TutorialBoltArea>()) != null, 1f));
 		health.life = 5f;
-		pixel = PixelOn(area.GetComponent<Collider>());
+		pixel = PixelOn(area.GetComponent<Collider>(), 1 << area.gameObject.layer);
 		Click(pixel.x, pixel.y);
 		Through("GloveSpeech: tutorial_energybolt08_glove");
 		Assert.True(Until(Finished, 1f));
@@ -201,5 +242,137 @@ public class TutorialTests : EngineTest, IDisposable
 		Assert.True(Gone(step));
 		Assert.EndsWith("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
 		Assert.False(LockInteraction.LockedSpell(Element.Energy));
+	}
+
+	[Fact]
+	public void ALessonShownAgainMayBeSkippedAndAWonStagePlaysNone()
+	{
+		Play(2);
+		WaitFor("WizardSpeech: tutorial_firewall01_mage");
+		Press(KeyCode.D);
+		Assert.Equal("WizardSpeech: tutorial_firewall01_mage", Shown());
+		Assert.False(Screen.skipButton.activeSelf);
+
+		// The stage again (a retry): the same lesson, now with the skip button; triangle skips it.
+		GameCycle.InitGame();
+		Assert.True(Until(() => Shown() == "", 2f));
+		WaitFor("WizardSpeech: tutorial_firewall01_mage");
+		Assert.True(Screen.skipButton.activeSelf);
+		GameObject krinkle = Assert.Single(Wave.SpawnedKrinkles);
+		Press(KeyCode.D);
+		Assert.Equal("", Shown());
+		Assert.True(Until(Finished, 0.5f));
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+		Assert.Contains("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
+
+		// A stage already won starts without its lesson.
+		LevelParameter.LevelToLoad = 0;
+		GameCycle.InitGame();
+		Assert.True(Until(() => Wave.SpawnedKrinkles.Count > 0, 2f));
+		Engine.Run(1f, Dt);
+		Assert.Null(TutorialManager.CurrentTutorial);
+		Assert.False(LockInteraction.LockAllSpells);
+	}
+
+	public static IEnumerable<object[]> MarkerLessons()
+	{
+		yield return new object[] { 2, Element.Fire, new[] { "WizardSpeech: tutorial_firewall01_mage", "GloveSpeech: tutorial_firewall02_glove",
+			"WizardSpeech: tutorial_firewall03_mage", "GloveSpeech: tutorial_firewall04_glove", "WizardSpeech: tutorial_firewall05_mage" },
+			"RegularSpeech: tutorial_firewall_swipe_to_create", "GloveSpeech: tutorial_firewall06_glove", 6f };
+		yield return new object[] { 10, Element.Air, new[] { "WizardSpeech: tutorial_tornado01_mage", "GloveSpeech: tutorial_tornado02_glove",
+			"WizardSpeech: tutorial_tornado03_mage", "GloveSpeech: tutorial_tornado04_glove", "WizardSpeech: tutorial_tornado05_mage" },
+			"RegularSpeech: tutorial_tornado_swipe_to_create", "GloveSpeech: tutorial_tornado06_glove", 6f };
+		yield return new object[] { 22, Element.Earth, new[] { "WizardSpeech: tutorial_mudpit01_mage", "GloveSpeech: tutorial_mudpit02_glove",
+			"WizardSpeech: tutorial_mudpit03_mage", "GloveSpeech: tutorial_mudpit04_glove", "WizardSpeech: tutorial_mudpit05_mage", "WizardSpeech: tutorial_mudpit06_mage" },
+			"RegularSpeech: tutorial_mud_swipe_to_create", "GloveSpeech: tutorial_mudpit07_glove", -16f };
+		yield return new object[] { 26, Element.Water, new[] { "WizardSpeech: tutorial_icecrown01", "GloveSpeech: tutorial_icecrown02",
+			"WizardSpeech: tutorial_icecrown03", "WizardSpeech: tutorial_icecrown04", "GloveSpeech: tutorial_icecrown05" },
+			"RegularSpeech: tutorial_ice_hold_to_create", "GloveSpeech: tutorial_icecrown06", -16f };
+	}
+
+	[Theory]
+	[MemberData(nameof(MarkerLessons))]
+	public void ASpellLessonHoldsTheSquadExplainsThenUnlocksOnlyItsSpellUntilItIsCastAtTheMarker(int stage, Element element, string[] bubbles, string lesson, string closing, float stopZ)
+	{
+		Play(stage);
+		WaitFor(bubbles[0]);
+		GameObject krinkle = Assert.Single(Wave.SpawnedKrinkles);
+		Assert.InRange(krinkle.transform.position.z, stopZ, stopZ + 2f);
+		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
+		Assert.True(Wave.Pause);
+		Assert.False(Screen.CanSkip);
+		// Only the spell taught is shown, after the first bubble.
+		Assert.False(Screen.GetComponentsInChildren<UISpellsContent>().Any());
+		Through(bubbles);
+		Assert.Equal(new[] { element }, Screen.GetComponentsInChildren<UISpellsContent>().Select(c => c.Element));
+
+		// The lesson: the marker ahead of the squad, only this spell unlocked.
+		WaitFor(lesson);
+		Transform marker = null;
+		Assert.True(Until(() => (marker = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == MarkerName(element) + "(Clone)")) != null, 1f));
+		Assert.Equal(krinkle.transform.position.z + 1.5f, marker.position.z, 3);
+		foreach (Element e in new[] { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder })
+			Assert.Equal(e != element, LockInteraction.LockedSpell(e));
+
+		// The player casts it as the game takes it: a swipe right (fire), left (mud), up (wind), a hold (ice).
+		Vector2 centre = new Vector2(480, 272);
+		Vector2 way = element == Element.Fire ? new Vector2(200, 0) : element == Element.Earth ? new Vector2(-200, 0) : element == Element.Air ? new Vector2(0, 200) : Vector2.zero;
+		Drag(centre - way, centre + way, way == Vector2.zero ? 0.8f : 0.15f);
+		Assert.True(Gone(marker));
+		Assert.Equal("", Shown());
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+
+		// The squad walks on a moment, then the closing bubble; the HUD comes back.
+		WaitFor(closing, 3f);
+		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
+		Click();
+		Assert.True(Until(Finished, 1f));
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+	}
+
+	static string MarkerName(Element e) { return e == Element.Fire ? "FirewallMarker" : e == Element.Earth ? "MudMarker" : e == Element.Air ? "WindMarker" : "IceMarker"; }
+
+	[Theory]
+	[InlineData(14, PowerUp.Type.CastleRepair, "tutorial_repair", 8f)]
+	[InlineData(36, PowerUp.Type.ChargingThunder, "tutorial_instantthunder", -12f)]
+	[InlineData(46, PowerUp.Type.Rage, "tutorial_infinitemana", -19f)]
+	[InlineData(51, PowerUp.Type.TimeStop, "tutorial_slowtime", -19f)]
+	public void APowerUpLessonRollsInItsBarrelAndGivesThePowerUpPickedFromIt(int stage, PowerUp.Type type, string speech, float stopZ)
+	{
+		Play(stage);
+		WaitFor("WizardSpeech: " + speech + "_01_mage");
+		Health barrel = Assert.Single(Wave.SpawnedBarrels);
+		Assert.Equal(type.ToString(), barrel.GetComponentInChildren<BarrelAI>().content);
+		Assert.InRange(barrel.transform.position.z, stopZ, stopZ + 1f);
+		Assert.Equal(Vector3.zero, barrel.GetComponent<MovementMotor>().movementDirection);
+		Assert.True(Wave.Pause && LockInteraction.LockAllSpells);
+
+		// Break the barrel: the spells are free until it breaks.
+		Click();
+		Assert.Equal("RegularSpeech: " + speech + "_02_break_barrel", Shown());
+		Assert.False(LockInteraction.LockAllSpells);
+		Assert.True(Screen.energyBolt.gameObject.activeSelf);
+		Vector2 pixel = PixelAt(barrel.transform.position);
+		Click(pixel.x, pixel.y);
+		WaitFor("RegularSpeech: " + speech + "_03_select", 3f);
+		Assert.True(barrel.Dead && LockInteraction.LockAllSpells && LockInteraction.LockAllPowerups);
+
+		// Pick what it left: the power-ups are free, the help shows; back (circle) ends the lesson.
+		PickPowerUp pick = null;
+		Assert.True(Until(() => (pick = UnityEngine.Object.FindObjectOfType<PickPowerUp>()) != null, 2f));
+		Engine.Run(1f, Dt);
+		pixel = PixelOn(pick.GetComponent<Collider>());
+		Click(pixel.x, pixel.y);
+		Assert.Contains("PowerUpPickUP: " + type, Log.ToString());
+		Assert.False(LockInteraction.LockAllPowerups);
+		Assert.True(Screen.HelpInterface.activeSelf);
+		Assert.Equal("", Shown());
+		Press(KeyCode.F);
+		Assert.True(Until(Finished, 0.5f));
+
+		// Back on the HUD the power-up is given again, ready in the first slot.
+		Engine.Run(0.5f, Dt);
+		Assert.Equal(2, Log.ToString().Split('\n').Count(l => l == "PowerUpPickUP: " + type));
+		Assert.Equal(type, SkillManager.GetPowerUps()[0].type);
 	}
 }
