@@ -44,7 +44,7 @@ public static class Menus
 		new object[] { 21, 39, "Normal", "Earth", "Water" }, new object[] { 40, 60, "Normal", "Fire", "Air", "Earth", "Water" },
 	};
 
-	public static readonly string[][] PreviewKrinkles = {
+	static readonly string[][] PreviewKrinkles = {
 		new[] { "Normal", "krinkle", "" }, new[] { "Fire", "fire", "F" }, new[] { "Air", "air", "A" },
 		new[] { "Earth", "earth", "E" }, new[] { "Water", "water", "W" }, new[] { "Robot", "robot", "F" },
 	};
@@ -116,13 +116,6 @@ public static class Menus
 	static UISprite Sprite(GameObject parent, string path)
 	{
 		return Builder.Child(parent, path, typeof(UISprite)).GetComponent<UISprite>();
-	}
-
-	static List<UILabel> Labels(GameObject parent, string path, params string[] names)
-	{
-		List<UILabel> list = new List<UILabel>();
-		foreach (string n in names) list.Add(Label(parent, path + "/" + n));
-		return list;
 	}
 
 	/// <summary>
@@ -330,8 +323,9 @@ public static class Menus
 			results.buttons.Add(Button<UIResultButtomScale>(go, "Buttons/" + names[i], i, results));
 			results.buttonLabels.Add(Label(go, "ButtonLabels/" + names[i]));
 		}
+		results.skipButton = MessageButton(go, "Skip", go, "SkipResults");
 		Builder.Wire(results);
-		foreach (string art in new[] { "krinkleDefeat", "krinkleVictory", "robotVictory", "robotDefeat", "undeadVictory", "undeadDefeat", "kingVictory", "kingDefeated", "wizardDefeat", "wizardVictory", "skipButton" })
+		foreach (string art in new[] { "krinkleDefeat", "krinkleVictory", "robotVictory", "robotDefeat", "undeadVictory", "undeadDefeat", "kingVictory", "kingDefeated", "wizardDefeat", "wizardVictory", "Skip" })
 			go.transform.Find(art).gameObject.SetActive(false);
 	}
 

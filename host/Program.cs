@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -15,8 +16,11 @@ public static class Program
 		"  --fps F       frames per second (default 30)\n" +
 		"  --key T:KEY   press KEY (a KeyCode name, e.g. Return) at T seconds; repeatable\n" +
 		"  --save FILE   the save file to use (default: the game's file in the user's data folder)\n" +
+		"  --stage N     resume at stage N (0-based): the save is written resumed, stages before N won\n" +
 		"  --tap T:X:Y, --hold T:X:Y, --swipe T:X1:Y1:X2:Y2   the mouse (finger 0) at screen pixels: a tap,\n" +
 		"                a press held still 0.8 s, or a drag over 0.15 s, starting at T seconds; repeatable\n" +
+		"  --stage N     a save where the stages before N are won (one star) and N is the stage picked: the\n" +
+		"                title goes on as for a resumed game, to the map and stage N\n" +
 		"  --axis T:NAME:V   set the input axis NAME (e.g. VerticalJoyY_A, the left stick) to V at T seconds; repeatable";
 
 	/// <summary>Pointer script from --tap/--hold/--swipe: at each time, the mouse position and button.</summary>
@@ -25,10 +29,13 @@ public static class Program
 	/// <summary>Axis script from --axis: at each time, an axis name and its value.</summary>
 	static readonly List<KeyValuePair<float, string[]>> axes = new List<KeyValuePair<float, string[]>>();
 
+	/// <summary>The stage picked with --stage (1-based; 0: none).</summary>
+	static int stage;
+
 	public static int Main(string[] args)
 	{
 		float seconds = 10f, fps = 30f;
-		int frames = -1;
+		int frames = -1, stage = -1;
 		List<KeyValuePair<float, KeyCode>> keys = new List<KeyValuePair<float, KeyCode>>();
 		try
 		{
@@ -44,6 +51,7 @@ public static class Program
 						keys.Add(new KeyValuePair<float, KeyCode>(float.Parse(parts[0], CultureInfo.InvariantCulture), (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true)));
 						break;
 					case "--save": SaveGameVita.DefaultSavePath = args[++i]; break;
+					case "--stage": stage = int.Parse(args[++i]); break;
 					case "--tap": case "--hold": case "--swipe":
 						float[] v = Array.ConvertAll(args[++i].Split(':'), x => float.Parse(x, CultureInfo.InvariantCulture));
 						float length = args[i - 1] == "--hold" ? 0.8f : 0.15f;
@@ -51,6 +59,7 @@ public static class Program
 						for (int s = 0; s <= 5; s++) pointer.Add(new KeyValuePair<float, Vector3>(v[0] + length * s / 5, (Vector3)Vector2.Lerp(from, to, s / 5f) + Vector3.forward));
 						pointer.Add(new KeyValuePair<float, Vector3>(v[0] + length + 0.05f, to));
 						break;
+					case "--stage": stage = int.Parse(args[++i]); break;
 					case "--axis":
 						string[] axis = args[++i].Split(':');
 						float.Parse(axis[2], CultureInfo.InvariantCulture);
@@ -69,14 +78,37 @@ public static class Program
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		if (frames < 0) frames = (int)Math.Round(seconds * fps);
+		if (stage >= 0) ResumeAt(stage);
 		Run(frames, 1f / fps, keys);
 		return 0;
+	}
+
+	/// <summary>--stage: the save (read, or new) resumed with one star on each stage before it; it is the stage to load.</summary>
+	static void ResumeAt(int stage)
+	{
+		string path = SaveGameVita.DefaultSavePath;
+		SaveDataVita save = File.Exists(path) ? SaveDataVita.ReadFromBuffer(File.ReadAllBytes(path)) : new SaveDataVita();
+		save.data.resumedGame = true;
+		for (int i = 0; i < stage; i++)
+			save.data.gameProgression.stage[i].starsCount = Math.Max(1, save.data.gameProgression.stage[i].starsCount);
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+		File.WriteAllBytes(path, SaveDataVita.WriteToBuffer(save));
+		LevelParameter.LevelToLoad = stage;
 	}
 
 	public static void Run(int frames, float dt, List<KeyValuePair<float, KeyCode>> keys)
 	{
 		Engine.Reset();
 		Scenes.BuildStart();
+		if (stage > 0)
+		{
+			SaveDataVita.SaveDataT data = SaveGameVita.Instance.saveDataVita.data;
+			for (int i = 0; i < stage - 1; i++) data.gameProgression.stage[i].starsCount = Math.Max(1, data.gameProgression.stage[i].starsCount);
+			data.gameProgression.currentStage = stage - 1;
+			data.resumedGame = true;
+			LevelParameter.LevelToLoad = stage - 1;
+			Console.WriteLine("[host] stage " + stage + " picked, stages before it won");
+		}
 		Console.WriteLine("[host] running " + frames + " frames at " + (1f / dt).ToString("0.#", CultureInfo.InvariantCulture) + " fps");
 		for (int frame = 0; frame < frames; frame++)
 		{

@@ -10,56 +10,24 @@ public class BossTests : EngineTest {
 	Castle castle;
 
 	/// <summary>
-	/// The boss stage around the bosses: managers and input, the stage (ground, castle, LevelManager
-	/// with the stage data), a HUD with the boss parts, the camera's presentation; then the boss part.
+	/// The start scene as the host builds it (managers, input, UI, the stage and boss parts), the
+	/// HUD open; Play then loads the stage's scene and starts the game.
 	/// </summary>
-	void Arena() {
+	static void Arena() {
 		Title.BuildManagers();
-		new GameObject("Save").AddComponent<SaveGameVita>();
-		GameObject input = new GameObject("RaltazoInput");
-		input.SetActive(false);
-		input.AddComponent<RaltazoInput>();
-		GameObject pad = new GameObject("Pad");
-		pad.transform.parent = input.transform;
-		pad.AddComponent<RaltazoPS3MoveBall>();
-		input.SetActive(true);
-
-		GameObject ground = new GameObject("Ground");
-		ground.layer = LayerMask.NameToLayer("Environment");
-		BoxCollider box = ground.AddComponent<BoxCollider>();
-		box.center = new Vector3(0, -1, 0);
-		box.size = new Vector3(20, 2, 90);
-		GameObject c = new GameObject("Castle");
-		c.SetActive(false);
-		c.tag = "Castle";
-		castle = c.AddComponent<Castle>();
-		castle.maxLife = 1000;
-		BoxCollider band = c.AddComponent<BoxCollider>();
-		band.isTrigger = true;
-		band.center = new Vector3(0, 1, 30.5f);
-		band.size = new Vector3(20, 4, 3);
-		c.SetActive(true);
-		Resources.Register("Data/Squads", new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "Squads.xml"))));
-
-		Bosses.BuildHazards();
-		Bosses.BuildPrefabs();
-		Bosses.RegisterData();
-		Bosses.BuildCamera(Scenes.Camera.gameObject);
-		Bosses.BuildHud(new GameObject("HUD").transform);
-
-		GameObject stage = new GameObject("Stage");
-		stage.SetActive(false);
-		LevelManager level = stage.AddComponent<LevelManager>();
-		level.castle = castle;
-		level.resultsScreen = null;
-		level.krinklePrefabs.AddRange(Bosses.Prefabs);
-		level.krinklePrefabs.Add(Bosses.Minion);
-		stage.SetActive(true);
+		Scenes.Ui.GetComponent<UIManager>().firstScreen = "";
+		Stage.Build();
+		Bosses.Build();
+		Scenes.Ui.gameObject.SetActive(true);
+		UIManager.ChangeToScreen("HUD");
+		Engine.Step(1f / 30f);
 	}
 
-	static void Play(int stage) {
+	void Play(int stage) {
 		LevelParameter.LevelToLoad = stage;
+		Application.LoadLevelAdditive(stage == 59 ? "King" : stage >= 40 ? "Forest" : stage >= 20 ? "Swamp" : "Castle");
 		GameCycle.InitGame();
+		castle = GameManager.Castle;
 	}
 
 	static T Prefab<T>(GameObject boss) where T : Component { return boss.transform.Find("AI").GetComponent<T>(); }
@@ -98,7 +66,7 @@ public class BossTests : EngineTest {
 		KingAI king = Live<KingAI>();
 		Assert.Contains("[King] attack: spit krinkles", Log.ToString());
 		Run(1);
-		Assert.Equal(2, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("KingMinion")));
+		Assert.Equal(2, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("Normal")));
 
 		// The crown shows the current weakness; a hit of that element breaks the gem.
 		Transform crown = king.transform.parent.Find("Model/Crown");
@@ -141,30 +109,25 @@ public class BossTests : EngineTest {
 	}
 
 	[Fact]
-	public void SeatedKingIsPresentedCallsHazardsOnHisLoopAndGoesWithTheGame() {
+	public void SeatedKingSitsInTheForestCallsHazardsOnHisLoopAndGoesWithTheGame() {
 		Arena();
-		// The first forest stage (wave 41 opens with his presentation): one minion.
-		Resources.Register("Data/Stage40", new TextAsset("<Stage><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>KingMinion</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
-		Play(40);
-		GameObject king = Object.Instantiate(Bosses.SeatedKing);
-		Engine.Step(1f / 30f);
-		Assert.True(RaltazoInput.Instance.OnBossPresentation);
+		// A forest stage with one krinkle (for his wind to aim at).
+		Resources.Register("Data/Stage41", new TextAsset("<Stage><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
+		Play(41);
+		KingSittingAI king = Live<KingSittingAI>();
 		Assert.Contains("Stage behavior Forest selected.", Log.ToString());
-		Run(3);
-		Assert.DoesNotContain("[Seated King] attack", Log.ToString());
 
 		Run(30);
-		Assert.False(RaltazoInput.Instance.OnBossPresentation);
 		foreach (string attack in new[] { "quake", "rain", "wind" })
 			Assert.Contains("[Seated King] attack: " + attack, Log.ToString());
 		Assert.True(castle.Life < castle.MaxLife);
 		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "SwampWater(Clone)");
 
 		GameCycle.FinishGame();
-		Assert.True(king.GetComponentInChildren<Animation>().IsPlaying("idleGood"));
+		Assert.True(king.GetComponentInChildren<Animation>().IsPlaying(GameManager.StageVictory ? "idleBad" : "idleGood"));
 		GameCycle.UnloadGame();
 		Engine.Step(1f / 30f);
-		Assert.True(Gone(king));
+		Assert.True(Gone(king.gameObject));
 		Assert.Equal(0, Count<KingEarthquakeUnity>());
 	}
 
@@ -217,14 +180,14 @@ public class BossTests : EngineTest {
 		undead.health.TakeDamage(new Damage(Element.Fire, 100, true));
 		Assert.Equal(0.75f, UIUndeadHeath.Instance.mainHealth.fillAmount);
 		foreach (bool burning in new[] { false, true }) {
-			GameObject k = Object.Instantiate(Bosses.Minion, body.position + new Vector3(burning ? 1 : -1, 0, 5), Quaternion.identity);
+			GameObject k = Object.Instantiate(Stage.Krinkles["Normal"], body.position + new Vector3(burning ? 1 : -1, 0, 5), Quaternion.identity);
 			k.GetComponent<MovementMotor>().speed = 0;
 			if (burning) k.GetComponent<Krinkle>().type = Krinkle.EnumType.Fire;
 		}
 		Assert.True(RunUntil(() => Log.ToString().Contains("[Undead] attack: swallow"), 30));
 		float z = body.position.z;
 		Assert.True(RunUntil(() => Log.ToString().Contains("[Undead] knocked back"), 4));
-		Assert.Equal(0, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("KingMinion")));
+		Assert.Equal(0, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("Normal")));
 		Assert.True(undead.health.Life > 300);
 		Assert.Equal(undead.health.Life / 400, UIUndeadHeath.Instance.secondLayerHealth.fillAmount);
 		Run(1.5f);
@@ -234,5 +197,158 @@ public class BossTests : EngineTest {
 		// Acid spit on the castle.
 		Assert.True(RunUntil(() => castle.Life < castle.MaxLife, 30));
 		Assert.Contains("[Undead] attack: acid spit", Log.ToString());
+	}
+
+	[Fact]
+	public void PresentationBlocksInputThenTheFallenBossAndItsMinionsAreRemoved() {
+		Arena();
+		CameraAnimation camera = CameraAnimation.Instance;
+		camera.presentationSpeed = 2;
+		SmartInputControllerPanZoom pan = Live<SmartInputControllerPanZoom>();
+		float speed = 0;
+		Action<float> presented = s => speed = s;
+		CameraAnimation.OnBossPresentation += presented;
+		int presses = 0;
+		RaltazoInput.Instance.OnButtonPress += b => presses++;
+		try {
+			Play(59);
+			Input.SetKey(KeyCode.D, true);
+			Run(1);
+			KingAI king = Live<KingAI>();
+			Animation clips = king.transform.parent.GetComponentInChildren<Animation>();
+			Assert.True(RaltazoInput.Instance.OnBossPresentation && !pan.enabled);
+			Assert.Equal(2f, speed);
+			Assert.True(clips.IsPlaying("presentation") && clips["presentation"].speed == 2f);
+			Assert.Equal(0, presses);
+			Assert.Equal(0, Count<KrinkleAI>());
+
+			Run(1.5f);
+			Assert.False(RaltazoInput.Instance.OnBossPresentation);
+			Assert.True(pan.enabled);
+			Assert.Equal(1, presses);
+			Run(2);
+			Assert.Equal(2, Count<KrinkleAI>());
+
+			// Beaten: the wave (and stage) ends, the crown falls, the minions go, then the body.
+			king.health.TakeDamage(new Damage(Element.Fire, 5000, true));
+			Assert.Contains("[LevelManager] Stage 60 won", Log.ToString());
+			Assert.True(king.transform.parent.Find("Model/FallingCrown").gameObject.activeSelf);
+			Run(1);
+			Assert.Equal(0, Count<KrinkleAI>());
+			Assert.NotNull(Live<KingAI>());
+			Run(1.5f);
+			Assert.Null(Live<KingAI>());
+			Assert.Empty(GameManager.LevelManager.CurrentWave.SpawnedKrinkles);
+		} finally {
+			CameraAnimation.OnBossPresentation -= presented;
+		}
+	}
+
+	static int Named(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
+
+	[Fact]
+	public void HazardsQuakeWithRumbleRainWindAgainstAGustAndUnbalance() {
+		Arena();
+		// The King only spits here: the quake below is the one asked of him.
+		Prefab<KingAI>(Bosses.King).timeRanges.ForEach(r => r.quakeChance = r.rainChance = r.windChance = r.spitKrikleWindChance = 0);
+		Play(59);
+		Vector3 view = Scenes.Camera.transform.position;
+
+		Environment.CastEarthquake(4);
+		Assert.True(Vibration.IsOn);
+		Assert.Equal(0.6f, Vibration.Strength);
+		Assert.Equal(4, Named("Leaves(Clone)"));
+		Engine.Step(1f / 30f);
+		Assert.NotEqual(view, Scenes.Camera.transform.position);
+		Run(2);
+		Assert.False(Vibration.IsOn);
+		Assert.Equal(view, Scenes.Camera.transform.position);
+
+		// The King's quake waves rumble the pad until the last one is gone (on the castle).
+		Live<KingAI>().behaviourQuake.enabled = true;
+		Run(1);
+		Assert.Equal(3, Count<KingEarthquakeUnity>());
+		Assert.True(Vibration.IsOn && Vibration.Strength == 0.1f);
+		Assert.True(RunUntil(() => Count<KingEarthquakeUnity>() == 0, 15));
+		Assert.False(Vibration.IsOn);
+		Assert.Equal(castle.MaxLife - 6, castle.Life);
+
+		Environment.CastRain(3);
+		Assert.Equal(3, Named("SwampWater(Clone)"));
+		Assert.Equal(1, Named("Rain(Clone)"));
+		Environment.CastTornado();
+		Assert.Equal(1, Named("Wind(Clone)"));
+
+		// A tornado and a gust of wind stop each other.
+		GameObject tornado = Object.Instantiate(Prefab<KingAI>(Bosses.King).behaviourWind.GetComponent<WindController>().tornado, new Vector3(0, 0, -10), Quaternion.identity);
+		GameObject gust = Gust(0);
+		Assert.True(RunUntil(() => Gone(tornado), 3));
+		Assert.True(Gone(gust));
+
+		// A sting (Spike) unbalances the King: he totters, hurt, for a while, then walks on.
+		KingAI king = Live<KingAI>();
+		ParticleSystem hurt = king.transform.parent.Find("Model/Injury").GetComponent<ParticleSystem>();
+		king.health.TakeDamage(new Damage(Element.Spike, 1, true));
+		Assert.True(king.IsUnbalance && king.behaviourUnbalance.enabled && hurt.enableEmission);
+		Run(3.1f);
+		Assert.False(king.IsUnbalance || hurt.enableEmission);
+		Assert.True(king.behaviourOnWalk.enabled);
+
+		GameCycle.UnloadGame();
+		Engine.Step(1f / 30f);
+		Assert.Equal(0, Named("SwampWater(Clone)") + Named("Leaves(Clone)"));
+	}
+
+	/// <summary>Unbalances the King (Spike), then knocks him back (wind) until he is up again.</summary>
+	static void KnockBackTheKing() {
+		KingAI king = Live<KingAI>();
+		king.health.TakeDamage(new Damage(Element.Spike, 1, true));
+		king.health.TakeDamage(new Damage(Element.Air, 1, true));
+		Assert.True(king.IsKnockedback);
+		Assert.True(RunUntil(() => !king.IsKnockedback, 5));
+	}
+
+	[Fact]
+	public void AchievementsAreEarnedOnceAndKeptBesideTheSave() {
+		Arena();
+		Play(59);
+		Run(10);
+		KnockBackTheKing();
+		Run(6);
+		KnockBackTheKing();
+		string record = Path.Combine(Path.GetDirectoryName(SaveFile), "achievements.txt");
+		Assert.Single(Log.ToString().Split('\n'), l => l.StartsWith("Achievement earned: tornado_against_tornado_king"));
+		Assert.Equal(new[] { "tornado_against_tornado_king" }, File.ReadAllLines(record));
+		Assert.Empty(Engine.Exceptions);
+
+		// Another session with the same save: the trophy is already there.
+		Engine.Reset();
+		Engine.Log = Log;
+		Arena();
+		Play(59);
+		Run(10);
+		KnockBackTheKing();
+		AchievementManager.EarnAchievement("beat_king");
+		Assert.Single(Log.ToString().Split('\n'), l => l.StartsWith("Achievement earned: tornado_against_tornado_king"));
+		Assert.Equal(new[] { "tornado_against_tornado_king", "beat_king" }, File.ReadAllLines(record));
+	}
+
+	[Fact]
+	public void AttacksArePickedInProportionToTheirChances() {
+		Arena();
+		KingSittingAI.Parameters p = Bosses.SeatedKing.GetComponent<KingSittingAI>().stageBehaviorRanges[0];
+		p.loopTimeMin = p.loopTimeMax = 0.05f;
+		p.quakeMinCastTime = p.rainMinCastTime = 0;
+		p.quakeMaxCombo = p.rainMaxCombo = 1000;
+		p.quakeChance = 1;
+		p.rainChance = 3;
+		p.windChance = p.quakeAmount = p.quakeSpawnLeavesNumber = p.rainSpawnSwampWaterNumber = 0;
+		Play(59);
+		Object.Instantiate(Bosses.SeatedKing);
+		Run(15);
+		string[] log = Log.ToString().Split('\n');
+		int quakes = log.Count(l => l.StartsWith("[Seated King] attack: quake")), rains = log.Count(l => l.StartsWith("[Seated King] attack: rain"));
+		Assert.True(quakes + rains > 200);
+		Assert.InRange(rains / (float)(quakes + rains), 0.7f, 0.8f);
 	}
 }
