@@ -360,8 +360,7 @@ public class TutorialTests : EngineTest, IDisposable
 		// Pick what it left: the power-ups are free, the help shows; back (circle) ends the lesson.
 		PickPowerUp pick = null;
 		Assert.True(Until(() => (pick = UnityEngine.Object.FindObjectOfType<PickPowerUp>()) != null, 2f));
-		Engine.Run(1f, Dt);
-		pixel = PixelOn(pick.GetComponent<Collider>());
+		pixel = PixelOn(pick.GetComponent<Collider>(), 1 << pick.gameObject.layer);
 		Click(pixel.x, pixel.y);
 		Assert.Contains("PowerUpPickUP: " + type, Log.ToString());
 		Assert.False(LockInteraction.LockAllPowerups);
