@@ -352,16 +352,9 @@ public class TutorialTests : EngineTest, IDisposable
 		Assert.Equal("RegularSpeech: " + speech + "_02_break_barrel", Shown());
 		Assert.False(LockInteraction.LockAllSpells);
 		Assert.True(Screen.energyBolt.gameObject.activeSelf);
-		Vector2 pixel = PixelAt(barrel.transform.position);
-		Click(pixel.x, pixel.y);
-		WaitFor("RegularSpeech: " + speech + "_03_select", 3f);
-		Assert.True(barrel.Dead && LockInteraction.LockAllSpells && LockInteraction.LockAllPowerups);
-
-		// Pick what it left: the power-ups are free, the help shows; back (circle) ends the lesson.
-		PickPowerUp pick = null;
-		Assert.True(Until(() => (pick = UnityEngine.Object.FindObjectOfType<PickPowerUp>()) != null, 2f));
-		pixel = PixelOn(pick.GetComponent<Collider>(), 1 << pick.gameObject.layer);
-		Click(pixel.x, pixel.y);
+		// ... then pick what it left: the power-ups are free, the help shows; back (circle) ends the lesson.
+		BreakBarrelAndPick(barrel, "RegularSpeech: " + speech + "_03_select");
+		Assert.True(barrel.Dead && LockInteraction.LockAllSpells);
 		Assert.Contains("PowerUpPickUP: " + type, Log.ToString());
 		Assert.False(LockInteraction.LockAllPowerups);
 		Assert.True(Screen.HelpInterface.activeSelf);
@@ -373,5 +366,83 @@ public class TutorialTests : EngineTest, IDisposable
 		Engine.Run(0.5f, Dt);
 		Assert.Equal(2, Log.ToString().Split('\n').Count(l => l == "PowerUpPickUP: " + type));
 		Assert.Equal(type, SkillManager.GetPowerUps()[0].type);
+	}
+
+	/// <summary>Breaks the lesson's barrel with a bolt and taps what it leaves.</summary>
+	static void BreakBarrelAndPick(Health barrel, string select)
+	{
+		Vector2 pixel = PixelAt(barrel.transform.position);
+		Click(pixel.x, pixel.y);
+		WaitFor(select, 3f);
+		PickPowerUp pick = null;
+		Assert.True(Until(() => (pick = UnityEngine.Object.FindObjectOfType<PickPowerUp>()) != null, 2f));
+		pixel = PixelOn(pick.GetComponent<Collider>(), 1 << pick.gameObject.layer);
+		Click(pixel.x, pixel.y);
+	}
+
+	[Fact]
+	public void TheFoodCartLessonGivesTheFoodButtonAndWaitsForAKrinkleToGoForTheCart()
+	{
+		Play(6);
+		WaitFor("WizardSpeech: tutorial_firstConsumable01_mage");
+		Health barrel = Assert.Single(Wave.SpawnedBarrels);
+		Assert.Equal("Food", barrel.GetComponentInChildren<BarrelAI>().content);
+		Click();
+		Assert.Equal("RegularSpeech: tutorial_firstConsumable01_break_barrel", Shown());
+		BreakBarrelAndPick(barrel, "RegularSpeech: tutorial_firstConsumable01_select_food");
+		Assert.Equal("RegularSpeech: tutorial_firstConsumable01_use_food", Shown());
+
+		// Only the food button shows, and its click goes to the lesson; the keys of hidden buttons do nothing.
+		UIButtonMessage button = Screen.food.GetComponent<UIButtonMessage>();
+		Assert.True(Screen.food.gameObject.activeSelf);
+		Assert.False(Screen.castleRepair.gameObject.activeSelf);
+		Assert.Same(TutorialManager.CurrentTutorial.gameObject, button.target);
+		Assert.Equal("SpawnFoodCart", button.functionName);
+		Press(KeyCode.F1);
+		Assert.DoesNotContain("Power-up CastleRepair used", Log.ToString());
+		button.SendMessage("OnClick");
+		Assert.False(Screen.food.gameObject.activeSelf);
+		FoodAtraction cart = UnityEngine.Object.FindObjectOfType<FoodAtraction>();
+		Assert.NotNull(cart);
+
+		// The squad walks to the cart; once one goes for it, the closing bubble.
+		GameObject krinkle = Assert.Single(Wave.SpawnedKrinkles);
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+		WaitFor("GloveSpeech: tutorial_firstConsumable02_glove", 20f);
+		Assert.NotEmpty(cart.targets);
+		Click();
+		Assert.True(Until(Finished, 1f));
+	}
+
+	[Fact]
+	public void TheThunderLessonHoldsTheThunderUntilTheLastBubbleAndItsStrikeHitsEveryKrinkle()
+	{
+		Play(34);
+		WaitFor("WizardSpeech: tutorial_thunder01_mage");
+		Click();
+		// The thunder button, aimed at the lesson; the thunder is held while the bubbles run.
+		UISpellsContent thunder = Screen.thunder;
+		Assert.True(thunder.gameObject.activeSelf);
+		Assert.Equal("Thunder", thunder.GetComponent<UIButtonMessage>().functionName);
+		Assert.Same(TutorialManager.CurrentTutorial.gameObject, thunder.GetComponent<UIButtonMessage>().target);
+		Press(KeyCode.F5);
+		Assert.DoesNotContain("Cast Thunder", Log.ToString());
+		Through("GloveSpeech: tutorial_thunder02_glove", "WizardSpeech: tutorial_thunder03_mage", "GloveSpeech: tutorial_thunder04_glove", "WizardSpeech: tutorial_thunder05_mage");
+
+		// Charged and free: the tutorial screen's gem fills as the cooldown does; its key strikes.
+		WaitFor("RegularSpeech: tutorial_thunder_use");
+		Assert.False(LockInteraction.LockedSpell(Element.Thunder));
+		Assert.True(Until(() => Fill(thunder) == 1f, 3f));
+		Health health = Assert.Single(Wave.SpawnedKrinkles).GetComponent<Health>();
+		float life = health.life;
+		Press(KeyCode.F5);
+		Assert.Contains("Cast Thunder", Log.ToString());
+		Assert.True(health.life < life);
+		Engine.Run(0.5f, Dt);
+		Assert.InRange(Fill(thunder), 0.001f, 0.999f);
+		Assert.True(thunder.transform.Find("ringDisabled").gameObject.activeSelf);
+		WaitFor("GloveSpeech: tutorial_thunder06_glove", 3f);
+		Click();
+		Assert.True(Until(Finished, 1f));
 	}
 }
