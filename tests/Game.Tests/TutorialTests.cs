@@ -1,0 +1,448 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The tutorials: a tutorial stage starts its lesson, the steps lock, speak, wait, retry and finish or skip.</summary>
+public class TutorialTests : EngineTest, IDisposable
+{
+	const float Dt = 1f / 30f;
+
+	public TutorialTests() { ResetGameState(); }
+
+	void IDisposable.Dispose()
+	{
+		ResetGameState();
+		base.Dispose();
+	}
+
+	// What a new process starts with (the game keeps these in statics).
+	static void ResetGameState()
+	{
+		GameCycle.playing = GameCycle.paused = GameCycle.initGameCalled = false;
+		LevelParameter.LevelToLoad = 0;
+		LockInteraction.SetUnlock();
+		LockInteraction.LockInputFromScreenChange = false;
+		RaltazoInput.useCursor = false;
+		CameraControl.scroller = 1f;
+		CameraControl.StopForcedScroll();
+		Input.SetAxis("VerticalJoyY_A", 0f);
+		typeof(TutorialStep).GetField("lastTutorialShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "");
+	}
+
+	static SaveDataVita.SaveDataT Save { get { return SaveGameVita.Instance.saveDataVita.data; } }
+
+	static UITutorialScreen Screen { get { return UnityEngine.Object.FindObjectOfType<UITutorialScreen>(); } }
+
+	static Wave Wave { get { return GameManager.LevelManager.CurrentWave; } }
+
+	/// <summary>
+	/// The start scene as the host builds it, then the stage begun as the stage cards begin it, by a
+	/// player who won the stages before it.
+	/// </summary>
+	static void Play(int stage, Action<SaveDataVita.SaveDataT> save = null)
+	{
+		Scenes.BuildStart();
+		Engine.Step(Dt);
+		string data = "Data/Stage" + stage.ToString("00");
+		// Stages without data of their own: one krinkle at once, then two more.
+		if (Resources.Load(data) == null)
+			Resources.Register(data, new TextAsset("<Stage timeBetweenWaves=\"3\"><Waves><Wave><Squads>" +
+				"<Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad>" +
+				"<Squad pattern=\"Pair\" spawnTime=\"40\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
+		for (int i = 0; i < stage; i++) Save.gameProgression.stage[i].starsCount = 1;
+		if (save != null) save(Save);
+		LevelParameter.LevelToLoad = stage;
+		UIManager.ChangeToScreen("HUD_K");
+		Application.LoadLevelAdditive(stage < 20 ? "Castle" : stage < 40 ? "Swamp" : "Forest");
+		GameCycle.InitGame();
+	}
+
+	static bool Until(Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += Dt) Engine.Step(Dt);
+		return done();
+	}
+
+	/// <summary>The one bubble shown ("WizardSpeech: key"), "" when none; more than one fails.</summary>
+	static string Shown()
+	{
+		UITutorialScreen s = Screen;
+		if (s == null) return "";
+		UITutorialScreen.Speech[] shown = new[] { s.wizardSpeech, s.gloveSpeech, s.regularSpeech }.Where(b => b.rootObject.activeSelf).ToArray();
+		Assert.True(shown.Length <= 1, "more than one bubble");
+		return shown.Length == 0 ? "" : shown[0].rootObject.name + ": " + shown[0].labels[0].text;
+	}
+
+	static void WaitFor(string bubble, float seconds = 30f)
+	{
+		Assert.True(Until(() => Shown() == bubble, seconds), "no " + bubble + ", shown: " + Shown());
+	}
+
+	/// <summary>A click (the mouse is the cross button while playing), at the given pixel or the centre.</summary>
+	static void Click(float x = 480, float y = 272)
+	{
+		Input.SetMousePosition(new Vector3(x, y, 0));
+		Input.SetMouseButton(0, true);
+		Engine.Step(Dt);
+		Input.SetMouseButton(0, false);
+		Engine.Step(Dt);
+	}
+
+	/// <summary>The mouse pressed at from, moved to to over the given seconds, released: a swipe, or a hold when still.</summary>
+	static void Drag(Vector2 from, Vector2 to, float seconds)
+	{
+		Input.SetMouseButton(0, true);
+		for (float t = 0; t <= seconds; t += Dt)
+		{
+			Input.SetMousePosition(Vector2.Lerp(from, to, t / seconds));
+			Engine.Step(Dt);
+		}
+		Input.SetMouseButton(0, false);
+		Engine.Step(Dt);
+	}
+
+	static void Press(KeyCode key)
+	{
+		Input.PressKey(key);
+		Engine.Step(Dt);
+	}
+
+	/// <summary>Clicks through the bubbles, each expected in turn.</summary>
+	static void Through(params string[] bubbles)
+	{
+		foreach (string bubble in bubbles)
+		{
+			WaitFor(bubble);
+			Click();
+		}
+	}
+
+	/// <summary>A screen pixel whose ray meets the collider first (among the layers of mask), near its ground point.</summary>
+	static Vector2 PixelOn(Collider c, int mask = Physics.DefaultRaycastLayers)
+	{
+		Vector2 near = PixelAt(c.transform.position);
+		for (int i = 0; i <= 40; i += 4)
+			foreach (Vector2 p in new[] { near + new Vector2(0, i), near - new Vector2(0, i) })
+			{
+				RaycastHit hit;
+				if (CurveComponent.Raycast(p, out hit, mask) && hit.collider == c) return p;
+			}
+		throw new Exception("not on screen: " + c.name);
+	}
+
+	/// <summary>The screen pixel over the ground point nearest to the given point (a coarse search, then a fine one).</summary>
+	static Vector2 PixelAt(Vector3 point)
+	{
+		Vector2 best = new Vector2(480, 272);
+		for (int step = 32; step >= 4; step /= 2)
+		{
+			Vector2 centre = best;
+			float nearest = float.MaxValue;
+			int reach = step == 32 ? 16 : 2;
+			for (int i = -reach; i <= reach; i++)
+				for (int j = -reach; j <= reach; j++)
+				{
+					Vector2 p = centre + new Vector2(i, j) * step;
+					Vector3 ground;
+					CurveComponent.GetCollisionPoint(p, out ground);
+					float d = new Vector2(ground.x - point.x, ground.z - point.z).magnitude;
+					if (d < nearest) { nearest = d; best = p; }
+				}
+		}
+		return best;
+	}
+
+	static bool Finished()
+	{
+		return TutorialManager.CurrentTutorial == null && !LockInteraction.LockAllSpells && !LockInteraction.LockAllPowerups && !LockInteraction.LockStick && !Wave.Pause;
+	}
+
+	static float Fill(UISpellsContent spell) { return spell.transform.Find("gemEnabled").GetComponent<UIFilledSprite>().fillAmount; }
+
+	[Fact]
+	public void TheFirstStageTeachesTheEnergyBoltOnItsTargetAreaAndRetriesUntilTheKrinkleDies()
+	{
+		Play(0);
+		WaitFor("WizardSpeech: tutorial_energybolt01a_mage", 10f);
+		TutorialEnergyBolt step = Assert.IsType<TutorialEnergyBolt>(TutorialManager.CurrentTutorial);
+		Assert.Contains("Screen Tutorial", Log.ToString());
+		Assert.True(Wave.Pause && LockInteraction.LockAllSpells && LockInteraction.LockAllPowerups && LockInteraction.LockStick);
+		Assert.True(LockInteraction.LockedSpell(Element.Energy) && LockInteraction.LockedSpell(Element.Fire));
+		GameObject krinkle = Assert.Single(Wave.SpawnedKrinkles);
+		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
+
+		// The bubble waits for the player; a new save may not skip (triangle).
+		Engine.Run(3f, Dt);
+		Press(KeyCode.D);
+		Assert.Equal("WizardSpeech: tutorial_energybolt01a_mage", Shown());
+		Assert.False(Screen.CanSkip);
+		Click();
+		WaitFor("WizardSpeech: tutorial_energybolt01b_mage");
+		Click();
+		// Between the bubbles the krinkle walks on for 2 s.
+		Assert.Equal("", Shown());
+		Engine.Step(Dt);
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+		Through("WizardSpeech: tutorial_energybolt01c_mage", "WizardSpeech: tutorial_energybolt02_mage", "GloveSpeech: tutorial_energybolt03_glove");
+		WaitFor("WizardSpeech: tutorial_energybolt04_mage");
+		Assert.True(Screen.transform.Find("Panel/Anchor_Center/Ring").gameObject.activeSelf);
+		Click();
+		Assert.False(Screen.transform.Find("Panel/Anchor_Center/Ring").gameObject.activeSelf);
+		Through("GloveSpeech: tutorial_energybolt05_glove", "WizardSpeech: tutorial_energybolt06_mage");
+
+		// The stick lesson: no click goes on; the stick scrolls the camera to the krinkle.
+		WaitFor("WizardSpeech: tutorial_energybolt07_mage");
+		Click();
+		Assert.Equal("WizardSpeech: tutorial_energybolt07_mage", Shown());
+		Assert.False(LockInteraction.LockStick);
+		Assert.True(Screen.stick.activeSelf);
+		Input.SetAxis("VerticalJoyY_A", 1f);
+		WaitFor("RegularSpeech: tutorial_energybolt_tap", 10f);
+		Input.SetAxis("VerticalJoyY_A", 0f);
+		Assert.True(LockInteraction.LockStick);
+		Assert.False(Screen.stick.activeSelf);
+		Assert.True(Screen.energyBolt.gameObject.activeSelf);
+		Assert.False(Screen.fireWall.gameObject.activeSelf);
+
+		// The target area: on layer "Tutorial", just ahead of the krinkle.
+		TutorialBoltArea area = null;
+		Assert.True(Until(() => (area = UnityEngine.Object.FindObjectOfType<TutorialBoltArea>()) != null, 1f));
+		Assert.Equal(LayerMask.NameToLayer("Tutorial"), area.gameObject.layer);
+		Assert.Equal(krinkle.transform.position.z + 1.5f, area.transform.position.z, 3);
+
+		// A miss says so once; nothing is cast.
+		Click(8, 8);
+		Assert.Equal("GloveSpeech: tutorial_energybolt_wrongtap", Shown());
+		Assert.DoesNotContain("Cast Energy", Log.ToString());
+
+		// A hit that leaves the krinkle alive: the bolt is cast on the area, then the lesson again.
+		Health health = krinkle.GetComponent<Health>();
+		health.life = 25f;
+		Vector2 pixel = PixelOn(area.GetComponent<Collider>(), 1 << area.gameObject.layer);
+		Click(pixel.x, pixel.y);
+		Assert.True(Until(() => health.life < 25f, 3f));
+		Assert.Contains("Cast Energy at " + area.transform.position, Log.ToString());
+		Assert.True(Gone(area));
+		Assert.True(LockInteraction.LockEnergyBolt);
+		// The tutorial screen's spell row mirrors the bolt's mana.
+		Assert.Equal(SkillManager.EnergyBolt.MyMana.CurrentMana, Fill(Screen.energyBolt), 3);
+		Assert.True(Fill(Screen.energyBolt) < 1f);
+		WaitFor("RegularSpeech: tutorial_energybolt_tap", 5f);
+
+		// The killing hit: the closing bubble, then the HUD comes back and nothing is locked.
+		Assert.True(Until(() => (area = UnityEngine.Object.FindObjectOfType<TutorialBoltArea>()) != null, 1f));
+		health.life = 5f;
+		pixel = PixelOn(area.GetComponent<Collider>(), 1 << area.gameObject.layer);
+		Click(pixel.x, pixel.y);
+		Through("GloveSpeech: tutorial_energybolt08_glove");
+		Assert.True(Until(Finished, 1f));
+		Assert.Single(Log.ToString().Split('\n'), l => l == "Tutorial GloveSpeech: tutorial_energybolt08_glove");
+		Assert.True(Gone(step));
+		Assert.EndsWith("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
+		Assert.False(LockInteraction.LockedSpell(Element.Energy));
+	}
+
+	[Fact]
+	public void ALessonShownAgainMayBeSkippedAndAWonStagePlaysNone()
+	{
+		Play(2);
+		WaitFor("WizardSpeech: tutorial_firewall01_mage");
+		Press(KeyCode.D);
+		Assert.Equal("WizardSpeech: tutorial_firewall01_mage", Shown());
+		Assert.False(Screen.skipButton.activeSelf);
+
+		// The stage again (a retry): the same lesson, now with the skip button; triangle skips it.
+		GameCycle.InitGame();
+		Assert.True(Until(() => Shown() == "", 2f));
+		WaitFor("WizardSpeech: tutorial_firewall01_mage");
+		Assert.True(Screen.skipButton.activeSelf);
+		GameObject krinkle = Assert.Single(Wave.SpawnedKrinkles);
+		Press(KeyCode.D);
+		Assert.Equal("", Shown());
+		Assert.True(Until(Finished, 0.5f));
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+		Assert.Contains("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
+
+		// A stage already won starts without its lesson.
+		LevelParameter.LevelToLoad = 0;
+		GameCycle.InitGame();
+		Assert.True(Until(() => Wave.SpawnedKrinkles.Count > 0, 2f));
+		Engine.Run(1f, Dt);
+		Assert.Null(TutorialManager.CurrentTutorial);
+		Assert.False(LockInteraction.LockAllSpells);
+	}
+
+	public static IEnumerable<object[]> MarkerLessons()
+	{
+		yield return new object[] { 2, Element.Fire, new[] { "WizardSpeech: tutorial_firewall01_mage", "GloveSpeech: tutorial_firewall02_glove",
+			"WizardSpeech: tutorial_firewall03_mage", "GloveSpeech: tutorial_firewall04_glove", "WizardSpeech: tutorial_firewall05_mage" },
+			"RegularSpeech: tutorial_firewall_swipe_to_create", "GloveSpeech: tutorial_firewall06_glove", 6f };
+		yield return new object[] { 10, Element.Air, new[] { "WizardSpeech: tutorial_tornado01_mage", "GloveSpeech: tutorial_tornado02_glove",
+			"WizardSpeech: tutorial_tornado03_mage", "GloveSpeech: tutorial_tornado04_glove", "WizardSpeech: tutorial_tornado05_mage" },
+			"RegularSpeech: tutorial_tornado_swipe_to_create", "GloveSpeech: tutorial_tornado06_glove", 6f };
+		yield return new object[] { 22, Element.Earth, new[] { "WizardSpeech: tutorial_mudpit01_mage", "GloveSpeech: tutorial_mudpit02_glove",
+			"WizardSpeech: tutorial_mudpit03_mage", "GloveSpeech: tutorial_mudpit04_glove", "WizardSpeech: tutorial_mudpit05_mage", "WizardSpeech: tutorial_mudpit06_mage" },
+			"RegularSpeech: tutorial_mud_swipe_to_create", "GloveSpeech: tutorial_mudpit07_glove", -16f };
+		yield return new object[] { 26, Element.Water, new[] { "WizardSpeech: tutorial_icecrown01", "GloveSpeech: tutorial_icecrown02",
+			"WizardSpeech: tutorial_icecrown03", "WizardSpeech: tutorial_icecrown04", "GloveSpeech: tutorial_icecrown05" },
+			"RegularSpeech: tutorial_ice_hold_to_create", "GloveSpeech: tutorial_icecrown06", -16f };
+	}
+
+	[Theory]
+	[MemberData(nameof(MarkerLessons))]
+	public void ASpellLessonHoldsTheSquadExplainsThenUnlocksOnlyItsSpellUntilItIsCastAtTheMarker(int stage, Element element, string[] bubbles, string lesson, string closing, float stopZ)
+	{
+		Play(stage);
+		WaitFor(bubbles[0]);
+		GameObject krinkle = Assert.Single(Wave.SpawnedKrinkles);
+		Assert.InRange(krinkle.transform.position.z, stopZ, stopZ + 2f);
+		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
+		Assert.True(Wave.Pause);
+		Assert.False(Screen.CanSkip);
+		// Only the spell taught is shown, after the first bubble.
+		Assert.False(Screen.GetComponentsInChildren<UISpellsContent>().Any());
+		Through(bubbles);
+		Assert.Equal(new[] { element }, Screen.GetComponentsInChildren<UISpellsContent>().Select(c => c.Element));
+
+		// The lesson: the marker ahead of the squad, only this spell unlocked.
+		WaitFor(lesson);
+		Transform marker = null;
+		Assert.True(Until(() => (marker = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == MarkerName(element) + "(Clone)")) != null, 1f));
+		Assert.Equal(krinkle.transform.position.z + 1.5f, marker.position.z, 3);
+		foreach (Element e in new[] { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder })
+			Assert.Equal(e != element, LockInteraction.LockedSpell(e));
+
+		// The player casts it as the game takes it: a swipe right (fire), left (mud), up (wind), a hold (ice).
+		Vector2 centre = new Vector2(480, 272);
+		Vector2 way = element == Element.Fire ? new Vector2(200, 0) : element == Element.Earth ? new Vector2(-200, 0) : element == Element.Air ? new Vector2(0, 200) : Vector2.zero;
+		Drag(centre - way, centre + way, way == Vector2.zero ? 0.8f : 0.15f);
+		Assert.True(Gone(marker));
+		Assert.Equal("", Shown());
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+
+		// The squad walks on a moment, then the closing bubble; the HUD comes back.
+		WaitFor(closing, 3f);
+		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
+		Click();
+		Assert.True(Until(Finished, 1f));
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+	}
+
+	static string MarkerName(Element e) { return e == Element.Fire ? "FirewallMarker" : e == Element.Earth ? "MudMarker" : e == Element.Air ? "WindMarker" : "IceMarker"; }
+
+	[Theory]
+	[InlineData(14, PowerUp.Type.CastleRepair, "tutorial_repair", 8f)]
+	[InlineData(36, PowerUp.Type.ChargingThunder, "tutorial_instantthunder", -12f)]
+	[InlineData(46, PowerUp.Type.Rage, "tutorial_infinitemana", -19f)]
+	[InlineData(51, PowerUp.Type.TimeStop, "tutorial_slowtime", -19f)]
+	public void APowerUpLessonRollsInItsBarrelAndGivesThePowerUpPickedFromIt(int stage, PowerUp.Type type, string speech, float stopZ)
+	{
+		Play(stage);
+		WaitFor("WizardSpeech: " + speech + "_01_mage");
+		Health barrel = Assert.Single(Wave.SpawnedBarrels);
+		Assert.Equal(type.ToString(), barrel.GetComponentInChildren<BarrelAI>().content);
+		Assert.InRange(barrel.transform.position.z, stopZ, stopZ + 1f);
+		Assert.Equal(Vector3.zero, barrel.GetComponent<MovementMotor>().movementDirection);
+		Assert.True(Wave.Pause && LockInteraction.LockAllSpells);
+
+		// Break the barrel: the spells are free until it breaks.
+		Click();
+		Assert.Equal("RegularSpeech: " + speech + "_02_break_barrel", Shown());
+		Assert.False(LockInteraction.LockAllSpells);
+		Assert.True(Screen.energyBolt.gameObject.activeSelf);
+		// ... then pick what it left: the power-ups are free, the help shows; back (circle) ends the lesson.
+		BreakBarrelAndPick(barrel, "RegularSpeech: " + speech + "_03_select");
+		Assert.True(barrel.Dead && LockInteraction.LockAllSpells);
+		Assert.Contains("PowerUpPickUP: " + type, Log.ToString());
+		Assert.False(LockInteraction.LockAllPowerups);
+		Assert.True(Screen.HelpInterface.activeSelf);
+		Assert.Equal("", Shown());
+		Press(KeyCode.F);
+		Assert.True(Until(Finished, 0.5f));
+
+		// Back on the HUD the power-up is given again, ready in the first slot.
+		Engine.Run(0.5f, Dt);
+		Assert.Equal(2, Log.ToString().Split('\n').Count(l => l == "PowerUpPickUP: " + type));
+		Assert.Equal(type, SkillManager.GetPowerUps()[0].type);
+	}
+
+	/// <summary>Breaks the lesson's barrel with a bolt and taps what it leaves.</summary>
+	static void BreakBarrelAndPick(Health barrel, string select)
+	{
+		Vector2 pixel = PixelAt(barrel.transform.position);
+		Click(pixel.x, pixel.y);
+		WaitFor(select, 3f);
+		PickPowerUp pick = null;
+		Assert.True(Until(() => (pick = UnityEngine.Object.FindObjectOfType<PickPowerUp>()) != null, 2f));
+		pixel = PixelOn(pick.GetComponent<Collider>(), 1 << pick.gameObject.layer);
+		Click(pixel.x, pixel.y);
+	}
+
+	[Fact]
+	public void TheFoodCartLessonGivesTheFoodButtonAndWaitsForAKrinkleToGoForTheCart()
+	{
+		Play(6);
+		WaitFor("WizardSpeech: tutorial_firstConsumable01_mage");
+		Health barrel = Assert.Single(Wave.SpawnedBarrels);
+		Assert.Equal("Food", barrel.GetComponentInChildren<BarrelAI>().content);
+		Click();
+		Assert.Equal("RegularSpeech: tutorial_firstConsumable01_break_barrel", Shown());
+		BreakBarrelAndPick(barrel, "RegularSpeech: tutorial_firstConsumable01_select_food");
+		Assert.Equal("RegularSpeech: tutorial_firstConsumable01_use_food", Shown());
+
+		// Only the food button shows, and its click goes to the lesson; the keys of hidden buttons do nothing.
+		UIButtonMessage button = Screen.food.GetComponent<UIButtonMessage>();
+		Assert.True(Screen.food.gameObject.activeSelf);
+		Assert.False(Screen.castleRepair.gameObject.activeSelf);
+		Assert.Same(TutorialManager.CurrentTutorial.gameObject, button.target);
+		Assert.Equal("SpawnFoodCart", button.functionName);
+		Press(KeyCode.F1);
+		Assert.DoesNotContain("Power-up CastleRepair used", Log.ToString());
+		button.SendMessage("OnClick");
+		Assert.False(Screen.food.gameObject.activeSelf);
+		FoodAtraction cart = UnityEngine.Object.FindObjectOfType<FoodAtraction>();
+		Assert.NotNull(cart);
+
+		// The squad walks to the cart; once one goes for it, the closing bubble.
+		GameObject krinkle = Assert.Single(Wave.SpawnedKrinkles);
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+		WaitFor("GloveSpeech: tutorial_firstConsumable02_glove", 20f);
+		Assert.NotEmpty(cart.targets);
+		Click();
+		Assert.True(Until(Finished, 1f));
+	}
+
+	[Fact]
+	public void TheThunderLessonHoldsTheThunderUntilTheLastBubbleAndItsStrikeHitsEveryKrinkle()
+	{
+		Play(34);
+		WaitFor("WizardSpeech: tutorial_thunder01_mage");
+		Click();
+		// The thunder button, aimed at the lesson; the thunder is held while the bubbles run.
+		UISpellsContent thunder = Screen.thunder;
+		Assert.True(thunder.gameObject.activeSelf);
+		Assert.Equal("Thunder", thunder.GetComponent<UIButtonMessage>().functionName);
+		Assert.Same(TutorialManager.CurrentTutorial.gameObject, thunder.GetComponent<UIButtonMessage>().target);
+		Press(KeyCode.F5);
+		Assert.DoesNotContain("Cast Thunder", Log.ToString());
+		Through("GloveSpeech: tutorial_thunder02_glove", "WizardSpeech: tutorial_thunder03_mage", "GloveSpeech: tutorial_thunder04_glove", "WizardSpeech: tutorial_thunder05_mage");
+
+		// Charged and free: the tutorial screen's gem fills as the cooldown does; its key strikes.
+		WaitFor("RegularSpeech: tutorial_thunder_use");
+		Assert.False(LockInteraction.LockedSpell(Element.Thunder));
+		Assert.True(Until(() => Fill(thunder) == 1f, 3f));
+		Health health = Assert.Single(Wave.SpawnedKrinkles).GetComponent<Health>();
+		float life = health.life;
+		Press(KeyCode.F5);
+		Assert.Contains("Cast Thunder", Log.ToString());
+		Assert.True(health.life < life);
+		Engine.Run(0.5f, Dt);
+		Assert.InRange(Fill(thunder), 0.001f, 0.999f);
+		Assert.True(thunder.transform.Find("ringDisabled").gameObject.activeSelf);
+		WaitFor("GloveSpeech: tutorial_thunder06_glove", 3f);
+		Click();
+		Assert.True(Until(Finished, 1f));
+	}
+}
