@@ -445,4 +445,57 @@ public class TutorialTests : EngineTest, IDisposable
 		Click();
 		Assert.True(Until(Finished, 1f));
 	}
+
+	[Fact]
+	public void TheFirstBrokenRingExplainsItselfOnceAndTheSaveRemembersIt()
+	{
+		Play(1);
+		Assert.True(Until(() => Wave.SpawnedKrinkles.Count > 0, 3f));
+		Assert.Null(TutorialManager.CurrentTutorial);
+
+		// Bolts until the ring breaks: the lesson stops the squad and explains.
+		for (int i = 0; i < 8 && TutorialManager.CurrentTutorial == null; i++) Click(480, 200);
+		Assert.IsType<TutorialBrokenRing>(TutorialManager.CurrentTutorial);
+		Assert.True(SkillManager.EnergyBolt.IsRingBroken);
+		WaitFor("WizardSpeech: tutorial_brokenRing_mage", 2f);
+		GameObject krinkle = Wave.SpawnedKrinkles[0];
+		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
+		Assert.True(Wave.Pause && LockInteraction.LockAllSpells);
+		Click();
+		Assert.True(Screen.HelpInterface.activeSelf);
+		Press(KeyCode.F);
+		Assert.True(Until(Finished, 1f));
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+		Assert.Contains("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
+		Engine.Run(1f, Dt);
+		Assert.True(SaveDataVita.ReadFromBuffer(System.IO.File.ReadAllBytes(SaveFile)).data.tutorialBrokenRingIsDone);
+
+		// The next broken ring goes without it.
+		Assert.True(Until(() => !SkillManager.EnergyBolt.IsRingBroken, 30f));
+		for (int i = 0; i < 8 && !SkillManager.EnergyBolt.IsRingBroken; i++) Click(480, 200);
+		Assert.True(SkillManager.EnergyBolt.IsRingBroken);
+		Assert.Null(TutorialManager.CurrentTutorial);
+	}
+
+	[Fact]
+	public void TheMoonLessonHoldsTheMoonAtMidSkyWhileItSpeaks()
+	{
+		Play(25);
+		Assert.True(Until(() => TutorialManager.CurrentTutorial is TutorialMoon, 3f));
+		Assert.True(Until(() => Screen.undeadKrinkle.activeSelf, 1f));
+		Assert.True(Wave.Pause && LockInteraction.LockAllSpells);
+		Assert.False(Screen.CanSkip);
+
+		// The moon rises for the lesson and waits at mid sky until its bubbles are done.
+		WaitFor("GloveSpeech: tutorial_moon01_glove", 10f);
+		Assert.Equal(Moon.Phase.MidSky, Moon.CurrentState.phase);
+		Assert.True(Moon.CurrentState.paused);
+		Through("GloveSpeech: tutorial_moon01_glove", "WizardSpeech: tutorial_moon02_mage", "GloveSpeech: tutorial_moon03_glove", "WizardSpeech: tutorial_moon04_mage");
+		Engine.Run(15f, Dt);
+		Assert.Equal(Moon.Phase.MidSky, Moon.CurrentState.phase);
+		Through("WizardSpeech: tutorial_moon05_mage");
+		Assert.True(Until(Finished, 1f));
+		Assert.False(Moon.CurrentState.paused);
+		Assert.True(Until(() => Moon.CurrentState.phase == Moon.Phase.Down, 20f));
+	}
 }
