@@ -25,6 +25,7 @@ public class TutorialTests : EngineTest, IDisposable
 		LockInteraction.SetUnlock();
 		LockInteraction.LockInputFromScreenChange = false;
 		RaltazoInput.useCursor = false;
+		UIWorkshop.LockInput = false;
 		CameraControl.scroller = 1f;
 		CameraControl.StopForcedScroll();
 		Input.SetAxis("VerticalJoyY_A", 0f);
@@ -497,5 +498,61 @@ public class TutorialTests : EngineTest, IDisposable
 		Assert.True(Until(Finished, 1f));
 		Assert.False(Moon.CurrentState.paused);
 		Assert.True(Until(() => Moon.CurrentState.phase == Moon.Phase.Down, 20f));
+	}
+
+	[Fact]
+	public void TheKingsLessonFreezesTheKingUntilItEnds()
+	{
+		Play(59);
+		WaitFor("GloveSpeech: tutorial_kingkrinkle_01_glove", 20f);
+		KingAI king = UnityEngine.Object.FindObjectOfType<KingAI>();
+		Assert.False(king.enabled);
+		Assert.False(RaltazoInput.Instance.OnBossPresentation);
+		Assert.All(UnityEngine.Object.FindObjectsOfType<Krinkle>(), k => Assert.Equal(Vector3.zero, k.GetComponent<MovementMotor>().movementDirection));
+		Assert.False(Screen.slotsSprites.activeSelf);
+		Assert.False(Screen.thunder.gameObject.activeSelf);
+		Assert.Equal(-90f, Screen.transform.localPosition.z);
+		Assert.False(Screen.CanSkip);
+		Through("GloveSpeech: tutorial_kingkrinkle_01_glove", "WizardSpeech: tutorial_kingkrinkle_02_mage", "WizardSpeech: tutorial_kingkrinkle_03_mage", "GloveSpeech: tutorial_kingkrinkle_04_glove");
+
+		// The fight begins: the king takes up his behaviours, the HUD is back.
+		Assert.True(Until(Finished, 1f));
+		Assert.True(king.enabled);
+		Assert.Contains("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
+	}
+
+	[Fact]
+	public void TheWorkshopLessonSpeaksOverTheWorkshopTheFirstTimeItOpens()
+	{
+		// After a stage, the workshop (from the results).
+		Play(1);
+		Assert.True(Until(() => Wave.SpawnedKrinkles.Count > 0, 3f));
+		GameCycle.FinishGame();
+		UIManager.ChangeToScreen("Workshop");
+		WaitFor("WizardSpeech: tutorial_workshop01_mage", 2f);
+		Assert.IsType<TutorialWorkshop>(TutorialManager.CurrentTutorial);
+		Assert.Contains("Screen Tutorial (over Workshop)", Log.ToString());
+		Assert.True(UIWorkshop.LockInput);
+		Assert.True(SaveDataVita.ReadFromBuffer(System.IO.File.ReadAllBytes(SaveFile)).data.tutorialWorkshopIsDone);
+
+		// The help picture shows with the second bubble only; the last one leaves the workshop open and free.
+		Click();
+		WaitFor("GloveSpeech: tutorial_workshop02_glove");
+		Assert.True(Screen.HelpInterface.activeSelf);
+		Click();
+		WaitFor("WizardSpeech: tutorial_workshop03_mage");
+		Assert.False(Screen.HelpInterface.activeSelf);
+		Through("WizardSpeech: tutorial_workshop03_mage", "WizardSpeech: tutorial_workshop04_mage");
+		Assert.True(Until(() => TutorialManager.CurrentTutorial == null, 1f));
+		Assert.False(UIWorkshop.LockInput || LockInteraction.LockAllSpells || LockInteraction.LockStick);
+		Assert.Null(Screen);
+		Assert.True(UnityEngine.Object.FindObjectOfType<UIWorkshop>().IsOpen);
+
+		// Opened again, it is the workshop alone.
+		UIManager.ChangeToScreen("MapSelection");
+		Engine.Run(0.5f, Dt);
+		UIManager.ChangeToScreen("Workshop");
+		Engine.Run(0.5f, Dt);
+		Assert.Null(TutorialManager.CurrentTutorial);
 	}
 }
