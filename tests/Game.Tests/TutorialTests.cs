@@ -25,6 +25,7 @@ public class TutorialTests : EngineTest, IDisposable
 		LockInteraction.SetUnlock();
 		LockInteraction.LockInputFromScreenChange = false;
 		RaltazoInput.useCursor = false;
+		UIWorkshop.LockInput = false;
 		CameraControl.scroller = 1f;
 		CameraControl.StopForcedScroll();
 		Input.SetAxis("VerticalJoyY_A", 0f);
@@ -444,5 +445,114 @@ public class TutorialTests : EngineTest, IDisposable
 		WaitFor("GloveSpeech: tutorial_thunder06_glove", 3f);
 		Click();
 		Assert.True(Until(Finished, 1f));
+	}
+
+	[Fact]
+	public void TheFirstBrokenRingExplainsItselfOnceAndTheSaveRemembersIt()
+	{
+		Play(1);
+		Assert.True(Until(() => Wave.SpawnedKrinkles.Count > 0, 3f));
+		Assert.Null(TutorialManager.CurrentTutorial);
+
+		// Bolts until the ring breaks: the lesson stops the squad and explains.
+		for (int i = 0; i < 8 && TutorialManager.CurrentTutorial == null; i++) Click(480, 200);
+		Assert.IsType<TutorialBrokenRing>(TutorialManager.CurrentTutorial);
+		Assert.True(SkillManager.EnergyBolt.IsRingBroken);
+		WaitFor("WizardSpeech: tutorial_brokenRing_mage", 2f);
+		GameObject krinkle = Wave.SpawnedKrinkles[0];
+		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
+		Assert.True(Wave.Pause && LockInteraction.LockAllSpells);
+		Click();
+		Assert.True(Screen.HelpInterface.activeSelf);
+		Press(KeyCode.F);
+		Assert.True(Until(Finished, 1f));
+		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+		Assert.Contains("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
+		Engine.Run(1f, Dt);
+		Assert.True(SaveDataVita.ReadFromBuffer(System.IO.File.ReadAllBytes(SaveFile)).data.tutorialBrokenRingIsDone);
+
+		// The next broken ring goes without it.
+		Assert.True(Until(() => !SkillManager.EnergyBolt.IsRingBroken, 30f));
+		for (int i = 0; i < 8 && !SkillManager.EnergyBolt.IsRingBroken; i++) Click(480, 200);
+		Assert.True(SkillManager.EnergyBolt.IsRingBroken);
+		Assert.Null(TutorialManager.CurrentTutorial);
+	}
+
+	[Fact]
+	public void TheMoonLessonHoldsTheMoonAtMidSkyWhileItSpeaks()
+	{
+		Play(25);
+		Assert.True(Until(() => TutorialManager.CurrentTutorial is TutorialMoon, 3f));
+		Assert.True(Until(() => Screen.undeadKrinkle.activeSelf, 1f));
+		Assert.True(Wave.Pause && LockInteraction.LockAllSpells);
+		Assert.False(Screen.CanSkip);
+
+		// The moon rises for the lesson and waits at mid sky until its bubbles are done.
+		WaitFor("GloveSpeech: tutorial_moon01_glove", 10f);
+		Assert.Equal(Moon.Phase.MidSky, Moon.CurrentState.phase);
+		Assert.True(Moon.CurrentState.paused);
+		Through("GloveSpeech: tutorial_moon01_glove", "WizardSpeech: tutorial_moon02_mage", "GloveSpeech: tutorial_moon03_glove", "WizardSpeech: tutorial_moon04_mage");
+		Engine.Run(15f, Dt);
+		Assert.Equal(Moon.Phase.MidSky, Moon.CurrentState.phase);
+		Through("WizardSpeech: tutorial_moon05_mage");
+		Assert.True(Until(Finished, 1f));
+		Assert.False(Moon.CurrentState.paused);
+		Assert.True(Until(() => Moon.CurrentState.phase == Moon.Phase.Down, 20f));
+	}
+
+	[Fact]
+	public void TheKingsLessonFreezesTheKingUntilItEnds()
+	{
+		Play(59);
+		WaitFor("GloveSpeech: tutorial_kingkrinkle_01_glove", 20f);
+		KingAI king = UnityEngine.Object.FindObjectOfType<KingAI>();
+		Assert.False(king.enabled);
+		Assert.False(RaltazoInput.Instance.OnBossPresentation);
+		Assert.All(UnityEngine.Object.FindObjectsOfType<Krinkle>(), k => Assert.Equal(Vector3.zero, k.GetComponent<MovementMotor>().movementDirection));
+		Assert.False(Screen.slotsSprites.activeSelf);
+		Assert.False(Screen.thunder.gameObject.activeSelf);
+		Assert.Equal(-90f, Screen.transform.localPosition.z);
+		Assert.False(Screen.CanSkip);
+		Through("GloveSpeech: tutorial_kingkrinkle_01_glove", "WizardSpeech: tutorial_kingkrinkle_02_mage", "WizardSpeech: tutorial_kingkrinkle_03_mage", "GloveSpeech: tutorial_kingkrinkle_04_glove");
+
+		// The fight begins: the king takes up his behaviours, the HUD is back.
+		Assert.True(Until(Finished, 1f));
+		Assert.True(king.enabled);
+		Assert.Contains("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
+	}
+
+	[Fact]
+	public void TheWorkshopLessonSpeaksOverTheWorkshopTheFirstTimeItOpens()
+	{
+		// After a stage, the workshop (from the results).
+		Play(1);
+		Assert.True(Until(() => Wave.SpawnedKrinkles.Count > 0, 3f));
+		GameCycle.FinishGame();
+		UIManager.ChangeToScreen("Workshop");
+		WaitFor("WizardSpeech: tutorial_workshop01_mage", 2f);
+		Assert.IsType<TutorialWorkshop>(TutorialManager.CurrentTutorial);
+		Assert.Contains("Screen Tutorial (over Workshop)", Log.ToString());
+		Assert.True(UIWorkshop.LockInput);
+		Assert.True(SaveDataVita.ReadFromBuffer(System.IO.File.ReadAllBytes(SaveFile)).data.tutorialWorkshopIsDone);
+
+		// The help picture shows with the second bubble only; the last one leaves the workshop open and free.
+		Click();
+		WaitFor("GloveSpeech: tutorial_workshop02_glove");
+		Assert.True(Screen.HelpInterface.activeSelf);
+		Click();
+		WaitFor("WizardSpeech: tutorial_workshop03_mage");
+		Assert.False(Screen.HelpInterface.activeSelf);
+		Through("WizardSpeech: tutorial_workshop03_mage", "WizardSpeech: tutorial_workshop04_mage");
+		Assert.True(Until(() => TutorialManager.CurrentTutorial == null, 1f));
+		Assert.False(UIWorkshop.LockInput || LockInteraction.LockAllSpells || LockInteraction.LockStick);
+		Assert.Null(Screen);
+		Assert.True(UnityEngine.Object.FindObjectOfType<UIWorkshop>().IsOpen);
+
+		// Opened again, it is the workshop alone.
+		UIManager.ChangeToScreen("MapSelection");
+		Engine.Run(0.5f, Dt);
+		UIManager.ChangeToScreen("Workshop");
+		Engine.Run(0.5f, Dt);
+		Assert.Null(TutorialManager.CurrentTutorial);
 	}
 }
