@@ -155,7 +155,7 @@ public static class Bosses
 	}
 
 	/// <summary>The boss model's shared fields (BossAnimation): root parts, stun marker, head.</summary>
-	static T Model<T>(GameObject root, GameObject ai, BossKnockbackMoveController knockback, params GameObject[] particles) where T : BossAnimation
+	static T Model<T>(GameObject root, BossKnockbackMoveController knockback, params GameObject[] particles) where T : BossAnimation
 	{
 		T anim = Builder.Child(root, "Model", typeof(Animation), typeof(T)).GetComponent<T>();
 		anim.motor = root.GetComponent<MovementMotor>();
@@ -180,6 +180,7 @@ public static class Bosses
 		ai.krinkle.krinkleAI = ai;
 		ai.behaviourOnWalk = Set(Behaviour<BasicMoveController>(go, "Walk"), b => b.motor = ai.motor);
 		ai.behaviourOnCastleAttack = Set(Behaviour<CastleAttackMoveController>(go, "CastleAttack"), b => { b.krinkle = ai.krinkle; b.motor = ai.motor; b.externalForces = root.GetComponent<ExternalForces>(); });
+		// A boss ignores the krinkles' knockback (BossAI.OnKnockBack), but the Robot asks whether it runs.
 		ai.behaviourOnKnockBack = Set(Behaviour<KnockbackMoveController>(go, "Knockback"), b => b.motor = ai.motor);
 		// The presentation: the boss stands still while the camera flies over.
 		ai.behaviourPresentation = Set(Behaviour<BossKnockbackMoveController>(go, "Presentation"), b => b.motor = ai.motor);
@@ -244,7 +245,7 @@ public static class Bosses
 		ai.behaviourUnbalance = Behaviour<UnbalanceController>(go, "Unbalance");
 		ai.behaviourStun = Behaviour<KingStunController>(go, "Stun");
 
-		KingAnimation anim = Model<KingAnimation>(root, go, knockback, fxStun, fxShockWave);
+		KingAnimation anim = Model<KingAnimation>(root, knockback, fxStun, fxShockWave);
 		anim.ai = ai;
 		Animation clips = Clips(anim, "walk", 1f, "knockBack", 1.2f, "death", 2f, "presentation", 4f, "hit", 0.5f, "hold", 0.5f,
 			"stunned", 1f, "rain", 1.5f, "wind", 1.5f, "quake", 1.5f, "injury", 1f, "invoke", 1.5f, "spitKrinkles", 1.5f, "knockbackLoop", 1f);
@@ -370,7 +371,7 @@ public static class Bosses
 		ai.behaviourBomb.bombStartSpot.localPosition = new Vector3(0f, 0f, 2.5f);
 		ai.behaviourOverheat = Behaviour<RobotOverheatController>(go, "Overheat");
 
-		RobotAnimation anim = Model<RobotAnimation>(root, go, knockback, fxStun);
+		RobotAnimation anim = Model<RobotAnimation>(root, knockback, fxStun);
 		anim.ai = ai;
 		Animation clips = Clips(anim, "walk", 1f, "knockBack", 1f, "death", 2f, "presentation", 4f, "shield", 1.5f, "bomb", 1.5f, "hit", 0.5f, "hold", 0.5f,
 			"knockbackBegin", 1f, "knockbackLoop", 1f, "knockbackEnd", 0.8f, "overheatBegin", 1f, "overheatLoop", 1f, "overheatEnd", 1f);
@@ -446,7 +447,7 @@ public static class Bosses
 		Set(spit.GetComponent<UndeadSpit>(), s => { s.speed = 8f; s.damageOnCastle = 5f; s.spitImpact = fxImpact; });
 		ai.behaviourAcidSpit = Set(Behaviour<UndeadSpitController>(go, "AcidSpit"), b => { b.acidSpit = spit; b.spitSpawner = swallow.mouth; });
 
-		UndeadAnimation anim = Model<UndeadAnimation>(root, go, knockback, fxStun, fxBurp);
+		UndeadAnimation anim = Model<UndeadAnimation>(root, knockback, fxStun, fxBurp);
 		anim.ai = ai;
 		Animation clips = Clips(anim, "walk", 1f, "knockBack", 1f, "death", 2f, "presentation", 4f, "atk1_center", 1.2f, "atk1_left", 1.2f, "atk1_right", 1.2f,
 			"fart", 1f, "hold", 0.5f, "hit", 0.5f, "swallow", 2.5f, "knockbackLoop", 1f, "knockbackEnd", 0.8f);
