@@ -50,6 +50,8 @@ public class UIMapSelect : UIScreen
 
 	public override void Open()
 	{
+		// The touch and keyboard layouts have a map each: the one shown is the one asked.
+		Instance = this;
 		openedFrame = Time.frameCount;
 		base.Open();
 		if (RaltazoInput.Instance != null)
