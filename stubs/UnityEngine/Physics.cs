@@ -88,6 +88,7 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~4;
 
 		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		static readonly List<(Collider, Collider)> touchingOrder = new List<(Collider, Collider)>();
 
 		static List<Collider> LiveColliders(int layerMask)
 		{
@@ -142,7 +143,7 @@ namespace UnityEngine
 			return Raycast(new Ray(origin, direction), out h, distance, layerMask);
 		}
 
-		internal static void Reset() { touching.Clear(); }
+		internal static void Reset() { touching.Clear(); touchingOrder.Clear(); }
 
 		/// <summary>One physics step: moves rigidbodies, then sends enter/stay/exit messages.</summary>
 		internal static void Step(float dt)
@@ -155,7 +156,7 @@ namespace UnityEngine
 				rb.transform.position += rb.velocity * dt;
 			}
 			List<Collider> all = LiveColliders(-1);
-			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			List<(Collider, Collider)> now = new List<(Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 				{
@@ -163,12 +164,15 @@ namespace UnityEngine
 					if (a.gameObject == b.gameObject || !a.bounds.Intersects(b.bounds)) continue;
 					now.Add((a, b));
 				}
+			HashSet<(Collider, Collider)> nowSet = new HashSet<(Collider, Collider)>(now);
 			foreach ((Collider a, Collider b) in now)
 				Send(a, b, touching.Contains((a, b)) ? "Stay" : "Enter");
-			foreach ((Collider a, Collider b) in new List<(Collider, Collider)>(touching))
-				if (!now.Contains((a, b)) && !a.destroyed && !b.destroyed) Send(a, b, "Exit");
+			foreach ((Collider a, Collider b) in touchingOrder)
+				if (!nowSet.Contains((a, b)) && !a.destroyed && !b.destroyed) Send(a, b, "Exit");
 			touching.Clear();
 			touching.UnionWith(now);
+			touchingOrder.Clear();
+			touchingOrder.AddRange(now);
 		}
 
 		static void Send(Collider a, Collider b, string phase)
