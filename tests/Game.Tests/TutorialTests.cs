@@ -32,8 +32,6 @@ public class TutorialTests : EngineTest, IDisposable
 		typeof(TutorialStep).GetField("lastTutorialShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "");
 	}
 
-	static SaveDataVita.SaveDataT Save { get { return SaveGameVita.Instance.saveDataVita.data; } }
-
 	static UITutorialScreen Screen { get { return UnityEngine.Object.FindObjectOfType<UITutorialScreen>(); } }
 
 	static Wave Wave { get { return GameManager.LevelManager.CurrentWave; } }
@@ -42,7 +40,7 @@ public class TutorialTests : EngineTest, IDisposable
 	/// The start scene as the host builds it, then the stage begun as the stage cards begin it, by a
 	/// player who won the stages before it.
 	/// </summary>
-	static void Play(int stage, Action<SaveDataVita.SaveDataT> save = null)
+	static void Play(int stage)
 	{
 		Scenes.BuildStart();
 		Engine.Step(Dt);
@@ -52,8 +50,7 @@ public class TutorialTests : EngineTest, IDisposable
 			Resources.Register(data, new TextAsset("<Stage timeBetweenWaves=\"3\"><Waves><Wave><Squads>" +
 				"<Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad>" +
 				"<Squad pattern=\"Pair\" spawnTime=\"40\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
-		for (int i = 0; i < stage; i++) Save.gameProgression.stage[i].starsCount = 1;
-		if (save != null) save(Save);
+		for (int i = 0; i < stage; i++) SaveGameVita.Instance.saveDataVita.data.gameProgression.stage[i].starsCount = 1;
 		LevelParameter.LevelToLoad = stage;
 		UIManager.ChangeToScreen("HUD_K");
 		Application.LoadLevelAdditive(stage < 20 ? "Castle" : stage < 40 ? "Swamp" : "Forest");
@@ -102,6 +99,15 @@ public class TutorialTests : EngineTest, IDisposable
 		}
 		Input.SetMouseButton(0, false);
 		Engine.Step(Dt);
+	}
+
+	static void Click(Vector2 pixel) { Click(pixel.x, pixel.y); }
+
+	static T Appears<T>(float seconds = 2f) where T : Component
+	{
+		T found = null;
+		Assert.True(Until(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null, seconds), "no " + typeof(T).Name);
+		return found;
 	}
 
 	static void Press(KeyCode key)
@@ -160,6 +166,8 @@ public class TutorialTests : EngineTest, IDisposable
 		return TutorialManager.CurrentTutorial == null && !LockInteraction.LockAllSpells && !LockInteraction.LockAllPowerups && !LockInteraction.LockStick && !Wave.Pause;
 	}
 
+	string LastScreen() { return Log.ToString().Split('\n').Last(l => l.StartsWith("Screen ")); }
+
 	static float Fill(UISpellsContent spell) { return spell.transform.Find("gemEnabled").GetComponent<UIFilledSprite>().fillAmount; }
 
 	[Fact]
@@ -186,12 +194,12 @@ public class TutorialTests : EngineTest, IDisposable
 		Assert.Equal("", Shown());
 		Engine.Step(Dt);
 		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
-		Through("WizardSpeech: tutorial_energybolt01c_mage", "WizardSpeech: tutorial_energybolt02_mage", "GloveSpeech: tutorial_energybolt03_glove");
+		Through(Bubbles("W:energybolt01c_mage W:energybolt02_mage G:energybolt03_glove"));
 		WaitFor("WizardSpeech: tutorial_energybolt04_mage");
-		Assert.True(Screen.transform.Find("Panel/Anchor_Center/Ring").gameObject.activeSelf);
-		Click();
-		Assert.False(Screen.transform.Find("Panel/Anchor_Center/Ring").gameObject.activeSelf);
-		Through("GloveSpeech: tutorial_energybolt05_glove", "WizardSpeech: tutorial_energybolt06_mage");
+		GameObject ring = Screen.transform.Find("Panel/Anchor_Center/Ring").gameObject;
+		Assert.True(ring.activeSelf);
+		Through(Bubbles("W:energybolt04_mage G:energybolt05_glove W:energybolt06_mage"));
+		Assert.False(ring.activeSelf);
 
 		// The stick lesson: no click goes on; the stick scrolls the camera to the krinkle.
 		WaitFor("WizardSpeech: tutorial_energybolt07_mage");
@@ -202,14 +210,11 @@ public class TutorialTests : EngineTest, IDisposable
 		Input.SetAxis("VerticalJoyY_A", 1f);
 		WaitFor("RegularSpeech: tutorial_energybolt_tap", 10f);
 		Input.SetAxis("VerticalJoyY_A", 0f);
-		Assert.True(LockInteraction.LockStick);
-		Assert.False(Screen.stick.activeSelf);
-		Assert.True(Screen.energyBolt.gameObject.activeSelf);
-		Assert.False(Screen.fireWall.gameObject.activeSelf);
+		Assert.True(LockInteraction.LockStick && !Screen.stick.activeSelf);
+		Assert.True(Screen.energyBolt.gameObject.activeSelf && !Screen.fireWall.gameObject.activeSelf);
 
 		// The target area: on layer "Tutorial", just ahead of the krinkle.
-		TutorialBoltArea area = null;
-		Assert.True(Until(() => (area = UnityEngine.Object.FindObjectOfType<TutorialBoltArea>()) != null, 1f));
+		TutorialBoltArea area = Appears<TutorialBoltArea>();
 		Assert.Equal(LayerMask.NameToLayer("Tutorial"), area.gameObject.layer);
 		Assert.Equal(krinkle.transform.position.z + 1.5f, area.transform.position.z, 3);
 
@@ -221,28 +226,24 @@ public class TutorialTests : EngineTest, IDisposable
 		// A hit that leaves the krinkle alive: the bolt is cast on the area, then the lesson again.
 		Health health = krinkle.GetComponent<Health>();
 		health.life = 25f;
-		Vector2 pixel = PixelOn(area.GetComponent<Collider>(), 1 << area.gameObject.layer);
-		Click(pixel.x, pixel.y);
+		Click(PixelOn(area.GetComponent<Collider>(), 1 << area.gameObject.layer));
 		Assert.True(Until(() => health.life < 25f, 3f));
 		Assert.Contains("Cast Energy at " + area.transform.position, Log.ToString());
-		Assert.True(Gone(area));
-		Assert.True(LockInteraction.LockEnergyBolt);
+		Assert.True(Gone(area) && LockInteraction.LockEnergyBolt);
 		// The tutorial screen's spell row mirrors the bolt's mana.
-		Assert.Equal(SkillManager.EnergyBolt.MyMana.CurrentMana, Fill(Screen.energyBolt), 3);
-		Assert.True(Fill(Screen.energyBolt) < 1f);
+		float mana = SkillManager.EnergyBolt.MyMana.CurrentMana;
+		Assert.True(mana < 1f && Math.Abs(Fill(Screen.energyBolt) - mana) < 0.001f);
 		WaitFor("RegularSpeech: tutorial_energybolt_tap", 5f);
 
 		// The killing hit: the closing bubble, then the HUD comes back and nothing is locked.
-		Assert.True(Until(() => (area = UnityEngine.Object.FindObjectOfType<TutorialBoltArea>()) != null, 1f));
+		area = Appears<TutorialBoltArea>();
 		health.life = 5f;
-		pixel = PixelOn(area.GetComponent<Collider>(), 1 << area.gameObject.layer);
-		Click(pixel.x, pixel.y);
+		Click(PixelOn(area.GetComponent<Collider>(), 1 << area.gameObject.layer));
 		Through("GloveSpeech: tutorial_energybolt08_glove");
 		Assert.True(Until(Finished, 1f));
 		Assert.Single(Log.ToString().Split('\n'), l => l == "Tutorial GloveSpeech: tutorial_energybolt08_glove");
-		Assert.True(Gone(step));
-		Assert.EndsWith("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
-		Assert.False(LockInteraction.LockedSpell(Element.Energy));
+		Assert.True(Gone(step) && !LockInteraction.LockedSpell(Element.Energy));
+		Assert.Equal("Screen HUD_K", LastScreen());
 	}
 
 	[Fact]
@@ -264,7 +265,7 @@ public class TutorialTests : EngineTest, IDisposable
 		Assert.Equal("", Shown());
 		Assert.True(Until(Finished, 0.5f));
 		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
-		Assert.Contains("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
+		Assert.Equal("Screen HUD_K", LastScreen());
 
 		// A stage already won starts without its lesson.
 		LevelParameter.LevelToLoad = 0;
@@ -275,33 +276,33 @@ public class TutorialTests : EngineTest, IDisposable
 		Assert.False(LockInteraction.LockAllSpells);
 	}
 
+	/// <summary>Bubbles written short: "W:", "G:", "R:" for the wizard's, the glove's and the plain one.</summary>
+	static string[] Bubbles(string shorts)
+	{
+		return shorts.Split(' ').Select(b => (b[0] == 'W' ? "WizardSpeech: " : b[0] == 'G' ? "GloveSpeech: " : "RegularSpeech: ") + "tutorial_" + b.Substring(2)).ToArray();
+	}
+
 	public static IEnumerable<object[]> MarkerLessons()
 	{
-		yield return new object[] { 2, Element.Fire, new[] { "WizardSpeech: tutorial_firewall01_mage", "GloveSpeech: tutorial_firewall02_glove",
-			"WizardSpeech: tutorial_firewall03_mage", "GloveSpeech: tutorial_firewall04_glove", "WizardSpeech: tutorial_firewall05_mage" },
-			"RegularSpeech: tutorial_firewall_swipe_to_create", "GloveSpeech: tutorial_firewall06_glove", 6f };
-		yield return new object[] { 10, Element.Air, new[] { "WizardSpeech: tutorial_tornado01_mage", "GloveSpeech: tutorial_tornado02_glove",
-			"WizardSpeech: tutorial_tornado03_mage", "GloveSpeech: tutorial_tornado04_glove", "WizardSpeech: tutorial_tornado05_mage" },
-			"RegularSpeech: tutorial_tornado_swipe_to_create", "GloveSpeech: tutorial_tornado06_glove", 6f };
-		yield return new object[] { 22, Element.Earth, new[] { "WizardSpeech: tutorial_mudpit01_mage", "GloveSpeech: tutorial_mudpit02_glove",
-			"WizardSpeech: tutorial_mudpit03_mage", "GloveSpeech: tutorial_mudpit04_glove", "WizardSpeech: tutorial_mudpit05_mage", "WizardSpeech: tutorial_mudpit06_mage" },
-			"RegularSpeech: tutorial_mud_swipe_to_create", "GloveSpeech: tutorial_mudpit07_glove", -16f };
-		yield return new object[] { 26, Element.Water, new[] { "WizardSpeech: tutorial_icecrown01", "GloveSpeech: tutorial_icecrown02",
-			"WizardSpeech: tutorial_icecrown03", "WizardSpeech: tutorial_icecrown04", "GloveSpeech: tutorial_icecrown05" },
-			"RegularSpeech: tutorial_ice_hold_to_create", "GloveSpeech: tutorial_icecrown06", -16f };
+		yield return new object[] { 2, Element.Fire, "W:firewall01_mage G:firewall02_glove W:firewall03_mage G:firewall04_glove W:firewall05_mage R:firewall_swipe_to_create G:firewall06_glove", 6f };
+		yield return new object[] { 10, Element.Air, "W:tornado01_mage G:tornado02_glove W:tornado03_mage G:tornado04_glove W:tornado05_mage R:tornado_swipe_to_create G:tornado06_glove", 6f };
+		yield return new object[] { 22, Element.Earth, "W:mudpit01_mage G:mudpit02_glove W:mudpit03_mage G:mudpit04_glove W:mudpit05_mage W:mudpit06_mage R:mud_swipe_to_create G:mudpit07_glove", -16f };
+		yield return new object[] { 26, Element.Water, "W:icecrown01 G:icecrown02 W:icecrown03 W:icecrown04 G:icecrown05 R:ice_hold_to_create G:icecrown06", -16f };
 	}
 
 	[Theory]
 	[MemberData(nameof(MarkerLessons))]
-	public void ASpellLessonHoldsTheSquadExplainsThenUnlocksOnlyItsSpellUntilItIsCastAtTheMarker(int stage, Element element, string[] bubbles, string lesson, string closing, float stopZ)
+	public void ASpellLessonHoldsTheSquadExplainsThenUnlocksOnlyItsSpellUntilItIsCastAtTheMarker(int stage, Element element, string speeches, float stopZ)
 	{
+		// The bubbles, the lesson's hint and the closing bubble.
+		string[] all = Bubbles(speeches), bubbles = all.Take(all.Length - 2).ToArray();
+		string lesson = all[all.Length - 2], closing = all[all.Length - 1];
 		Play(stage);
 		WaitFor(bubbles[0]);
 		GameObject krinkle = Assert.Single(Wave.SpawnedKrinkles);
 		Assert.InRange(krinkle.transform.position.z, stopZ, stopZ + 2f);
 		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
-		Assert.True(Wave.Pause);
-		Assert.False(Screen.CanSkip);
+		Assert.True(Wave.Pause && !Screen.CanSkip);
 		// Only the spell taught is shown, after the first bubble.
 		Assert.False(Screen.GetComponentsInChildren<UISpellsContent>().Any());
 		Through(bubbles);
@@ -319,8 +320,7 @@ public class TutorialTests : EngineTest, IDisposable
 		Vector2 centre = new Vector2(480, 272);
 		Vector2 way = element == Element.Fire ? new Vector2(200, 0) : element == Element.Earth ? new Vector2(-200, 0) : element == Element.Air ? new Vector2(0, 200) : Vector2.zero;
 		Drag(centre - way, centre + way, way == Vector2.zero ? 0.8f : 0.15f);
-		Assert.True(Gone(marker));
-		Assert.Equal("", Shown());
+		Assert.True(Gone(marker) && Shown() == "");
 		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
 
 		// The squad walks on a moment, then the closing bubble; the HUD comes back.
@@ -351,15 +351,12 @@ public class TutorialTests : EngineTest, IDisposable
 		// Break the barrel: the spells are free until it breaks.
 		Click();
 		Assert.Equal("RegularSpeech: " + speech + "_02_break_barrel", Shown());
-		Assert.False(LockInteraction.LockAllSpells);
-		Assert.True(Screen.energyBolt.gameObject.activeSelf);
+		Assert.True(!LockInteraction.LockAllSpells && Screen.energyBolt.gameObject.activeSelf);
 		// ... then pick what it left: the power-ups are free, the help shows; back (circle) ends the lesson.
 		BreakBarrelAndPick(barrel, "RegularSpeech: " + speech + "_03_select");
 		Assert.True(barrel.Dead && LockInteraction.LockAllSpells);
 		Assert.Contains("PowerUpPickUP: " + type, Log.ToString());
-		Assert.False(LockInteraction.LockAllPowerups);
-		Assert.True(Screen.HelpInterface.activeSelf);
-		Assert.Equal("", Shown());
+		Assert.True(!LockInteraction.LockAllPowerups && Screen.HelpInterface.activeSelf && Shown() == "");
 		Press(KeyCode.F);
 		Assert.True(Until(Finished, 0.5f));
 
@@ -372,13 +369,10 @@ public class TutorialTests : EngineTest, IDisposable
 	/// <summary>Breaks the lesson's barrel with a bolt and taps what it leaves.</summary>
 	static void BreakBarrelAndPick(Health barrel, string select)
 	{
-		Vector2 pixel = PixelAt(barrel.transform.position);
-		Click(pixel.x, pixel.y);
+		Click(PixelAt(barrel.transform.position));
 		WaitFor(select, 3f);
-		PickPowerUp pick = null;
-		Assert.True(Until(() => (pick = UnityEngine.Object.FindObjectOfType<PickPowerUp>()) != null, 2f));
-		pixel = PixelOn(pick.GetComponent<Collider>(), 1 << pick.gameObject.layer);
-		Click(pixel.x, pixel.y);
+		PickPowerUp pick = Appears<PickPowerUp>();
+		Click(PixelOn(pick.GetComponent<Collider>(), 1 << pick.gameObject.layer));
 	}
 
 	[Fact]
@@ -395,16 +389,14 @@ public class TutorialTests : EngineTest, IDisposable
 
 		// Only the food button shows, and its click goes to the lesson; the keys of hidden buttons do nothing.
 		UIButtonMessage button = Screen.food.GetComponent<UIButtonMessage>();
-		Assert.True(Screen.food.gameObject.activeSelf);
-		Assert.False(Screen.castleRepair.gameObject.activeSelf);
+		Assert.True(Screen.food.gameObject.activeSelf && !Screen.castleRepair.gameObject.activeSelf);
 		Assert.Same(TutorialManager.CurrentTutorial.gameObject, button.target);
 		Assert.Equal("SpawnFoodCart", button.functionName);
 		Press(KeyCode.F1);
 		Assert.DoesNotContain("Power-up CastleRepair used", Log.ToString());
 		button.SendMessage("OnClick");
 		Assert.False(Screen.food.gameObject.activeSelf);
-		FoodAtraction cart = UnityEngine.Object.FindObjectOfType<FoodAtraction>();
-		Assert.NotNull(cart);
+		FoodAtraction cart = Appears<FoodAtraction>(0.1f);
 
 		// The squad walks to the cart; once one goes for it, the closing bubble.
 		GameObject krinkle = Assert.Single(Wave.SpawnedKrinkles);
@@ -428,7 +420,7 @@ public class TutorialTests : EngineTest, IDisposable
 		Assert.Same(TutorialManager.CurrentTutorial.gameObject, thunder.GetComponent<UIButtonMessage>().target);
 		Press(KeyCode.F5);
 		Assert.DoesNotContain("Cast Thunder", Log.ToString());
-		Through("GloveSpeech: tutorial_thunder02_glove", "WizardSpeech: tutorial_thunder03_mage", "GloveSpeech: tutorial_thunder04_glove", "WizardSpeech: tutorial_thunder05_mage");
+		Through(Bubbles("G:thunder02_glove W:thunder03_mage G:thunder04_glove W:thunder05_mage"));
 
 		// Charged and free: the tutorial screen's gem fills as the cooldown does; its key strikes.
 		WaitFor("RegularSpeech: tutorial_thunder_use");
@@ -437,8 +429,7 @@ public class TutorialTests : EngineTest, IDisposable
 		Health health = Assert.Single(Wave.SpawnedKrinkles).GetComponent<Health>();
 		float life = health.life;
 		Press(KeyCode.F5);
-		Assert.Contains("Cast Thunder", Log.ToString());
-		Assert.True(health.life < life);
+		Assert.True(Log.ToString().Contains("Cast Thunder") && health.life < life);
 		Engine.Run(0.5f, Dt);
 		Assert.InRange(Fill(thunder), 0.001f, 0.999f);
 		Assert.True(thunder.transform.Find("ringDisabled").gameObject.activeSelf);
@@ -456,8 +447,7 @@ public class TutorialTests : EngineTest, IDisposable
 
 		// Bolts until the ring breaks: the lesson stops the squad and explains.
 		for (int i = 0; i < 8 && TutorialManager.CurrentTutorial == null; i++) Click(480, 200);
-		Assert.IsType<TutorialBrokenRing>(TutorialManager.CurrentTutorial);
-		Assert.True(SkillManager.EnergyBolt.IsRingBroken);
+		Assert.True(TutorialManager.CurrentTutorial is TutorialBrokenRing && SkillManager.EnergyBolt.IsRingBroken);
 		WaitFor("WizardSpeech: tutorial_brokenRing_mage", 2f);
 		GameObject krinkle = Wave.SpawnedKrinkles[0];
 		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
@@ -467,7 +457,7 @@ public class TutorialTests : EngineTest, IDisposable
 		Press(KeyCode.F);
 		Assert.True(Until(Finished, 1f));
 		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
-		Assert.Contains("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
+		Assert.Equal("Screen HUD_K", LastScreen());
 		Engine.Run(1f, Dt);
 		Assert.True(SaveDataVita.ReadFromBuffer(System.IO.File.ReadAllBytes(SaveFile)).data.tutorialBrokenRingIsDone);
 
@@ -484,14 +474,12 @@ public class TutorialTests : EngineTest, IDisposable
 		Play(25);
 		Assert.True(Until(() => TutorialManager.CurrentTutorial is TutorialMoon, 3f));
 		Assert.True(Until(() => Screen.undeadKrinkle.activeSelf, 1f));
-		Assert.True(Wave.Pause && LockInteraction.LockAllSpells);
-		Assert.False(Screen.CanSkip);
+		Assert.True(Wave.Pause && LockInteraction.LockAllSpells && !Screen.CanSkip);
 
 		// The moon rises for the lesson and waits at mid sky until its bubbles are done.
 		WaitFor("GloveSpeech: tutorial_moon01_glove", 10f);
-		Assert.Equal(Moon.Phase.MidSky, Moon.CurrentState.phase);
-		Assert.True(Moon.CurrentState.paused);
-		Through("GloveSpeech: tutorial_moon01_glove", "WizardSpeech: tutorial_moon02_mage", "GloveSpeech: tutorial_moon03_glove", "WizardSpeech: tutorial_moon04_mage");
+		Assert.True(Moon.CurrentState.phase == Moon.Phase.MidSky && Moon.CurrentState.paused);
+		Through(Bubbles("G:moon01_glove W:moon02_mage G:moon03_glove W:moon04_mage"));
 		Engine.Run(15f, Dt);
 		Assert.Equal(Moon.Phase.MidSky, Moon.CurrentState.phase);
 		Through("WizardSpeech: tutorial_moon05_mage");
@@ -506,19 +494,15 @@ public class TutorialTests : EngineTest, IDisposable
 		Play(59);
 		WaitFor("GloveSpeech: tutorial_kingkrinkle_01_glove", 20f);
 		KingAI king = UnityEngine.Object.FindObjectOfType<KingAI>();
-		Assert.False(king.enabled);
-		Assert.False(RaltazoInput.Instance.OnBossPresentation);
+		Assert.False(king.enabled || RaltazoInput.Instance.OnBossPresentation);
 		Assert.All(UnityEngine.Object.FindObjectsOfType<Krinkle>(), k => Assert.Equal(Vector3.zero, k.GetComponent<MovementMotor>().movementDirection));
-		Assert.False(Screen.slotsSprites.activeSelf);
-		Assert.False(Screen.thunder.gameObject.activeSelf);
+		Assert.False(Screen.slotsSprites.activeSelf || Screen.thunder.gameObject.activeSelf || Screen.CanSkip);
 		Assert.Equal(-90f, Screen.transform.localPosition.z);
-		Assert.False(Screen.CanSkip);
-		Through("GloveSpeech: tutorial_kingkrinkle_01_glove", "WizardSpeech: tutorial_kingkrinkle_02_mage", "WizardSpeech: tutorial_kingkrinkle_03_mage", "GloveSpeech: tutorial_kingkrinkle_04_glove");
+		Through(Bubbles("G:kingkrinkle_01_glove W:kingkrinkle_02_mage W:kingkrinkle_03_mage G:kingkrinkle_04_glove"));
 
 		// The fight begins: the king takes up his behaviours, the HUD is back.
-		Assert.True(Until(Finished, 1f));
-		Assert.True(king.enabled);
-		Assert.Contains("Screen HUD_K", Log.ToString().Split('\n').Where(l => l.StartsWith("Screen ")).Last());
+		Assert.True(Until(Finished, 1f) && king.enabled);
+		Assert.Equal("Screen HUD_K", LastScreen());
 	}
 
 	[Fact]
@@ -530,9 +514,8 @@ public class TutorialTests : EngineTest, IDisposable
 		GameCycle.FinishGame();
 		UIManager.ChangeToScreen("Workshop");
 		WaitFor("WizardSpeech: tutorial_workshop01_mage", 2f);
-		Assert.IsType<TutorialWorkshop>(TutorialManager.CurrentTutorial);
+		Assert.True(TutorialManager.CurrentTutorial is TutorialWorkshop && UIWorkshop.LockInput);
 		Assert.Contains("Screen Tutorial (over Workshop)", Log.ToString());
-		Assert.True(UIWorkshop.LockInput);
 		Assert.True(SaveDataVita.ReadFromBuffer(System.IO.File.ReadAllBytes(SaveFile)).data.tutorialWorkshopIsDone);
 
 		// The help picture shows with the second bubble only; the last one leaves the workshop open and free.
@@ -545,8 +528,7 @@ public class TutorialTests : EngineTest, IDisposable
 		Through("WizardSpeech: tutorial_workshop03_mage", "WizardSpeech: tutorial_workshop04_mage");
 		Assert.True(Until(() => TutorialManager.CurrentTutorial == null, 1f));
 		Assert.False(UIWorkshop.LockInput || LockInteraction.LockAllSpells || LockInteraction.LockStick);
-		Assert.Null(Screen);
-		Assert.True(UnityEngine.Object.FindObjectOfType<UIWorkshop>().IsOpen);
+		Assert.True(Screen == null && UnityEngine.Object.FindObjectOfType<UIWorkshop>().IsOpen);
 
 		// Opened again, it is the workshop alone.
 		UIManager.ChangeToScreen("MapSelection");
