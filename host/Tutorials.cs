@@ -31,7 +31,7 @@ public static class Tutorials
 	};
 
 	/// <summary>Size of the energy bolt's target area around its marker.</summary>
-	public static readonly Vector3 BoltAreaSize = new Vector3(8f, 1f, 4f);
+	static readonly Vector3 BoltAreaSize = new Vector3(8f, 1f, 4f);
 
 	public static void Build()
 	{
@@ -65,7 +65,7 @@ public static class Tutorials
 	}
 
 	/// <summary>The tutorial screen, built inactive (the UI manager opens it by name).</summary>
-	public static UITutorialScreen BuildScreen(Transform ui)
+	static UITutorialScreen BuildScreen(Transform ui)
 	{
 		GameObject go = Builder.Make("Tutorial", ui, typeof(UITutorialScreen));
 		UITutorialScreen screen = go.GetComponent<UITutorialScreen>();
