@@ -19,7 +19,7 @@ public static class Title
 		"Workshop_Door_Open", "Workshop_Gem", "Workshop_LabLoop", "Workshop_Ring_Select", "Workshop_Unequip_Gem",
 		"Mecha_Attack", "Mecha_Bomb_Attack", "Mecha_Bomb_Hit", "Mecha_Death", "Mecha_Overheat", "Mecha_Shield_Break", "Mecha_Shield_On",
 		"Undead_Attack", "Undead_CastMist", "Undead_Death", "Undead_Mist_Raise", "Undead_Regen", "Undead_Spit",
-		"King_Attack", "King_Jewel_Swap", "King_Spit", "King_Unbalance",
+		"King_Attack", "King_Jewel_Swap", "King_Spit", "King_Unbalance", "Victory_Star1", "Victory_Star2", "Victory_Star3",
 	};
 
 	static readonly string[] Music = { "MusicMenu", "Menu_Music" };
