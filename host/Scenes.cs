@@ -19,6 +19,7 @@ public static class Scenes
 		Title.BuildManagers();
 		SpellBook.Build();
 		Stage.Build();
+		SpellBook.BuildHud();
 		Bosses.Build();
 		Tutorials.Build();
 		Menus.Build();

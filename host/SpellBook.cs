@@ -123,13 +123,19 @@ public static class SpellBook
 		RaltazoInput hub = (RaltazoInput)UnityEngine.Object.FindObjectOfType(typeof(RaltazoInput));
 		if (hub != null) input.AddComponent<RaltazoPSMoveTracker>().RaltazoInput = hub;
 
-		// The HUD's rings, activated with the UI when there is one.
-		GameObject bar = Builder.Make("HudSpells", Scenes.Ui, typeof(UIHudSpells));
-		foreach (Element e in RingElements) Ring(bar, e);
-		if (Scenes.Ui != null) bar.SetActive(true);
-
-		foreach (GameObject go in new[] { root, input, bar })
+		foreach (GameObject go in new[] { root, input })
 			if (go.transform.parent == null) go.SetActive(true);
+	}
+
+	/// <summary>The spell rings on each HUD screen (built by the stage part).</summary>
+	public static void BuildHud()
+	{
+		foreach (UIHudNew hud in Stage.Huds)
+		{
+			GameObject bar = Builder.Child(hud.gameObject, "Rings");
+			hud.rings.Clear();
+			foreach (Element e in RingElements) hud.rings.Add(Ring(bar, e));
+		}
 	}
 
 	static void AddMoons(string scene)
@@ -215,7 +221,7 @@ public static class SpellBook
 	}
 
 	/// <summary>A HUD ring: its gem filling with mana, broken sprite (not for thunder), alert and moon eclipse.</summary>
-	static void Ring(GameObject bar, Element element)
+	static UISpellsContent Ring(GameObject bar, Element element)
 	{
 		GameObject go = Builder.Child(bar, element + "Ring");
 		UISpellsContent ring = go.AddComponent<UISpellsContent>();
@@ -225,5 +231,6 @@ public static class SpellBook
 		if (element == Element.Thunder) typeof(UISpellsContent).GetField("gemBroken", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ring, null);
 		UIHudSkillsEclipse eclipse = go.GetComponentsInChildren<UIHudSkillsEclipse>(true)[0];
 		Builder.Wire(eclipse, 1);
+		return ring;
 	}
 }

@@ -5,7 +5,10 @@ using UnityEngine;
 /// <summary>
 /// The in-stage HUD screen ("HUD", and "HUD_K" for the keyboard layout). Each time it opens it
 /// raises OnHudOpened. It shows the castle's life with a trailing bar (UIDynamicHealth), the
-/// combos (ComboFeedback) and the score counting up to GameManager.Score.
+/// combos (ComboFeedback) and the score counting up to GameManager.Score. Its spell rings
+/// (UISpellsContent) show each spell's mana or thunder cooldown and broken ring; nothing changes on
+/// them while rage is on. While it is open, its thunder button (UseThunder, or F5) casts the thunder
+/// and F1-F3 select the power-up held in slot 0-2, which the next tap on the field casts.
 /// </summary>
 public class UIHudNew : UIScreen
 {
@@ -21,6 +24,7 @@ public class UIHudNew : UIScreen
 	public GameObject panel;
 	public GameObject rageEffect;
 	public string scorePrefix = string.Empty;
+	public List<UISpellsContent> rings = new List<UISpellsContent>();
 
 	bool rage;
 
@@ -36,6 +40,11 @@ public class UIHudNew : UIScreen
 		GameManager.OnScoreChanged += OnScoreChanged;
 		GameManager.OnComboChanged += OnComboChanged;
 		GameManager.OnComboFinished += OnComboFinished;
+		SkillManager.OnCooldownInit += OnCooldownInit;
+		SkillManager.OnCooldownUpdated += OnCooldownUpdated;
+		SkillManager.OnCooldownFinished += OnCooldownFinished;
+		SkillManager.OnBrokenRingBegin += OnBrokenRingBegin;
+		SkillManager.OnBrokenRingFinish += OnBrokenRingFinish;
 		if (rageEffect) rageEffect.SetActive(false);
 	}
 
@@ -46,6 +55,72 @@ public class UIHudNew : UIScreen
 		GameManager.OnScoreChanged -= OnScoreChanged;
 		GameManager.OnComboChanged -= OnComboChanged;
 		GameManager.OnComboFinished -= OnComboFinished;
+		SkillManager.OnCooldownInit -= OnCooldownInit;
+		SkillManager.OnCooldownUpdated -= OnCooldownUpdated;
+		SkillManager.OnCooldownFinished -= OnCooldownFinished;
+		SkillManager.OnBrokenRingBegin -= OnBrokenRingBegin;
+		SkillManager.OnBrokenRingFinish -= OnBrokenRingFinish;
+	}
+
+	protected override void Update()
+	{
+		base.Update();
+		if (!GameCycle.playing || GameCycle.paused || LockInteraction.LockedInput()) return;
+		if (Input.GetKeyDown(KeyCode.F5)) UseThunder();
+		for (int slot = 0; slot < 3; slot++)
+		{
+			if (Input.GetKeyDown(KeyCode.F1 + slot)) SelectPowerUp(slot);
+		}
+	}
+
+	/// <summary>The thunder button's message.</summary>
+	public void UseThunder()
+	{
+		SkillManager.OnThunderClicked();
+	}
+
+	/// <summary>Selects the power-up in slot (when it holds one): the next tap casts it there.</summary>
+	public void SelectPowerUp(int slot)
+	{
+		PowerUp[] slots = SkillManager.GetPowerUps();
+		if (slots == null || slot < 0 || slot >= slots.Length || slots[slot] == null) return;
+		SkillManager.SelectPowerUp(slot);
+	}
+
+	UISpellsContent Ring(Element element)
+	{
+		if (SkillManager.UnderRageEffect) return null;
+		return rings.Find(r => r != null && r.Element == element);
+	}
+
+	void OnCooldownInit(Element element)
+	{
+		UISpellsContent ring = Ring(element);
+		if (ring != null) ring.InitCooldown();
+	}
+
+	void OnCooldownUpdated(Element element, float percent)
+	{
+		UISpellsContent ring = Ring(element);
+		if (ring != null) ring.SetFillAmount(percent);
+	}
+
+	void OnCooldownFinished(Element element)
+	{
+		UISpellsContent ring = Ring(element);
+		if (ring != null && ring.IsActive) ring.FinishCooldown();
+	}
+
+	void OnBrokenRingBegin(Element element)
+	{
+		UISpellsContent ring = Ring(element);
+		if (ring != null) ring.SetBroken(true);
+	}
+
+	void OnBrokenRingFinish(Element element)
+	{
+		UISpellsContent ring = Ring(element);
+		if (ring != null) ring.SetBroken(false);
 	}
 
 	public override void Open()

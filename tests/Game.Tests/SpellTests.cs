@@ -34,6 +34,7 @@ public class SpellTests : EngineTest, System.IDisposable
 		Title.BuildManagers();
 		SpellBook.Build();
 		Stage.Build();
+		SpellBook.BuildHud();
 		Scenes.Ui.GetComponent<UIManager>().firstScreen = "";
 		SaveDataVita.SaveDataT data = SaveGameVita.Instance.saveDataVita.data;
 		if (unlocked > 0) data.gameProgression.stage[unlocked - 1].starsCount = 1;
@@ -92,9 +93,9 @@ public class SpellTests : EngineTest, System.IDisposable
 		return t != null ? t.gameObject : null;
 	}
 
-	static UISpellsContent Ring(Element e) { return Scenes.Ui.Find("HudSpells/" + e + "Ring").GetComponent<UISpellsContent>(); }
+	static UISpellsContent Ring(Element e) { return UIHudNew.Instance.transform.Find("Rings/" + e + "Ring").GetComponent<UISpellsContent>(); }
 
-	static GameObject RingPart(Element e, string part) { return Scenes.Ui.Find("HudSpells/" + e + "Ring/" + part).gameObject; }
+	static GameObject RingPart(Element e, string part) { return UIHudNew.Instance.transform.Find("Rings/" + e + "Ring/" + part).gameObject; }
 
 	[Fact]
 	public void TapsSwipesAndHoldsCastTheirSpellsWhereThePlayerPoints()
