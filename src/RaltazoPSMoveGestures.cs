@@ -138,7 +138,8 @@ public class RaltazoPSMoveGestures : MonoBehaviour
 		{
 			OnCrossPress(at);
 		}
-		if (RaltazoInput.useCursor)
+		// A press that began in a menu (e.g. the one that starts a stage) is not a cast.
+		if (RaltazoInput.useCursor && GameCycle.playing)
 		{
 			pressing = true;
 			pressSpent = false;
