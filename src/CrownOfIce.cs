@@ -44,13 +44,6 @@ public class CrownOfIce : ManaSpell
 	{
 		spellType = Element.Water;
 		base.Awake();
-		UpdateAttributes();
-	}
-
-	protected override void OnGameInit()
-	{
-		ResetSpellState();
-		base.OnGameInit();
 	}
 
 	protected override void ResetSpellState()

@@ -52,19 +52,12 @@ public class EnergyBolt : ManaSpell
 		spellType = Element.Energy;
 		base.Awake();
 		Instance = this;
-		UpdateAttributes();
 	}
 
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
 		if (Instance == this) Instance = null;
-	}
-
-	protected override void OnGameInit()
-	{
-		ResetSpellState();
-		base.OnGameInit();
 	}
 
 	protected override void ResetSpellState()

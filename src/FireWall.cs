@@ -49,13 +49,6 @@ public class FireWall : ManaSpell
 		spellType = Element.Fire;
 		base.Awake();
 		if (splitter == null) splitter = GetComponent<FireWallAntiMagicAreaSplitter>();
-		UpdateAttributes();
-	}
-
-	protected override void OnGameInit()
-	{
-		ResetSpellState();
-		base.OnGameInit();
 	}
 
 	/// <summary>
@@ -64,26 +57,21 @@ public class FireWall : ManaSpell
 	/// </summary>
 	public void Cast(Vector3 from, Vector3 to)
 	{
-		float left, right, z;
-		SwipeSpan(from, to, minLength, LengthMax, out left, out right, out z);
-		float y = from.y;
-		if (!MayCast(false) || !Pay((right - left) * ManaCostPerMeter, new Vector3((left + right) * 0.5f, y, z))) return;
-
-		List<GameObject> pieces = SpawnStrip(wallPrefab, left, right, y, z, Depth);
+		Vector3 leftEnd, rightEnd;
+		List<GameObject> pieces = CastStrip(wallPrefab, from, to, minLength, LengthMax, Depth, out leftEnd, out rightEnd);
+		if (pieces == null) return;
 
 		// The splitter draws the flames; it takes the wall right to left.
 		if (splitter != null && flamePrefab != null && trailPrefab != null && pieces.Count > 0)
 		{
-			Vector3 rightEnd = new Vector3(right, y, z);
-			Vector3 leftEnd = new Vector3(left, y, z);
-			Vector3 scale = new Vector3(right - left, 1f, Depth);
+			Vector3 scale = new Vector3(rightEnd.x - leftEnd.x, 1f, Depth);
 			splitter.firewallInit(pieces[0], rightEnd, leftEnd, scale, flamePrefab, trailPrefab);
 			splitter.firewallSetSize(pieces[0], rightEnd, leftEnd, scale);
 			splitter.firewallDestroyOnTimeout(pieces[0], Duration);
 		}
 
 		if (CastFire != null) CastFire("FireWall");
-		Casted(new Vector3((left + right) * 0.5f, y, z));
+		Casted(new Vector3((leftEnd.x + rightEnd.x) * 0.5f, leftEnd.y, leftEnd.z));
 	}
 
 	public override void Charge(float percentage)

@@ -49,6 +49,7 @@ public class ManaSpell : Spell
         isRingBroken = false;
 
         base.Awake();
+        UpdateAttributes();
     }
 
     protected virtual void OnDisable()
@@ -63,6 +64,7 @@ public class ManaSpell : Spell
 
     protected override void OnGameInit()
     {
+        ResetSpellState();
         base.OnGameInit();
 
         isRingBroken = false;
@@ -468,6 +470,22 @@ public class ManaSpell : Spell
             if (go != null) pieces.Add(go);
         }
         return pieces;
+    }
+
+    /// <summary>
+    /// Casts a strip swiped from from to to (see SwipeSpan), paid by the metre, and lays its pieces
+    /// (see SpawnStrip); null when the cast is refused. leftEnd and rightEnd are the strip's ends.
+    /// </summary>
+    protected List<GameObject> CastStrip(GameObject prefab, Vector3 from, Vector3 to, float minLength, float maxLength, float depth, out Vector3 leftEnd, out Vector3 rightEnd)
+    {
+        float left, right, z;
+        SwipeSpan(from, to, minLength, maxLength, out left, out right, out z);
+        float y = from.y;
+        leftEnd = new Vector3(left, y, z);
+        rightEnd = new Vector3(right, y, z);
+        if (!MayCast(false) || !Pay((right - left) * ManaCostPerMeter, new Vector3((left + right) * 0.5f, y, z))) return null;
+
+        return SpawnStrip(prefab, left, right, y, z, depth);
     }
 
     /// <summary>x ranges (left, right) of the anti-magic areas crossing the row z that block this spell's element.</summary>

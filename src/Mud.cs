@@ -60,7 +60,6 @@ public class Mud : ManaSpell
 		base.Awake();
 		Instance = this;
 		if (splitter == null) splitter = GetComponent<MudAntiMagicAreaSplitter>();
-		UpdateAttributes();
 	}
 
 	protected override void OnDestroy()
@@ -68,12 +67,6 @@ public class Mud : ManaSpell
 		base.OnDestroy();
 		RestoreAll();
 		if (Instance == this) Instance = null;
-	}
-
-	protected override void OnGameInit()
-	{
-		ResetSpellState();
-		base.OnGameInit();
 	}
 
 	/// <summary>New game: as every spell, and the slowed enemies get their speed back.</summary>
@@ -157,12 +150,10 @@ public class Mud : ManaSpell
 	/// </summary>
 	public void Cast(Vector3 from, Vector3 to)
 	{
-		float left, right, z;
-		SwipeSpan(from, to, minLength, LengthMax, out left, out right, out z);
-		float y = from.y;
-		if (!MayCast(false) || !Pay((right - left) * ManaCostPerMeter, new Vector3((left + right) * 0.5f, y, z))) return;
+		Vector3 leftEnd, rightEnd;
+		List<GameObject> strip = CastStrip(stripPrefab, from, to, minLength, LengthMax, Depth, out leftEnd, out rightEnd);
+		if (strip == null) return;
 
-		List<GameObject> strip = SpawnStrip(stripPrefab, left, right, y, z, Depth);
 		// The king's earthquake stops at mud (it looks for this tag).
 		foreach (GameObject piece in strip) piece.tag = "Mud";
 		pieces.AddRange(strip);
@@ -170,16 +161,14 @@ public class Mud : ManaSpell
 		// The splitter draws the mud; it takes the strip left to right.
 		if (splitter != null && mudPrefab != null && trailPrefab != null && strip.Count > 0)
 		{
-			Vector3 leftEnd = new Vector3(left, y, z);
-			Vector3 rightEnd = new Vector3(right, y, z);
-			Vector3 scale = new Vector3(right - left, 1f, Depth);
+			Vector3 scale = new Vector3(rightEnd.x - leftEnd.x, 1f, Depth);
 			splitter.mudInit(strip[0], leftEnd, rightEnd, scale, mudPrefab, trailPrefab);
 			splitter.mudSetSize(strip[0], leftEnd, rightEnd, scale);
 			splitter.mudDestroyOnTimeout(strip[0], Duration);
 		}
 
 		if (CastMud != null) CastMud("Mud");
-		Casted(new Vector3((left + right) * 0.5f, y, z));
+		Casted(new Vector3((leftEnd.x + rightEnd.x) * 0.5f, leftEnd.y, leftEnd.z));
 	}
 
 	public override void Charge(float percentage)

@@ -34,10 +34,11 @@ public class SpellLightColorTweener : MonoBehaviour
 		if (spellLight == null || spellLight.Owner == null) return;
 
 		elapsed += Time.deltaTime;
-		spellLight.LightColor = Color.Lerp(from, to, Factor(elapsed - delay));
+		spellLight.LightColor = Color.Lerp(from, to, Factor(elapsed - delay, duration, style));
 	}
 
-	float Factor(float t)
+	/// <summary>The tween's progress t seconds after its delay, for this tweener and SpellLightScaleTweener.</summary>
+	internal static float Factor(float t, float duration, Style style)
 	{
 		if (t <= 0) return 0;
 		if (duration <= 0) return 1;

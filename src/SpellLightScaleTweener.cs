@@ -7,13 +7,11 @@ using UnityEngine;
 /// </summary>
 public class SpellLightScaleTweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
-
 	public Vector2 from = Vector2.one;
 	public Vector2 to = Vector2.one;
 	public float duration = 1f;
 	public float delay = 0f;
-	public Style style = Style.Once;
+	public SpellLightColorTweener.Style style = SpellLightColorTweener.Style.Once;
 
 	SpellLight spellLight;
 	float elapsed;
@@ -35,7 +33,7 @@ public class SpellLightScaleTweener : MonoBehaviour
 	public void ScaleTweenerUpdate()
 	{
 		elapsed += Time.deltaTime;
-		current = Vector2.Lerp(from, to, Factor(elapsed - delay));
+		current = Vector2.Lerp(from, to, SpellLightColorTweener.Factor(elapsed - delay, duration, style));
 		ApplyLightRange();
 	}
 
@@ -55,23 +53,5 @@ public class SpellLightScaleTweener : MonoBehaviour
 
 		Vector2 range = spellLight.LightRange;
 		Shader.SetGlobalVector("m_lightRadius" + slot, new Vector2(range.x * p_scale.x * current.x, range.y * p_scale.y * current.y));
-	}
-
-	float Factor(float t)
-	{
-		if (t <= 0) return 0;
-		if (duration <= 0) return 1;
-
-		float n = t / duration;
-		switch (style)
-		{
-			case Style.Loop:
-				return n - Mathf.Floor(n);
-			case Style.PingPong:
-				float p = n - 2f * Mathf.Floor(n / 2f);
-				return p <= 1f ? p : 2f - p;
-			default:
-				return Mathf.Clamp01(n);
-		}
 	}
 }

@@ -112,4 +112,46 @@ public class UIButtonScaleSelection : MonoBehaviour
             m_highlighted = isOver;
         }
     }
+
+	/// <summary>
+	/// A press on pressed where one button of a list is picked at a time. A button with the picked
+	/// one's id is the second press: true, and nothing changes. Any other releases the picked one
+	/// and is picked instead; index follows it when it is in buttons.
+	/// </summary>
+	public static bool Pick<T>(ref T picked, T pressed, System.Func<T, int> id, System.Collections.Generic.List<T> buttons, ref int index) where T : UIButtonScaleSelection
+	{
+		if (picked != null)
+		{
+			if (id(pressed) == id(picked))
+			{
+				return true;
+			}
+			picked.Unpressed();
+		}
+		picked = pressed;
+		int i = buttons.IndexOf(pressed);
+		if (i >= 0)
+		{
+			index = i;
+		}
+		return false;
+	}
+
+	/// <summary>Releases the picked button, if any, and forgets it.</summary>
+	public static void Release<T>(ref T picked) where T : UIButtonScaleSelection
+	{
+		if (picked != null)
+		{
+			picked.Unpressed();
+			picked = null;
+		}
+	}
+
+	/// <summary>Moves index by step round buttons (cursor keys) and presses the button there, with the select sound.</summary>
+	public static void PressNext<T>(System.Collections.Generic.List<T> buttons, ref int index, int step) where T : UIButtonScaleSelection
+	{
+		index = (index + buttons.Count + step) % buttons.Count;
+		SoundFXManager.Play("Button_Select", false);
+		buttons[index].OnPress(true);
+	}
 }

@@ -42,11 +42,7 @@ public class UIConfirmationScreen : UIScreen
 		returnPressed = false;
 		openedFrame = Time.frameCount;
 		// A button left picked by the last question must not count as a first press now.
-		if (currentButton != null)
-		{
-			currentButton.Unpressed();
-			currentButton = null;
-		}
+		UIButtonScaleSelection.Release(ref currentButton);
 		foreach (UILabel label in messageLabels)
 		{
 			label.text = message;
@@ -104,23 +100,9 @@ public class UIConfirmationScreen : UIScreen
 		{
 			return;
 		}
-		if (currentButton != null)
+		if (UIButtonScaleSelection.Pick(ref currentButton, pButton, b => b._id, buttons, ref index))
 		{
-			if (pButton._id != currentButton._id)
-			{
-				currentButton.Unpressed();
-			}
-			else
-			{
-				Answer(pButton._id == 0);
-				return;
-			}
-		}
-		currentButton = pButton;
-		int i = buttons.IndexOf(pButton);
-		if (i >= 0)
-		{
-			index = i;
+			Answer(pButton._id == 0);
 		}
 	}
 
@@ -173,15 +155,11 @@ public class UIConfirmationScreen : UIScreen
 		}
 		if (button == RaltazoInput.Button.RightArrow || button == RaltazoInput.Button.RightArrowAxis1)
 		{
-			index = (index + 1) % buttons.Count;
-			SoundFXManager.Play("Button_Select", false);
-			buttons[index].OnPress(true);
+			UIButtonScaleSelection.PressNext(buttons, ref index, 1);
 		}
 		if (button == RaltazoInput.Button.LeftArrow || button == RaltazoInput.Button.LeftArrowAxis1)
 		{
-			index = (index + buttons.Count - 1) % buttons.Count;
-			SoundFXManager.Play("Button_Select", false);
-			buttons[index].OnPress(true);
+			UIButtonScaleSelection.PressNext(buttons, ref index, -1);
 		}
 	}
 
@@ -197,11 +175,7 @@ public class UIConfirmationScreen : UIScreen
 		Action answer = yes ? onYes : onNo;
 		onYes = null;
 		onNo = null;
-		if (currentButton != null)
-		{
-			currentButton.Unpressed();
-			currentButton = null;
-		}
+		UIButtonScaleSelection.Release(ref currentButton);
 		if (answer != null)
 		{
 			answer();

@@ -23,6 +23,25 @@ public class UIDynamicHealth : MonoBehaviour
 		instantLayer = mainHealth;
 		timedLayer = secondLayerHealth;
 		decreaseHealth = true;
+		if (StartsFull) {
+			mainHealth.fillAmount = 1f;
+			secondLayerHealth.fillAmount = 1f;
+		}
+	}
+	
+	/// <summary>True for a bar that shows both layers full each time it is enabled (the boss bars).</summary>
+	protected virtual bool StartsFull { get { return false; } }
+	
+	/// <summary>
+	/// Shows the life left as a fraction of the maximum: lower than before is damage, higher is
+	/// regeneration.
+	/// </summary>
+	public void UpdateHud (float lifeFraction)
+	{
+		lifeFraction = Mathf.Clamp01 (lifeFraction);
+		UpdateHud (lifeFraction, lifeFraction <= instantLayerAmount);
+		// The layer that jumps is set here; HealthAnimation moves the other one after it.
+		instantLayer.fillAmount = lifeFraction;
 	}
 	
 	protected virtual void Update () {

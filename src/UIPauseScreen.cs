@@ -77,11 +77,7 @@ public class UIPauseScreen : UIScreen
 			PauseGame();
 		}
 		HookInput();
-		if (currentButton != null)
-		{
-			currentButton.Unpressed();
-			currentButton = null;
-		}
+		UIButtonScaleSelection.Release(ref currentButton);
 		base.Open();
 		if (UIHudNew.Instance != null)
 		{
@@ -135,26 +131,10 @@ public class UIPauseScreen : UIScreen
 		{
 			return;
 		}
-		if (currentButton != null)
+		if (UIButtonScaleSelection.Pick(ref currentButton, pButton, b => b._id, buttons, ref index)
+			&& pButton._id >= 0 && pButton._id < actionArray.Length)
 		{
-			if (pButton._id != currentButton._id)
-			{
-				currentButton.Unpressed();
-			}
-			else
-			{
-				if (pButton._id >= 0 && pButton._id < actionArray.Length)
-				{
-					actionArray[pButton._id]();
-				}
-				return;
-			}
-		}
-		currentButton = pButton;
-		int i = buttons.IndexOf(pButton);
-		if (i >= 0)
-		{
-			index = i;
+			actionArray[pButton._id]();
 		}
 	}
 
@@ -220,15 +200,11 @@ public class UIPauseScreen : UIScreen
 		}
 		if (button == RaltazoInput.Button.DownArrow || button == RaltazoInput.Button.DownArrowAxis1)
 		{
-			index = (index + 1) % buttons.Count;
-			SoundFXManager.Play("Button_Select", false);
-			buttons[index].OnPress(true);
+			UIButtonScaleSelection.PressNext(buttons, ref index, 1);
 		}
 		if (button == RaltazoInput.Button.UpArrow || button == RaltazoInput.Button.UpArrowAxis1)
 		{
-			index = (index + buttons.Count - 1) % buttons.Count;
-			SoundFXManager.Play("Button_Select", false);
-			buttons[index].OnPress(true);
+			UIButtonScaleSelection.PressNext(buttons, ref index, -1);
 		}
 	}
 
@@ -242,13 +218,10 @@ public class UIPauseScreen : UIScreen
 	/// </summary>
 	private void Resume()
 	{
-		if (acting || !IsOpen)
+		if (!StartAction(IsOpen, "resume", "Button_Back"))
 		{
 			return;
 		}
-		acting = true;
-		Debug.Log("Pause: resume");
-		SoundFXManager.Play("Button_Back", false);
 		ResumeGame();
 		LoadingTurnOnOff.isFullscreenLoad = false;
 		UIManager.ChangeToScreen(HudScreenName, false);
@@ -260,19 +233,13 @@ public class UIPauseScreen : UIScreen
 	/// </summary>
 	private void Retry()
 	{
-		if (acting || LockInteraction.LockedInput())
+		if (!StartAction(!LockInteraction.LockedInput(), "retry", "Button_Confirm"))
 		{
 			return;
 		}
-		acting = true;
-		Debug.Log("Pause: retry");
-		SoundFXManager.Play("Button_Confirm", false);
 		ResumeGame();
 		Time.timeScale = 1f;
-		GameCycle.UnloadGame();
-		Spawner.Clean();
-		SoundMusicManager.Stop();
-		SoundFXManager.StopAll();
+		UnloadStage();
 		LockInteraction.LockInputFromScreenChange = true;
 		GeneralResourceLoad.Instance.OnEndLoading += OnEndLoading;
 		StartCoroutine(LoadStage());
@@ -297,13 +264,10 @@ public class UIPauseScreen : UIScreen
 	/// </summary>
 	private void Help()
 	{
-		if (acting || LockInteraction.LockedInput())
+		if (!StartAction(!LockInteraction.LockedInput(), "help", "Button_Confirm"))
 		{
 			return;
 		}
-		acting = true;
-		Debug.Log("Pause: help");
-		SoundFXManager.Play("Button_Confirm", false);
 		UIHelpScreen.returnScreen = gameObject.name;
 		UIHelpScreen.initGame = false;
 		UIHelpScreen.SetContentByWave();
@@ -316,32 +280,43 @@ public class UIPauseScreen : UIScreen
 	/// </summary>
 	private void LevelSelect()
 	{
-		if (acting || LockInteraction.LockedInput())
+		if (!StartAction(!LockInteraction.LockedInput(), "level select", "Button_Back"))
 		{
 			return;
 		}
-		acting = true;
-		Debug.Log("Pause: level select");
-		SoundFXManager.Play("Button_Back", false);
 		ResumeGame();
 		Time.timeScale = 1f;
 		// Back to the HUD first, so that the change below closes it with the popup gone.
 		LoadingTurnOnOff.isFullscreenLoad = false;
 		UIManager.ChangeToScreen(HudScreenName, false);
 
+		UnloadStage();
+
+		LoadingTurnOnOff.isFullscreenLoad = true;
+		UIManager.ChangeToScreen(SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard ? "LevelSelection_K" : "LevelSelection", false);
+	}
+
+	/// <summary>
+	/// Starts a button's action when no action has started yet and allowed holds: logs it and
+	/// plays its sound. False when the action must not run.
+	/// </summary>
+	private bool StartAction(bool allowed, string name, string sound)
+	{
+		if (acting || !allowed)
+		{
+			return false;
+		}
+		acting = true;
+		Debug.Log("Pause: " + name);
+		SoundFXManager.Play(sound, false);
+		return true;
+	}
+
+	private void UnloadStage()
+	{
 		GameCycle.UnloadGame();
 		Spawner.Clean();
 		SoundMusicManager.Stop();
 		SoundFXManager.StopAll();
-
-		LoadingTurnOnOff.isFullscreenLoad = true;
-		if (SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard)
-		{
-			UIManager.ChangeToScreen("LevelSelection_K", false);
-		}
-		else
-		{
-			UIManager.ChangeToScreen("LevelSelection", false);
-		}
 	}
 }

@@ -8,6 +8,7 @@ using UnityEngine;
 public class UIRobotHeath : UIDynamicHealth
 {
 	public static UIRobotHeath Instance { get; private set; }
+	protected override bool StartsFull { get { return true; } }
 
 	private void Awake()
 	{
@@ -18,20 +19,5 @@ public class UIRobotHeath : UIDynamicHealth
 	{
 		if (Instance == this)
 			Instance = null;
-	}
-
-	protected override void OnEnable()
-	{
-		base.OnEnable();
-		mainHealth.fillAmount = 1f;
-		secondLayerHealth.fillAmount = 1f;
-	}
-
-	public void UpdateHud(float lifeFraction)
-	{
-		lifeFraction = Mathf.Clamp01(lifeFraction);
-		UpdateHud(lifeFraction, lifeFraction <= instantLayerAmount);
-		// The layer that jumps is set here; HealthAnimation moves the other one after it.
-		instantLayer.fillAmount = lifeFraction;
 	}
 }

@@ -126,11 +126,7 @@ public class UIStageCardsSelection : MonoBehaviour
 			cards[i].SetEnabled(i <= GameProgress.CurrentStageUnlocked, stage);
 		}
 
-		if (currentCard != null)
-		{
-			currentCard.Unpressed();
-			currentCard = null;
-		}
+		UIButtonScaleSelection.Release(ref currentCard);
 		if (cards.Count == 0)
 		{
 			return;

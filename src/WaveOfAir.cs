@@ -67,13 +67,6 @@ public class WaveOfAir : ManaSpell
 	{
 		spellType = Element.Air;
 		base.Awake();
-		UpdateAttributes();
-	}
-
-	protected override void OnGameInit()
-	{
-		ResetSpellState();
-		base.OnGameInit();
 	}
 
 	/// <summary>New game: as every spell, and the gusts and pushes stop.</summary>
