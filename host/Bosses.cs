@@ -169,23 +169,29 @@ public static class Bosses
 		return anim;
 	}
 
-	/// <summary>The boss's AI child with the behaviours every boss has (walk, castle attack, presentation, knockback).</summary>
-	static T BossAi<T, K>(GameObject root, out K knockback) where T : BossAI where K : BossKnockbackMoveController
+	/// <summary>
+	/// A boss's root (its body on the BossEnemy layer, removed with the stage) and its AI child with the
+	/// behaviours every boss has (walk, castle attack, presentation, knockback); it is knocked back 6 m.
+	/// </summary>
+	static T BossAi<T, K>(string name, Krinkle.EnumType type, float life, float speed, out GameObject root, out K knockback) where T : BossAI where K : BossKnockbackMoveController
 	{
-		GameObject go = Builder.Child(root, "AI");
+		GameObject body = root = Body(name, type, "BossEnemy", life, speed, 1.5f);
+		body.AddComponent<BossDestroyObject>();
+		GameObject go = Builder.Child(body, "AI");
 		T ai = go.AddComponent<T>();
-		ai.health = root.GetComponent<Health>();
-		ai.motor = root.GetComponent<MovementMotor>();
-		ai.krinkle = root.GetComponent<Krinkle>();
+		ai.health = body.GetComponent<Health>();
+		ai.motor = body.GetComponent<MovementMotor>();
+		ai.krinkle = body.GetComponent<Krinkle>();
 		ai.krinkle.krinkleAI = ai;
 		ai.behaviourOnWalk = Set(Behaviour<BasicMoveController>(go, "Walk"), b => b.motor = ai.motor);
-		ai.behaviourOnCastleAttack = Set(Behaviour<CastleAttackMoveController>(go, "CastleAttack"), b => { b.krinkle = ai.krinkle; b.motor = ai.motor; b.externalForces = root.GetComponent<ExternalForces>(); });
+		ai.behaviourOnCastleAttack = Set(Behaviour<CastleAttackMoveController>(go, "CastleAttack"), b => { b.krinkle = ai.krinkle; b.motor = ai.motor; b.externalForces = body.GetComponent<ExternalForces>(); });
 		// A boss ignores the krinkles' knockback (BossAI.OnKnockBack), but the Robot asks whether it runs.
 		ai.behaviourOnKnockBack = Set(Behaviour<KnockbackMoveController>(go, "Knockback"), b => b.motor = ai.motor);
 		// The presentation: the boss stands still while the camera flies over.
 		ai.behaviourPresentation = Set(Behaviour<BossKnockbackMoveController>(go, "Presentation"), b => b.motor = ai.motor);
 		knockback = Set(Behaviour<K>(go, "BossKnockback"), b => b.motor = ai.motor);
 		ai.behaviourBossKnockback = knockback;
+		ai.knockbackStrength = 6f;
 		return ai;
 	}
 
@@ -217,14 +223,10 @@ public static class Bosses
 	/// </summary>
 	public static GameObject BuildKing()
 	{
-		GameObject root = Body("King", global::Krinkle.EnumType.King, "BossEnemy", 1000f, 0.5f, 1.5f);
-		root.AddComponent<BossDestroyObject>();
-		KingKnockbackMoveController knockback;
-		KingAI ai = BossAi<KingAI, KingKnockbackMoveController>(root, out knockback);
+		KingAI ai = BossAi<KingAI, KingKnockbackMoveController>("King", global::Krinkle.EnumType.King, 1000f, 0.5f, out GameObject root, out KingKnockbackMoveController knockback);
 		GameObject go = ai.gameObject;
 		ai.gameDuration = 30f;
 		ai.finalLifeAmount = 0f;
-		ai.knockbackStrength = 6f;
 		ai.timeRanges = new List<KingAI.Parameters> { KingRange(0, 50, 3f, 5f, 1, 1, 1, 2, 1), KingRange(51, 100, 2f, 4f, 2, 1, 1, 2, 1) };
 		ai.behaviourWind = Set(Behaviour<WindController>(go, "Wind"), b => b.tornado = tornado);
 		ai.behaviourQuake = Set(Behaviour<QuakeController>(go, "Quake"), b => { b.quakePrefab = earthquake; b.quakeTimer = 0.5f; });
@@ -332,14 +334,10 @@ public static class Bosses
 	/// </summary>
 	public static GameObject BuildRobot()
 	{
-		GameObject root = Body("Robot", global::Krinkle.EnumType.Robot, "BossEnemy", 300f, 0.4f, 1.5f);
-		root.AddComponent<BossDestroyObject>();
-		BossKnockbackMoveController knockback;
-		RobotAI ai = BossAi<RobotAI, BossKnockbackMoveController>(root, out knockback);
+		RobotAI ai = BossAi<RobotAI, BossKnockbackMoveController>("Robot", global::Krinkle.EnumType.Robot, 300f, 0.4f, out GameObject root, out BossKnockbackMoveController knockback);
 		GameObject go = ai.gameObject;
 		// The returned bomb finds the robot by the collider of its AI object.
 		Set(go.AddComponent<SphereCollider>(), c => { c.radius = 1.5f; c.center = new Vector3(0f, 1.5f, 0f); });
-		ai.knockbackStrength = 6f;
 		ai.lifeRanges = new List<RobotAI.Parameters> { RobotRange(0, 49, 2f, 4f, 1, 2, 3), RobotRange(50, 100, 3f, 5f, 1, 1, 2) };
 
 		GameObject field = Builder.Child(root, "ForceField", typeof(SphereCollider), typeof(ForceField));
@@ -394,12 +392,8 @@ public static class Bosses
 	/// </summary>
 	public static GameObject BuildUndead()
 	{
-		GameObject root = Body("Undead", global::Krinkle.EnumType.Undead, "BossEnemy", 400f, 0.4f, 1.5f);
-		root.AddComponent<BossDestroyObject>();
-		UndeadKnockbackMoveController knockback;
-		UndeadAI ai = BossAi<UndeadAI, UndeadKnockbackMoveController>(root, out knockback);
+		UndeadAI ai = BossAi<UndeadAI, UndeadKnockbackMoveController>("Undead", global::Krinkle.EnumType.Undead, 400f, 0.4f, out GameObject root, out UndeadKnockbackMoveController knockback);
 		GameObject go = ai.gameObject;
-		ai.knockbackStrength = 6f;
 		ai.lifeRanges = new List<UndeadAI.Parameters>
 		{
 			new UndeadAI.Parameters

@@ -39,17 +39,11 @@ public static class SpellBook
 
 		FireWall fire = skills.fireWall = Spell<FireWall>(root, 3, typeof(FireWallAntiMagicAreaSplitter));
 		fire.upgrades = Upgrades<FireWall.SpellUpgrade>(15, 3, 5, (u, i) => u.lengthMax = 6f + i);
-		fire.wallPrefab = Effect("FireWallPiece", new Color(1f, 0.5f, 0.1f), typeof(BoxCollider), typeof(Attack));
-		Attraction(fire.wallPrefab, Element.Fire);
-		fire.flamePrefab = Flame("FireWallFlame");
-		fire.trailPrefab = Builder.Prefab("FireWallTrail", typeof(ParticleSystem));
+		(fire.wallPrefab, fire.flamePrefab, fire.trailPrefab) = Strip("FireWallPiece", "FireWallFlame", "FireWallTrail", new Color(1f, 0.5f, 0.1f), Element.Fire);
 
 		Mud mud = skills.mud = Spell<Mud>(root, 23, typeof(MudAntiMagicAreaSplitter));
 		mud.upgrades = Upgrades<Mud.SpellUpgrade>(5, 3, 6, (u, i) => u.lengthMax = 6f + i);
-		mud.stripPrefab = Effect("MudStrip", new Color(0.5f, 0.35f, 0.2f), typeof(BoxCollider), typeof(Attack));
-		Attraction(mud.stripPrefab, Element.Earth);
-		mud.mudPrefab = Flame("MudMesh");
-		mud.trailPrefab = Builder.Prefab("MudTrail", typeof(ParticleSystem));
+		(mud.stripPrefab, mud.mudPrefab, mud.trailPrefab) = Strip("MudStrip", "MudMesh", "MudTrail", new Color(0.5f, 0.35f, 0.2f), Element.Earth);
 
 		WaveOfAir wind = skills.waveOfAir = Spell<WaveOfAir>(root, 11);
 		wind.upgrades = Upgrades<WaveOfAir.SpellUpgrade>(5, 4, 2, (u, i) => u.knockback = 4f + i);
@@ -76,12 +70,8 @@ public static class SpellBook
 			new Thunder.SpellUpgrade { damage = 60, destroyTime = 1, cooldown = 20 },
 			new Thunder.SpellUpgrade { damage = 100, destroyTime = 1, cooldown = 15 },
 		};
-		thunder.prefabSmall = Effect("ThunderSmall", new Color(1f, 1f, 0.6f), typeof(BoxCollider), typeof(Attack), typeof(VibrationOnEnable));
-		thunder.prefabSmall.GetComponent<BoxCollider>().size = new Vector3(16, 4, 64);
-		thunder.prefabSmall.GetComponent<VibrationOnEnable>().vibration = RaltazoPSMoveGestures.Vibration.Long;
-		thunder.prefabLarge = Effect("ThunderLarge", new Color(1f, 1f, 0.6f), typeof(BoxCollider), typeof(Attack), typeof(VibrationOnEnable));
-		thunder.prefabLarge.GetComponent<BoxCollider>().size = new Vector3(20, 4, 80);
-		thunder.prefabLarge.GetComponent<VibrationOnEnable>().vibration = RaltazoPSMoveGestures.Vibration.Long;
+		thunder.prefabSmall = Bolt("ThunderSmall", new Vector3(16, 4, 64));
+		thunder.prefabLarge = Bolt("ThunderLarge", new Vector3(20, 4, 80));
 
 		// The power-ups, each spawning its effect where it is used.
 		skills.castleRepair = PowerUp<CastleRepair>(root, "CastleRepair", typeof(Repair), typeof(FXToTime));
@@ -200,6 +190,26 @@ public static class SpellBook
 		area.GetComponent<SphereCollider>().isTrigger = true;
 		area.GetComponent<SphereCollider>().radius = 5;
 		area.GetComponent<ElementAtraction>().element = element;
+	}
+
+	/// <summary>
+	/// The prefabs of a spell laid as a strip: the hit piece (drawing krinkles of the element) and the
+	/// splitter's mesh and trail.
+	/// </summary>
+	static (GameObject piece, GameObject mesh, GameObject trail) Strip(string piece, string mesh, string trail, Color color, Element element)
+	{
+		GameObject go = Effect(piece, color, typeof(BoxCollider), typeof(Attack));
+		Attraction(go, element);
+		return (go, Flame(mesh), Builder.Prefab(trail, typeof(ParticleSystem)));
+	}
+
+	/// <summary>A thunder bolt's effect: a trigger box of that size that shakes the pad.</summary>
+	static GameObject Bolt(string name, Vector3 size)
+	{
+		GameObject go = Effect(name, new Color(1f, 1f, 0.6f), typeof(BoxCollider), typeof(Attack), typeof(VibrationOnEnable));
+		go.GetComponent<BoxCollider>().size = size;
+		go.GetComponent<VibrationOnEnable>().vibration = RaltazoPSMoveGestures.Vibration.Long;
+		return go;
 	}
 
 	/// <summary>A mesh for the anti-magic splitters: particles sized by AdjustParticle's clip.</summary>

@@ -139,11 +139,12 @@ public static class Stage
 		return Builder.Child(parent, path, typeof(T)).GetComponent<T>();
 	}
 
-	/// <summary>A behaviour on a grandchild of the root under the AI, off until the AI turns it on.</summary>
-	static T Behaviour<T>(GameObject ai, string name) where T : MonoBehaviour
+	/// <summary>A behaviour on a grandchild of the root under the AI, off until the AI turns it on; fill sets its fields.</summary>
+	static T Behaviour<T>(GameObject ai, string name, Action<T> fill = null) where T : MonoBehaviour
 	{
 		T b = Part<T>(ai, name);
 		b.enabled = false;
+		if (fill != null) fill(b);
 		return b;
 	}
 
@@ -229,10 +230,7 @@ public static class Stage
 		ai.krinkle = krinkle;
 		krinkle.krinkleAI = ai;
 
-		LaunchMoveController launch = Behaviour<LaunchMoveController>(aiGo, "Launch");
-		launch.motor = motor;
-		launch.shadow = shadow;
-		ai.behaviourOnLaunch = launch;
+		ai.behaviourOnLaunch = Behaviour<LaunchMoveController>(aiGo, "Launch", b => { b.motor = motor; b.shadow = shadow; });
 		ai.behaviourOnWalk = Behaviour(aiGo, "Walk", k.walk);
 		if (ai.behaviourOnWalk is BasicMoveController basic) basic.motor = motor;
 		if (ai.behaviourOnWalk is CrazyMoveController crazy)
@@ -240,25 +238,12 @@ public static class Stage
 			crazy.motor = motor;
 			crazy.externalForces = forces;
 		}
-		CastleAttackMoveController attack = Behaviour<CastleAttackMoveController>(aiGo, "CastleAttack");
-		attack.krinkle = krinkle;
-		attack.motor = motor;
-		attack.externalForces = forces;
-		ai.behaviourOnCastleAttack = attack;
-		KnockbackMoveController knockback = Behaviour<KnockbackMoveController>(aiGo, "Knockback");
-		knockback.motor = motor;
-		ai.behaviourOnKnockBack = knockback;
-		BasicAttackMoveController food = Behaviour<BasicAttackMoveController>(aiGo, "FoodAttack");
-		food.motor = motor;
-		food.externalForces = forces;
-		ai.behaviourOnFoodAttraction = food;
+		ai.behaviourOnCastleAttack = Behaviour<CastleAttackMoveController>(aiGo, "CastleAttack", b => { b.krinkle = krinkle; b.motor = motor; b.externalForces = forces; });
+		ai.behaviourOnKnockBack = Behaviour<KnockbackMoveController>(aiGo, "Knockback", b => b.motor = motor);
+		ai.behaviourOnFoodAttraction = Behaviour<BasicAttackMoveController>(aiGo, "FoodAttack", b => { b.motor = motor; b.externalForces = forces; });
 		// A blink krinkle's own Update leaves no landing after a tornado, so it has none.
 		if (k.brain == Brain.Krinkle || k.brain == Brain.Bomb)
-		{
-			TornadoMoveController tornado = Behaviour<TornadoMoveController>(aiGo, "Tornado");
-			tornado.force = 8f;
-			ai.behaviourOnTornado = tornado;
-		}
+			ai.behaviourOnTornado = Behaviour<TornadoMoveController>(aiGo, "Tornado", b => b.force = 8f);
 
 		Animation anim = Builder.Clips(model, 1f, "Airborne", "Jump", "Attack");
 		BasicAnimation driver;
@@ -266,10 +251,7 @@ public static class Stage
 		{
 			case Brain.Blink:
 				{
-					BlinkAI blink = (BlinkAI)ai;
-					TeleportMoveController teleport = Behaviour<TeleportMoveController>(aiGo, "Teleport");
-					teleport.motor = motor;
-					blink.behaviourOnTeleport = teleport;
+					((BlinkAI)ai).behaviourOnTeleport = Behaviour<TeleportMoveController>(aiGo, "Teleport", t => t.motor = motor);
 					BlinkAnimation b = model.AddComponent<BlinkAnimation>();
 					b.teleport = Clip(anim, "Teleport", 0.5f, ("EnableTeleportParticle", 0.1f), ("TeleportAnimationFinished", 0.5f));
 					b.teleportParticle = Builder.Child(model, "TeleportParticle");
@@ -280,10 +262,7 @@ public static class Stage
 			case Brain.Underground:
 				{
 					UndergroundAI under = (UndergroundAI)ai;
-					UndergroundMoveController dig = Behaviour<UndergroundMoveController>(aiGo, "Underground");
-					dig.motor = motor;
-					dig.health = health;
-					under.behaviourOnUnderground = dig;
+					under.behaviourOnUnderground = Behaviour<UndergroundMoveController>(aiGo, "Underground", d => { d.motor = motor; d.health = health; });
 					UndergroundAnimation u = model.AddComponent<UndergroundAnimation>();
 					u.drillAnimationClip = Clip(anim, "Drill", 1.5f, ("DrillAnimationEnd", 1.5f));
 					u.SimpleWhole = Builder.Prefab("SimpleHole", typeof(MeshRenderer));
@@ -299,11 +278,7 @@ public static class Stage
 				}
 			case Brain.MiniUndead:
 				{
-					MiniUndeadAI mini = (MiniUndeadAI)ai;
-					RaiseMoveController raise = Behaviour<RaiseMoveController>(aiGo, "Raise");
-					raise.krinkle = krinkle;
-					raise.health = health;
-					mini.behaviourOnRaise = raise;
+					((MiniUndeadAI)ai).behaviourOnRaise = Behaviour<RaiseMoveController>(aiGo, "Raise", r => { r.krinkle = krinkle; r.health = health; });
 					MiniUndeadAnimation m = model.AddComponent<MiniUndeadAnimation>();
 					m.raise = Clip(anim, "Raise", 0.5f);
 					driver = m;
@@ -366,12 +341,8 @@ public static class Stage
 		ai.health = health;
 		ai.motor = motor;
 		ai.explosionEffect = Effect("BarrelExplosion", true);
-		LaunchMoveController launch = Behaviour<LaunchMoveController>(aiGo, "Launch");
-		launch.motor = motor;
-		ai.behaviourOnLaunch = launch;
-		RollMoveController roll = Behaviour<RollMoveController>(aiGo, "Roll");
-		roll.motor = motor;
-		ai.behaviourOnWalk = roll;
+		ai.behaviourOnLaunch = Behaviour<LaunchMoveController>(aiGo, "Launch", b => b.motor = motor);
+		ai.behaviourOnWalk = Behaviour<RollMoveController>(aiGo, "Roll", b => b.motor = motor);
 
 		GameObject model = Builder.Child(root, "Model");
 		Animation anim = model.AddComponent<Animation>();

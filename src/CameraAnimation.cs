@@ -63,14 +63,8 @@ public class CameraAnimation : MonoBehaviour
 	/// <summary>A stage left during its presentation gives the input and the camera back; no boss is left to start.</summary>
 	private void OnGameUnloaded()
 	{
-		if (state == State.Idle)
-			return;
-		if (state == State.Playing)
-			StopFlyOver();
-		state = State.Idle;
-		if (RaltazoInput.Instance != null)
-			RaltazoInput.Instance.OnBossPresentation = false;
-		SetCursorMovement(true);
+		if (state != State.Idle)
+			GiveBack();
 	}
 
 	private void Update()
@@ -133,6 +127,13 @@ public class CameraAnimation : MonoBehaviour
 	/// </summary>
 	public void EnableCursorMovement()
 	{
+		GiveBack();
+		FinishBossPresentations();
+	}
+
+	/// <summary>The fly-over stopped, the input unblocked and the cursor movement back on.</summary>
+	private void GiveBack()
+	{
 		if (state == State.Playing)
 			StopFlyOver();
 		state = State.Idle;
@@ -141,8 +142,6 @@ public class CameraAnimation : MonoBehaviour
 			RaltazoInput.Instance.OnBossPresentation = false;
 
 		SetCursorMovement(true);
-
-		FinishBossPresentations();
 	}
 
 	private void SetCursorMovement(bool on)
