@@ -87,8 +87,8 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		public const int DefaultRaycastLayers = ~4;
 
-		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
-		static readonly List<(Collider, Collider)> touchingOrder = new List<(Collider, Collider)>();
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		static List<(Collider, Collider)> touchingOrder = new List<(Collider, Collider)>();
 
 		static List<Collider> LiveColliders(int layerMask)
 		{
@@ -156,12 +156,14 @@ namespace UnityEngine
 				rb.transform.position += rb.velocity * dt;
 			}
 			List<Collider> all = LiveColliders(-1);
+			Bounds[] box = new Bounds[all.Count];
+			for (int i = 0; i < all.Count; i++) box[i] = all[i].bounds;
 			List<(Collider, Collider)> now = new List<(Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					if (a.gameObject == b.gameObject || !a.bounds.Intersects(b.bounds)) continue;
+					if (a.gameObject == b.gameObject || !box[i].Intersects(box[j])) continue;
 					now.Add((a, b));
 				}
 			HashSet<(Collider, Collider)> nowSet = new HashSet<(Collider, Collider)>(now);
@@ -169,10 +171,8 @@ namespace UnityEngine
 				Send(a, b, touching.Contains((a, b)) ? "Stay" : "Enter");
 			foreach ((Collider a, Collider b) in touchingOrder)
 				if (!nowSet.Contains((a, b)) && !a.destroyed && !b.destroyed) Send(a, b, "Exit");
-			touching.Clear();
-			touching.UnionWith(now);
-			touchingOrder.Clear();
-			touchingOrder.AddRange(now);
+			touching = nowSet;
+			touchingOrder = now;
 		}
 
 		static void Send(Collider a, Collider b, string phase)
