@@ -137,9 +137,6 @@ public static class SpellBook
 	static T Spell<T>(GameObject root, int enabledOnWave, params Type[] more) where T : ManaSpell
 	{
 		GameObject go = Builder.Child(root, typeof(T).Name, typeof(T));
-		// The ring requires a spell, which adds a plain Spell before the real one: the scene has only the real one.
-		foreach (Spell s in go.GetComponents<Spell>())
-			if (s.GetType() == typeof(Spell)) UnityEngine.Object.DestroyImmediate(s);
 		foreach (Type t in more) go.AddComponent(t);
 		go.AddComponent<ResetObject>().enabled = false;
 		T spell = go.GetComponent<T>();

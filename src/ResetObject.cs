@@ -12,12 +12,7 @@ public class ResetObject : MonoBehaviour
 	{
 		gameObject.SendMessage("ResetSpellState", SendMessageOptions.DontRequireReceiver);
 
-		// The spell's own class is preferred over a plain Spell that may sit on the same object.
-		Spell spell = null;
-		foreach (Spell s in GetComponents<Spell>())
-		{
-			if (spell == null || spell.GetType() == typeof(Spell)) spell = s;
-		}
+		Spell spell = GetComponent<Spell>();
 		if (spell != null)
 		{
 			SkillManager.SpellInit(spell);

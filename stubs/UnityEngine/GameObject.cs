@@ -57,10 +57,14 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Component AddComponent(Type type)
+		public Component AddComponent(Type type) { return AddComponent(type, type); }
+
+		/// <summary>Adds type after its required components; a requirement that adding (the component
+		/// this chain started from) satisfies itself is left to it.</summary>
+		Component AddComponent(Type type, Type adding)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes<RequireComponent>(true))
-				if (GetComponent(r.type) == null) AddComponent(r.type);
+				if (GetComponent(r.type) == null && !r.type.IsAssignableFrom(adding)) AddComponent(r.type, adding);
 			Component c = AddComponentRaw(type);
 			if (activeInHierarchy) Engine.Activate(c);
 			return c;
