@@ -5,6 +5,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Plugins")]
 
 namespace UnityEngine
 {
@@ -241,9 +244,15 @@ namespace UnityEngine
 
 		// ---- messages ----
 
-		internal static MethodInfo FindMethod(Type type, string name, object arg)
+		/// <summary>
+		/// The named method taking args (by count and type; null fits any reference type), searched from
+		/// the most derived class; with one argument a method without parameters also answers.
+		/// </summary>
+		internal static MethodInfo FindMethod(Type type, string name, object[] args)
 		{
-			string key = type.FullName + ":" + name + ":" + (arg == null ? "" : arg.GetType().FullName);
+			string[] argTypes = new string[args.Length];
+			for (int i = 0; i < args.Length; i++) argTypes[i] = args[i] == null ? "" : args[i].GetType().FullName;
+			string key = type.FullName + ":" + name + ":" + args.Length + ":" + string.Join(",", argTypes);
 			MethodInfo found;
 			if (methodCache.TryGetValue(key, out found)) return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
@@ -252,27 +261,36 @@ namespace UnityEngine
 				{
 					if (m.Name != name) continue;
 					ParameterInfo[] ps = m.GetParameters();
-					if (ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) { found = m; break; }
-					if (ps.Length == 0 && found == null) found = m;
+					if (ps.Length == args.Length && Fits(ps, args)) { found = m; break; }
+					if (ps.Length == 0 && args.Length == 1 && found == null) found = m;
 				}
 			}
 			methodCache[key] = found;
 			return found;
 		}
 
+		static bool Fits(ParameterInfo[] ps, object[] args)
+		{
+			for (int i = 0; i < ps.Length; i++)
+				if (args[i] == null ? ps[i].ParameterType.IsValueType : !ps[i].ParameterType.IsInstanceOfType(args[i])) return false;
+			return true;
+		}
+
 		/// <summary>Calls a script method by name, whatever its visibility; exceptions are logged.</summary>
 		internal static object Call(Component target, string name, object arg)
 		{
-			MethodInfo m = FindMethod(target.GetType(), name, arg);
+			object[] args = { arg };
+			MethodInfo m = FindMethod(target.GetType(), name, args);
 			if (m == null) return null;
-			return Invoke(target, m, arg);
+			return Invoke(target, m, args);
 		}
 
-		static object Invoke(Component target, MethodInfo m, object arg)
+		/// <summary>Calls m with args, or with none if it takes none.</summary>
+		static object Invoke(Component target, MethodInfo m, object[] args)
 		{
 			try
 			{
-				return m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
+				return m.Invoke(target, m.GetParameters().Length == 0 ? null : args);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -284,14 +302,20 @@ namespace UnityEngine
 
 		internal static bool SendMessageTo(GameObject go, string name, object arg)
 		{
+			return SendMessageTo(go, name, new[] { arg });
+		}
+
+		/// <summary>The message to every live script on go that has a method taking args.</summary>
+		internal static bool SendMessageTo(GameObject go, string name, object[] args)
+		{
 			bool received = false;
 			foreach (Component c in new List<Component>(go.components))
 			{
 				if (!(c is MonoBehaviour) || c.destroyed) continue;
-				MethodInfo m = FindMethod(c.GetType(), name, arg);
+				MethodInfo m = FindMethod(c.GetType(), name, args);
 				if (m == null) continue;
 				received = true;
-				Invoke(c, m, arg);
+				Invoke(c, m, args);
 			}
 			return received;
 		}
@@ -316,7 +340,7 @@ namespace UnityEngine
 							: p == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter;
 					}
 					received = true;
-					Invoke(c, m, arg);
+					Invoke(c, m, new[] { arg });
 					break;
 				}
 			}

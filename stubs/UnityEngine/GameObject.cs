@@ -230,9 +230,10 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			MethodInfo m = Engine.FindMethod(GetType(), methodName, value);
+			object[] args = { value };
+			MethodInfo m = Engine.FindMethod(GetType(), methodName, args);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+			IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? args : null);
 			return Engine.StartCoroutine(this, routine, methodName);
 		}
 

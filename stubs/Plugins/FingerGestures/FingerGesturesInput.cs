@@ -1,9 +1,7 @@
 // Stand-in for the FingerGestures input plugin (not the plugin itself): turns the touches, or the
 // left mouse button when no finger is on the screen (finger 0), into the gesture messages the plugin
 // sends to the scripts on its own object, and OnTap to the object under a tapping finger.
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -36,7 +34,6 @@ public class FingerGesturesInput : MonoBehaviour
 	}
 
 	readonly Dictionary<int, Finger> fingers = new Dictionary<int, Finger>();
-	static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
 	void OnDisable()
 	{
@@ -160,41 +157,6 @@ public class FingerGesturesInput : MonoBehaviour
 	/// <summary>SendMessage with several arguments, to every script on this object that takes them.</summary>
 	void Send(string message, params object[] args)
 	{
-		foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
-		{
-			if (!script) continue;
-			MethodInfo m = Find(script.GetType(), message, args);
-			if (m == null) continue;
-			try
-			{
-				m.Invoke(script, args);
-			}
-			catch (TargetInvocationException e)
-			{
-				Engine.Exceptions.Add(e.InnerException);
-				Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace);
-			}
-		}
-	}
-
-	static MethodInfo Find(Type type, string name, object[] args)
-	{
-		string key = type.FullName + ":" + name + ":" + args.Length;
-		MethodInfo found;
-		if (methods.TryGetValue(key, out found)) return found;
-		for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
-		{
-			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (m.Name != name) continue;
-				ParameterInfo[] ps = m.GetParameters();
-				if (ps.Length != args.Length) continue;
-				bool fits = true;
-				for (int i = 0; i < ps.Length && fits; i++) fits = ps[i].ParameterType.IsInstanceOfType(args[i]);
-				if (fits) { found = m; break; }
-			}
-		}
-		methods[key] = found;
-		return found;
+		Engine.SendMessageTo(gameObject, message, args);
 	}
 }
