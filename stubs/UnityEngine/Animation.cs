@@ -92,8 +92,6 @@ namespace UnityEngine
 			get { EnsureStates(); return states.Find(s => s.name == name); }
 		}
 
-		public int GetClipCount() { EnsureStates(); return states.Count; }
-
 		public bool isPlaying { get { return states.Exists(s => s.playing); } }
 
 		public bool IsPlaying(string name)
@@ -224,8 +222,6 @@ namespace UnityEngine
 		public void ResetTrigger(string name) { parameters.Remove(name); }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int i ? i : 0; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { length = 1f }; }
 	}

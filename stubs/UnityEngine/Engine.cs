@@ -31,7 +31,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour owner;
 			public string method;
-			public float due, rate;
+			public float due;
 		}
 
 		static GameObject prefabRoot;
@@ -170,12 +170,12 @@ namespace UnityEngine
 			if (c is MonoBehaviour) Call(c, "OnDisable", null);
 		}
 
-		internal static void ActivateTree(Transform t, bool unused)
+		internal static void ActivateTree(Transform t)
 		{
 			if (t.destroyed || !t.gameObject.activeInHierarchy) return;
 			foreach (Component c in new List<Component>(t.gameObject.components)) Activate(c);
 			foreach (Transform child in new List<Transform>(t.children))
-				if (child.parent == t) ActivateTree(child, unused);
+				if (child.parent == t) ActivateTree(child);
 		}
 
 		internal static void DeactivateTree(Transform t)
@@ -349,9 +349,9 @@ namespace UnityEngine
 
 		// ---- Invoke ----
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time, rate = rate });
+			invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -371,8 +371,7 @@ namespace UnityEngine
 				if (!invokes.Contains(i)) continue;
 				if (i.owner.destroyed) { invokes.Remove(i); continue; }
 				if (i.due > Time.time) continue;
-				if (i.rate > 0) i.due += i.rate;
-				else invokes.Remove(i);
+				invokes.Remove(i);
 				Call(i.owner, i.method, null);
 			}
 		}

@@ -41,7 +41,7 @@ namespace UnityEngine
 			bool was = activeInHierarchy;
 			activeSelfRaw = value;
 			if (was == activeInHierarchy) return;
-			if (value) Engine.ActivateTree(transform, false);
+			if (value) Engine.ActivateTree(transform);
 			else Engine.DeactivateTree(transform);
 		}
 
@@ -212,9 +212,7 @@ namespace UnityEngine
 	{
 		public static void print(object message) { Debug.Log(message); }
 
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
+		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 

@@ -76,11 +76,9 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return held.Contains("key:" + key); }
 		public static bool GetKeyDown(KeyCode key) { return Down("key:" + key); }
 		public static bool GetKeyUp(KeyCode key) { return !held.Contains("key:" + key) && previous.Contains("key:" + key); }
-		public static bool GetButton(string name) { return held.Contains("button:" + name); }
 		public static bool GetButtonDown(string name) { return Down("button:" + name); }
 		public static bool GetMouseButton(int button) { return held.Contains("mouse:" + button); }
 		public static bool GetMouseButtonDown(int button) { return Down("mouse:" + button); }
-		public static bool GetMouseButtonUp(int button) { return !held.Contains("mouse:" + button) && previous.Contains("mouse:" + button); }
 
 		public static float GetAxis(string name)
 		{
@@ -89,7 +87,6 @@ namespace UnityEngine
 		}
 
 		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
-		public static int touchCount { get { return touchList.Length; } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
 
 		// ---- driver ----
@@ -163,7 +160,6 @@ namespace UnityEngine
 		public TextAsset(string text) { this.text = text; }
 
 		public string text { get; private set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	/// <summary>Assets loaded by path: the host registers them in code, as asset files would hold them.</summary>
@@ -194,8 +190,6 @@ namespace UnityEngine
 
 		/// <summary>Driver: registers the code that builds a scene's objects under its name.</summary>
 		public static void RegisterLevel(string name, System.Action build) { levels[name] = build; }
-
-		public static bool CanStreamedLevelBeLoaded(string name) { return levels.ContainsKey(name); }
 
 		public static void LoadLevelAdditive(string name)
 		{

@@ -122,7 +122,7 @@ namespace UnityEngine
 				if (pair.Key is Component src && !(src is Transform))
 					CopyFields(src, pair.Value, src.GetType(), map);
 			}
-			Engine.ActivateTree(root.transform, true);
+			Engine.ActivateTree(root.transform);
 			return root;
 		}
 

@@ -36,8 +36,6 @@ namespace UnityEngine
 			hit = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
 			return true;
 		}
-
-		internal bool Live { get { return !destroyed && enabledRaw && gameObject.activeInHierarchy; } }
 	}
 
 	public class BoxCollider : Collider

@@ -57,7 +57,6 @@ namespace UnityEngine
 		public Vector4 GetVector(string name) { return Get(name, new Vector4(0, 0, 0, 0)); }
 		public void SetTexture(string name, Texture value) { values[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public bool HasProperty(string name) { return values.ContainsKey(name); }
 	}
 
 	public class Texture : Object
@@ -165,7 +164,6 @@ namespace UnityEngine
 		public float time;
 
 		public bool isPlaying { get { return playing; } }
-		public bool isStopped { get { return !playing && births.Count == 0; } }
 		public int particleCount { get { return births.Count; } }
 
 		public bool IsAlive() { return playing || births.Count > 0; }
@@ -175,8 +173,6 @@ namespace UnityEngine
 		public void Stop() { playing = false; }
 
 		public void Clear() { births.Clear(); }
-
-		public void Emit(int count) { for (int i = 0; i < count; i++) births.Add(Time.time); }
 
 		internal void OnActivated() { if (playOnAwake) Play(); }
 
@@ -207,7 +203,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool mute;
 
 		public bool isPlaying { get { return playing; } }
 		public float time { get { return position; } set { position = value; } }

@@ -37,7 +37,7 @@ namespace UnityEngine
 				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 				bool now = gameObject.activeInHierarchy;
 				if (was && !now) Engine.DeactivateTree(this);
-				else if (!was && now) Engine.ActivateTree(this, false);
+				else if (!was && now) Engine.ActivateTree(this);
 			}
 		}
 
@@ -113,12 +113,6 @@ namespace UnityEngine
 		}
 
 		public Transform FindChild(string path) { return Find(path); }
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentRaw) if (t == p) return true;
-			return false;
-		}
 
 		public void DetachChildren()
 		{

@@ -37,13 +37,6 @@ public abstract class UITweener : IgnoreTimeScale
 	bool delayPending = true;
 	int sign = 1;
 
-	/// <summary>The raw (not eased) position of the tween, 0..1.</summary>
-	public float tweenFactor
-	{
-		get { return (float)factor; }
-		set { factor = Mathf.Clamp01(value); }
-	}
-
 	// The delay is read on the first frame of a run, so a value set just after AddComponent counts.
 	void OnEnable() { delayPending = true; }
 

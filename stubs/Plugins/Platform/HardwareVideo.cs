@@ -97,13 +97,6 @@ namespace HardwareVideo
 		static readonly PlaybackClock clock = new PlaybackClock();
 		static OnPlaybackFinishDelegate finishCallback;
 
-		/// <summary>Length of every video; the same setting as HardwareVideoPlayer.PlaybackSeconds.</summary>
-		public static double PlaybackSeconds
-		{
-			get { return HardwareVideoPlayer.PlaybackSeconds; }
-			set { HardwareVideoPlayer.PlaybackSeconds = value; }
-		}
-
 		public static int Video_Initialize(int threads, int flags) { return clock.Create() ? 0 : 1; }
 
 		public static void Video_Shutdown()

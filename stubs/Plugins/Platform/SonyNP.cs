@@ -9,9 +9,7 @@ namespace Sony.NP
 	/// </summary>
 	public static class User
 	{
-		static bool signedIn;
-
-		public static bool IsSignedIn { get { return signedIn; } }
+		public static bool IsSignedIn { get { return false; } }
 
 		public static void SignIn()
 		{
