@@ -54,14 +54,15 @@ namespace UnityEngine
 			Engine.DestroyNow(obj);
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			if (original is GameObject go) return Cloner.Clone(go, null, null);
-			if (original is Component c) return ((GameObject)Cloner.Clone(c.gameObject, null, null)).GetComponent(c.GetType());
-			return original.CloneAsset();
-		}
+		public static Object Instantiate(Object original) { return Instantiate(original, null, null); }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			return Instantiate(original, (Vector3?)position, (Quaternion?)rotation);
+		}
+
+		/// <summary>A missing position or rotation is the original's.</summary>
+		static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (original is GameObject go) return Cloner.Clone(go, position, rotation);
 			if (original is Component c) return ((GameObject)Cloner.Clone(c.gameObject, position, rotation)).GetComponent(c.GetType());
@@ -112,11 +113,8 @@ namespace UnityEngine
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject root = CloneTree(original, null, map);
 			root.name = original.name + "(Clone)";
-			if (position.HasValue) root.transform.position = position.Value;
-			if (rotation.HasValue) root.transform.rotation = rotation.Value;
-			else root.transform.rotation = original.transform.rotation;
-			if (!position.HasValue) root.transform.position = original.transform.position;
-			root.transform.localScale = original.transform.localScale;
+			root.transform.position = position ?? original.transform.position;
+			root.transform.rotation = rotation ?? original.transform.rotation;
 			foreach (KeyValuePair<Object, Object> pair in map)
 			{
 				if (pair.Key is Component src && !(src is Transform))
