@@ -180,12 +180,15 @@ namespace UnityEngine
 
 		internal static void DeactivateTree(Transform t)
 		{
-			foreach (Component c in new List<Component>(t.gameObject.components))
-			{
-				Disable(c);
-				if (c is MonoBehaviour mb) StopCoroutines(mb, co => true);
-			}
+			foreach (Component c in new List<Component>(t.gameObject.components)) Deactivate(c);
 			foreach (Transform child in new List<Transform>(t.children)) DeactivateTree(child);
+		}
+
+		/// <summary>OnDisable, then its coroutines stop.</summary>
+		static void Deactivate(Component c)
+		{
+			Disable(c);
+			if (c is MonoBehaviour mb) StopCoroutines(mb, co => true);
 		}
 
 		internal static void ScheduleDestroy(Object obj, float t)
@@ -219,12 +222,9 @@ namespace UnityEngine
 			}
 			else if (obj is Component c)
 			{
-				Disable(c);
-				if (c is MonoBehaviour mb) StopCoroutines(mb, co => true);
-				if (c.awoken && c is MonoBehaviour) Call(c, "OnDestroy", null);
-				c.destroyed = true;
+				Deactivate(c);
+				Destroyed(c);
 				c.gameObject.components.Remove(c);
-				components.Remove(c);
 			}
 			else obj.destroyed = true;
 		}
@@ -232,14 +232,17 @@ namespace UnityEngine
 		static void DestroyTree(GameObject go)
 		{
 			foreach (Transform child in new List<Transform>(go.transform.children)) DestroyTree(child.gameObject);
-			foreach (Component c in new List<Component>(go.components))
-			{
-				if (c.awoken && c is MonoBehaviour) Call(c, "OnDestroy", null);
-				c.destroyed = true;
-				components.Remove(c);
-			}
+			foreach (Component c in new List<Component>(go.components)) Destroyed(c);
 			go.destroyed = true;
 			gameObjects.Remove(go);
+		}
+
+		/// <summary>OnDestroy if it was awoken; then it is destroyed and out of the frame loop.</summary>
+		static void Destroyed(Component c)
+		{
+			if (c.awoken && c is MonoBehaviour) Call(c, "OnDestroy", null);
+			c.destroyed = true;
+			components.Remove(c);
 		}
 
 		// ---- messages ----
