@@ -13,14 +13,7 @@ public class MenuTests : EngineTest {
 	const KeyCode Cross = KeyCode.JoystickButton0, Circle = KeyCode.JoystickButton1, Square = KeyCode.JoystickButton2;
 	const KeyCode L1 = KeyCode.JoystickButton4, R1 = KeyCode.JoystickButton5, StartKey = KeyCode.JoystickButton7;
 
-	public MenuTests() {
-		LevelParameter.LevelToLoad = 0;
-		UILevelSelection.index = 1;
-		UIWorkshop.LockInput = false;
-		UICredits.fromSettings = false;
-		UIScreenResolution.fromSettings = false;
-		GameCycle.UnloadGame();
-	}
+	public MenuTests() { GameCycle.UnloadGame(); }
 
 	/// <summary>A save file with the given progress (gamepad layout), then the start scene built on it.</summary>
 	void Start(Action<SaveDataVita.SaveDataT> edit = null) {

@@ -3,27 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The player defends the castle: spells cast by gestures, mana rings, thunder, power-ups, the moon, anti-magic, lights, pad input.</summary>
-public class SpellTests : EngineTest, System.IDisposable
+public class SpellTests : EngineTest
 {
-	public SpellTests() { ResetGameState(); }
-
-	void System.IDisposable.Dispose()
-	{
-		ResetGameState();
-		base.Dispose();
-	}
-
-	/// <summary>What a new process starts with (the game keeps these in statics); the tests point from the castle view.</summary>
-	static void ResetGameState()
-	{
-		GameCycle.playing = GameCycle.paused = GameCycle.initGameCalled = false;
-		LockInteraction.SetUnlock();
-		LockInteraction.LockInputFromScreenChange = false;
-		RaltazoInput.useCursor = false;
-		CameraControl.scroller = 1f;
-		CameraControl.StopForcedScroll();
-	}
-
 	/// <summary>
 	/// The start scene's managers, the spells and the stage part as the host builds them, stage
 	/// `stage` of scene `scene` loaded and the game started, its waves held back. `unlocked`

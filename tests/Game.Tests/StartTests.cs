@@ -6,26 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The start: title screen, screens, save game, sound, video, input and loading a stage.</summary>
-public class StartTests : EngineTest, IDisposable {
+public class StartTests : EngineTest {
 	const float Dt = 1f / 30f;
-
-	public StartTests() { ResetGameState(); }
-
-	void IDisposable.Dispose() {
-		ResetGameState();
-		base.Dispose();
-	}
-
-	// What a new process starts with (the game keeps these in statics).
-	static void ResetGameState() {
-		GameCycle.playing = GameCycle.paused = GameCycle.initGameCalled = false;
-		LevelParameter.LevelToLoad = 0;
-		UILevelSelection.index = 1;
-		LockInteraction.SetUnlock();
-		LockInteraction.LockInputFromScreenChange = false;
-		RaltazoInput.useCursor = false;
-		StartScreen.canSignIn = false;
-	}
 
 	void SaveFileWith(Action<SaveDataVita.SaveDataT> edit) {
 		SaveDataVita save = new SaveDataVita();

@@ -15,6 +15,7 @@ public abstract class EngineTest : IDisposable {
 
 	protected EngineTest() {
 		Engine.Reset();
+		ResetGameState();
 		UnityEngine.Random.seed = 1;
 		Engine.Log = Log;
 		SaveGameVita.DefaultSavePath = SaveFile;
@@ -23,9 +24,27 @@ public abstract class EngineTest : IDisposable {
 
 	public void Dispose() {
 		Exception[] thrown = Engine.Exceptions.ToArray();
+		ResetGameState();
 		Engine.Reset();
 		if (Directory.Exists(Path.GetDirectoryName(SaveFile))) Directory.Delete(Path.GetDirectoryName(SaveFile), true);
 		Assert.Empty(thrown);
+	}
+
+	/// <summary>What a new process starts with (the game keeps these in statics); the tests point from the castle view.</summary>
+	static void ResetGameState() {
+		GameCycle.playing = GameCycle.paused = GameCycle.initGameCalled = false;
+		LevelParameter.LevelToLoad = 0;
+		UILevelSelection.index = 1;
+		LockInteraction.SetUnlock();
+		LockInteraction.LockInputFromScreenChange = false;
+		RaltazoInput.useCursor = false;
+		UIWorkshop.LockInput = false;
+		UICredits.fromSettings = false;
+		UIScreenResolution.fromSettings = false;
+		StartScreen.canSignIn = false;
+		CameraControl.scroller = 1f;
+		CameraControl.StopForcedScroll();
+		typeof(TutorialStep).GetField("lastTutorialShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "");
 	}
 
 	/// <summary>Steps frames of dt until seconds of game time have passed.</summary>

@@ -5,32 +5,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The tutorials: a tutorial stage starts its lesson, the steps lock, speak, wait, retry and finish or skip.</summary>
-public class TutorialTests : EngineTest, IDisposable
+public class TutorialTests : EngineTest
 {
 	const float Dt = 1f / 30f;
-
-	public TutorialTests() { ResetGameState(); }
-
-	void IDisposable.Dispose()
-	{
-		ResetGameState();
-		base.Dispose();
-	}
-
-	// What a new process starts with (the game keeps these in statics).
-	static void ResetGameState()
-	{
-		GameCycle.playing = GameCycle.paused = GameCycle.initGameCalled = false;
-		LevelParameter.LevelToLoad = 0;
-		LockInteraction.SetUnlock();
-		LockInteraction.LockInputFromScreenChange = false;
-		RaltazoInput.useCursor = false;
-		UIWorkshop.LockInput = false;
-		CameraControl.scroller = 1f;
-		CameraControl.StopForcedScroll();
-		Input.SetAxis("VerticalJoyY_A", 0f);
-		typeof(TutorialStep).GetField("lastTutorialShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "");
-	}
 
 	static UITutorialScreen Screen { get { return UnityEngine.Object.FindObjectOfType<UITutorialScreen>(); } }
 
