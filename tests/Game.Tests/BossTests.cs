@@ -20,7 +20,7 @@ public class BossTests : EngineTest {
 		Bosses.Build();
 		Scenes.Ui.gameObject.SetActive(true);
 		UIManager.ChangeToScreen("HUD");
-		Engine.Step(1f / 30f);
+		Engine.Step(Dt);
 	}
 
 	void Play(int stage) {
@@ -35,11 +35,6 @@ public class BossTests : EngineTest {
 	static T Live<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
 	static int Count<T>() where T : Object { return Object.FindObjectsOfType<T>().Length; }
-
-	static bool RunUntil(Func<bool> done, float seconds) {
-		for (float t = 0; t < seconds && !done(); t += 1f / 30f) Engine.Step(1f / 30f);
-		return done();
-	}
 
 	/// <summary>A player's gust of wind (tagged "Wind") blowing toward the spawn side from z.</summary>
 	static GameObject Gust(float z) {
@@ -99,7 +94,7 @@ public class BossTests : EngineTest {
 		Assert.DoesNotContain("[King] attack: rain", Log.ToString());
 
 		// Time over: he falls, the stage is won and he attacks no more.
-		Assert.True(RunUntil(() => king.health.Dead, 20));
+		Assert.True(Until(() => king.health.Dead, 20));
 		Assert.Equal(0f, UIKingTimer.Instance.timerBar.fillAmount);
 		Assert.True(UIKingTimer.Instance.timeOverObject.activeSelf);
 		Assert.Contains("[LevelManager] Stage 60 won", Log.ToString());
@@ -121,12 +116,12 @@ public class BossTests : EngineTest {
 		foreach (string attack in new[] { "quake", "rain", "wind" })
 			Assert.Contains("[Seated King] attack: " + attack, Log.ToString());
 		Assert.True(castle.Life < castle.MaxLife);
-		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "SwampWater(Clone)");
+		Assert.NotNull(Named("SwampWater(Clone)"));
 
 		GameCycle.FinishGame();
 		Assert.True(king.GetComponentInChildren<Animation>().IsPlaying(GameManager.StageVictory ? "idleBad" : "idleGood"));
 		GameCycle.UnloadGame();
-		Engine.Step(1f / 30f);
+		Engine.Step(Dt);
 		Assert.True(Gone(king.gameObject));
 		Assert.Equal(0, Count<KingEarthquakeUnity>());
 	}
@@ -143,18 +138,18 @@ public class BossTests : EngineTest {
 		Assert.Equal(300f, robot.health.Life);
 
 		// A bomb rolls at the castle; a gust sends it back into the robot.
-		Assert.True(RunUntil(() => Count<RobotBomb>() > 0, 15));
+		Assert.True(Until(() => Count<RobotBomb>() > 0, 15));
 		RobotBomb bomb = Live<RobotBomb>();
 		Run(1);
 		Gust(bomb.transform.position.z + 2);
-		Assert.True(RunUntil(() => Gone(bomb), 3));
+		Assert.True(Until(() => Gone(bomb), 3));
 		Assert.Contains("Achievement earned: mecha_bomb_back_by_tornado", Log.ToString());
 		Assert.Contains("[Robot] knocked back", Log.ToString());
 		Assert.Equal(260f, robot.health.Life);
 		Assert.False(robot.behaviourShield.IsShieldActive);
 
 		// Out of the knockback, two quick heavy hits overheat it; the bar follows its life.
-		Assert.True(RunUntil(() => !robot.behaviourBossKnockback.enabled, 6));
+		Assert.True(Until(() => !robot.behaviourBossKnockback.enabled, 6));
 		robot.health.TakeDamage(new Damage(Element.Fire, 30, true));
 		Run(0.5f);
 		robot.health.TakeDamage(new Damage(Element.Fire, 25, true));
@@ -184,18 +179,18 @@ public class BossTests : EngineTest {
 			k.GetComponent<MovementMotor>().speed = 0;
 			if (burning) k.GetComponent<Krinkle>().type = Krinkle.EnumType.Fire;
 		}
-		Assert.True(RunUntil(() => Log.ToString().Contains("[Undead] attack: swallow"), 30));
+		Assert.True(Until(() => Log.ToString().Contains("[Undead] attack: swallow"), 30));
 		float z = body.position.z;
-		Assert.True(RunUntil(() => Log.ToString().Contains("[Undead] knocked back"), 4));
+		Assert.True(Until(() => Log.ToString().Contains("[Undead] knocked back"), 4));
 		Assert.Equal(0, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("Normal")));
 		Assert.True(undead.health.Life > 300);
 		Assert.Equal(undead.health.Life / 400, UIUndeadHeath.Instance.secondLayerHealth.fillAmount);
 		Run(1.5f);
 		Assert.True(body.position.z < z);
-		Assert.True(RunUntil(() => !undead.IsKnockedback, 5));
+		Assert.True(Until(() => !undead.IsKnockedback, 5));
 
 		// Acid spit on the castle.
-		Assert.True(RunUntil(() => castle.Life < castle.MaxLife, 30));
+		Assert.True(Until(() => castle.Life < castle.MaxLife, 30));
 		Assert.Contains("[Undead] attack: acid spit", Log.ToString());
 	}
 
@@ -244,7 +239,7 @@ public class BossTests : EngineTest {
 		}
 	}
 
-	static int Named(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
+	static int Copies(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
 
 	[Fact]
 	public void HazardsQuakeWithRumbleRainWindAgainstAGustAndUnbalance() {
@@ -257,8 +252,8 @@ public class BossTests : EngineTest {
 		Environment.CastEarthquake(4);
 		Assert.True(Vibration.IsOn);
 		Assert.Equal(0.6f, Vibration.Strength);
-		Assert.Equal(4, Named("Leaves(Clone)"));
-		Engine.Step(1f / 30f);
+		Assert.Equal(4, Copies("Leaves(Clone)"));
+		Engine.Step(Dt);
 		Assert.NotEqual(view, Scenes.Camera.transform.position);
 		Run(2);
 		Assert.False(Vibration.IsOn);
@@ -269,20 +264,20 @@ public class BossTests : EngineTest {
 		Run(1);
 		Assert.Equal(3, Count<KingEarthquakeUnity>());
 		Assert.True(Vibration.IsOn && Vibration.Strength == 0.1f);
-		Assert.True(RunUntil(() => Count<KingEarthquakeUnity>() == 0, 15));
+		Assert.True(Until(() => Count<KingEarthquakeUnity>() == 0, 15));
 		Assert.False(Vibration.IsOn);
 		Assert.Equal(castle.MaxLife - 6, castle.Life);
 
 		Environment.CastRain(3);
-		Assert.Equal(3, Named("SwampWater(Clone)"));
-		Assert.Equal(1, Named("Rain(Clone)"));
+		Assert.Equal(3, Copies("SwampWater(Clone)"));
+		Assert.Equal(1, Copies("Rain(Clone)"));
 		Environment.CastTornado();
-		Assert.Equal(1, Named("Wind(Clone)"));
+		Assert.Equal(1, Copies("Wind(Clone)"));
 
 		// A tornado and a gust of wind stop each other.
 		GameObject tornado = Object.Instantiate(Prefab<KingAI>(Bosses.King).behaviourWind.GetComponent<WindController>().tornado, new Vector3(0, 0, -10), Quaternion.identity);
 		GameObject gust = Gust(0);
-		Assert.True(RunUntil(() => Gone(tornado), 3));
+		Assert.True(Until(() => Gone(tornado), 3));
 		Assert.True(Gone(gust));
 
 		// A sting (Spike) unbalances the King: he totters, hurt, for a while, then walks on.
@@ -295,8 +290,8 @@ public class BossTests : EngineTest {
 		Assert.True(king.behaviourOnWalk.enabled);
 
 		GameCycle.UnloadGame();
-		Engine.Step(1f / 30f);
-		Assert.Equal(0, Named("SwampWater(Clone)") + Named("Leaves(Clone)"));
+		Engine.Step(Dt);
+		Assert.Equal(0, Copies("SwampWater(Clone)") + Copies("Leaves(Clone)"));
 	}
 
 	/// <summary>Unbalances the King (Spike), then knocks him back (wind) until he is up again.</summary>
@@ -305,7 +300,7 @@ public class BossTests : EngineTest {
 		king.health.TakeDamage(new Damage(Element.Spike, 1, true));
 		king.health.TakeDamage(new Damage(Element.Air, 1, true));
 		Assert.True(king.IsKnockedback);
-		Assert.True(RunUntil(() => !king.IsKnockedback, 5));
+		Assert.True(Until(() => !king.IsKnockedback, 5));
 	}
 
 	[Fact]
@@ -319,11 +314,9 @@ public class BossTests : EngineTest {
 		string record = Path.Combine(Path.GetDirectoryName(SaveFile), "achievements.txt");
 		Assert.Single(Log.ToString().Split('\n'), l => l.StartsWith("Achievement earned: tornado_against_tornado_king"));
 		Assert.Equal(new[] { "tornado_against_tornado_king" }, File.ReadAllLines(record));
-		Assert.Empty(Engine.Exceptions);
 
 		// Another session with the same save: the trophy is already there.
-		Engine.Reset();
-		Engine.Log = Log;
+		NextSession();
 		Arena();
 		Play(59);
 		Run(10);

@@ -13,7 +13,7 @@ public class EffectTests : EngineTest {
 	public void TimedEffectsGoBackToThePoolOrDropOnlyTheirComponent() {
 		GameObject sparkPrefab = Engine.NewPrefab("Spark");
 		sparkPrefab.AddComponent<FXToTime>().timeToRemoveSec = 1;
-		Spawner spawner = NewSpawner(new Spawner.ObjectCache { prefab = sparkPrefab, cacheSize = 1, activateOnSpawn = true });
+		Spawner spawner = Scenes.BuildSpawner(new Spawner.ObjectCache { prefab = sparkPrefab, cacheSize = 1, activateOnSpawn = true });
 		GameObject spark = Spawner.Spawn(sparkPrefab, Vector3.zero, Quaternion.identity);
 		FXToTime plain = new GameObject("Plain").AddComponent<FXToTime>();
 		plain.timeToRemoveSec = 1;

@@ -20,7 +20,7 @@ public class InputTests : EngineTest {
 	static void Frame(float x, float y, params bool[] buttons) {
 		Input.SetMousePosition(new Vector3(x, y, 0));
 		for (int i = 0; i < 3; i++) Input.SetMouseButton(i, i < buttons.Length && buttons[i]);
-		Engine.Step(1f / 30f);
+		Engine.Step(Dt);
 	}
 
 	[Fact]

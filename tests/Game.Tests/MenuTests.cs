@@ -17,13 +17,12 @@ public class MenuTests : EngineTest {
 
 	/// <summary>A save file with the given progress (gamepad layout), then the start scene built on it.</summary>
 	void Start(Action<SaveDataVita.SaveDataT> edit = null) {
-		SaveDataVita save = new SaveDataVita();
-		save.data.pcUseKeyboard = false;
-		save.data.tutorialWorkshopIsDone = true;
-		save.data.tutorialBrokenRingIsDone = false;
-		if (edit != null) edit(save.data);
-		Directory.CreateDirectory(Path.GetDirectoryName(SaveFile));
-		File.WriteAllBytes(SaveFile, SaveDataVita.WriteToBuffer(save));
+		SaveFileWith(d => {
+			d.pcUseKeyboard = false;
+			d.tutorialWorkshopIsDone = true;
+			d.tutorialBrokenRingIsDone = false;
+			if (edit != null) edit(d);
+		});
 		Scenes.BuildStart();
 		Run(0.2f);
 	}
@@ -31,8 +30,6 @@ public class MenuTests : EngineTest {
 	static void Stars(SaveDataVita.SaveDataT data, int first, int last, int stars) {
 		for (int i = first; i <= last; i++) data.gameProgression.stage[i].starsCount = stars;
 	}
-
-	SaveDataVita.SaveDataT Saved { get { return SaveDataVita.ReadFromBuffer(File.ReadAllBytes(SaveFile)).data; } }
 
 	static void Press(KeyCode key, float after = 0.3f) {
 		Input.PressKey(key);
@@ -44,7 +41,7 @@ public class MenuTests : EngineTest {
 		for (int i = 0; i < times; i++) {
 			Input.SetAxis("DirectionalX", x);
 			Input.SetAxis("DirectionalY", y);
-			Engine.Step(1f / 30f);
+			Engine.Step(Dt);
 			Input.SetAxis("DirectionalX", 0);
 			Input.SetAxis("DirectionalY", 0);
 			Run(0.2f);
@@ -103,9 +100,9 @@ public class MenuTests : EngineTest {
 		Assert.Equal(0.85f, results.newStarAnimations[2].sprite.fillAmount, 3);
 		Assert.Contains("Achievement earned: stage_1_completed", LogText);
 		Assert.Contains("Stage 1 saved: 2 stars, score 170, flawless", LogText);
-		Assert.Equal(2, Saved.gameProgression.stage[0].starsCount);
-		Assert.Equal(170, Saved.gameProgression.stage[0].maxPoints);
-		Assert.True(Saved.gameProgression.stage[0].flawlessVictory);
+		Assert.Equal(2, SavedOnDisk().gameProgression.stage[0].starsCount);
+		Assert.Equal(170, SavedOnDisk().gameProgression.stage[0].maxPoints);
+		Assert.True(SavedOnDisk().gameProgression.stage[0].flawlessVictory);
 
 		// Next is picked once the count is over: the next stage loads and starts.
 		Press(Cross, 1f);
@@ -172,7 +169,7 @@ public class MenuTests : EngineTest {
 		Run(3f);
 		Assert.Contains("Achievement earned: workshop_unlocked", LogText);
 		Assert.Equal(1, UINamespace.Workshop.AvailableGems);
-		Assert.Equal(1, Saved.workshopUpgradeInfo.gemsCount_Available);
+		Assert.Equal(1, SavedOnDisk().workshopUpgradeInfo.gemsCount_Available);
 		Run(2f);
 		Assert.True(Find<UIWorkshop>().IsOpen);
 		Assert.Equal("LevelSelection", UIWorkshop.returnScreen);
@@ -239,9 +236,9 @@ public class MenuTests : EngineTest {
 		Assert.Equal(new[] { 0, 0 }, new Item[] { product.item1, product.upgrade }.Select(i => i.Price).ToArray());
 
 		Press(Circle);
-		Assert.Equal(1, Saved.workshopUpgradeInfo.level_bolt);
-		Assert.Equal(1, Saved.workshopUpgradeInfo.level_castle);
-		Assert.Equal(0, Saved.workshopUpgradeInfo.gemsCount_Available);
+		Assert.Equal(1, SavedOnDisk().workshopUpgradeInfo.level_bolt);
+		Assert.Equal(1, SavedOnDisk().workshopUpgradeInfo.level_castle);
+		Assert.Equal(0, SavedOnDisk().workshopUpgradeInfo.gemsCount_Available);
 		Assert.True(Find<UIMapSelect>().IsOpen);
 	}
 
@@ -250,7 +247,7 @@ public class MenuTests : EngineTest {
 	/// <summary>The left stick held for some frames (the cursor reads it one frame later, so one more update).</summary>
 	static void Stick(float x, int frames) {
 		Input.SetAxis("HorizontalJoyX_A", x);
-		for (int i = 0; i < frames; i++) Engine.Step(1f / 30f);
+		for (int i = 0; i < frames; i++) Engine.Step(Dt);
 		Input.SetAxis("HorizontalJoyX_A", 0);
 		Run(0.2f);
 	}
@@ -269,8 +266,8 @@ public class MenuTests : EngineTest {
 		Pad(0, 1);
 		Stick(-1, 1);
 		Press(Circle);
-		Assert.Equal(0.7f, Saved.volumeMusic, 3);
-		Assert.Equal(0.8f, Saved.volumeFX, 3);
+		Assert.Equal(0.7f, SavedOnDisk().volumeMusic, 3);
+		Assert.Equal(0.8f, SavedOnDisk().volumeFX, 3);
 		Assert.True(Find<UIMapSelect>().IsOpen);
 
 		Press(Cross);
@@ -292,8 +289,8 @@ public class MenuTests : EngineTest {
 		Assert.Contains("Screen Confirm (over SetResolution)", LogText);
 		Pad(-1, 0);
 		Press(Cross);
-		Assert.Equal(15f, Saved.screenDisplacement);
-		Assert.True(Saved.resolutionComplete);
+		Assert.Equal(15f, SavedOnDisk().screenDisplacement);
+		Assert.True(SavedOnDisk().resolutionComplete);
 		Assert.True(Find<UISettings>().IsOpen);
 	}
 
@@ -310,22 +307,22 @@ public class MenuTests : EngineTest {
 		Assert.Contains("Screen Confirm", LogText);
 		Press(Cross);
 		Assert.True(Find<UISettings>().IsOpen);
-		Assert.Equal(3, Saved.gameProgression.stage[4].starsCount);
+		Assert.Equal(3, SavedOnDisk().gameProgression.stage[4].starsCount);
 		Pad(-1, 0);
 		Press(Cross);
 		Pad(-1, 0);
 		Press(Cross);
 		Assert.Contains("Progress erased", LogText);
 		Assert.Contains("Screen StartScreen", LogText);
-		Assert.Equal(0, Saved.gameProgression.stage[4].starsCount);
-		Assert.Equal(0.4f, Saved.volumeMusic);
+		Assert.Equal(0, SavedOnDisk().gameProgression.stage[4].starsCount);
+		Assert.Equal(0.4f, SavedOnDisk().volumeMusic);
 
 		// The keyboard switch (Space) is saved and the interface starts again from its message.
 		Open("MapSelection");
 		Press(Cross, 0.1f);
 		Open("Settings");
 		Press(KeyCode.Space);
-		Assert.True(Saved.pcUseKeyboard);
+		Assert.True(SavedOnDisk().pcUseKeyboard);
 		Assert.Contains("Input prompts: keyboard", LogText);
 		Assert.True(Find<StartScreen>().name == "IntroMessage");
 	}
@@ -406,7 +403,7 @@ public class MenuTests : EngineTest {
 	static void Mouse(float x, float y, bool down) {
 		Input.SetMousePosition(new Vector3(x, y, 0));
 		Input.SetMouseButton(0, down);
-		Engine.Step(1f / 30f);
+		Engine.Step(Dt);
 	}
 
 	[Fact]

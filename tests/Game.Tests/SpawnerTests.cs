@@ -7,7 +7,7 @@ public class SpawnerTests : EngineTest {
 	[Fact]
 	public void PoolPrefillsHandsOutTakesBackAndCleans() {
 		GameObject a = Engine.NewPrefab("A"), b = Engine.NewPrefab("B"), c = Engine.NewPrefab("C");
-		Spawner spawner = NewSpawner(
+		Spawner spawner = Scenes.BuildSpawner(
 			new Spawner.ObjectCache { prefab = a, cacheSize = 2, activateOnSpawn = true },
 			new Spawner.ObjectCache { prefab = b, cacheSize = 1, activateOnSpawn = false });
 
@@ -38,7 +38,7 @@ public class SpawnerTests : EngineTest {
 	[Fact]
 	public void FullCacheRecyclesAnInUseCopyWithAWarning() {
 		GameObject a = Engine.NewPrefab("A");
-		Spawner spawner = NewSpawner(new Spawner.ObjectCache { prefab = a, cacheSize = 2, activateOnSpawn = true });
+		Spawner spawner = Scenes.BuildSpawner(new Spawner.ObjectCache { prefab = a, cacheSize = 2, activateOnSpawn = true });
 		GameObject[] first = { Spawner.Spawn(a, Vector3.zero, Quaternion.identity), Spawner.Spawn(a, Vector3.zero, Quaternion.identity) };
 		Assert.Equal("", Log.ToString());
 

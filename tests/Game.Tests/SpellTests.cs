@@ -52,10 +52,10 @@ public class SpellTests : EngineTest
 		{
 			Input.SetMousePosition(p);
 			Input.SetMouseButton(0, true);
-			Engine.Step(1f / 30f);
+			Engine.Step(Dt);
 		}
 		Input.SetMouseButton(0, false);
-		Engine.Step(1f / 30f);
+		Engine.Step(Dt);
 	}
 
 	static void Tap(float x, float y) { Drag(new Vector2(x, y), new Vector2(x, y)); }
@@ -66,13 +66,6 @@ public class SpellTests : EngineTest
 	}
 
 	static void Hold(float x, float y) { Drag(Enumerable.Repeat(new Vector2(x, y), 20).ToArray()); }
-
-	/// <summary>A live object of that name, else null.</summary>
-	static GameObject Find(string name)
-	{
-		Transform t = Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().FirstOrDefault(x => x.name == name);
-		return t != null ? t.gameObject : null;
-	}
 
 	static UISpellsContent Ring(Element e) { return UIHudNew.Instance.transform.Find("Rings/" + e + "Ring").GetComponent<UISpellsContent>(); }
 
@@ -157,7 +150,7 @@ public class SpellTests : EngineTest
 		int casts = Log.ToString().Split('\n').Count(l => l.StartsWith("Cast Energy"));
 		bolt.Cast(field, false);
 		Assert.Equal(casts, Log.ToString().Split('\n').Count(l => l.StartsWith("Cast Energy")));
-		Assert.NotNull(Find("LowMana(Clone)"));
+		Assert.NotNull(Named("LowMana(Clone)"));
 		Run(6.5f);
 		Assert.True(bolt.IsRingBroken);
 		Assert.Equal(0f, mana.CurrentMana);
@@ -234,7 +227,7 @@ public class SpellTests : EngineTest
 		Assert.Contains("Cast Earth", Log.ToString());
 		SkillManager.FireWall.Cast(At(400, 300), At(560, 300));
 		Assert.DoesNotContain("Cast Fire", Log.ToString());
-		Assert.Null(Find("LowMana(Clone)"));
+		Assert.Null(Named("LowMana(Clone)"));
 
 		// Once it has set, fire again.
 		Run(16.5f);
@@ -334,10 +327,10 @@ public class SpellTests : EngineTest
 		SkillManager.EnergyBolt.Cast(new Vector3(0, 0, 19), false);
 		SkillManager.EnergyBolt.Cast(new Vector3(6, 0, 10), false);
 		Run(0.5f);
-		GameObject mine = Find("EnergyBoltMine(Clone)");
+		GameObject mine = Named("EnergyBoltMine(Clone)");
 		Assert.Equal(6f, mine.transform.position.x);
 		Assert.Equal(1f, mine.transform.Find("Mesh").localScale.x, 1);
-		Assert.Null(Find("EnergyBoltExplosion(Clone)"));
+		Assert.Null(Named("EnergyBoltExplosion(Clone)"));
 		GameObject walker = Krinkle(new Vector3(6, 0, 8));
 		Run(1.5f);
 		Assert.True(Gone(mine));
@@ -477,6 +470,6 @@ public class SpellTests : EngineTest
 		Assert.False(fire.IsRingBroken);
 		Run(0.5f);
 		Assert.Equal(1f, fire.MyMana.CurrentMana);
-		Assert.Null(Find("FireWallPiece(Clone)"));
+		Assert.Null(Named("FireWallPiece(Clone)"));
 	}
 }

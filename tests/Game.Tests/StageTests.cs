@@ -224,7 +224,7 @@ public class StageTests : EngineTest
 
 		// Blink: after its countdown it plays its teleport and jumps ahead.
 		float jump = 0f;
-		for (int i = 0; i < 120 && jump < 2f; i++) { float z = Z(blink); Run(1f / 30f); jump = Z(blink) - z; }
+		for (int i = 0; i < 120 && jump < 2f; i++) { float z = Z(blink); Run(Dt); jump = Z(blink) - z; }
 		Assert.InRange(jump, 2f, 3.1f);
 		Assert.True(blink.transform.Find("Model/TeleportParticle").gameObject.activeSelf);
 
@@ -233,14 +233,14 @@ public class StageTests : EngineTest
 		bool buried = false;
 		while (SpawnerWholeFromUnderground.CountTotalReadyWholes() == 0 && Time.time < 6f)
 		{
-			Run(1f / 30f);
+			Run(Dt);
 			buried |= digging.behaviourOnUnderground.enabled;
 		}
 		Assert.True(buried);
 		Assert.True(digging.behaviourOnWalk.enabled);
 		SpawnerWholeFromUnderground hole = Object.FindObjectOfType<SpawnerWholeFromUnderground>();
 		// The next squad (the pair at 6 s) sends one member up through it.
-		while (level.CurrentWave.SpawnedKrinkles.Count < 3) Run(1f / 30f);
+		while (level.CurrentWave.SpawnedKrinkles.Count < 3) Run(Dt);
 		Assert.Contains(level.CurrentWave.SpawnedKrinkles, k => Mathf.Abs(Z(k) - hole.transform.position.z) < 0.5f);
 		Assert.Equal(0, SpawnerWholeFromUnderground.CountTotalReadyWholes());
 

@@ -7,17 +7,6 @@ using Xunit;
 
 /// <summary>The start: title screen, screens, save game, sound, video, input and loading a stage.</summary>
 public class StartTests : EngineTest {
-	const float Dt = 1f / 30f;
-
-	void SaveFileWith(Action<SaveDataVita.SaveDataT> edit) {
-		SaveDataVita save = new SaveDataVita();
-		edit(save.data);
-		Directory.CreateDirectory(Path.GetDirectoryName(SaveFile));
-		File.WriteAllBytes(SaveFile, SaveDataVita.WriteToBuffer(save));
-	}
-
-	SaveDataVita.SaveDataT SavedOnDisk() { return SaveDataVita.ReadFromBuffer(File.ReadAllBytes(SaveFile)).data; }
-
 	static SaveDataVita.SaveDataT Data { get { return SaveGameVita.Instance.saveDataVita.data; } }
 
 	/// <summary>The start scene, with small stand-in scenes for the areas, until the title screen is open.</summary>
@@ -42,16 +31,6 @@ public class StartTests : EngineTest {
 		return screen;
 	}
 
-	static void Press(KeyCode key) {
-		Input.PressKey(key);
-		Engine.Step(Dt);
-	}
-
-	static bool Until(Func<bool> done, float seconds) {
-		for (float t = 0; t < seconds && !done(); t += Dt) Engine.Step(Dt);
-		return done();
-	}
-
 	void InOrder(params string[] lines) {
 		string log = Log.ToString();
 		int at = 0;
@@ -60,12 +39,6 @@ public class StartTests : EngineTest {
 			Assert.True(found >= 0, "missing, or out of order: " + line + "\n" + log);
 			at = found + line.Length;
 		}
-	}
-
-	/// <summary>A live object of that name, else null.</summary>
-	static GameObject Named(string name) {
-		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>()) if (t.name == name) return t.gameObject;
-		return null;
 	}
 
 	static GameObject Loading(string part) { return Named("Loading").transform.Find(part).gameObject; }
@@ -230,11 +203,9 @@ public class StartTests : EngineTest {
 		Assert.False(done);
 		Run(0.3f);
 		Assert.True(done && !busy.activeSelf);
-		Assert.Empty(Engine.Exceptions);
 
 		// The next run.
-		Engine.Reset();
-		Engine.Log = Log;
+		NextSession();
 		OpenTitle();
 		Assert.Contains("Saved game loaded", Log.ToString());
 		Assert.True(Data.gameProgression.stage[3].starsCount == 2 && Data.volumeMusic == 0.3f);

@@ -47,11 +47,48 @@ public abstract class EngineTest : IDisposable {
 		typeof(TutorialStep).GetField("lastTutorialShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "");
 	}
 
+	/// <summary>The length of a frame.</summary>
+	protected const float Dt = 1f / 30f;
+
 	/// <summary>Steps frames of dt until seconds of game time have passed.</summary>
-	protected static void Run(float seconds, float dt = 1f / 30f) { Engine.Run(seconds, dt); }
+	protected static void Run(float seconds, float dt = Dt) { Engine.Run(seconds, dt); }
+
+	/// <summary>Steps frames until done, for at most seconds of game time; whether it is done.</summary>
+	protected static bool Until(Func<bool> done, float seconds) {
+		for (float t = 0; t < seconds && !done(); t += Dt) Engine.Step(Dt);
+		return done();
+	}
+
+	/// <summary>A key pressed, then one frame.</summary>
+	protected static void Press(KeyCode key) {
+		Input.PressKey(key);
+		Engine.Step(Dt);
+	}
+
+	/// <summary>A live object of that name, else null.</summary>
+	protected static GameObject Named(string name) {
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>()) if (t.name == name) return t.gameObject;
+		return null;
+	}
+
+	/// <summary>A save file written with new data as edit leaves it.</summary>
+	protected void SaveFileWith(Action<SaveDataVita.SaveDataT> edit) {
+		SaveDataVita save = new SaveDataVita();
+		edit(save.data);
+		Directory.CreateDirectory(Path.GetDirectoryName(SaveFile));
+		File.WriteAllBytes(SaveFile, SaveDataVita.WriteToBuffer(save));
+	}
+
+	/// <summary>The data in the save file.</summary>
+	protected SaveDataVita.SaveDataT SavedOnDisk() { return SaveDataVita.ReadFromBuffer(File.ReadAllBytes(SaveFile)).data; }
+
+	/// <summary>Another session (a new run of the program) on the same save: nothing thrown so far, the engine reset, the log kept.</summary>
+	protected void NextSession() {
+		Assert.Empty(Engine.Exceptions);
+		Engine.Reset();
+		Engine.Log = Log;
+	}
 
 	/// <summary>The engine's null: destroyed objects compare equal to null.</summary>
 	protected static bool Gone(UnityEngine.Object o) { return o == null; }
-
-	protected static Spawner NewSpawner(params Spawner.ObjectCache[] caches) { return Scenes.BuildSpawner(caches); }
 }

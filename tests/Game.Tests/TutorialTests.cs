@@ -7,8 +7,6 @@ using Xunit;
 /// <summary>The tutorials: a tutorial stage starts its lesson, the steps lock, speak, wait, retry and finish or skip.</summary>
 public class TutorialTests : EngineTest
 {
-	const float Dt = 1f / 30f;
-
 	static UITutorialScreen Screen { get { return UnityEngine.Object.FindObjectOfType<UITutorialScreen>(); } }
 
 	static Wave Wave { get { return GameManager.LevelManager.CurrentWave; } }
@@ -32,12 +30,6 @@ public class TutorialTests : EngineTest
 		UIManager.ChangeToScreen("HUD_K");
 		Application.LoadLevelAdditive(stage < 20 ? "Castle" : stage < 40 ? "Swamp" : "Forest");
 		GameCycle.InitGame();
-	}
-
-	static bool Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += Dt) Engine.Step(Dt);
-		return done();
 	}
 
 	/// <summary>The one bubble shown ("WizardSpeech: key"), "" when none; more than one fails.</summary>
@@ -85,12 +77,6 @@ public class TutorialTests : EngineTest
 		T found = null;
 		Assert.True(Until(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null, seconds), "no " + typeof(T).Name);
 		return found;
-	}
-
-	static void Press(KeyCode key)
-	{
-		Input.PressKey(key);
-		Engine.Step(Dt);
 	}
 
 	/// <summary>Clicks through the bubbles, each expected in turn.</summary>
@@ -287,9 +273,9 @@ public class TutorialTests : EngineTest
 
 		// The lesson: the marker ahead of the squad, only this spell unlocked.
 		WaitFor(lesson);
-		Transform marker = null;
-		Assert.True(Until(() => (marker = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == MarkerName(element) + "(Clone)")) != null, 1f));
-		Assert.Equal(krinkle.transform.position.z + 1.5f, marker.position.z, 3);
+		GameObject marker = null;
+		Assert.True(Until(() => (marker = Named(MarkerName(element) + "(Clone)")) != null, 1f));
+		Assert.Equal(krinkle.transform.position.z + 1.5f, marker.transform.position.z, 3);
 		foreach (Element e in new[] { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder })
 			Assert.Equal(e != element, LockInteraction.LockedSpell(e));
 
@@ -436,7 +422,7 @@ public class TutorialTests : EngineTest
 		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
 		Assert.Equal("Screen HUD_K", LastScreen());
 		Engine.Run(1f, Dt);
-		Assert.True(SaveDataVita.ReadFromBuffer(System.IO.File.ReadAllBytes(SaveFile)).data.tutorialBrokenRingIsDone);
+		Assert.True(SavedOnDisk().tutorialBrokenRingIsDone);
 
 		// The next broken ring goes without it.
 		Assert.True(Until(() => !SkillManager.EnergyBolt.IsRingBroken, 30f));
@@ -493,7 +479,7 @@ public class TutorialTests : EngineTest
 		WaitFor("WizardSpeech: tutorial_workshop01_mage", 2f);
 		Assert.True(TutorialManager.CurrentTutorial is TutorialWorkshop && UIWorkshop.LockInput);
 		Assert.Contains("Screen Tutorial (over Workshop)", Log.ToString());
-		Assert.True(SaveDataVita.ReadFromBuffer(System.IO.File.ReadAllBytes(SaveFile)).data.tutorialWorkshopIsDone);
+		Assert.True(SavedOnDisk().tutorialWorkshopIsDone);
 
 		// The help picture shows with the second bubble only; the last one leaves the workshop open and free.
 		Click();
