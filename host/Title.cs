@@ -32,6 +32,9 @@ public static class Title
 		return new VisualSceneLoader.Entry { sceneName = scene, firstStage = first, lastStage = last, fogStart = fogStart, fogEnd = fogEnd, FogColor = fog };
 	}
 
+	/// <summary>The scene of the area that holds the 0-based stage.</summary>
+	public static string SceneOf(int stage) { return Array.Find(Areas, a => stage >= a.firstStage && stage <= a.lastStage).sceneName; }
+
 	public static void BuildManagers()
 	{
 		GameObject camera = new GameObject("Main Camera");

@@ -24,9 +24,7 @@ public class BossTests : EngineTest {
 	}
 
 	void Play(int stage) {
-		LevelParameter.LevelToLoad = stage;
-		Application.LoadLevelAdditive(stage == 59 ? "King" : stage >= 40 ? "Forest" : stage >= 20 ? "Swamp" : "Castle");
-		GameCycle.InitGame();
+		Begin(stage);
 		castle = GameManager.Castle;
 	}
 

@@ -7,10 +7,10 @@ public class SpellTests : EngineTest
 {
 	/// <summary>
 	/// The start scene's managers, the spells and the stage part as the host builds them, stage
-	/// `stage` of scene `scene` loaded and the game started, its waves held back. `unlocked`
+	/// `stage` loaded in its area's scene and the game started, its waves held back. `unlocked`
 	/// stages have a star (40: every spell but the last).
 	/// </summary>
-	static void Play(int stage = 1, int unlocked = 40, string scene = "Castle")
+	static void Play(int stage = 1, int unlocked = 40)
 	{
 		Title.BuildManagers();
 		SpellBook.Build();
@@ -21,10 +21,7 @@ public class SpellTests : EngineTest
 		if (unlocked > 0) data.gameProgression.stage[unlocked - 1].starsCount = 1;
 		data.tutorialBrokenRingIsDone = true;
 		Scenes.Ui.gameObject.SetActive(true);
-		LevelParameter.LevelToLoad = stage;
-		UIManager.ChangeToScreen("HUD_K");
-		Application.LoadLevelAdditive(scene);
-		GameCycle.InitGame();
+		Begin(stage, "HUD_K");
 		Run(0.5f);
 	}
 
@@ -203,7 +200,7 @@ public class SpellTests : EngineTest
 	public void AStageAllowsTheSpellsReachedSoFarTutorialLocksHoldThemAndTheMoonEclipsesOne()
 	{
 		// Stage 29 (a moon at 20 s, fire) reached with 25 stages starred: ice and thunder come later.
-		Play(stage: 28, unlocked: 25, scene: "Swamp");
+		Play(stage: 28, unlocked: 25);
 		Assert.Equal(new[] { Element.Energy, Element.Fire, Element.Earth, Element.Air }, SkillManager.GetEnabledSpells());
 		Hold(480, 400);
 		Assert.DoesNotContain("Cast Water", Log.ToString());

@@ -15,9 +15,7 @@ public class StageTests : EngineTest
 		Scenes.Ui.GetComponent<UIManager>().firstScreen = "";
 		Stage.Build();
 		Scenes.Ui.gameObject.SetActive(true);
-		LevelParameter.LevelToLoad = stage;
-		Application.LoadLevelAdditive("Castle");
-		GameCycle.InitGame();
+		Begin(stage);
 		return GameManager.LevelManager;
 	}
 

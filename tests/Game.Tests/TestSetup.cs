@@ -82,6 +82,14 @@ public abstract class EngineTest : IDisposable {
 	/// <summary>The data in the save file.</summary>
 	protected SaveDataVita.SaveDataT SavedOnDisk() { return SaveDataVita.ReadFromBuffer(File.ReadAllBytes(SaveFile)).data; }
 
+	/// <summary>Stage `stage` (0-based) begun: the hud screen opened (if given), its area's scene loaded, the game started.</summary>
+	protected static void Begin(int stage, string hud = null) {
+		LevelParameter.LevelToLoad = stage;
+		if (hud != null) UIManager.ChangeToScreen(hud);
+		Application.LoadLevelAdditive(Title.SceneOf(stage));
+		GameCycle.InitGame();
+	}
+
 	/// <summary>Another session (a new run of the program) on the same save: nothing thrown so far, the engine reset, the log kept.</summary>
 	protected void NextSession() {
 		Assert.Empty(Engine.Exceptions);
