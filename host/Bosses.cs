@@ -88,14 +88,14 @@ public static class Bosses
 		UIHudNew screen = hud.GetComponent<UIHudNew>();
 		Transform parent = screen != null && screen.panel != null ? screen.panel.transform : hud;
 		UIKingTimer timer = Builder.Make("KingTimer", parent, typeof(UIKingTimer)).GetComponent<UIKingTimer>();
-		timer.timerBar = Builder.Child(timer.gameObject, "Bar", typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
+		timer.timerBar = Builder.Child<UIFilledSprite>(timer.gameObject, "Bar");
 		timer.timeOverObject = Builder.Child(timer.gameObject, "TimeOver");
 		timer.gameObject.SetActive(true);
 		foreach (Type bar in new[] { typeof(UIRobotHeath), typeof(UIUndeadHeath) })
 		{
 			UIDynamicHealth health = (UIDynamicHealth)Builder.Make(bar.Name, parent, bar).GetComponent(bar);
-			health.mainHealth = Builder.Child(health.gameObject, "Main", typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
-			health.secondLayerHealth = Builder.Child(health.gameObject, "Second", typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
+			health.mainHealth = Builder.Child<UIFilledSprite>(health.gameObject, "Main");
+			health.secondLayerHealth = Builder.Child<UIFilledSprite>(health.gameObject, "Second");
 			health.speed = 0.5f;
 			health.gameObject.SetActive(true);
 		}
@@ -106,14 +106,6 @@ public static class Bosses
 	#region Shared parts
 
 	static T Set<T>(T c, Action<T> fill) where T : Component { fill(c); return c; }
-
-	/// <summary>A behaviour on its own child of the AI object, off until the AI turns it on.</summary>
-	static T Behaviour<T>(GameObject ai, string name) where T : MonoBehaviour
-	{
-		T b = Builder.Child(ai, name, typeof(T)).GetComponent<T>();
-		b.enabled = false;
-		return b;
-	}
 
 	/// <summary>A moving attack (quake wave, tornado): trigger collider, body without gravity, blank art.</summary>
 	static GameObject Attack<T>(string name, float speed, float lifetime, Vector3 size) where T : KingAttack
@@ -183,13 +175,13 @@ public static class Bosses
 		ai.motor = body.GetComponent<MovementMotor>();
 		ai.krinkle = body.GetComponent<Krinkle>();
 		ai.krinkle.krinkleAI = ai;
-		ai.behaviourOnWalk = Set(Behaviour<BasicMoveController>(go, "Walk"), b => b.motor = ai.motor);
-		ai.behaviourOnCastleAttack = Set(Behaviour<CastleAttackMoveController>(go, "CastleAttack"), b => { b.krinkle = ai.krinkle; b.motor = ai.motor; b.externalForces = body.GetComponent<ExternalForces>(); });
+		ai.behaviourOnWalk = Builder.Behaviour<BasicMoveController>(go, "Walk", b => b.motor = ai.motor);
+		ai.behaviourOnCastleAttack = Builder.Behaviour<CastleAttackMoveController>(go, "CastleAttack", b => { b.krinkle = ai.krinkle; b.motor = ai.motor; b.externalForces = body.GetComponent<ExternalForces>(); });
 		// A boss ignores the krinkles' knockback (BossAI.OnKnockBack), but the Robot asks whether it runs.
-		ai.behaviourOnKnockBack = Set(Behaviour<KnockbackMoveController>(go, "Knockback"), b => b.motor = ai.motor);
+		ai.behaviourOnKnockBack = Builder.Behaviour<KnockbackMoveController>(go, "Knockback", b => b.motor = ai.motor);
 		// The presentation: the boss stands still while the camera flies over.
-		ai.behaviourPresentation = Set(Behaviour<BossKnockbackMoveController>(go, "Presentation"), b => b.motor = ai.motor);
-		knockback = Set(Behaviour<K>(go, "BossKnockback"), b => b.motor = ai.motor);
+		ai.behaviourPresentation = Builder.Behaviour<BossKnockbackMoveController>(go, "Presentation", b => b.motor = ai.motor);
+		knockback = Builder.Behaviour<K>(go, "BossKnockback", b => b.motor = ai.motor);
 		ai.behaviourBossKnockback = knockback;
 		ai.knockbackStrength = 6f;
 		return ai;
@@ -228,10 +220,10 @@ public static class Bosses
 		ai.gameDuration = 30f;
 		ai.finalLifeAmount = 0f;
 		ai.timeRanges = new List<KingAI.Parameters> { KingRange(0, 50, 3f, 5f, 1, 1, 1, 2, 1), KingRange(51, 100, 2f, 4f, 2, 1, 1, 2, 1) };
-		ai.behaviourWind = Set(Behaviour<WindController>(go, "Wind"), b => b.tornado = tornado);
-		ai.behaviourQuake = Set(Behaviour<QuakeController>(go, "Quake"), b => { b.quakePrefab = earthquake; b.quakeTimer = 0.5f; });
-		ai.behaviourRain = Behaviour<RainController>(go, "Rain");
-		SpitKrinklesController spit = Behaviour<SpitKrinklesController>(go, "Spit");
+		ai.behaviourWind = Builder.Behaviour<WindController>(go, "Wind", b => b.tornado = tornado);
+		ai.behaviourQuake = Builder.Behaviour<QuakeController>(go, "Quake", b => { b.quakePrefab = earthquake; b.quakeTimer = 0.5f; });
+		ai.behaviourRain = Builder.Behaviour<RainController>(go, "Rain");
+		SpitKrinklesController spit = Builder.Behaviour<SpitKrinklesController>(go, "Spit");
 		spit.krinkle = ai.krinkle;
 		spit.motor = ai.motor;
 		spit.spawnPoint = Builder.Child(root, "Mouth").transform;
@@ -244,8 +236,8 @@ public static class Bosses
 		Set(thrower.GetComponent<KrinkleThrowerController>(), t => { t.force = 9f; t.growTimer = 0.2f; t.enabled = false; });
 		spit.throwerController = thrower;
 		ai.behaviourSpitKlikles = spit;
-		ai.behaviourUnbalance = Behaviour<UnbalanceController>(go, "Unbalance");
-		ai.behaviourStun = Behaviour<KingStunController>(go, "Stun");
+		ai.behaviourUnbalance = Builder.Behaviour<UnbalanceController>(go, "Unbalance");
+		ai.behaviourStun = Builder.Behaviour<KingStunController>(go, "Stun");
 
 		KingAnimation anim = Model<KingAnimation>(root, knockback, fxStun, fxShockWave);
 		anim.ai = ai;
@@ -256,7 +248,7 @@ public static class Bosses
 		Builder.Event(clips, "quake", 0.7f, "InstantiateShockWave");
 		Builder.Event(clips, "invoke", 1.5f, "ToWalkAnimation");
 		Builder.Event(clips, "death", 2f, "DeathAnimationFinished");
-		anim.injuryParticle = Builder.Child(anim.gameObject, "Injury", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		anim.injuryParticle = Builder.Child<ParticleSystem>(anim.gameObject, "Injury");
 		anim.injuryParticle.enableEmission = false;
 		anim.fallingCrown = Builder.Child(anim.gameObject, "FallingCrown");
 		anim.fallingCrown.SetActive(false);
@@ -356,7 +348,7 @@ public static class Bosses
 		shield.Antimagic = antiMagic.GetComponent<AntiMagicArea>();
 		shield.Antimagic.enabled = false;
 		shield.enabled = false;
-		ai.behaviourShield = Set(Behaviour<RobotShieldMoveController>(go, "Shield"), b => { b.motor = ai.motor; b.forceField = shield; });
+		ai.behaviourShield = Builder.Behaviour<RobotShieldMoveController>(go, "Shield", b => { b.motor = ai.motor; b.forceField = shield; });
 
 		GameObject bomb = Builder.Prefab("RobotBomb", typeof(Health), typeof(Rigidbody), typeof(SphereCollider), typeof(RobotBomb), typeof(Animation));
 		bomb.layer = LayerMask.NameToLayer("Bomb");
@@ -365,9 +357,9 @@ public static class Bosses
 		Set(bomb.GetComponent<Health>(), h => { h.life = h.maxLife = 20f; });
 		Set(bomb.GetComponent<RobotBomb>(), b => { b.speed = 3f; b.damageOnCastle = 10; b.damageOnRobot = 40; b.ParticleToCreateOnDestroy = fxImpact; });
 		Builder.Clips(bomb, 1f, "Roll");
-		ai.behaviourBomb = Set(Behaviour<RobotBombMoveController>(go, "Bomb"), b => { b.bomb = bomb; b.bombStartSpot = Builder.Child(root, "BombSpot").transform; });
+		ai.behaviourBomb = Builder.Behaviour<RobotBombMoveController>(go, "Bomb", b => { b.bomb = bomb; b.bombStartSpot = Builder.Child(root, "BombSpot").transform; });
 		ai.behaviourBomb.bombStartSpot.localPosition = new Vector3(0f, 0f, 2.5f);
-		ai.behaviourOverheat = Behaviour<RobotOverheatController>(go, "Overheat");
+		ai.behaviourOverheat = Builder.Behaviour<RobotOverheatController>(go, "Overheat");
 
 		RobotAnimation anim = Model<RobotAnimation>(root, knockback, fxStun);
 		anim.ai = ai;
@@ -406,7 +398,7 @@ public static class Bosses
 			}
 		};
 
-		AIMist mist = Behaviour<AIMist>(go, "Mist");
+		AIMist mist = Builder.Behaviour<AIMist>(go, "Mist");
 		mist.ai = ai;
 		mist.duration = 6f;
 		GameObject cloud = Builder.Child(mist.gameObject, "Cloud", typeof(SphereCollider), typeof(MistController));
@@ -425,7 +417,7 @@ public static class Bosses
 		mist.mistController = mistController;
 		ai.behaviourMist = mist;
 
-		UndeadSwallowController swallow = Behaviour<UndeadSwallowController>(go, "Regen");
+		UndeadSwallowController swallow = Builder.Behaviour<UndeadSwallowController>(go, "Regen");
 		swallow.ai = ai;
 		swallow.mouth = Builder.Child(root, "Mouth").transform;
 		swallow.mouth.localPosition = new Vector3(0f, 1f, 1.5f);
@@ -439,7 +431,7 @@ public static class Bosses
 		spit.GetComponent<Rigidbody>().useGravity = false;
 		Set(spit.GetComponent<SphereCollider>(), c => { c.isTrigger = true; c.radius = 0.4f; });
 		Set(spit.GetComponent<UndeadSpit>(), s => { s.speed = 8f; s.damageOnCastle = 5f; s.spitImpact = fxImpact; });
-		ai.behaviourAcidSpit = Set(Behaviour<UndeadSpitController>(go, "AcidSpit"), b => { b.acidSpit = spit; b.spitSpawner = swallow.mouth; });
+		ai.behaviourAcidSpit = Builder.Behaviour<UndeadSpitController>(go, "AcidSpit", b => { b.acidSpit = spit; b.spitSpawner = swallow.mouth; });
 
 		UndeadAnimation anim = Model<UndeadAnimation>(root, knockback, fxStun, fxBurp);
 		anim.ai = ai;

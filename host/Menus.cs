@@ -110,12 +110,12 @@ public static class Menus
 
 	static UILabel Label(GameObject parent, string path)
 	{
-		return Builder.Child(parent, path, typeof(UILabel)).GetComponent<UILabel>();
+		return Builder.Child<UILabel>(parent, path);
 	}
 
 	static UISprite Sprite(GameObject parent, string path)
 	{
-		return Builder.Child(parent, path, typeof(UISprite)).GetComponent<UISprite>();
+		return Builder.Child<UISprite>(parent, path);
 	}
 
 	/// <summary>
@@ -188,7 +188,7 @@ public static class Menus
 		for (int i = 0; i < Products.Length; i++)
 		{
 			object[] row = Products[i];
-			WorkshopProduct p = Builder.Child(go, (string)row[0], typeof(WorkshopProduct)).GetComponent<WorkshopProduct>();
+			WorkshopProduct p = Builder.Child<WorkshopProduct>(go, (string)row[0]);
 			p.id = (string)row[0];
 			p.spellElement = (Element)row[1];
 			p.upgrades = new List<WorkshopProduct.Upgrade> { new WorkshopProduct.Upgrade() };
@@ -216,7 +216,7 @@ public static class Menus
 		PreviewBehavior preview = go.GetComponent<PreviewBehavior>();
 		preview.previewCamera = UiCamera(go, "PreviewCamera");
 		preview.previewCamera.orthographicSize = 3f;
-		preview.infoWindow = Builder.Wire(Builder.Child(go, "InfoWindow", typeof(UIInfoWindow)).GetComponent<UIInfoWindow>());
+		preview.infoWindow = Builder.Wire(Builder.Child<UIInfoWindow>(go, "InfoWindow"));
 		foreach (string[] k in PreviewKrinkles)
 		{
 			GameObject prefab = Builder.Prefab(k[0], typeof(BoxCollider), typeof(InfoKrinkle));
@@ -224,7 +224,7 @@ public static class Menus
 			InfoKrinkle info = prefab.GetComponent<InfoKrinkle>();
 			info.nameKey = k[1];
 			info.resistance = k[2];
-			info.borderMaterial = new List<MeshRenderer> { Builder.Child(prefab, "Border", typeof(MeshRenderer)).GetComponent<MeshRenderer>() };
+			info.borderMaterial = new List<MeshRenderer> { Builder.Child<MeshRenderer>(prefab, "Border") };
 			Resources.Register("Preview/" + k[0], prefab);
 		}
 		return go;
@@ -246,7 +246,7 @@ public static class Menus
 	{
 		UIScreen screen = Screen<UIScreen>(name, false);
 		GameObject go = screen.gameObject;
-		UIStageCardsSelection cards = Builder.Child(go, "Cards", typeof(UIStageCardsSelection)).GetComponent<UIStageCardsSelection>();
+		UIStageCardsSelection cards = Builder.Child<UIStageCardsSelection>(go, "Cards");
 		for (int i = 0; i < GameConfig.StagesTotalCount; i++)
 		{
 			UIStageCardsButtonScale card = Builder.Child(cards.gameObject, "Card" + (i + 1).ToString("00"), typeof(BoxCollider), typeof(UIStageCardsButtonScale)).GetComponent<UIStageCardsButtonScale>();
@@ -290,13 +290,13 @@ public static class Menus
 		Builder.Wire(chest);
 		results.chest = chest;
 
-		UILabelNumberAnimation score = Builder.Child(go, "Score", typeof(UILabelNumberAnimation)).GetComponent<UILabelNumberAnimation>();
+		UILabelNumberAnimation score = Builder.Child<UILabelNumberAnimation>(go, "Score");
 		score.labels = new[] { Label(go, "Score/Label") };
 		score.duration = 2f;
 		results.scoreLabels = score;
 		results.resultLabel = Label(go, "Result");
 		results.resultLabelAnimation = results.resultLabel.gameObject.AddComponent<Animator>();
-		TweenScale flawless = Builder.Child(go, "Flawless", typeof(TweenScale)).GetComponent<TweenScale>();
+		TweenScale flawless = Builder.Child<TweenScale>(go, "Flawless");
 		// The crown comes after the count (2 s) and then adds the no-damage bonus to it.
 		flawless.from = Vector3.zero;
 		flawless.delay = 2.2f;
@@ -377,7 +377,7 @@ public static class Menus
 
 	static UIWorkshopPoint Point<T>(GameObject parent, string path, int pips) where T : UIWorkshopPoint
 	{
-		T point = Builder.Child(parent, path, typeof(T)).GetComponent<T>();
+		T point = Builder.Child<T>(parent, path);
 		Set(point, "label", Label(point.gameObject, "Label"));
 		UISprite[] full = new UISprite[pips], next = new UISprite[pips];
 		for (int i = 0; i < pips; i++)
@@ -445,13 +445,13 @@ public static class Menus
 		{
 			GameObject product = Builder.Child(go, "Shop/" + items[i], typeof(SpellProduct));
 			SpellProduct p = product.GetComponent<SpellProduct>();
-			p.item1 = Builder.Child(product, "Spell_Item1", typeof(SingleItem)).GetComponent<SingleItem>();
-			p.item2 = Builder.Child(product, "Spell_Item2", typeof(SingleItem)).GetComponent<SingleItem>();
-			p.item3 = Builder.Child(product, "Spell_Item3", typeof(SingleItem)).GetComponent<SingleItem>();
+			p.item1 = Builder.Child<SingleItem>(product, "Spell_Item1");
+			p.item2 = Builder.Child<SingleItem>(product, "Spell_Item2");
+			p.item3 = Builder.Child<SingleItem>(product, "Spell_Item3");
 			p.item1.price = 5;
 			p.item2.price = 10;
 			p.item3.price = 20;
-			p.upgrade = Builder.Child(product, "Spell_Upgrade", typeof(UpgradeItem)).GetComponent<UpgradeItem>();
+			p.upgrade = Builder.Child<UpgradeItem>(product, "Spell_Upgrade");
 		}
 	}
 
@@ -462,8 +462,8 @@ public static class Menus
 		UISettings settings = Screen<UISettings>("Settings", true);
 		GameObject go = settings.gameObject;
 		settings.sliderSpeed = 0.1f;
-		settings.sliderMusic = Builder.Child(go, "MusicSlider", typeof(UISlider)).GetComponent<UISlider>();
-		settings.sliderFX = Builder.Child(go, "FXSlider", typeof(UISlider)).GetComponent<UISlider>();
+		settings.sliderMusic = Builder.Child<UISlider>(go, "MusicSlider");
+		settings.sliderFX = Builder.Child<UISlider>(go, "FXSlider");
 		string[] names = { "EraseData", "Close", "Credits", "MusicSlider/Thumb", "FXSlider/Thumb" };
 		for (int i = 0; i < names.Length; i++)
 			settings.buttons.Add(Button<UISettingsBottonScale>(go, names[i], i, settings));
@@ -527,7 +527,7 @@ public static class Menus
 		for (int i = 0; i < 8; i++)
 		{
 			UIHelpButtonScale b = Button<UIHelpButtonScale>(go, "List/Topic" + i, i, help);
-			b.buttonBG = Builder.Child(b.gameObject, "BG", typeof(UISlicedSprite)).GetComponent<UISlicedSprite>();
+			b.buttonBG = Builder.Child<UISlicedSprite>(b.gameObject, "BG");
 			b.labels.Add(Label(b.gameObject, "Label"));
 			b.localizationKey = i == 7 ? "help_close" : "help_topic_" + i;
 			help.m_buttonsList.Add(b);

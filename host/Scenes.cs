@@ -29,13 +29,10 @@ public static class Scenes
 	/// <summary>The object pool, with the given caches.</summary>
 	public static Spawner BuildSpawner(params Spawner.ObjectCache[] caches)
 	{
-		GameObject go = new GameObject("Spawner");
-		go.SetActive(false);
-		Spawner spawner = go.AddComponent<Spawner>();
-		spawner.cacheStorage = new GameObject("Cache").transform;
-		spawner.cacheStorage.parent = go.transform;
-		spawner.inUseStorage = new GameObject("InUse").transform;
-		spawner.inUseStorage.parent = go.transform;
+		GameObject go = Builder.Make("Spawner", null, typeof(Spawner));
+		Spawner spawner = go.GetComponent<Spawner>();
+		spawner.cacheStorage = Builder.Child(go, "Cache").transform;
+		spawner.inUseStorage = Builder.Child(go, "InUse").transform;
 		spawner.caches = new System.Collections.Generic.List<Spawner.ObjectCache>(caches);
 		go.SetActive(true);
 		return spawner;

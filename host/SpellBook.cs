@@ -62,7 +62,7 @@ public static class SpellBook
 		GameObject low = Builder.Prefab("LowMana", typeof(ParticleSystem));
 		foreach (ManaSpell spell in new ManaSpell[] { bolt, fire, mud, wind, ice }) spell.lowManaPrefab = low;
 
-		Thunder thunder = skills.thunder = Builder.Child(root, "Thunder", typeof(Thunder)).GetComponent<Thunder>();
+		Thunder thunder = skills.thunder = Builder.Child<Thunder>(root, "Thunder");
 		thunder.spellType = Element.Thunder;
 		thunder.enabledOnWave = 35;
 		thunder.GetComponent<Cooldown>().Spell = thunder;
@@ -222,7 +222,7 @@ public static class SpellBook
 
 	static T PowerUp<T>(GameObject root, string name, params Type[] effect) where T : PowerUp
 	{
-		T powerUp = Builder.Child(root, name, typeof(T)).GetComponent<T>();
+		T powerUp = Builder.Child<T>(root, name);
 		GameObject prefab = Builder.Prefab(name + "Effect", effect);
 		FXToTime timer = prefab.GetComponent<FXToTime>();
 		if (timer != null) timer.timeToRemoveSec = 1;

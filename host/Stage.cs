@@ -111,7 +111,7 @@ public static class Stage
 	static GameObject Effect(string name, bool once)
 	{
 		GameObject fx = Builder.Prefab(name);
-		ParticleSystem ps = Builder.Child(fx, "Particles", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		ParticleSystem ps = Builder.Child<ParticleSystem>(fx, "Particles");
 		ps.loop = !once;
 		ps.duration = 0.5f;
 		ps.startLifetime = 0.5f;
@@ -134,20 +134,6 @@ public static class Stage
 
 	// ---- krinkles ----
 
-	static T Part<T>(GameObject parent, string path) where T : Component
-	{
-		return Builder.Child(parent, path, typeof(T)).GetComponent<T>();
-	}
-
-	/// <summary>A behaviour on a grandchild of the root under the AI, off until the AI turns it on; fill sets its fields.</summary>
-	static T Behaviour<T>(GameObject ai, string name, Action<T> fill = null) where T : MonoBehaviour
-	{
-		T b = Part<T>(ai, name);
-		b.enabled = false;
-		if (fill != null) fill(b);
-		return b;
-	}
-
 	static MonoBehaviour Behaviour(GameObject ai, string name, Type type)
 	{
 		MonoBehaviour b = (MonoBehaviour)Builder.Child(ai, name, type).GetComponent(type);
@@ -158,7 +144,7 @@ public static class Stage
 	/// <summary>A clip with its events (the method called, the time into the clip).</summary>
 	static AnimationClip Clip(Animation a, string name, float length, params (string function, float time)[] events)
 	{
-		if (a[name] == null) a.AddClip(new AnimationClip(name, length), name);
+		Builder.Clips(a.gameObject, length, name);
 		foreach ((string function, float time) e in events) Builder.Event(a, name, e.time, e.function);
 		return a[name].clip;
 	}
@@ -204,7 +190,7 @@ public static class Stage
 		// The model: clips, animation driver, effects.
 		GameObject model = Builder.Child(root, "Model");
 		if (k.type == Krinkle.EnumType.Flyer) model.transform.localPosition = new Vector3(0f, 1.5f, 0f);
-		Renderer mesh = Part<SkinnedMeshRenderer>(model, "Mesh");
+		Renderer mesh = Builder.Child<SkinnedMeshRenderer>(model, "Mesh");
 		mesh.sharedMaterial = KrinkleMaterial;
 		Transform head = Builder.Child(model, "Head").transform;
 		head.localPosition = new Vector3(0f, 1f, 0f);
@@ -230,7 +216,7 @@ public static class Stage
 		ai.krinkle = krinkle;
 		krinkle.krinkleAI = ai;
 
-		ai.behaviourOnLaunch = Behaviour<LaunchMoveController>(aiGo, "Launch", b => { b.motor = motor; b.shadow = shadow; });
+		ai.behaviourOnLaunch = Builder.Behaviour<LaunchMoveController>(aiGo, "Launch", b => { b.motor = motor; b.shadow = shadow; });
 		ai.behaviourOnWalk = Behaviour(aiGo, "Walk", k.walk);
 		if (ai.behaviourOnWalk is BasicMoveController basic) basic.motor = motor;
 		if (ai.behaviourOnWalk is CrazyMoveController crazy)
@@ -238,12 +224,12 @@ public static class Stage
 			crazy.motor = motor;
 			crazy.externalForces = forces;
 		}
-		ai.behaviourOnCastleAttack = Behaviour<CastleAttackMoveController>(aiGo, "CastleAttack", b => { b.krinkle = krinkle; b.motor = motor; b.externalForces = forces; });
-		ai.behaviourOnKnockBack = Behaviour<KnockbackMoveController>(aiGo, "Knockback", b => b.motor = motor);
-		ai.behaviourOnFoodAttraction = Behaviour<BasicAttackMoveController>(aiGo, "FoodAttack", b => { b.motor = motor; b.externalForces = forces; });
+		ai.behaviourOnCastleAttack = Builder.Behaviour<CastleAttackMoveController>(aiGo, "CastleAttack", b => { b.krinkle = krinkle; b.motor = motor; b.externalForces = forces; });
+		ai.behaviourOnKnockBack = Builder.Behaviour<KnockbackMoveController>(aiGo, "Knockback", b => b.motor = motor);
+		ai.behaviourOnFoodAttraction = Builder.Behaviour<BasicAttackMoveController>(aiGo, "FoodAttack", b => { b.motor = motor; b.externalForces = forces; });
 		// A blink krinkle's own Update leaves no landing after a tornado, so it has none.
 		if (k.brain == Brain.Krinkle || k.brain == Brain.Bomb)
-			ai.behaviourOnTornado = Behaviour<TornadoMoveController>(aiGo, "Tornado", b => b.force = 8f);
+			ai.behaviourOnTornado = Builder.Behaviour<TornadoMoveController>(aiGo, "Tornado", b => b.force = 8f);
 
 		Animation anim = Builder.Clips(model, 1f, "Airborne", "Jump", "Attack");
 		BasicAnimation driver;
@@ -251,7 +237,7 @@ public static class Stage
 		{
 			case Brain.Blink:
 				{
-					((BlinkAI)ai).behaviourOnTeleport = Behaviour<TeleportMoveController>(aiGo, "Teleport", t => t.motor = motor);
+					((BlinkAI)ai).behaviourOnTeleport = Builder.Behaviour<TeleportMoveController>(aiGo, "Teleport", t => t.motor = motor);
 					BlinkAnimation b = model.AddComponent<BlinkAnimation>();
 					b.teleport = Clip(anim, "Teleport", 0.5f, ("EnableTeleportParticle", 0.1f), ("TeleportAnimationFinished", 0.5f));
 					b.teleportParticle = Builder.Child(model, "TeleportParticle");
@@ -262,7 +248,7 @@ public static class Stage
 			case Brain.Underground:
 				{
 					UndergroundAI under = (UndergroundAI)ai;
-					under.behaviourOnUnderground = Behaviour<UndergroundMoveController>(aiGo, "Underground", d => { d.motor = motor; d.health = health; });
+					under.behaviourOnUnderground = Builder.Behaviour<UndergroundMoveController>(aiGo, "Underground", d => { d.motor = motor; d.health = health; });
 					UndergroundAnimation u = model.AddComponent<UndergroundAnimation>();
 					u.drillAnimationClip = Clip(anim, "Drill", 1.5f, ("DrillAnimationEnd", 1.5f));
 					u.SimpleWhole = Builder.Prefab("SimpleHole", typeof(MeshRenderer));
@@ -270,7 +256,7 @@ public static class Stage
 					bury.ai = under;
 					bury.objectToBury = mesh.gameObject;
 					bury.SpawnWholePrefab = Builder.Prefab("UndergroundHole", typeof(SpawnerWholeFromUnderground));
-					ParticleSystem dust = Part<ParticleSystem>(model, "Dust");
+					ParticleSystem dust = Builder.Child<ParticleSystem>(model, "Dust");
 					dust.playOnAwake = false;
 					bury.Particles.Add(dust);
 					driver = u;
@@ -278,7 +264,7 @@ public static class Stage
 				}
 			case Brain.MiniUndead:
 				{
-					((MiniUndeadAI)ai).behaviourOnRaise = Behaviour<RaiseMoveController>(aiGo, "Raise", r => { r.krinkle = krinkle; r.health = health; });
+					((MiniUndeadAI)ai).behaviourOnRaise = Builder.Behaviour<RaiseMoveController>(aiGo, "Raise", r => { r.krinkle = krinkle; r.health = health; });
 					MiniUndeadAnimation m = model.AddComponent<MiniUndeadAnimation>();
 					m.raise = Clip(anim, "Raise", 0.5f);
 					driver = m;
@@ -341,8 +327,8 @@ public static class Stage
 		ai.health = health;
 		ai.motor = motor;
 		ai.explosionEffect = Effect("BarrelExplosion", true);
-		ai.behaviourOnLaunch = Behaviour<LaunchMoveController>(aiGo, "Launch", b => b.motor = motor);
-		ai.behaviourOnWalk = Behaviour<RollMoveController>(aiGo, "Roll", b => b.motor = motor);
+		ai.behaviourOnLaunch = Builder.Behaviour<LaunchMoveController>(aiGo, "Launch", b => b.motor = motor);
+		ai.behaviourOnWalk = Builder.Behaviour<RollMoveController>(aiGo, "Roll", b => b.motor = motor);
 
 		GameObject model = Builder.Child(root, "Model");
 		Animation anim = model.AddComponent<Animation>();
@@ -355,8 +341,8 @@ public static class Stage
 		BarrelFX fx = model.AddComponent<BarrelFX>();
 		fx.health = health;
 		fx.ai = ai;
-		fx.rendererList.Add(Part<MeshRenderer>(model, "Content"));
-		fx.rendererListBarrel.Add(Part<MeshRenderer>(model, "Staves"));
+		fx.rendererList.Add(Builder.Child<MeshRenderer>(model, "Content"));
+		fx.rendererListBarrel.Add(Builder.Child<MeshRenderer>(model, "Staves"));
 		fx.head = Builder.Child(model, "Top").transform;
 		fx.pelvis = model.transform;
 		return root;
@@ -374,9 +360,9 @@ public static class Stage
 		b.health = root.GetComponent<Health>();
 		b.hits.Add(anim["Hit1"].clip);
 		b.hits.Add(anim["Hit2"].clip);
-		b.barrier = Part<MeshRenderer>(model, "Intact");
-		b.barrierb = Part<MeshRenderer>(model, "Cracked");
-		b.broken = Part<MeshRenderer>(model, "Broken");
+		b.barrier = Builder.Child<MeshRenderer>(model, "Intact");
+		b.barrierb = Builder.Child<MeshRenderer>(model, "Cracked");
+		b.broken = Builder.Child<MeshRenderer>(model, "Broken");
 		b.spawnEffect = Builder.Child(model, "SpawnEffect");
 		b.hitEffect = Builder.Child(model, "HitEffect");
 		b.deathEffect = Builder.Child(model, "DeathEffect");
@@ -428,10 +414,10 @@ public static class Stage
 		changer.sharedMaterialSky = SkyMaterial;
 		changer.GUIParent = Scenes.Ui ? Scenes.Ui : look.transform;
 		GameObject message = Builder.Prefab("LookMessage");
-		Part<UILabel>(message, "Title");
-		Part<UILabel>(message, "Title2");
+		Builder.Child<UILabel>(message, "Title");
+		Builder.Child<UILabel>(message, "Title2");
 		changer.MessagePrefab = message.transform;
-		UIButtonMessage next = Part<UIButtonMessage>(look, "NextLook");
+		UIButtonMessage next = Builder.Child<UIButtonMessage>(look, "NextLook");
 		next.target = look;
 		next.functionName = "IncrementAndSetMaterials";
 		roots.Add(look);
@@ -454,7 +440,7 @@ public static class Stage
 		castle.maxLife = 60f;
 		castle.lifeByUpgrade.AddRange(new[] { 60f, 80f, 100f, 120f });
 		castle.hitEffect = Effect("CastleHit", true);
-		Part<MeshRenderer>(castleGo, "Wall").sharedMaterial = CastleMaterial;
+		Builder.Child<MeshRenderer>(castleGo, "Wall").sharedMaterial = CastleMaterial;
 		roots.Add(castleGo);
 
 		GameObject levelGo = Builder.Make("LevelManager", null, typeof(LevelManager));
@@ -509,16 +495,16 @@ public static class Stage
 		hud.panel = Builder.Child(go, "Panel");
 		hud.rageEffect = Builder.Child(go, "Panel/Rage");
 
-		UIDynamicHealth bar = Part<UIDynamicHealth>(go, "Panel/CastleHealth");
-		bar.mainHealth = Part<UIFilledSprite>(go, "Panel/CastleHealth/Main");
-		bar.secondLayerHealth = Part<UIFilledSprite>(go, "Panel/CastleHealth/Second");
+		UIDynamicHealth bar = Builder.Child<UIDynamicHealth>(go, "Panel/CastleHealth");
+		bar.mainHealth = Builder.Child<UIFilledSprite>(go, "Panel/CastleHealth/Main");
+		bar.secondLayerHealth = Builder.Child<UIFilledSprite>(go, "Panel/CastleHealth/Second");
 		bar.speed = 0.5f;
 		bar.damageColor = new Color(1f, 0.2f, 0.2f);
 		bar.regenColor = new Color(0.2f, 1f, 0.2f);
 		hud.castleHealth = bar;
 
 		hud.score = Counter(go, "Panel/Score", 1f);
-		ComboFeedback combo = Part<ComboFeedback>(go, "Panel/Combo");
+		ComboFeedback combo = Builder.Child<ComboFeedback>(go, "Panel/Combo");
 		combo.score = Counter(go, "Panel/Combo/Score", 0.5f);
 		for (int x = 2; x <= 5; x++)
 		{
@@ -541,8 +527,8 @@ public static class Stage
 
 	static UILabelNumberAnimation Counter(GameObject hud, string path, float duration)
 	{
-		UILabelNumberAnimation counter = Part<UILabelNumberAnimation>(hud, path);
-		counter.labels = new[] { Part<UILabel>(hud, path + "/Label") };
+		UILabelNumberAnimation counter = Builder.Child<UILabelNumberAnimation>(hud, path);
+		counter.labels = new[] { Builder.Child<UILabel>(hud, path + "/Label") };
 		counter.duration = duration;
 		return counter;
 	}

@@ -99,7 +99,7 @@ public static class Title
 	{
 		GameObject start = Builder.Prefab("StartScreen", typeof(StartScreen));
 		StartScreen screen = start.GetComponent<StartScreen>();
-		Builder.Child(start, "Title", typeof(UILabel)).GetComponent<UILabel>().text = "title";
+		Builder.Child<UILabel>(start, "Title").text = "title";
 		screen.pressStart = Builder.Child(start, "PressStart", typeof(UILabel));
 		screen.pressStart.GetComponent<UILabel>().text = "press start";
 		screen.pressStart.SetActive(false);

@@ -115,9 +115,9 @@ public static class Tutorials
 		root.SetActive(false);
 		UITutorialScreen.Speech speech = new UITutorialScreen.Speech();
 		speech.rootObject = root;
-		speech.labels = new[] { Builder.Child(root, "Label", typeof(UILabel)).GetComponent<UILabel>() };
+		speech.labels = new[] { Builder.Child<UILabel>(root, "Label") };
 		// Advancing goes through the input handler: the bubble's button collider stays off.
-		speech.forwardButtonCollider = Builder.Child(root, "Forward", typeof(BoxCollider)).GetComponent<BoxCollider>();
+		speech.forwardButtonCollider = Builder.Child<BoxCollider>(root, "Forward");
 		speech.forwardButtonCollider.enabled = false;
 		speech.poses = new List<GameObject>();
 		for (int i = 0; i < 4; i++) speech.poses.Add(Builder.Child(root, "Pose" + i));
