@@ -76,21 +76,6 @@ public static class Menus
 
 	// ---- helpers ----
 
-	/// <summary>Sets a field (public or serialized private) of a script.</summary>
-	static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new ArgumentException(target.GetType().Name + " has no field " + field);
-	}
-
 	/// <summary>A screen under the UI object (inactive), or a prefab screen registered at UI/name.</summary>
 	static T Screen<T>(string name, bool prefab) where T : UIScreen
 	{
@@ -194,7 +179,7 @@ public static class Menus
 			p.upgrades = new List<WorkshopProduct.Upgrade> { new WorkshopProduct.Upgrade() };
 			for (int j = 2; j < row.Length; j += 2)
 				p.upgrades.Add(new WorkshopProduct.Upgrade { price = (int)row[j], stageToUnlock = (int)row[j + 1] });
-			Set(workshop, fields[i], p);
+			Builder.Set(workshop, fields[i], p);
 		}
 		return go;
 	}
@@ -378,19 +363,19 @@ public static class Menus
 	static UIWorkshopPoint Point<T>(GameObject parent, string path, int pips) where T : UIWorkshopPoint
 	{
 		T point = Builder.Child<T>(parent, path);
-		Set(point, "label", Label(point.gameObject, "Label"));
+		Builder.Set(point, "label", Label(point.gameObject, "Label"));
 		UISprite[] full = new UISprite[pips], next = new UISprite[pips];
 		for (int i = 0; i < pips; i++)
 		{
 			full[i] = Sprite(point.gameObject, "Full" + i);
 			next[i] = Sprite(point.gameObject, "Next" + i);
 		}
-		Set(point, "full", full);
-		Set(point, "nextUpgrades", next);
+		Builder.Set(point, "full", full);
+		Builder.Set(point, "nextUpgrades", next);
 		if (point is UIWorkshopPointGem)
 		{
-			Set(point, "regularColor", Color.white);
-			Set(point, "lockedColor", new Color(0.33f, 0.33f, 0.33f));
+			Builder.Set(point, "regularColor", Color.white);
+			Builder.Set(point, "lockedColor", new Color(0.33f, 0.33f, 0.33f));
 		}
 		return point;
 	}
@@ -399,22 +384,22 @@ public static class Menus
 	{
 		UIWorkshop screen = Screen<UIWorkshop>("Workshop", true);
 		GameObject go = screen.gameObject;
-		Set(screen, "gemsLabel", new[] { Label(go, "Gems") });
-		Set(screen, "selectedItemLabel", new[] { Label(go, "SelectedItem") });
+		Builder.Set(screen, "gemsLabel", new[] { Label(go, "Gems") });
+		Builder.Set(screen, "selectedItemLabel", new[] { Label(go, "SelectedItem") });
 		UIWorkshopPoint[] points = new UIWorkshopPoint[5];
 		for (int i = 0; i < 5; i++) points[i] = Point<UIWorkshopPoint>(go, "Stats/Row" + i, 5);
-		Set(screen, "points", points);
+		Builder.Set(screen, "points", points);
 		foreach (string field in new[] { "itemLevel", "itemLevelCastle" })
 		{
 			UIWorkshopPointGem[] gems = new UIWorkshopPointGem[5];
 			for (int i = 0; i < 5; i++) gems[i] = (UIWorkshopPointGem)Point<UIWorkshopPointGem>(go, field + "Parent/Gem" + i, 1);
-			Set(screen, field, gems);
-			Set(screen, field + "Parent", Builder.Child(go, field + "Parent"));
+			Builder.Set(screen, field, gems);
+			Builder.Set(screen, field + "Parent", Builder.Child(go, field + "Parent"));
 		}
-		Set(screen, "camera3DItens", UiCamera(go, "ItemsCamera"));
+		Builder.Set(screen, "camera3DItens", UiCamera(go, "ItemsCamera"));
 		Transform selected = Builder.Child(go, "SelectedItem3D").transform;
 		selected.localPosition = new Vector3(0, 0.5f, 0);
-		Set(screen, "selectedItemTransform", selected);
+		Builder.Set(screen, "selectedItemTransform", selected);
 
 		string[] items = { "energy", "fire", "air", "mud", "ice", "castle" };
 		for (int i = 0; i < items.Length; i++)
@@ -436,8 +421,8 @@ public static class Menus
 			UIWorkshopItem w = Builder.Wire(item.GetComponent<UIWorkshopItem>());
 			w.itemName = "workshop_item_" + items[i];
 			w.selectedFXObjects.Add(Builder.Child(item, "SelectedFX"));
-			Set(screen, items[i] + "Item", w);
-			Set(screen, items[i] + "ItemLevelLabel", new[] { Label(go, "Plaques/" + items[i]) });
+			Builder.Set(screen, items[i] + "Item", w);
+			Builder.Set(screen, items[i] + "ItemLevelLabel", new[] { Label(go, "Plaques/" + items[i]) });
 		}
 
 		// The shop items of each ring (prices in gems).

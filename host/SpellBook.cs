@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -180,7 +179,7 @@ public static class SpellBook
 	{
 		foreach (KeyValuePair<string, object> v in new Dictionary<string, object> {
 			{ "m_lightColor", color }, { "m_lightRange", range }, { "m_diffuseIntensity", 1f }, { "m_specularIntensity", 0.5f } })
-			typeof(SpellLight).GetField(v.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(light, v.Value);
+			Builder.Set(light, v.Key, v.Value);
 	}
 
 	/// <summary>A trigger around the effect that draws krinkles of its element.</summary>
@@ -226,7 +225,7 @@ public static class SpellBook
 		GameObject prefab = Builder.Prefab(name + "Effect", effect);
 		FXToTime timer = prefab.GetComponent<FXToTime>();
 		if (timer != null) timer.timeToRemoveSec = 1;
-		typeof(T).GetField("prefab").SetValue(powerUp, prefab);
+		Builder.Set(powerUp, "prefab", prefab);
 		return powerUp;
 	}
 
@@ -235,10 +234,10 @@ public static class SpellBook
 	{
 		GameObject go = Builder.Child(bar, element + "Ring");
 		UISpellsContent ring = go.AddComponent<UISpellsContent>();
-		typeof(UISpellsContent).GetField("element", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ring, element);
+		Builder.Set(ring, "element", element);
 		Builder.Child(go, "alert", typeof(UISprite), typeof(TweenColor)).GetComponent<TweenColor>().enabled = false;
 		Builder.Wire(ring, 1);
-		if (element == Element.Thunder) typeof(UISpellsContent).GetField("gemBroken", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ring, null);
+		if (element == Element.Thunder) Builder.Set(ring, "gemBroken", null);
 		UIHudSkillsEclipse eclipse = go.GetComponentsInChildren<UIHudSkillsEclipse>(true)[0];
 		Builder.Wire(eclipse, 1);
 		return ring;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -42,7 +41,7 @@ public static class Tutorials
 			string marker = Steps[i, 2];
 			if (marker != null)
 			{
-				type.GetField(Steps[i, 1]).SetValue(step.GetComponent(type), marker);
+				Builder.Set(step.GetComponent(type), Steps[i, 1], marker);
 				Resources.Register(marker, Marker(marker));
 			}
 			Resources.Register("Tutorial/" + Steps[i, 0], step);
@@ -83,10 +82,10 @@ public static class Tutorials
 		{
 			GameObject content = Builder.Child(centre.gameObject, "Spells/" + spells[i], typeof(UISpellsContent));
 			UISpellsContent spell = content.GetComponent<UISpellsContent>();
-			typeof(UISpellsContent).GetField("element", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(spell, elements[i]);
+			Builder.Set(spell, "element", elements[i]);
 			Builder.Wire(spell);
 			Builder.Child(content, "alert").GetComponent<TweenColor>().enabled = false;
-			typeof(UITutorialScreen).GetField(spells[i]).SetValue(screen, spell);
+			Builder.Set(screen, spells[i], spell);
 		}
 		// The thunder tutorial sends the thunder button's click to itself.
 		screen.thunder.gameObject.AddComponent<UIButtonMessage>();
@@ -99,7 +98,7 @@ public static class Tutorials
 			button.SetActive(false);
 			UIPowerUpButtonContent content = button.AddComponent<UIPowerUpButtonContent>();
 			content.type = types[i];
-			typeof(UITutorialScreen).GetField(powerUps[i]).SetValue(screen, content);
+			Builder.Set(screen, powerUps[i], content);
 		}
 
 		Builder.Wire(screen, 0);
