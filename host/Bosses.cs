@@ -117,20 +117,6 @@ public static class Bosses
 		return go;
 	}
 
-	/// <summary>The body of a creature: Krinkle, Health, motor, forces, body and collider on the root.</summary>
-	static GameObject Body(string name, Krinkle.EnumType type, string layer, float life, float speed, float radius)
-	{
-		GameObject root = Builder.Prefab(name, typeof(Health), typeof(MovementMotor), typeof(ExternalForces), typeof(Rigidbody), typeof(SphereCollider), typeof(Krinkle));
-		root.layer = LayerMask.NameToLayer(layer);
-		SphereCollider col = Set(root.GetComponent<SphereCollider>(), c => { c.radius = radius; c.center = new Vector3(0f, radius, 0f); });
-		Health health = Set(root.GetComponent<Health>(), h => { h.life = h.maxLife = life; });
-		for (int i = 0; i < 3; i++) health.healths.Add(new Health.Entry { life = life, maxLife = life });
-		MovementMotor motor = Set(root.GetComponent<MovementMotor>(), m => { m.speed = speed; m.col = col; });
-		Set(root.GetComponent<ExternalForces>(), f => { f.health = health; f.motor = motor; });
-		root.GetComponent<Krinkle>().type = type;
-		return root;
-	}
-
 	/// <summary>Blank clips of the given lengths on the model's Animation, set into the component's clip fields.</summary>
 	static Animation Clips(Component owner, params object[] fieldsAndLengths)
 	{
@@ -167,18 +153,12 @@ public static class Bosses
 	/// </summary>
 	static T BossAi<T, K>(string name, Krinkle.EnumType type, float life, float speed, out GameObject root, out K knockback) where T : BossAI where K : BossKnockbackMoveController
 	{
-		GameObject body = root = Body(name, type, "BossEnemy", life, speed, 1.5f);
+		GameObject body = root = Stage.Body(name, "BossEnemy", life, speed, 1.5f, false, type);
 		body.AddComponent<BossDestroyObject>();
 		GameObject go = Builder.Child(body, "AI");
 		T ai = go.AddComponent<T>();
-		ai.health = body.GetComponent<Health>();
-		ai.motor = body.GetComponent<MovementMotor>();
-		ai.krinkle = body.GetComponent<Krinkle>();
-		ai.krinkle.krinkleAI = ai;
-		ai.behaviourOnWalk = Builder.Behaviour<BasicMoveController>(go, "Walk", b => b.motor = ai.motor);
-		ai.behaviourOnCastleAttack = Builder.Behaviour<CastleAttackMoveController>(go, "CastleAttack", b => { b.krinkle = ai.krinkle; b.motor = ai.motor; b.externalForces = body.GetComponent<ExternalForces>(); });
 		// A boss ignores the krinkles' knockback (BossAI.OnKnockBack), but the Robot asks whether it runs.
-		ai.behaviourOnKnockBack = Builder.Behaviour<KnockbackMoveController>(go, "Knockback", b => b.motor = ai.motor);
+		Stage.WireAi(ai, body, Builder.Behaviour<BasicMoveController>(go, "Walk"));
 		// The presentation: the boss stands still while the camera flies over.
 		ai.behaviourPresentation = Builder.Behaviour<BossKnockbackMoveController>(go, "Presentation", b => b.motor = ai.motor);
 		knockback = Builder.Behaviour<K>(go, "BossKnockback", b => b.motor = ai.motor);

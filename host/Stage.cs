@@ -149,17 +149,21 @@ public static class Stage
 		return a[name].clip;
 	}
 
-	/// <summary>The root every creature and barrel shares: body, collider, life and motor.</summary>
-	static GameObject Body(string name, string layer, float life, float speed)
+	/// <summary>
+	/// The root every creature and barrel shares: body, collider (radius, resting on the ground), life
+	/// (its levels growing by half each when levelScaled, else all the same) and motor; a creature's
+	/// Krinkle of the given type last.
+	/// </summary>
+	public static GameObject Body(string name, string layer, float life, float speed, float radius = 0.5f, bool levelScaled = true, global::Krinkle.EnumType? krinkle = null)
 	{
 		GameObject root = Builder.Prefab(name, typeof(Rigidbody), typeof(SphereCollider), typeof(Health), typeof(MovementMotor), typeof(ExternalForces));
 		root.layer = LayerMask.NameToLayer(layer);
 		SphereCollider col = root.GetComponent<SphereCollider>();
-		col.center = new Vector3(0f, 0.5f, 0f);
-		col.radius = 0.5f;
+		col.center = new Vector3(0f, radius, 0f);
+		col.radius = radius;
 		Health health = root.GetComponent<Health>();
 		health.life = health.maxLife = life;
-		foreach (float f in new[] { 1f, 1.5f, 2f })
+		foreach (float f in levelScaled ? new[] { 1f, 1.5f, 2f } : new[] { 1f, 1f, 1f })
 			health.healths.Add(new Health.Entry { life = life * f, maxLife = life * f });
 		MovementMotor motor = root.GetComponent<MovementMotor>();
 		motor.speed = speed;
@@ -167,17 +171,39 @@ public static class Stage
 		ExternalForces forces = root.GetComponent<ExternalForces>();
 		forces.health = health;
 		forces.motor = motor;
+		if (krinkle != null) root.AddComponent<global::Krinkle>().type = krinkle.Value;
 		return root;
+	}
+
+	/// <summary>
+	/// The AI's links to the body (life, motor, krinkle, and the krinkle's to it), its walk and the
+	/// behaviours every creature has: the castle attack and the knockback.
+	/// </summary>
+	public static void WireAi(AI ai, GameObject root, MonoBehaviour walk)
+	{
+		ExternalForces forces = root.GetComponent<ExternalForces>();
+		ai.health = root.GetComponent<Health>();
+		ai.motor = root.GetComponent<MovementMotor>();
+		ai.krinkle = root.GetComponent<global::Krinkle>();
+		ai.krinkle.krinkleAI = ai;
+		ai.behaviourOnWalk = walk;
+		if (walk is BasicMoveController basic) basic.motor = ai.motor;
+		if (walk is CrazyMoveController crazy)
+		{
+			crazy.motor = ai.motor;
+			crazy.externalForces = forces;
+		}
+		ai.behaviourOnCastleAttack = Builder.Behaviour<CastleAttackMoveController>(ai.gameObject, "CastleAttack", b => { b.krinkle = ai.krinkle; b.motor = ai.motor; b.externalForces = forces; });
+		ai.behaviourOnKnockBack = Builder.Behaviour<KnockbackMoveController>(ai.gameObject, "Knockback", b => b.motor = ai.motor);
 	}
 
 	static GameObject BuildKrinkle(Kind k)
 	{
-		GameObject root = Body(k.name, "Enemies", k.life, k.speed);
+		GameObject root = Body(k.name, "Enemies", k.life, k.speed, krinkle: k.type);
 		Health health = root.GetComponent<Health>();
 		MovementMotor motor = root.GetComponent<MovementMotor>();
 		ExternalForces forces = root.GetComponent<ExternalForces>();
-		Krinkle krinkle = root.AddComponent<Krinkle>();
-		krinkle.type = k.type;
+		Krinkle krinkle = root.GetComponent<Krinkle>();
 		krinkle.damage = new Damage(Element.None, k.damage, true);
 		if (k.grow != Element.None)
 		{
@@ -211,21 +237,8 @@ public static class Stage
 			: k.brain == Brain.MiniUndead ? typeof(MiniUndeadAI) : typeof(KrinkleAI);
 		GameObject aiGo = Builder.Child(root, "AI", brain);
 		KrinkleAI ai = (KrinkleAI)aiGo.GetComponent(brain);
-		ai.health = health;
-		ai.motor = motor;
-		ai.krinkle = krinkle;
-		krinkle.krinkleAI = ai;
-
 		ai.behaviourOnLaunch = Builder.Behaviour<LaunchMoveController>(aiGo, "Launch", b => { b.motor = motor; b.shadow = shadow; });
-		ai.behaviourOnWalk = Behaviour(aiGo, "Walk", k.walk);
-		if (ai.behaviourOnWalk is BasicMoveController basic) basic.motor = motor;
-		if (ai.behaviourOnWalk is CrazyMoveController crazy)
-		{
-			crazy.motor = motor;
-			crazy.externalForces = forces;
-		}
-		ai.behaviourOnCastleAttack = Builder.Behaviour<CastleAttackMoveController>(aiGo, "CastleAttack", b => { b.krinkle = krinkle; b.motor = motor; b.externalForces = forces; });
-		ai.behaviourOnKnockBack = Builder.Behaviour<KnockbackMoveController>(aiGo, "Knockback", b => b.motor = motor);
+		WireAi(ai, root, Behaviour(aiGo, "Walk", k.walk));
 		ai.behaviourOnFoodAttraction = Builder.Behaviour<BasicAttackMoveController>(aiGo, "FoodAttack", b => { b.motor = motor; b.externalForces = forces; });
 		// A blink krinkle's own Update leaves no landing after a tornado, so it has none.
 		if (k.brain == Brain.Krinkle || k.brain == Brain.Bomb)
