@@ -17,7 +17,7 @@ public static class SpellBook
 		new Moon.Entry { stage = 37, element = Element.Earth, time = 25 },
 	};
 
-	static readonly Element[] RingElements = { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder };
+	public static readonly Element[] RingElements = { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder };
 
 	public static void Build()
 	{
@@ -230,7 +230,7 @@ public static class SpellBook
 	}
 
 	/// <summary>A HUD ring: its gem filling with mana, broken sprite (not for thunder), alert and moon eclipse.</summary>
-	static UISpellsContent Ring(GameObject bar, Element element)
+	public static UISpellsContent Ring(GameObject bar, Element element)
 	{
 		GameObject go = Builder.Child(bar, element + "Ring");
 		UISpellsContent ring = go.AddComponent<UISpellsContent>();

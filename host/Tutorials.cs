@@ -76,17 +76,11 @@ public static class Tutorials
 		screen.regularSpeech = Speech(centre, "RegularSpeech");
 		screen.xButtons = new[] { Builder.Child(centre.gameObject, "XButton") };
 
+		// The spell row, ring for ring as the HUD's (SpellBook.RingElements order).
 		string[] spells = { "energyBolt", "fireWall", "mud", "wind", "iceCrown", "thunder" };
-		Element[] elements = { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder };
+		GameObject row = Builder.Child(centre.gameObject, "Spells");
 		for (int i = 0; i < spells.Length; i++)
-		{
-			GameObject content = Builder.Child(centre.gameObject, "Spells/" + spells[i], typeof(UISpellsContent));
-			UISpellsContent spell = content.GetComponent<UISpellsContent>();
-			Builder.Set(spell, "element", elements[i]);
-			Builder.Wire(spell);
-			Builder.Child(content, "alert").GetComponent<TweenColor>().enabled = false;
-			Builder.Set(screen, spells[i], spell);
-		}
+			Builder.Set(screen, spells[i], SpellBook.Ring(row, SpellBook.RingElements[i]));
 		// The thunder tutorial sends the thunder button's click to itself.
 		screen.thunder.gameObject.AddComponent<UIButtonMessage>();
 
