@@ -11,10 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class Bosses
 {
-	public static GameObject King, Robot, Undead, SeatedKing;
-
-	/// <summary>The prefabs the boss stages' squads name ("King", "Robot", "Undead").</summary>
-	public static readonly List<GameObject> Prefabs = new List<GameObject>();
+	public static GameObject King, SeatedKing;
 
 	static GameObject fxStun, fxShockWave, fxBurp, fxImpact, crystal, earthquake, tornado;
 
@@ -27,7 +24,6 @@ public static class Bosses
 	{
 		BuildHazards();
 		BuildPrefabs();
-		foreach (GameObject boss in Prefabs) Stage.Krinkles[boss.name] = boss;
 		if (!Stage.SceneParts.Contains(SeatedKingInForest)) Stage.SceneParts.Add(SeatedKingInForest);
 		if (Scenes.Camera != null) BuildCamera(Scenes.Camera.gameObject);
 		foreach (UIHudNew hud in Stage.Huds) BuildHud(hud.transform);
@@ -39,10 +35,12 @@ public static class Bosses
 		if (scene == "Forest") UnityEngine.Object.Instantiate(SeatedKing);
 	}
 
-	/// <summary>The bosses and what they throw; their minions are the stage's krinkles of those names.</summary>
+	/// <summary>
+	/// The bosses and what they throw; their minions are the stage's krinkles of those names, and the
+	/// boss prefabs join them under the names the boss stages' squads use ("King", "Robot", "Undead").
+	/// </summary>
 	public static void BuildPrefabs()
 	{
-		Prefabs.Clear();
 		fxStun = Builder.Prefab("FX_Stun", typeof(ParticleSystem));
 		fxShockWave = Builder.Prefab("FX_King_earthquake", typeof(ParticleSystem));
 		fxBurp = Builder.Prefab("UndeadBoss_Burp", typeof(ParticleSystem));
@@ -51,10 +49,10 @@ public static class Bosses
 		earthquake = Attack<KingEarthquakeUnity>("KingEarthquake", 6f, 12f, new Vector3(1f, 1f, 1f));
 		tornado = Attack<KingTornado>("KingTornado", 4f, 16f, new Vector3(1.5f, 3f, 1.5f));
 		King = BuildKing();
-		Robot = BuildRobot();
-		Undead = BuildUndead();
+		GameObject robot = BuildRobot();
+		GameObject undead = BuildUndead();
 		SeatedKing = BuildSeatedKing();
-		Prefabs.AddRange(new[] { King, Robot, Undead });
+		foreach (GameObject boss in new[] { King, robot, undead }) Stage.Krinkles[boss.name] = boss;
 	}
 
 	#region Hazards, camera, HUD
