@@ -76,14 +76,14 @@ public static class Menus
 
 	// ---- helpers ----
 
-	/// <summary>A screen under the UI object (inactive), or a prefab screen registered at UI/name.</summary>
+	/// <summary>A screen under the UI object (inactive), or a prefab screen registered at the UI manager's path for name.</summary>
 	static T Screen<T>(string name, bool prefab) where T : UIScreen
 	{
 		GameObject go;
 		if (prefab)
 		{
 			go = Builder.Prefab(name, typeof(T));
-			Resources.Register("UI/" + name, go);
+			Resources.Register(Scenes.Ui.GetComponent<UIManager>().getResourcePath(name), go);
 		}
 		else
 		{

@@ -24,8 +24,8 @@ public static class Program
 	/// <summary>Pointer script from --tap/--hold/--swipe: at each time, the mouse position and button.</summary>
 	static readonly List<KeyValuePair<float, Vector3>> pointer = new List<KeyValuePair<float, Vector3>>();
 
-	/// <summary>Axis script from --axis: at each time, an axis name and its value.</summary>
-	static readonly List<KeyValuePair<float, string[]>> axes = new List<KeyValuePair<float, string[]>>();
+	/// <summary>Axis script from --axis: at each time, an axis name and its value (as given, and parsed).</summary>
+	static readonly List<KeyValuePair<float, (string name, string text, float value)>> axes = new List<KeyValuePair<float, (string name, string text, float value)>>();
 
 	public static int Main(string[] args)
 	{
@@ -56,8 +56,7 @@ public static class Program
 						break;
 					case "--axis":
 						string[] axis = args[++i].Split(':');
-						float.Parse(axis[2], CultureInfo.InvariantCulture);
-						axes.Add(new KeyValuePair<float, string[]>(float.Parse(axis[0], CultureInfo.InvariantCulture), axis));
+						axes.Add(new KeyValuePair<float, (string, string, float)>(float.Parse(axis[0], CultureInfo.InvariantCulture), (axis[1], axis[2], float.Parse(axis[2], CultureInfo.InvariantCulture))));
 						break;
 					default: throw new ArgumentException("unknown option " + args[i]);
 				}
@@ -95,27 +94,30 @@ public static class Program
 		Engine.Reset();
 		Scenes.BuildStart();
 		Console.WriteLine("[host] running " + frames + " frames at " + (1f / dt).ToString("0.#", CultureInfo.InvariantCulture) + " fps");
+		// A scripted time falls in the frame about to run; the log line of what happens then.
+		bool Due(float t) { return t >= Time.realtimeSinceStartup && t < Time.realtimeSinceStartup + dt; }
+		void Say(string what) { Console.WriteLine("[host] " + Time.realtimeSinceStartup.ToString("0.00", CultureInfo.InvariantCulture) + "s " + what); }
 		for (int frame = 0; frame < frames; frame++)
 		{
 			foreach (KeyValuePair<float, KeyCode> k in keys)
-				if (k.Key >= Time.realtimeSinceStartup && k.Key < Time.realtimeSinceStartup + dt)
+				if (Due(k.Key))
 				{
-					Console.WriteLine("[host] " + Time.realtimeSinceStartup.ToString("0.00", CultureInfo.InvariantCulture) + "s press " + k.Value);
+					Say("press " + k.Value);
 					Input.PressKey(k.Value);
 				}
 			foreach (KeyValuePair<float, Vector3> p in pointer)
-				if (p.Key >= Time.realtimeSinceStartup && p.Key < Time.realtimeSinceStartup + dt)
+				if (Due(p.Key))
 				{
 					// z = 1: button down, 0: released.
-					if ((p.Value.z > 0) != Input.GetMouseButton(0)) Console.WriteLine("[host] " + Time.realtimeSinceStartup.ToString("0.00", CultureInfo.InvariantCulture) + "s mouse " + (p.Value.z > 0 ? "down" : "up") + " at " + p.Value.x + "," + p.Value.y);
+					if ((p.Value.z > 0) != Input.GetMouseButton(0)) Say("mouse " + (p.Value.z > 0 ? "down" : "up") + " at " + p.Value.x + "," + p.Value.y);
 					Input.SetMousePosition(new Vector3(p.Value.x, p.Value.y, 0));
 					Input.SetMouseButton(0, p.Value.z > 0);
 				}
-			foreach (KeyValuePair<float, string[]> a in axes)
-				if (a.Key >= Time.realtimeSinceStartup && a.Key < Time.realtimeSinceStartup + dt)
+			foreach (KeyValuePair<float, (string name, string text, float value)> a in axes)
+				if (Due(a.Key))
 				{
-					Console.WriteLine("[host] " + Time.realtimeSinceStartup.ToString("0.00", CultureInfo.InvariantCulture) + "s axis " + a.Value[1] + " " + a.Value[2]);
-					Input.SetAxis(a.Value[1], float.Parse(a.Value[2], CultureInfo.InvariantCulture));
+					Say("axis " + a.Value.name + " " + a.Value.text);
+					Input.SetAxis(a.Value.name, a.Value.value);
 				}
 			Engine.Step(dt);
 		}
