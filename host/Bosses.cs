@@ -11,10 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class Bosses
 {
-	public static GameObject King, Robot, Undead, SeatedKing;
-
-	/// <summary>The prefabs the boss stages' squads name ("King", "Robot", "Undead").</summary>
-	public static readonly List<GameObject> Prefabs = new List<GameObject>();
+	public static GameObject King, SeatedKing;
 
 	static GameObject fxStun, fxShockWave, fxBurp, fxImpact, crystal, earthquake, tornado;
 
@@ -27,7 +24,6 @@ public static class Bosses
 	{
 		BuildHazards();
 		BuildPrefabs();
-		foreach (GameObject boss in Prefabs) Stage.Krinkles[boss.name] = boss;
 		if (!Stage.SceneParts.Contains(SeatedKingInForest)) Stage.SceneParts.Add(SeatedKingInForest);
 		if (Scenes.Camera != null) BuildCamera(Scenes.Camera.gameObject);
 		foreach (UIHudNew hud in Stage.Huds) BuildHud(hud.transform);
@@ -39,10 +35,12 @@ public static class Bosses
 		if (scene == "Forest") UnityEngine.Object.Instantiate(SeatedKing);
 	}
 
-	/// <summary>The bosses and what they throw; their minions are the stage's krinkles of those names.</summary>
+	/// <summary>
+	/// The bosses and what they throw; their minions are the stage's krinkles of those names, and the
+	/// boss prefabs join them under the names the boss stages' squads use ("King", "Robot", "Undead").
+	/// </summary>
 	public static void BuildPrefabs()
 	{
-		Prefabs.Clear();
 		fxStun = Builder.Prefab("FX_Stun", typeof(ParticleSystem));
 		fxShockWave = Builder.Prefab("FX_King_earthquake", typeof(ParticleSystem));
 		fxBurp = Builder.Prefab("UndeadBoss_Burp", typeof(ParticleSystem));
@@ -51,10 +49,10 @@ public static class Bosses
 		earthquake = Attack<KingEarthquakeUnity>("KingEarthquake", 6f, 12f, new Vector3(1f, 1f, 1f));
 		tornado = Attack<KingTornado>("KingTornado", 4f, 16f, new Vector3(1.5f, 3f, 1.5f));
 		King = BuildKing();
-		Robot = BuildRobot();
-		Undead = BuildUndead();
+		GameObject robot = BuildRobot();
+		GameObject undead = BuildUndead();
 		SeatedKing = BuildSeatedKing();
-		Prefabs.AddRange(new[] { King, Robot, Undead });
+		foreach (GameObject boss in new[] { King, robot, undead }) Stage.Krinkles[boss.name] = boss;
 	}
 
 	#region Hazards, camera, HUD
@@ -88,14 +86,14 @@ public static class Bosses
 		UIHudNew screen = hud.GetComponent<UIHudNew>();
 		Transform parent = screen != null && screen.panel != null ? screen.panel.transform : hud;
 		UIKingTimer timer = Builder.Make("KingTimer", parent, typeof(UIKingTimer)).GetComponent<UIKingTimer>();
-		timer.timerBar = Builder.Child(timer.gameObject, "Bar", typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
+		timer.timerBar = Builder.Child<UIFilledSprite>(timer.gameObject, "Bar");
 		timer.timeOverObject = Builder.Child(timer.gameObject, "TimeOver");
 		timer.gameObject.SetActive(true);
 		foreach (Type bar in new[] { typeof(UIRobotHeath), typeof(UIUndeadHeath) })
 		{
 			UIDynamicHealth health = (UIDynamicHealth)Builder.Make(bar.Name, parent, bar).GetComponent(bar);
-			health.mainHealth = Builder.Child(health.gameObject, "Main", typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
-			health.secondLayerHealth = Builder.Child(health.gameObject, "Second", typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
+			health.mainHealth = Builder.Child<UIFilledSprite>(health.gameObject, "Main");
+			health.secondLayerHealth = Builder.Child<UIFilledSprite>(health.gameObject, "Second");
 			health.speed = 0.5f;
 			health.gameObject.SetActive(true);
 		}
@@ -107,14 +105,6 @@ public static class Bosses
 
 	static T Set<T>(T c, Action<T> fill) where T : Component { fill(c); return c; }
 
-	/// <summary>A behaviour on its own child of the AI object, off until the AI turns it on.</summary>
-	static T Behaviour<T>(GameObject ai, string name) where T : MonoBehaviour
-	{
-		T b = Builder.Child(ai, name, typeof(T)).GetComponent<T>();
-		b.enabled = false;
-		return b;
-	}
-
 	/// <summary>A moving attack (quake wave, tornado): trigger collider, body without gravity, blank art.</summary>
 	static GameObject Attack<T>(string name, float speed, float lifetime, Vector3 size) where T : KingAttack
 	{
@@ -123,20 +113,6 @@ public static class Bosses
 		Set(go.GetComponent<BoxCollider>(), c => { c.isTrigger = true; c.size = size; c.center = new Vector3(0f, size.y / 2f, 0f); });
 		Set(go.GetComponent<T>(), a => { a.speed = speed; a.timeToDestroy = lifetime; });
 		return go;
-	}
-
-	/// <summary>The body of a creature: Krinkle, Health, motor, forces, body and collider on the root.</summary>
-	static GameObject Body(string name, Krinkle.EnumType type, string layer, float life, float speed, float radius)
-	{
-		GameObject root = Builder.Prefab(name, typeof(Health), typeof(MovementMotor), typeof(ExternalForces), typeof(Rigidbody), typeof(SphereCollider), typeof(Krinkle));
-		root.layer = LayerMask.NameToLayer(layer);
-		SphereCollider col = Set(root.GetComponent<SphereCollider>(), c => { c.radius = radius; c.center = new Vector3(0f, radius, 0f); });
-		Health health = Set(root.GetComponent<Health>(), h => { h.life = h.maxLife = life; });
-		for (int i = 0; i < 3; i++) health.healths.Add(new Health.Entry { life = life, maxLife = life });
-		MovementMotor motor = Set(root.GetComponent<MovementMotor>(), m => { m.speed = speed; m.col = col; });
-		Set(root.GetComponent<ExternalForces>(), f => { f.health = health; f.motor = motor; });
-		root.GetComponent<Krinkle>().type = type;
-		return root;
 	}
 
 	/// <summary>Blank clips of the given lengths on the model's Animation, set into the component's clip fields.</summary>
@@ -175,21 +151,15 @@ public static class Bosses
 	/// </summary>
 	static T BossAi<T, K>(string name, Krinkle.EnumType type, float life, float speed, out GameObject root, out K knockback) where T : BossAI where K : BossKnockbackMoveController
 	{
-		GameObject body = root = Body(name, type, "BossEnemy", life, speed, 1.5f);
+		GameObject body = root = Stage.Body(name, "BossEnemy", life, speed, 1.5f, false, type);
 		body.AddComponent<BossDestroyObject>();
 		GameObject go = Builder.Child(body, "AI");
 		T ai = go.AddComponent<T>();
-		ai.health = body.GetComponent<Health>();
-		ai.motor = body.GetComponent<MovementMotor>();
-		ai.krinkle = body.GetComponent<Krinkle>();
-		ai.krinkle.krinkleAI = ai;
-		ai.behaviourOnWalk = Set(Behaviour<BasicMoveController>(go, "Walk"), b => b.motor = ai.motor);
-		ai.behaviourOnCastleAttack = Set(Behaviour<CastleAttackMoveController>(go, "CastleAttack"), b => { b.krinkle = ai.krinkle; b.motor = ai.motor; b.externalForces = body.GetComponent<ExternalForces>(); });
 		// A boss ignores the krinkles' knockback (BossAI.OnKnockBack), but the Robot asks whether it runs.
-		ai.behaviourOnKnockBack = Set(Behaviour<KnockbackMoveController>(go, "Knockback"), b => b.motor = ai.motor);
+		Stage.WireAi(ai, body, Builder.Behaviour<BasicMoveController>(go, "Walk"));
 		// The presentation: the boss stands still while the camera flies over.
-		ai.behaviourPresentation = Set(Behaviour<BossKnockbackMoveController>(go, "Presentation"), b => b.motor = ai.motor);
-		knockback = Set(Behaviour<K>(go, "BossKnockback"), b => b.motor = ai.motor);
+		ai.behaviourPresentation = Builder.Behaviour<BossKnockbackMoveController>(go, "Presentation", b => b.motor = ai.motor);
+		knockback = Builder.Behaviour<K>(go, "BossKnockback", b => b.motor = ai.motor);
 		ai.behaviourBossKnockback = knockback;
 		ai.knockbackStrength = 6f;
 		return ai;
@@ -228,10 +198,10 @@ public static class Bosses
 		ai.gameDuration = 30f;
 		ai.finalLifeAmount = 0f;
 		ai.timeRanges = new List<KingAI.Parameters> { KingRange(0, 50, 3f, 5f, 1, 1, 1, 2, 1), KingRange(51, 100, 2f, 4f, 2, 1, 1, 2, 1) };
-		ai.behaviourWind = Set(Behaviour<WindController>(go, "Wind"), b => b.tornado = tornado);
-		ai.behaviourQuake = Set(Behaviour<QuakeController>(go, "Quake"), b => { b.quakePrefab = earthquake; b.quakeTimer = 0.5f; });
-		ai.behaviourRain = Behaviour<RainController>(go, "Rain");
-		SpitKrinklesController spit = Behaviour<SpitKrinklesController>(go, "Spit");
+		ai.behaviourWind = Builder.Behaviour<WindController>(go, "Wind", b => b.tornado = tornado);
+		ai.behaviourQuake = Builder.Behaviour<QuakeController>(go, "Quake", b => { b.quakePrefab = earthquake; b.quakeTimer = 0.5f; });
+		ai.behaviourRain = Builder.Behaviour<RainController>(go, "Rain");
+		SpitKrinklesController spit = Builder.Behaviour<SpitKrinklesController>(go, "Spit");
 		spit.krinkle = ai.krinkle;
 		spit.motor = ai.motor;
 		spit.spawnPoint = Builder.Child(root, "Mouth").transform;
@@ -244,8 +214,8 @@ public static class Bosses
 		Set(thrower.GetComponent<KrinkleThrowerController>(), t => { t.force = 9f; t.growTimer = 0.2f; t.enabled = false; });
 		spit.throwerController = thrower;
 		ai.behaviourSpitKlikles = spit;
-		ai.behaviourUnbalance = Behaviour<UnbalanceController>(go, "Unbalance");
-		ai.behaviourStun = Behaviour<KingStunController>(go, "Stun");
+		ai.behaviourUnbalance = Builder.Behaviour<UnbalanceController>(go, "Unbalance");
+		ai.behaviourStun = Builder.Behaviour<KingStunController>(go, "Stun");
 
 		KingAnimation anim = Model<KingAnimation>(root, knockback, fxStun, fxShockWave);
 		anim.ai = ai;
@@ -256,7 +226,7 @@ public static class Bosses
 		Builder.Event(clips, "quake", 0.7f, "InstantiateShockWave");
 		Builder.Event(clips, "invoke", 1.5f, "ToWalkAnimation");
 		Builder.Event(clips, "death", 2f, "DeathAnimationFinished");
-		anim.injuryParticle = Builder.Child(anim.gameObject, "Injury", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		anim.injuryParticle = Builder.Child<ParticleSystem>(anim.gameObject, "Injury");
 		anim.injuryParticle.enableEmission = false;
 		anim.fallingCrown = Builder.Child(anim.gameObject, "FallingCrown");
 		anim.fallingCrown.SetActive(false);
@@ -356,7 +326,7 @@ public static class Bosses
 		shield.Antimagic = antiMagic.GetComponent<AntiMagicArea>();
 		shield.Antimagic.enabled = false;
 		shield.enabled = false;
-		ai.behaviourShield = Set(Behaviour<RobotShieldMoveController>(go, "Shield"), b => { b.motor = ai.motor; b.forceField = shield; });
+		ai.behaviourShield = Builder.Behaviour<RobotShieldMoveController>(go, "Shield", b => { b.motor = ai.motor; b.forceField = shield; });
 
 		GameObject bomb = Builder.Prefab("RobotBomb", typeof(Health), typeof(Rigidbody), typeof(SphereCollider), typeof(RobotBomb), typeof(Animation));
 		bomb.layer = LayerMask.NameToLayer("Bomb");
@@ -365,9 +335,9 @@ public static class Bosses
 		Set(bomb.GetComponent<Health>(), h => { h.life = h.maxLife = 20f; });
 		Set(bomb.GetComponent<RobotBomb>(), b => { b.speed = 3f; b.damageOnCastle = 10; b.damageOnRobot = 40; b.ParticleToCreateOnDestroy = fxImpact; });
 		Builder.Clips(bomb, 1f, "Roll");
-		ai.behaviourBomb = Set(Behaviour<RobotBombMoveController>(go, "Bomb"), b => { b.bomb = bomb; b.bombStartSpot = Builder.Child(root, "BombSpot").transform; });
+		ai.behaviourBomb = Builder.Behaviour<RobotBombMoveController>(go, "Bomb", b => { b.bomb = bomb; b.bombStartSpot = Builder.Child(root, "BombSpot").transform; });
 		ai.behaviourBomb.bombStartSpot.localPosition = new Vector3(0f, 0f, 2.5f);
-		ai.behaviourOverheat = Behaviour<RobotOverheatController>(go, "Overheat");
+		ai.behaviourOverheat = Builder.Behaviour<RobotOverheatController>(go, "Overheat");
 
 		RobotAnimation anim = Model<RobotAnimation>(root, knockback, fxStun);
 		anim.ai = ai;
@@ -406,7 +376,7 @@ public static class Bosses
 			}
 		};
 
-		AIMist mist = Behaviour<AIMist>(go, "Mist");
+		AIMist mist = Builder.Behaviour<AIMist>(go, "Mist");
 		mist.ai = ai;
 		mist.duration = 6f;
 		GameObject cloud = Builder.Child(mist.gameObject, "Cloud", typeof(SphereCollider), typeof(MistController));
@@ -425,7 +395,7 @@ public static class Bosses
 		mist.mistController = mistController;
 		ai.behaviourMist = mist;
 
-		UndeadSwallowController swallow = Behaviour<UndeadSwallowController>(go, "Regen");
+		UndeadSwallowController swallow = Builder.Behaviour<UndeadSwallowController>(go, "Regen");
 		swallow.ai = ai;
 		swallow.mouth = Builder.Child(root, "Mouth").transform;
 		swallow.mouth.localPosition = new Vector3(0f, 1f, 1.5f);
@@ -439,7 +409,7 @@ public static class Bosses
 		spit.GetComponent<Rigidbody>().useGravity = false;
 		Set(spit.GetComponent<SphereCollider>(), c => { c.isTrigger = true; c.radius = 0.4f; });
 		Set(spit.GetComponent<UndeadSpit>(), s => { s.speed = 8f; s.damageOnCastle = 5f; s.spitImpact = fxImpact; });
-		ai.behaviourAcidSpit = Set(Behaviour<UndeadSpitController>(go, "AcidSpit"), b => { b.acidSpit = spit; b.spitSpawner = swallow.mouth; });
+		ai.behaviourAcidSpit = Builder.Behaviour<UndeadSpitController>(go, "AcidSpit", b => { b.acidSpit = spit; b.spitSpawner = swallow.mouth; });
 
 		UndeadAnimation anim = Model<UndeadAnimation>(root, knockback, fxStun, fxBurp);
 		anim.ai = ai;

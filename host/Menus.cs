@@ -76,29 +76,14 @@ public static class Menus
 
 	// ---- helpers ----
 
-	/// <summary>Sets a field (public or serialized private) of a script.</summary>
-	static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new ArgumentException(target.GetType().Name + " has no field " + field);
-	}
-
-	/// <summary>A screen under the UI object (inactive), or a prefab screen registered at UI/name.</summary>
+	/// <summary>A screen under the UI object (inactive), or a prefab screen registered at the UI manager's path for name.</summary>
 	static T Screen<T>(string name, bool prefab) where T : UIScreen
 	{
 		GameObject go;
 		if (prefab)
 		{
 			go = Builder.Prefab(name, typeof(T));
-			Resources.Register("UI/" + name, go);
+			Resources.Register(Scenes.Ui.GetComponent<UIManager>().getResourcePath(name), go);
 		}
 		else
 		{
@@ -110,12 +95,12 @@ public static class Menus
 
 	static UILabel Label(GameObject parent, string path)
 	{
-		return Builder.Child(parent, path, typeof(UILabel)).GetComponent<UILabel>();
+		return Builder.Child<UILabel>(parent, path);
 	}
 
 	static UISprite Sprite(GameObject parent, string path)
 	{
-		return Builder.Child(parent, path, typeof(UISprite)).GetComponent<UISprite>();
+		return Builder.Child<UISprite>(parent, path);
 	}
 
 	/// <summary>
@@ -188,13 +173,13 @@ public static class Menus
 		for (int i = 0; i < Products.Length; i++)
 		{
 			object[] row = Products[i];
-			WorkshopProduct p = Builder.Child(go, (string)row[0], typeof(WorkshopProduct)).GetComponent<WorkshopProduct>();
+			WorkshopProduct p = Builder.Child<WorkshopProduct>(go, (string)row[0]);
 			p.id = (string)row[0];
 			p.spellElement = (Element)row[1];
 			p.upgrades = new List<WorkshopProduct.Upgrade> { new WorkshopProduct.Upgrade() };
 			for (int j = 2; j < row.Length; j += 2)
 				p.upgrades.Add(new WorkshopProduct.Upgrade { price = (int)row[j], stageToUnlock = (int)row[j + 1] });
-			Set(workshop, fields[i], p);
+			Builder.Set(workshop, fields[i], p);
 		}
 		return go;
 	}
@@ -216,7 +201,7 @@ public static class Menus
 		PreviewBehavior preview = go.GetComponent<PreviewBehavior>();
 		preview.previewCamera = UiCamera(go, "PreviewCamera");
 		preview.previewCamera.orthographicSize = 3f;
-		preview.infoWindow = Builder.Wire(Builder.Child(go, "InfoWindow", typeof(UIInfoWindow)).GetComponent<UIInfoWindow>());
+		preview.infoWindow = Builder.Wire(Builder.Child<UIInfoWindow>(go, "InfoWindow"));
 		foreach (string[] k in PreviewKrinkles)
 		{
 			GameObject prefab = Builder.Prefab(k[0], typeof(BoxCollider), typeof(InfoKrinkle));
@@ -224,7 +209,7 @@ public static class Menus
 			InfoKrinkle info = prefab.GetComponent<InfoKrinkle>();
 			info.nameKey = k[1];
 			info.resistance = k[2];
-			info.borderMaterial = new List<MeshRenderer> { Builder.Child(prefab, "Border", typeof(MeshRenderer)).GetComponent<MeshRenderer>() };
+			info.borderMaterial = new List<MeshRenderer> { Builder.Child<MeshRenderer>(prefab, "Border") };
 			Resources.Register("Preview/" + k[0], prefab);
 		}
 		return go;
@@ -246,7 +231,7 @@ public static class Menus
 	{
 		UIScreen screen = Screen<UIScreen>(name, false);
 		GameObject go = screen.gameObject;
-		UIStageCardsSelection cards = Builder.Child(go, "Cards", typeof(UIStageCardsSelection)).GetComponent<UIStageCardsSelection>();
+		UIStageCardsSelection cards = Builder.Child<UIStageCardsSelection>(go, "Cards");
 		for (int i = 0; i < GameConfig.StagesTotalCount; i++)
 		{
 			UIStageCardsButtonScale card = Builder.Child(cards.gameObject, "Card" + (i + 1).ToString("00"), typeof(BoxCollider), typeof(UIStageCardsButtonScale)).GetComponent<UIStageCardsButtonScale>();
@@ -290,13 +275,13 @@ public static class Menus
 		Builder.Wire(chest);
 		results.chest = chest;
 
-		UILabelNumberAnimation score = Builder.Child(go, "Score", typeof(UILabelNumberAnimation)).GetComponent<UILabelNumberAnimation>();
+		UILabelNumberAnimation score = Builder.Child<UILabelNumberAnimation>(go, "Score");
 		score.labels = new[] { Label(go, "Score/Label") };
 		score.duration = 2f;
 		results.scoreLabels = score;
 		results.resultLabel = Label(go, "Result");
 		results.resultLabelAnimation = results.resultLabel.gameObject.AddComponent<Animator>();
-		TweenScale flawless = Builder.Child(go, "Flawless", typeof(TweenScale)).GetComponent<TweenScale>();
+		TweenScale flawless = Builder.Child<TweenScale>(go, "Flawless");
 		// The crown comes after the count (2 s) and then adds the no-damage bonus to it.
 		flawless.from = Vector3.zero;
 		flawless.delay = 2.2f;
@@ -377,20 +362,20 @@ public static class Menus
 
 	static UIWorkshopPoint Point<T>(GameObject parent, string path, int pips) where T : UIWorkshopPoint
 	{
-		T point = Builder.Child(parent, path, typeof(T)).GetComponent<T>();
-		Set(point, "label", Label(point.gameObject, "Label"));
+		T point = Builder.Child<T>(parent, path);
+		Builder.Set(point, "label", Label(point.gameObject, "Label"));
 		UISprite[] full = new UISprite[pips], next = new UISprite[pips];
 		for (int i = 0; i < pips; i++)
 		{
 			full[i] = Sprite(point.gameObject, "Full" + i);
 			next[i] = Sprite(point.gameObject, "Next" + i);
 		}
-		Set(point, "full", full);
-		Set(point, "nextUpgrades", next);
+		Builder.Set(point, "full", full);
+		Builder.Set(point, "nextUpgrades", next);
 		if (point is UIWorkshopPointGem)
 		{
-			Set(point, "regularColor", Color.white);
-			Set(point, "lockedColor", new Color(0.33f, 0.33f, 0.33f));
+			Builder.Set(point, "regularColor", Color.white);
+			Builder.Set(point, "lockedColor", new Color(0.33f, 0.33f, 0.33f));
 		}
 		return point;
 	}
@@ -399,22 +384,22 @@ public static class Menus
 	{
 		UIWorkshop screen = Screen<UIWorkshop>("Workshop", true);
 		GameObject go = screen.gameObject;
-		Set(screen, "gemsLabel", new[] { Label(go, "Gems") });
-		Set(screen, "selectedItemLabel", new[] { Label(go, "SelectedItem") });
+		Builder.Set(screen, "gemsLabel", new[] { Label(go, "Gems") });
+		Builder.Set(screen, "selectedItemLabel", new[] { Label(go, "SelectedItem") });
 		UIWorkshopPoint[] points = new UIWorkshopPoint[5];
 		for (int i = 0; i < 5; i++) points[i] = Point<UIWorkshopPoint>(go, "Stats/Row" + i, 5);
-		Set(screen, "points", points);
+		Builder.Set(screen, "points", points);
 		foreach (string field in new[] { "itemLevel", "itemLevelCastle" })
 		{
 			UIWorkshopPointGem[] gems = new UIWorkshopPointGem[5];
 			for (int i = 0; i < 5; i++) gems[i] = (UIWorkshopPointGem)Point<UIWorkshopPointGem>(go, field + "Parent/Gem" + i, 1);
-			Set(screen, field, gems);
-			Set(screen, field + "Parent", Builder.Child(go, field + "Parent"));
+			Builder.Set(screen, field, gems);
+			Builder.Set(screen, field + "Parent", Builder.Child(go, field + "Parent"));
 		}
-		Set(screen, "camera3DItens", UiCamera(go, "ItemsCamera"));
+		Builder.Set(screen, "camera3DItens", UiCamera(go, "ItemsCamera"));
 		Transform selected = Builder.Child(go, "SelectedItem3D").transform;
 		selected.localPosition = new Vector3(0, 0.5f, 0);
-		Set(screen, "selectedItemTransform", selected);
+		Builder.Set(screen, "selectedItemTransform", selected);
 
 		string[] items = { "energy", "fire", "air", "mud", "ice", "castle" };
 		for (int i = 0; i < items.Length; i++)
@@ -436,8 +421,8 @@ public static class Menus
 			UIWorkshopItem w = Builder.Wire(item.GetComponent<UIWorkshopItem>());
 			w.itemName = "workshop_item_" + items[i];
 			w.selectedFXObjects.Add(Builder.Child(item, "SelectedFX"));
-			Set(screen, items[i] + "Item", w);
-			Set(screen, items[i] + "ItemLevelLabel", new[] { Label(go, "Plaques/" + items[i]) });
+			Builder.Set(screen, items[i] + "Item", w);
+			Builder.Set(screen, items[i] + "ItemLevelLabel", new[] { Label(go, "Plaques/" + items[i]) });
 		}
 
 		// The shop items of each ring (prices in gems).
@@ -445,13 +430,13 @@ public static class Menus
 		{
 			GameObject product = Builder.Child(go, "Shop/" + items[i], typeof(SpellProduct));
 			SpellProduct p = product.GetComponent<SpellProduct>();
-			p.item1 = Builder.Child(product, "Spell_Item1", typeof(SingleItem)).GetComponent<SingleItem>();
-			p.item2 = Builder.Child(product, "Spell_Item2", typeof(SingleItem)).GetComponent<SingleItem>();
-			p.item3 = Builder.Child(product, "Spell_Item3", typeof(SingleItem)).GetComponent<SingleItem>();
+			p.item1 = Builder.Child<SingleItem>(product, "Spell_Item1");
+			p.item2 = Builder.Child<SingleItem>(product, "Spell_Item2");
+			p.item3 = Builder.Child<SingleItem>(product, "Spell_Item3");
 			p.item1.price = 5;
 			p.item2.price = 10;
 			p.item3.price = 20;
-			p.upgrade = Builder.Child(product, "Spell_Upgrade", typeof(UpgradeItem)).GetComponent<UpgradeItem>();
+			p.upgrade = Builder.Child<UpgradeItem>(product, "Spell_Upgrade");
 		}
 	}
 
@@ -462,8 +447,8 @@ public static class Menus
 		UISettings settings = Screen<UISettings>("Settings", true);
 		GameObject go = settings.gameObject;
 		settings.sliderSpeed = 0.1f;
-		settings.sliderMusic = Builder.Child(go, "MusicSlider", typeof(UISlider)).GetComponent<UISlider>();
-		settings.sliderFX = Builder.Child(go, "FXSlider", typeof(UISlider)).GetComponent<UISlider>();
+		settings.sliderMusic = Builder.Child<UISlider>(go, "MusicSlider");
+		settings.sliderFX = Builder.Child<UISlider>(go, "FXSlider");
 		string[] names = { "EraseData", "Close", "Credits", "MusicSlider/Thumb", "FXSlider/Thumb" };
 		for (int i = 0; i < names.Length; i++)
 			settings.buttons.Add(Button<UISettingsBottonScale>(go, names[i], i, settings));
@@ -527,7 +512,7 @@ public static class Menus
 		for (int i = 0; i < 8; i++)
 		{
 			UIHelpButtonScale b = Button<UIHelpButtonScale>(go, "List/Topic" + i, i, help);
-			b.buttonBG = Builder.Child(b.gameObject, "BG", typeof(UISlicedSprite)).GetComponent<UISlicedSprite>();
+			b.buttonBG = Builder.Child<UISlicedSprite>(b.gameObject, "BG");
 			b.labels.Add(Label(b.gameObject, "Label"));
 			b.localizationKey = i == 7 ? "help_close" : "help_topic_" + i;
 			help.m_buttonsList.Add(b);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -18,7 +17,7 @@ public static class SpellBook
 		new Moon.Entry { stage = 37, element = Element.Earth, time = 25 },
 	};
 
-	static readonly Element[] RingElements = { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder };
+	public static readonly Element[] RingElements = { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder };
 
 	public static void Build()
 	{
@@ -62,7 +61,7 @@ public static class SpellBook
 		GameObject low = Builder.Prefab("LowMana", typeof(ParticleSystem));
 		foreach (ManaSpell spell in new ManaSpell[] { bolt, fire, mud, wind, ice }) spell.lowManaPrefab = low;
 
-		Thunder thunder = skills.thunder = Builder.Child(root, "Thunder", typeof(Thunder)).GetComponent<Thunder>();
+		Thunder thunder = skills.thunder = Builder.Child<Thunder>(root, "Thunder");
 		thunder.spellType = Element.Thunder;
 		thunder.enabledOnWave = 35;
 		thunder.GetComponent<Cooldown>().Spell = thunder;
@@ -177,7 +176,7 @@ public static class SpellBook
 	{
 		foreach (KeyValuePair<string, object> v in new Dictionary<string, object> {
 			{ "m_lightColor", color }, { "m_lightRange", range }, { "m_diffuseIntensity", 1f }, { "m_specularIntensity", 0.5f } })
-			typeof(SpellLight).GetField(v.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(light, v.Value);
+			Builder.Set(light, v.Key, v.Value);
 	}
 
 	/// <summary>A trigger around the effect that draws krinkles of its element.</summary>
@@ -219,23 +218,23 @@ public static class SpellBook
 
 	static T PowerUp<T>(GameObject root, string name, params Type[] effect) where T : PowerUp
 	{
-		T powerUp = Builder.Child(root, name, typeof(T)).GetComponent<T>();
+		T powerUp = Builder.Child<T>(root, name);
 		GameObject prefab = Builder.Prefab(name + "Effect", effect);
 		FXToTime timer = prefab.GetComponent<FXToTime>();
 		if (timer != null) timer.timeToRemoveSec = 1;
-		typeof(T).GetField("prefab").SetValue(powerUp, prefab);
+		Builder.Set(powerUp, "prefab", prefab);
 		return powerUp;
 	}
 
 	/// <summary>A HUD ring: its gem filling with mana, broken sprite (not for thunder), alert and moon eclipse.</summary>
-	static UISpellsContent Ring(GameObject bar, Element element)
+	public static UISpellsContent Ring(GameObject bar, Element element)
 	{
 		GameObject go = Builder.Child(bar, element + "Ring");
 		UISpellsContent ring = go.AddComponent<UISpellsContent>();
-		typeof(UISpellsContent).GetField("element", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ring, element);
+		Builder.Set(ring, "element", element);
 		Builder.Child(go, "alert", typeof(UISprite), typeof(TweenColor)).GetComponent<TweenColor>().enabled = false;
 		Builder.Wire(ring, 1);
-		if (element == Element.Thunder) typeof(UISpellsContent).GetField("gemBroken", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ring, null);
+		if (element == Element.Thunder) Builder.Set(ring, "gemBroken", null);
 		UIHudSkillsEclipse eclipse = go.GetComponentsInChildren<UIHudSkillsEclipse>(true)[0];
 		Builder.Wire(eclipse, 1);
 		return ring;

@@ -32,6 +32,9 @@ public static class Title
 		return new VisualSceneLoader.Entry { sceneName = scene, firstStage = first, lastStage = last, fogStart = fogStart, fogEnd = fogEnd, FogColor = fog };
 	}
 
+	/// <summary>The scene of the area that holds the 0-based stage.</summary>
+	public static string SceneOf(int stage) { return Array.Find(Areas, a => stage >= a.firstStage && stage <= a.lastStage).sceneName; }
+
 	public static void BuildManagers()
 	{
 		GameObject camera = new GameObject("Main Camera");
@@ -96,7 +99,7 @@ public static class Title
 	{
 		GameObject start = Builder.Prefab("StartScreen", typeof(StartScreen));
 		StartScreen screen = start.GetComponent<StartScreen>();
-		Builder.Child(start, "Title", typeof(UILabel)).GetComponent<UILabel>().text = "title";
+		Builder.Child<UILabel>(start, "Title").text = "title";
 		screen.pressStart = Builder.Child(start, "PressStart", typeof(UILabel));
 		screen.pressStart.GetComponent<UILabel>().text = "press start";
 		screen.pressStart.SetActive(false);

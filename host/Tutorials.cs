@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -42,7 +41,7 @@ public static class Tutorials
 			string marker = Steps[i, 2];
 			if (marker != null)
 			{
-				type.GetField(Steps[i, 1]).SetValue(step.GetComponent(type), marker);
+				Builder.Set(step.GetComponent(type), Steps[i, 1], marker);
 				Resources.Register(marker, Marker(marker));
 			}
 			Resources.Register("Tutorial/" + Steps[i, 0], step);
@@ -77,17 +76,11 @@ public static class Tutorials
 		screen.regularSpeech = Speech(centre, "RegularSpeech");
 		screen.xButtons = new[] { Builder.Child(centre.gameObject, "XButton") };
 
+		// The spell row, ring for ring as the HUD's (SpellBook.RingElements order).
 		string[] spells = { "energyBolt", "fireWall", "mud", "wind", "iceCrown", "thunder" };
-		Element[] elements = { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder };
+		GameObject row = Builder.Child(centre.gameObject, "Spells");
 		for (int i = 0; i < spells.Length; i++)
-		{
-			GameObject content = Builder.Child(centre.gameObject, "Spells/" + spells[i], typeof(UISpellsContent));
-			UISpellsContent spell = content.GetComponent<UISpellsContent>();
-			typeof(UISpellsContent).GetField("element", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(spell, elements[i]);
-			Builder.Wire(spell);
-			Builder.Child(content, "alert").GetComponent<TweenColor>().enabled = false;
-			typeof(UITutorialScreen).GetField(spells[i]).SetValue(screen, spell);
-		}
+			Builder.Set(screen, spells[i], SpellBook.Ring(row, SpellBook.RingElements[i]));
 		// The thunder tutorial sends the thunder button's click to itself.
 		screen.thunder.gameObject.AddComponent<UIButtonMessage>();
 
@@ -99,7 +92,7 @@ public static class Tutorials
 			button.SetActive(false);
 			UIPowerUpButtonContent content = button.AddComponent<UIPowerUpButtonContent>();
 			content.type = types[i];
-			typeof(UITutorialScreen).GetField(powerUps[i]).SetValue(screen, content);
+			Builder.Set(screen, powerUps[i], content);
 		}
 
 		Builder.Wire(screen, 0);
@@ -115,9 +108,9 @@ public static class Tutorials
 		root.SetActive(false);
 		UITutorialScreen.Speech speech = new UITutorialScreen.Speech();
 		speech.rootObject = root;
-		speech.labels = new[] { Builder.Child(root, "Label", typeof(UILabel)).GetComponent<UILabel>() };
+		speech.labels = new[] { Builder.Child<UILabel>(root, "Label") };
 		// Advancing goes through the input handler: the bubble's button collider stays off.
-		speech.forwardButtonCollider = Builder.Child(root, "Forward", typeof(BoxCollider)).GetComponent<BoxCollider>();
+		speech.forwardButtonCollider = Builder.Child<BoxCollider>(root, "Forward");
 		speech.forwardButtonCollider.enabled = false;
 		speech.poses = new List<GameObject>();
 		for (int i = 0; i < 4; i++) speech.poses.Add(Builder.Child(root, "Pose" + i));

@@ -3,33 +3,14 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The player defends the castle: spells cast by gestures, mana rings, thunder, power-ups, the moon, anti-magic, lights, pad input.</summary>
-public class SpellTests : EngineTest, System.IDisposable
+public class SpellTests : EngineTest
 {
-	public SpellTests() { ResetGameState(); }
-
-	void System.IDisposable.Dispose()
-	{
-		ResetGameState();
-		base.Dispose();
-	}
-
-	/// <summary>What a new process starts with (the game keeps these in statics); the tests point from the castle view.</summary>
-	static void ResetGameState()
-	{
-		GameCycle.playing = GameCycle.paused = GameCycle.initGameCalled = false;
-		LockInteraction.SetUnlock();
-		LockInteraction.LockInputFromScreenChange = false;
-		RaltazoInput.useCursor = false;
-		CameraControl.scroller = 1f;
-		CameraControl.StopForcedScroll();
-	}
-
 	/// <summary>
 	/// The start scene's managers, the spells and the stage part as the host builds them, stage
-	/// `stage` of scene `scene` loaded and the game started, its waves held back. `unlocked`
+	/// `stage` loaded in its area's scene and the game started, its waves held back. `unlocked`
 	/// stages have a star (40: every spell but the last).
 	/// </summary>
-	static void Play(int stage = 1, int unlocked = 40, string scene = "Castle")
+	static void Play(int stage = 1, int unlocked = 40)
 	{
 		Title.BuildManagers();
 		SpellBook.Build();
@@ -40,10 +21,7 @@ public class SpellTests : EngineTest, System.IDisposable
 		if (unlocked > 0) data.gameProgression.stage[unlocked - 1].starsCount = 1;
 		data.tutorialBrokenRingIsDone = true;
 		Scenes.Ui.gameObject.SetActive(true);
-		LevelParameter.LevelToLoad = stage;
-		UIManager.ChangeToScreen("HUD_K");
-		Application.LoadLevelAdditive(scene);
-		GameCycle.InitGame();
+		Begin(stage, "HUD_K");
 		Run(0.5f);
 	}
 
@@ -71,10 +49,10 @@ public class SpellTests : EngineTest, System.IDisposable
 		{
 			Input.SetMousePosition(p);
 			Input.SetMouseButton(0, true);
-			Engine.Step(1f / 30f);
+			Engine.Step(Dt);
 		}
 		Input.SetMouseButton(0, false);
-		Engine.Step(1f / 30f);
+		Engine.Step(Dt);
 	}
 
 	static void Tap(float x, float y) { Drag(new Vector2(x, y), new Vector2(x, y)); }
@@ -85,13 +63,6 @@ public class SpellTests : EngineTest, System.IDisposable
 	}
 
 	static void Hold(float x, float y) { Drag(Enumerable.Repeat(new Vector2(x, y), 20).ToArray()); }
-
-	/// <summary>A live object of that name, else null.</summary>
-	static GameObject Find(string name)
-	{
-		Transform t = Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().FirstOrDefault(x => x.name == name);
-		return t != null ? t.gameObject : null;
-	}
 
 	static UISpellsContent Ring(Element e) { return UIHudNew.Instance.transform.Find("Rings/" + e + "Ring").GetComponent<UISpellsContent>(); }
 
@@ -176,7 +147,7 @@ public class SpellTests : EngineTest, System.IDisposable
 		int casts = Log.ToString().Split('\n').Count(l => l.StartsWith("Cast Energy"));
 		bolt.Cast(field, false);
 		Assert.Equal(casts, Log.ToString().Split('\n').Count(l => l.StartsWith("Cast Energy")));
-		Assert.NotNull(Find("LowMana(Clone)"));
+		Assert.NotNull(Named("LowMana(Clone)"));
 		Run(6.5f);
 		Assert.True(bolt.IsRingBroken);
 		Assert.Equal(0f, mana.CurrentMana);
@@ -229,7 +200,7 @@ public class SpellTests : EngineTest, System.IDisposable
 	public void AStageAllowsTheSpellsReachedSoFarTutorialLocksHoldThemAndTheMoonEclipsesOne()
 	{
 		// Stage 29 (a moon at 20 s, fire) reached with 25 stages starred: ice and thunder come later.
-		Play(stage: 28, unlocked: 25, scene: "Swamp");
+		Play(stage: 28, unlocked: 25);
 		Assert.Equal(new[] { Element.Energy, Element.Fire, Element.Earth, Element.Air }, SkillManager.GetEnabledSpells());
 		Hold(480, 400);
 		Assert.DoesNotContain("Cast Water", Log.ToString());
@@ -253,7 +224,7 @@ public class SpellTests : EngineTest, System.IDisposable
 		Assert.Contains("Cast Earth", Log.ToString());
 		SkillManager.FireWall.Cast(At(400, 300), At(560, 300));
 		Assert.DoesNotContain("Cast Fire", Log.ToString());
-		Assert.Null(Find("LowMana(Clone)"));
+		Assert.Null(Named("LowMana(Clone)"));
 
 		// Once it has set, fire again.
 		Run(16.5f);
@@ -353,10 +324,10 @@ public class SpellTests : EngineTest, System.IDisposable
 		SkillManager.EnergyBolt.Cast(new Vector3(0, 0, 19), false);
 		SkillManager.EnergyBolt.Cast(new Vector3(6, 0, 10), false);
 		Run(0.5f);
-		GameObject mine = Find("EnergyBoltMine(Clone)");
+		GameObject mine = Named("EnergyBoltMine(Clone)");
 		Assert.Equal(6f, mine.transform.position.x);
 		Assert.Equal(1f, mine.transform.Find("Mesh").localScale.x, 1);
-		Assert.Null(Find("EnergyBoltExplosion(Clone)"));
+		Assert.Null(Named("EnergyBoltExplosion(Clone)"));
 		GameObject walker = Krinkle(new Vector3(6, 0, 8));
 		Run(1.5f);
 		Assert.True(Gone(mine));
@@ -496,6 +467,6 @@ public class SpellTests : EngineTest, System.IDisposable
 		Assert.False(fire.IsRingBroken);
 		Run(0.5f);
 		Assert.Equal(1f, fire.MyMana.CurrentMana);
-		Assert.Null(Find("FireWallPiece(Clone)"));
+		Assert.Null(Named("FireWallPiece(Clone)"));
 	}
 }

@@ -5,33 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The tutorials: a tutorial stage starts its lesson, the steps lock, speak, wait, retry and finish or skip.</summary>
-public class TutorialTests : EngineTest, IDisposable
+public class TutorialTests : EngineTest
 {
-	const float Dt = 1f / 30f;
-
-	public TutorialTests() { ResetGameState(); }
-
-	void IDisposable.Dispose()
-	{
-		ResetGameState();
-		base.Dispose();
-	}
-
-	// What a new process starts with (the game keeps these in statics).
-	static void ResetGameState()
-	{
-		GameCycle.playing = GameCycle.paused = GameCycle.initGameCalled = false;
-		LevelParameter.LevelToLoad = 0;
-		LockInteraction.SetUnlock();
-		LockInteraction.LockInputFromScreenChange = false;
-		RaltazoInput.useCursor = false;
-		UIWorkshop.LockInput = false;
-		CameraControl.scroller = 1f;
-		CameraControl.StopForcedScroll();
-		Input.SetAxis("VerticalJoyY_A", 0f);
-		typeof(TutorialStep).GetField("lastTutorialShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "");
-	}
-
 	static UITutorialScreen Screen { get { return UnityEngine.Object.FindObjectOfType<UITutorialScreen>(); } }
 
 	static Wave Wave { get { return GameManager.LevelManager.CurrentWave; } }
@@ -44,23 +19,14 @@ public class TutorialTests : EngineTest, IDisposable
 	{
 		Scenes.BuildStart();
 		Engine.Step(Dt);
-		string data = "Data/Stage" + stage.ToString("00");
+		string data = WaveManager.StageResource(stage);
 		// Stages without data of their own: one krinkle at once, then two more.
 		if (Resources.Load(data) == null)
 			Resources.Register(data, new TextAsset("<Stage timeBetweenWaves=\"3\"><Waves><Wave><Squads>" +
 				"<Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad>" +
 				"<Squad pattern=\"Pair\" spawnTime=\"40\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
 		for (int i = 0; i < stage; i++) SaveGameVita.Instance.saveDataVita.data.gameProgression.stage[i].starsCount = 1;
-		LevelParameter.LevelToLoad = stage;
-		UIManager.ChangeToScreen("HUD_K");
-		Application.LoadLevelAdditive(stage < 20 ? "Castle" : stage < 40 ? "Swamp" : "Forest");
-		GameCycle.InitGame();
-	}
-
-	static bool Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += Dt) Engine.Step(Dt);
-		return done();
+		Begin(stage, "HUD_K");
 	}
 
 	/// <summary>The one bubble shown ("WizardSpeech: key"), "" when none; more than one fails.</summary>
@@ -108,12 +74,6 @@ public class TutorialTests : EngineTest, IDisposable
 		T found = null;
 		Assert.True(Until(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null, seconds), "no " + typeof(T).Name);
 		return found;
-	}
-
-	static void Press(KeyCode key)
-	{
-		Input.PressKey(key);
-		Engine.Step(Dt);
 	}
 
 	/// <summary>Clicks through the bubbles, each expected in turn.</summary>
@@ -310,9 +270,9 @@ public class TutorialTests : EngineTest, IDisposable
 
 		// The lesson: the marker ahead of the squad, only this spell unlocked.
 		WaitFor(lesson);
-		Transform marker = null;
-		Assert.True(Until(() => (marker = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == MarkerName(element) + "(Clone)")) != null, 1f));
-		Assert.Equal(krinkle.transform.position.z + 1.5f, marker.position.z, 3);
+		GameObject marker = null;
+		Assert.True(Until(() => (marker = Named(MarkerName(element) + "(Clone)")) != null, 1f));
+		Assert.Equal(krinkle.transform.position.z + 1.5f, marker.transform.position.z, 3);
 		foreach (Element e in new[] { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder })
 			Assert.Equal(e != element, LockInteraction.LockedSpell(e));
 
@@ -459,7 +419,7 @@ public class TutorialTests : EngineTest, IDisposable
 		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
 		Assert.Equal("Screen HUD_K", LastScreen());
 		Engine.Run(1f, Dt);
-		Assert.True(SaveDataVita.ReadFromBuffer(System.IO.File.ReadAllBytes(SaveFile)).data.tutorialBrokenRingIsDone);
+		Assert.True(SavedOnDisk().tutorialBrokenRingIsDone);
 
 		// The next broken ring goes without it.
 		Assert.True(Until(() => !SkillManager.EnergyBolt.IsRingBroken, 30f));
@@ -516,7 +476,7 @@ public class TutorialTests : EngineTest, IDisposable
 		WaitFor("WizardSpeech: tutorial_workshop01_mage", 2f);
 		Assert.True(TutorialManager.CurrentTutorial is TutorialWorkshop && UIWorkshop.LockInput);
 		Assert.Contains("Screen Tutorial (over Workshop)", Log.ToString());
-		Assert.True(SaveDataVita.ReadFromBuffer(System.IO.File.ReadAllBytes(SaveFile)).data.tutorialWorkshopIsDone);
+		Assert.True(SavedOnDisk().tutorialWorkshopIsDone);
 
 		// The help picture shows with the second bubble only; the last one leaves the workshop open and free.
 		Click();
