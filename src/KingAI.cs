@@ -470,40 +470,6 @@ public class KingAI : BossAI
         }
     }
 
-    List<int> FillAttackListChance(List<int> p_attackListChance, int p_chance)
-    {
-        // Each entry is meant to be the running total of the chances added so far, so that
-        // AttackIndex can roll against the last entry.
-        if (p_attackListChance.Count == 0)
-        {
-            p_attackListChance.Add(p_chance);
-        }
-        else
-        {
-            // The new entry is the last total plus the new chance: chances 10, 20 and 30 give 10,
-            // 30 and 60.
-            p_attackListChance.Add(p_attackListChance[p_attackListChance.Count - 1] + p_chance);
-        }
-        return p_attackListChance;
-    }
-
-    int AttackIndex(List<int> p_attackListChance)
-    {
-        // Picks a roll in [0, total) and returns the first slot whose running total is above the
-        // roll. With totals 10, 30 and 60, rolls 0-9 pick slot 0, 10-29 slot 1 and 30-59 slot 2.
-        int chanceSelectedIndex = UnityEngine.Random.Range(0, p_attackListChance[p_attackListChance.Count - 1]);
-        int ii = 0;
-        for (int i = ii; i < p_attackListChance.Count; i++)
-        {
-            if (p_attackListChance[i] > chanceSelectedIndex)
-            {
-                ii = i;
-                break;
-            }
-        }
-        return ii;
-    }
-
     bool CanGetKrinklePosition()
     {
         bool value = false;
