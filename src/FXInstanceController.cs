@@ -28,19 +28,12 @@ public static class FXInstanceController
 		return prefab;
 	}
 
-	static GameObject Spawn(string path, Vector3 position, Quaternion rotation)
+	static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation)
 	{
-		GameObject prefab = Prefab(path);
 		if (prefab == null) return null;
 		GameObject fx = Spawner.Spawn(prefab, position, rotation);
 		fx.SetActive(true);
 		return fx;
-	}
-
-	static bool Pooled(string path)
-	{
-		GameObject prefab = Resources.Load(path) as GameObject;
-		return prefab != null && Spawner.All(prefab) != null;
 	}
 
 	static T Get<T>(GameObject fx) where T : Component
@@ -52,12 +45,13 @@ public static class FXInstanceController
 	/// <summary>A timed effect: it goes back to the pool (or is destroyed) after seconds.</summary>
 	static GameObject Timed(string path, Vector3 position, Quaternion rotation, float seconds, Transform parent)
 	{
-		GameObject fx = Spawn(path, position, rotation);
+		GameObject prefab = Prefab(path);
+		GameObject fx = Spawn(prefab, position, rotation);
 		if (fx == null) return null;
 		if (parent != null) fx.transform.parent = parent;
 		FXToTime timer = Get<FXToTime>(fx);
 		timer.timeToRemoveSec = seconds;
-		if (Pooled(path)) timer.ResetInvoke();
+		if (Spawner.All(prefab) != null) timer.ResetInvoke();
 		return fx;
 	}
 
@@ -65,7 +59,7 @@ public static class FXInstanceController
 	static GameObject FollowForTime(string path, GameObject target, float seconds)
 	{
 		if (target == null) return null;
-		GameObject fx = Spawn(path, target.transform.position, target.transform.rotation);
+		GameObject fx = Spawn(Prefab(path), target.transform.position, target.transform.rotation);
 		if (fx == null) return null;
 		FXEmitterFollowToTime follow = Get<FXEmitterFollowToTime>(fx);
 		follow.target = target;
@@ -77,9 +71,17 @@ public static class FXInstanceController
 	static GameObject FollowToDeath(string path, GameObject target)
 	{
 		if (target == null) return null;
-		GameObject fx = Spawn(path, target.transform.position, target.transform.rotation);
+		GameObject fx = Spawn(Prefab(path), target.transform.position, target.transform.rotation);
 		if (fx == null) return null;
 		Get<FXEmitterFollowToDeath>(fx).target = target;
+		return fx;
+	}
+
+	/// <summary>Plays out once and is removed.</summary>
+	static GameObject OneShot(string path, Vector3 position, Quaternion rotation)
+	{
+		GameObject fx = Spawn(Prefab(path), position, rotation);
+		if (fx != null && fx.GetComponent<FXInstance>() == null) fx.AddComponent<FXEmitterToEmissionEnd>();
 		return fx;
 	}
 
@@ -112,9 +114,7 @@ public static class FXInstanceController
 	/// <summary>The ice bursting when a frozen creature dies; it plays out and is removed.</summary>
 	public static GameObject InstanciateIceDeath(Vector3 position, Quaternion rotation)
 	{
-		GameObject fx = Spawn(IceDeath, position, rotation);
-		if (fx != null && fx.GetComponent<FXInstance>() == null) fx.AddComponent<FXEmitterToEmissionEnd>();
-		return fx;
+		return OneShot(IceDeath, position, rotation);
 	}
 
 	public static GameObject InstanciateFollowBombFuse(GameObject head)
@@ -124,9 +124,7 @@ public static class FXInstanceController
 
 	public static GameObject InstanciateWaterWalk(Vector3 position, Quaternion rotation)
 	{
-		GameObject fx = Spawn(WaterWalk, position, rotation);
-		if (fx != null && fx.GetComponent<FXInstance>() == null) fx.AddComponent<FXEmitterToEmissionEnd>();
-		return fx;
+		return OneShot(WaterWalk, position, rotation);
 	}
 
 	public static GameObject InstanciateInvisibleMist(GameObject target)
