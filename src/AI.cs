@@ -151,6 +151,6 @@ public class AI : MonoBehaviour
 	{
 		if (krinkle) krinkle.Destroy();
 		else if (this != null && gameObject.activeInHierarchy)
-			Spawner.Destroy(transform.parent != null ? transform.parent.gameObject : gameObject);
+			Krinkle.Remove(transform.parent != null ? transform.parent.gameObject : gameObject);
 	}
 }

@@ -120,14 +120,6 @@ public class BarrelAI : MonoBehaviour
 	public void Destroy()
 	{
 		if (this == null || !gameObject.activeInHierarchy) return;
-		GameObject root = transform.parent != null ? transform.parent.gameObject : gameObject;
-		Krinkle krinkle = root.GetComponent<Krinkle>();
-		if (krinkle)
-		{
-			krinkle.Destroy();
-			return;
-		}
-		if (GameManager.LevelManager) GameManager.LevelManager.RemoveSpawned(root);
-		Spawner.Destroy(root);
+		Krinkle.Remove(transform.parent != null ? transform.parent.gameObject : gameObject);
 	}
 }

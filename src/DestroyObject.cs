@@ -13,14 +13,6 @@ public class DestroyObject : MonoBehaviour
 	public void Destroy()
 	{
 		GameObject go = target != null ? target : transform.root.gameObject;
-		if (go == null || !go.activeInHierarchy) return;
-		Krinkle krinkle = go.GetComponent<Krinkle>();
-		if (krinkle != null)
-		{
-			krinkle.Destroy();
-			return;
-		}
-		if (GameManager.LevelManager) GameManager.LevelManager.RemoveSpawned(go);
-		Spawner.Destroy(go);
+		if (go != null && go.activeInHierarchy) Krinkle.Remove(go);
 	}
 }

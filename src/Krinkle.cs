@@ -155,4 +155,17 @@ public class Krinkle : MonoBehaviour
 		if (GameManager.LevelManager) GameManager.LevelManager.RemoveSpawned(gameObject);
 		Spawner.Destroy(gameObject);
 	}
+
+	/// <summary>Removes a stage object: a krinkle as a krinkle, anything else from the wave lists and the pool.</summary>
+	public static void Remove(GameObject go)
+	{
+		Krinkle krinkle = go.GetComponent<Krinkle>();
+		if (krinkle != null)
+		{
+			krinkle.Destroy();
+			return;
+		}
+		if (GameManager.LevelManager) GameManager.LevelManager.RemoveSpawned(go);
+		Spawner.Destroy(go);
+	}
 }
