@@ -52,7 +52,7 @@ public class Castle : MonoBehaviour
 	public void ResetLife()
 	{
 		int level = UpgradeLevel();
-		if (lifeByUpgrade != null && lifeByUpgrade.Count > 0)
+		if (lifeByUpgrade.Count > 0)
 			maxLife = lifeByUpgrade[Mathf.Clamp(level, 0, lifeByUpgrade.Count - 1)];
 		life = maxLife;
 		destroyed = false;

@@ -82,7 +82,7 @@ public class Health : MonoBehaviour
 	/// <summary>Sets life and max life from healths[level]; out-of-range levels keep the current values.</summary>
 	public void SetLevel(int level)
 	{
-		if (healths == null || level < 0 || level >= healths.Count) return;
+		if (level < 0 || level >= healths.Count) return;
 		maxLife = healths[level].maxLife;
 		life = healths[level].life;
 	}
@@ -91,7 +91,6 @@ public class Health : MonoBehaviour
 	public float Multiplier(Element element)
 	{
 		float m = 1f;
-		if (elementModifiers == null) return m;
 		foreach (ElementModifier mod in elementModifiers)
 			if (mod != null && mod.element == element) m *= mod.multiplier;
 		return m;

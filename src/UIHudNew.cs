@@ -30,10 +30,6 @@ public class UIHudNew : UIScreen
 
 	protected override void Awake()
 	{
-		if (screenAnimations == null) screenAnimations = new List<UITweener>();
-		if (screenNotAnimated == null) screenNotAnimated = new List<GameObject>();
-		if (differentScreenAnimations == null) differentScreenAnimations = new List<ScreenAnimationBehaviour>();
-		if (interfaceAjustbleItems == null) interfaceAjustbleItems = new List<Transform>();
 		base.Awake();
 		Instance = this;
 		Castle.OnLifeChanged += OnCastleLifeChanged;
@@ -177,12 +173,12 @@ public class UIHudNew : UIScreen
 
 	void OnComboChanged(int points, int multiplier)
 	{
-		if (combo && combo.multipliers != null && combo.multipliers.Count > 0)
+		if (combo && combo.multipliers.Count > 0)
 			combo.UpdateScore(points, multiplier - 1, GameManager.ComboTime);
 	}
 
 	void OnComboFinished(int points, int multiplier)
 	{
-		if (combo && combo.multipliers != null && combo.multipliers.Count > 0) combo.FinishedCombo();
+		if (combo && combo.multipliers.Count > 0) combo.FinishedCombo();
 	}
 }
