@@ -39,8 +39,6 @@ public class AI : MonoBehaviour
 		set { castRay = value; }
 	}
 
-	public bool InsideAttackArea { get { return insideAttackArea; } }
-
 	protected virtual void Awake()
 	{
 		Transform root = transform.parent != null ? transform.parent : transform;

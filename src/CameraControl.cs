@@ -33,8 +33,6 @@ public class CameraControl : MonoBehaviour
 
 	public static float CurrentScroll { get { return scroller; } }
 
-	public static bool Forced { get { return forced; } }
-
 	public static void ForceScroll(float speed)
 	{
 		forced = true;

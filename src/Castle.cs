@@ -22,8 +22,6 @@ public class Castle : MonoBehaviour
 
 	/// <summary>Life fraction (0..1) after a change, and whether it was damage (false: repair).</summary>
 	public static event Action<float, bool> OnLifeChanged;
-	/// <summary>Raised when the castle falls.</summary>
-	public static event Action OnCastleDestroyed;
 
 	float life;
 	bool destroyed;
@@ -87,7 +85,6 @@ public class Castle : MonoBehaviour
 		{
 			destroyed = true;
 			Debug.Log("[Castle] Destroyed");
-			if (OnCastleDestroyed != null) OnCastleDestroyed();
 			if (GameManager.LevelManager) GameManager.LevelManager.Lose();
 			else
 			{

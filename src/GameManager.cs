@@ -26,8 +26,6 @@ public static class GameManager
 	public static event Action<int, int> OnComboChanged;
 	/// <summary>A combo ended: its base points and final multiplier (bonus already in Score).</summary>
 	public static event Action<int, int> OnComboFinished;
-	/// <summary>A krinkle was killed (after its points were added).</summary>
-	public static event Action<Krinkle> OnKrinkleKilled;
 
 	static int comboKills;
 	static int comboPoints;
@@ -107,7 +105,6 @@ public static class GameManager
 		lastKillTime = Time.time;
 		AddScore(points);
 		if (comboKills >= 2 && OnComboChanged != null) OnComboChanged(comboPoints, ComboMultiplier);
-		if (OnKrinkleKilled != null) OnKrinkleKilled(krinkle);
 	}
 
 	public static int ComboMultiplier { get { return Mathf.Min(comboKills, MaxComboMultiplier); } }

@@ -40,7 +40,6 @@ public static class HealthVisualFeedbackConfigurator
 			}
 			return sharedBlinkMaterial;
 		}
-		set { sharedBlinkMaterial = value; }
 	}
 
 	static Dictionary<Element, ConfiguratorEntry> Entries
@@ -68,11 +67,5 @@ public static class HealthVisualFeedbackConfigurator
 	{
 		ConfiguratorEntry entry;
 		return Entries.TryGetValue(element, out entry) ? entry : Entries[Element.None];
-	}
-
-	/// <summary>Replaces the look of one element.</summary>
-	public static void SetVisualConfiguration(Element element, ConfiguratorEntry entry)
-	{
-		if (entry != null) Entries[element] = entry;
 	}
 }

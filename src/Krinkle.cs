@@ -34,7 +34,6 @@ public class Krinkle : MonoBehaviour
 	public AI krinkleAI;
 
 	bool onFire;
-	int level;
 	Squad squad;
 	bool reported;
 	bool removed;
@@ -56,10 +55,6 @@ public class Krinkle : MonoBehaviour
 		get { return onFire; }
 		set { onFire = value; }
 	}
-
-	public int Level { get { return level; } }
-
-	public Squad Squad { get { return squad; } }
 
 	public int Points { get { return points > 0 ? points : DefaultPoints(type); } }
 
@@ -102,7 +97,6 @@ public class Krinkle : MonoBehaviour
 		removed = false;
 		onFire = false;
 		squad = null;
-		level = 0;
 		if (body)
 		{
 			body.isKinematic = bodyKinematic;
@@ -115,7 +109,6 @@ public class Krinkle : MonoBehaviour
 	/// <summary>Outside a squad (boss minions): life of the given level.</summary>
 	public void Init(int level)
 	{
-		this.level = level;
 		if (health) health.SetLevel(level);
 	}
 

@@ -38,13 +38,10 @@ public class LevelManager : MonoBehaviour
 
 	public List<Wave> Waves { get { return waves; } }
 
-	public bool Playing { get { return playing; } }
-
 	/// <summary>The stage being played (0-based); before any stage starts, LevelParameter.LevelToLoad.</summary>
 	public static int StageIndex { get { return startedStage >= 0 ? startedStage : LevelParameter.LevelToLoad; } }
 
 	public static bool IsCastleStage { get { return StageIndex >= 0 && StageIndex <= 19; } }
-	public static bool IsSwampStage { get { return StageIndex >= 20 && StageIndex <= 39; } }
 	public static bool IsForestStage { get { return StageIndex >= 40 && StageIndex <= 58; } }
 	public static bool IsRobotStage { get { return StageIndex == 19; } }
 	public static bool IsUndeadStage { get { return StageIndex == 39; } }

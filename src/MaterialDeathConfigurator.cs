@@ -80,9 +80,4 @@ public static class MaterialDeathConfigurator
 		ConfiguratorEntry entry;
 		return Entries.TryGetValue(type, out entry) ? entry : Entries[Krinkle.EnumType.Normal];
 	}
-
-	public static void SetVisualConfiguration(Krinkle.EnumType type, ConfiguratorEntry entry)
-	{
-		if (entry != null) Entries[type] = entry;
-	}
 }

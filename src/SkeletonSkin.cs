@@ -13,7 +13,6 @@ public class SkeletonSkin : MonoBehaviour
 	public List<Element> shockElements = new List<Element> { Element.Energy, Element.Thunder };
 	public float showTime = 0.4f;
 
-	bool showing;
 	bool forcedOff;
 
 	void Awake()
@@ -47,13 +46,10 @@ public class SkeletonSkin : MonoBehaviour
 
 	void Show(bool show)
 	{
-		showing = show;
 		if (skeleton) skeleton.SetActive(show);
 		foreach (Renderer r in skin)
 			if (r) r.enabled = !show;
 	}
-
-	public bool Showing { get { return showing; } }
 
 	/// <summary>Back to the skin now, and no skeleton until the next spawn.</summary>
 	public void forceDeactiveSkeleton()

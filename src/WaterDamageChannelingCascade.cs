@@ -13,8 +13,6 @@ public class WaterDamageChannelingCascade : MonoBehaviour
 	readonly List<Health> inside = new List<Health>();
 	Damage lastDamage;
 
-	public List<Health> Inside { get { return inside; } }
-
 	void OnDisable()
 	{
 		inside.Clear();

@@ -43,11 +43,7 @@ public class Wave : MonoBehaviour
 
 	public float CurrentWaveTimeSec { get { return time; } }
 
-	public bool Running { get { return running; } }
-
 	public bool Finished { get { return finished; } }
-
-	public int SquadCount { get { return squads.Count; } }
 
 	/// <summary>Makes the wave object with its squads (not started).</summary>
 	public static Wave Create(Transform parent, WaveManager.StageInfo stage, int index)

@@ -43,7 +43,6 @@ public static class WaveManager
 
 	public class StageInfo
 	{
-		public int index;
 		public int id;
 		public int minPoint2Star;
 		public int minPoint3Star;
@@ -184,7 +183,6 @@ public static class WaveManager
 		XmlElement root = doc.DocumentElement;
 
 		StageInfo stage = new StageInfo();
-		stage.index = index;
 		stage.id = index + 1;
 		stage.minPoint2Star = ParseInt(root.GetAttribute("minPoint2Star"), 0);
 		stage.minPoint3Star = ParseInt(root.GetAttribute("minPoint3Star"), 0);
