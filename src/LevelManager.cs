@@ -54,7 +54,6 @@ public class LevelManager : MonoBehaviour
 	void Awake()
 	{
 		GameManager.LevelManager = this;
-		if (castle) GameManager.Castle = castle;
 		if (lightManager) GameManager.LightManager = lightManager;
 		GameCycle.OnGameLoaded += OnGameLoaded;
 		GameCycle.OnGameInit += OnGameInit;
