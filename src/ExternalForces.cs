@@ -123,12 +123,12 @@ public class ExternalForces : MonoBehaviour
 		return true;
 	}
 
-	static float FrozenTimeOrDefault(float fallback)
-	{
-		SkillManager skills = (SkillManager)FindObjectOfType(typeof(SkillManager));
-		if (skills != null && skills.crownOfIce != null) return skills.crownOfIce.FrozenTime;
-		return fallback;
-	}
+	static SkillManager skills;
 
-	float FrozenTime() { return FrozenTimeOrDefault(defaultFrozenTime); }
+	/// <summary>The crown of ice's frozen time; defaultFrozenTime without a skill manager.</summary>
+	float FrozenTime()
+	{
+		if (!skills) skills = (SkillManager)FindObjectOfType(typeof(SkillManager));
+		return skills != null && skills.crownOfIce != null ? skills.crownOfIce.FrozenTime : defaultFrozenTime;
+	}
 }
