@@ -214,8 +214,7 @@ public class Wave : MonoBehaviour
 				if (k == null || !k.activeInHierarchy) continue;
 				Health h = k.GetComponent<Health>();
 				if (h != null && h.Dead) continue;
-				MovementMotor m = k.GetComponent<MovementMotor>();
-				Transform t = m != null && m.cachedTransform != null ? m.cachedTransform : k.transform;
+				Transform t = k.transform;
 				if (best == null || t.position.z > best.position.z) best = t;
 			}
 			return best;
