@@ -174,11 +174,7 @@ public class Wave : MonoBehaviour
 	{
 		if (finished) return;
 		foreach (Squad squad in squads)
-		{
 			if (spawnedSquads.Contains(squad)) squad.Terminate();
-			else spawnedSquads.Add(squad);
-		}
-		finishedSquads = squads.Count;
 		Finish();
 	}
 
