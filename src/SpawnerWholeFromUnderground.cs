@@ -18,11 +18,8 @@ public class SpawnerWholeFromUnderground : MonoBehaviour
 
 	static readonly List<SpawnerWholeFromUnderground> ready = new List<SpawnerWholeFromUnderground>();
 
-	bool isReady;
-
 	void OnEnable()
 	{
-		isReady = true;
 		if (openVisual) openVisual.SetActive(true);
 		if (!ready.Contains(this)) ready.Add(this);
 		CancelInvoke();
@@ -31,15 +28,12 @@ public class SpawnerWholeFromUnderground : MonoBehaviour
 
 	void OnDisable()
 	{
-		isReady = false;
 		ready.Remove(this);
 	}
 
-	public bool IsReady { get { return isReady; } }
-
 	public static int CountTotalReadyWholes()
 	{
-		ready.RemoveAll(h => h == null || !h.isReady);
+		ready.RemoveAll(h => h == null);
 		return ready.Count;
 	}
 
@@ -60,9 +54,7 @@ public class SpawnerWholeFromUnderground : MonoBehaviour
 
 	void Close()
 	{
-		if (!isReady) return;
-		isReady = false;
-		ready.Remove(this);
+		if (!ready.Remove(this)) return;
 		CancelInvoke("Close");
 		if (openVisual) openVisual.SetActive(false);
 		Invoke("Remove", closeTime);
