@@ -39,8 +39,6 @@ public class AI : MonoBehaviour
 		set { castRay = value; }
 	}
 
-	public bool InsideAttackArea { get { return insideAttackArea; } }
-
 	protected virtual void Awake()
 	{
 		Transform root = transform.parent != null ? transform.parent : transform;
@@ -151,6 +149,6 @@ public class AI : MonoBehaviour
 	{
 		if (krinkle) krinkle.Destroy();
 		else if (this != null && gameObject.activeInHierarchy)
-			Spawner.Destroy(transform.parent != null ? transform.parent.gameObject : gameObject);
+			Krinkle.Remove(transform.parent != null ? transform.parent.gameObject : gameObject);
 	}
 }

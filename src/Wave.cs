@@ -43,11 +43,7 @@ public class Wave : MonoBehaviour
 
 	public float CurrentWaveTimeSec { get { return time; } }
 
-	public bool Running { get { return running; } }
-
 	public bool Finished { get { return finished; } }
-
-	public int SquadCount { get { return squads.Count; } }
 
 	/// <summary>Makes the wave object with its squads (not started).</summary>
 	public static Wave Create(Transform parent, WaveManager.StageInfo stage, int index)
@@ -178,11 +174,7 @@ public class Wave : MonoBehaviour
 	{
 		if (finished) return;
 		foreach (Squad squad in squads)
-		{
 			if (spawnedSquads.Contains(squad)) squad.Terminate();
-			else spawnedSquads.Add(squad);
-		}
-		finishedSquads = squads.Count;
 		Finish();
 	}
 
@@ -218,8 +210,7 @@ public class Wave : MonoBehaviour
 				if (k == null || !k.activeInHierarchy) continue;
 				Health h = k.GetComponent<Health>();
 				if (h != null && h.Dead) continue;
-				MovementMotor m = k.GetComponent<MovementMotor>();
-				Transform t = m != null && m.cachedTransform != null ? m.cachedTransform : k.transform;
+				Transform t = k.transform;
 				if (best == null || t.position.z > best.position.z) best = t;
 			}
 			return best;
