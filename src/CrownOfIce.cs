@@ -116,9 +116,4 @@ public class CrownOfIce : ManaSpell
 			Spawner.Destroy(c.go);
 		}
 	}
-
-	public override void Charge(float percentage)
-	{
-		Refill(percentage);
-	}
 }

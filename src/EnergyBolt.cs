@@ -143,9 +143,4 @@ public class EnergyBolt : ManaSpell
 		// The hit area is the collider, sized to the upgrade's radius; the visuals keep their scale.
 		Keep(SpawnArea(explosionPrefab, position, 2 * Radius, 2 * Radius), explosionTime);
 	}
-
-	public override void Charge(float percentage)
-	{
-		Refill(percentage);
-	}
 }

@@ -73,9 +73,4 @@ public class FireWall : ManaSpell
 		if (CastFire != null) CastFire("FireWall");
 		Casted(new Vector3((leftEnd.x + rightEnd.x) * 0.5f, leftEnd.y, leftEnd.z));
 	}
-
-	public override void Charge(float percentage)
-	{
-		Refill(percentage);
-	}
 }

@@ -57,9 +57,27 @@ public class ManaSpell : Spell
         mana.enabled = false;
     }
 
+    /// <summary>
+    /// Refills the pool by a share (1 = full, as the rage power-up gives), quickly rather than at
+    /// once; it also ends a pending regen delay.
+    /// </summary>
     public virtual void Charge(float percentage)
     {
-        mana.SpendMana(percentage);
+        if (percentage <= 0 || mana == null) return;
+
+        regenDelayOn = false;
+        if (percentage >= 1)
+        {
+            chargeTarget = -1;
+            UpdateAttributes();
+            mana.FastRefill();
+        }
+        else
+        {
+            chargeTarget = Mathf.Min(1f, mana.CurrentMana + percentage);
+            mana.refillRatePerSec = 4f;
+        }
+        mana.enabled = true;
     }
 
     protected override void OnGameInit()
@@ -363,29 +381,6 @@ public class ManaSpell : Spell
     {
         Debug.Log("Cast " + spellType + " at " + point + ", mana " + mana.CurrentMana.ToString("0.00") + (isRingBroken ? " (ring broken)" : ""));
         SkillManager.SpellCast(this);
-    }
-
-    /// <summary>
-    /// Refills the pool by a share (1 = full, as the rage power-up gives), quickly rather than at
-    /// once; it also ends a pending regen delay. The spells' Charge.
-    /// </summary>
-    protected void Refill(float percentage)
-    {
-        if (percentage <= 0 || mana == null) return;
-
-        regenDelayOn = false;
-        if (percentage >= 1)
-        {
-            chargeTarget = -1;
-            UpdateAttributes();
-            mana.FastRefill();
-        }
-        else
-        {
-            chargeTarget = Mathf.Min(1f, mana.CurrentMana + percentage);
-            mana.refillRatePerSec = 4f;
-        }
-        mana.enabled = true;
     }
 
     /// <summary>An active copy of prefab at position (null without a prefab).</summary>

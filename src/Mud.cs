@@ -170,9 +170,4 @@ public class Mud : ManaSpell
 		if (CastMud != null) CastMud("Mud");
 		Casted(new Vector3((leftEnd.x + rightEnd.x) * 0.5f, leftEnd.y, leftEnd.z));
 	}
-
-	public override void Charge(float percentage)
-	{
-		Refill(percentage);
-	}
 }

@@ -175,10 +175,5 @@ public class WaveOfAir : ManaSpell
 		}
 	}
 
-	public override void Charge(float percentage)
-	{
-		Refill(percentage);
-	}
-
 	#endregion
 }
