@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using UnityEngine;
 
 /// <summary>
 /// The stage's life: loaded and started (InitGame), finished (won or lost) and unloaded.
@@ -47,5 +49,30 @@ public static class GameCycle
 
 		if (OnGameUnloaded != null)
 			OnGameUnloaded();
+	}
+
+	/// <summary>
+	/// Loads the stage picked (LevelParameter.LevelToLoad) and starts it: input locked for the
+	/// screen change; at the end of the frame the HUD for the layout opens behind the full-screen
+	/// loading screen; InitGame runs once the stage's resources are loaded. runner runs the coroutine.
+	/// </summary>
+	public static void LoadStage(MonoBehaviour runner)
+	{
+		LockInteraction.LockInputFromScreenChange = true;
+		Action onEndLoading = null;
+		onEndLoading = () =>
+		{
+			GeneralResourceLoad.Instance.OnEndLoading -= onEndLoading;
+			InitGame();
+		};
+		GeneralResourceLoad.Instance.OnEndLoading += onEndLoading;
+		runner.StartCoroutine(OpenHud());
+	}
+
+	static IEnumerator OpenHud()
+	{
+		yield return new WaitForEndOfFrame();
+		LoadingTurnOnOff.isFullscreenLoad = true;
+		UIManager.ChangeToScreen(SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard ? "HUD_K" : "HUD", false);
 	}
 }

@@ -240,22 +240,7 @@ public class UIPauseScreen : UIScreen
 		ResumeGame();
 		Time.timeScale = 1f;
 		UnloadStage();
-		LockInteraction.LockInputFromScreenChange = true;
-		GeneralResourceLoad.Instance.OnEndLoading += OnEndLoading;
-		StartCoroutine(LoadStage());
-	}
-
-	private IEnumerator LoadStage()
-	{
-		yield return new WaitForEndOfFrame();
-		LoadingTurnOnOff.isFullscreenLoad = true;
-		UIManager.ChangeToScreen(HudScreenName, false);
-	}
-
-	private void OnEndLoading()
-	{
-		GeneralResourceLoad.Instance.OnEndLoading -= OnEndLoading;
-		GameCycle.InitGame();
+		GameCycle.LoadStage(this);
 	}
 
 	/// <summary>

@@ -234,29 +234,7 @@ public class UIStageCardsSelection : MonoBehaviour
 		Time.timeScale = 1f;
 		GameCycle.UnloadGame();
 		Spawner.Clean();
-		LockInteraction.LockInputFromScreenChange = true;
-		GeneralResourceLoad.Instance.OnEndLoading += OnEndLoading;
-		StartCoroutine(LoadStage());
-	}
-
-	private IEnumerator LoadStage()
-	{
-		yield return new WaitForEndOfFrame();
-		LoadingTurnOnOff.isFullscreenLoad = true;
-		if (SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard)
-		{
-			UIManager.ChangeToScreen("HUD_K", false);
-		}
-		else
-		{
-			UIManager.ChangeToScreen("HUD", false);
-		}
-	}
-
-	private void OnEndLoading()
-	{
-		GeneralResourceLoad.Instance.OnEndLoading -= OnEndLoading;
-		GameCycle.InitGame();
+		GameCycle.LoadStage(this);
 	}
 
 	private void Back()
