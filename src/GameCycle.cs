@@ -73,6 +73,6 @@ public static class GameCycle
 	{
 		yield return new WaitForEndOfFrame();
 		LoadingTurnOnOff.isFullscreenLoad = true;
-		UIManager.ChangeToScreen(SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard ? "HUD_K" : "HUD", false);
+		UIManager.ChangeToScreen(UIManager.ForLayout("HUD"), false);
 	}
 }

@@ -155,19 +155,10 @@ public static class TutorialManager
 		}
 		else if (step is TutorialBrokenRing || step is TutorialKingKrinkle)
 		{
-			UIManager.ChangeToScreen(HudScreenName, false);
+			UIManager.ChangeToScreen(UIManager.ForLayout("HUD"), false);
 		}
 
 		Object.Destroy(step.gameObject);
-	}
-
-	static string HudScreenName
-	{
-		get
-		{
-			bool keyboard = SaveGameVita.Instance != null && SaveGameVita.Instance.saveDataVita != null && SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard;
-			return keyboard ? "HUD_K" : "HUD";
-		}
 	}
 
 	/// <summary>The per-spell locks: set for the whole tutorial, cleared when it ends.</summary>

@@ -64,6 +64,16 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The variant of screen for the saved control scheme: screen + "_K" when the save says
+	/// keyboard, else screen itself (also when there is no save).
+	/// </summary>
+	public static string ForLayout(string screen)
+	{
+		bool keyboard = SaveGameVita.Instance != null && SaveGameVita.Instance.saveDataVita != null && SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard;
+		return keyboard ? screen + "_K" : screen;
+	}
+
+	/// <summary>
 	/// Closes the open screen and opens the named one. With keepCurrent the open screen stays open
 	/// under the new one (a popup).
 	/// </summary>

@@ -210,11 +210,6 @@ public class UIMapSelect : UIScreen
 		return true;
 	}
 
-	private string MapScreenName
-	{
-		get { return SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard ? "MapSelection_K" : "MapSelection"; }
-	}
-
 	// The actions, reached by button message or by Cross on the picked option.
 
 	private void Play()
@@ -231,14 +226,7 @@ public class UIMapSelect : UIScreen
 		}
 		PresentationManager.LoadKrinkles();
 		LoadingTurnOnOff.isFullscreenLoad = false;
-		if (SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard)
-		{
-			UIManager.ChangeToScreen("LevelSelection_K", false);
-		}
-		else
-		{
-			UIManager.ChangeToScreen("LevelSelection", false);
-		}
+		UIManager.ChangeToScreen(UIManager.ForLayout("LevelSelection"), false);
 	}
 
 	/// <summary>
@@ -254,12 +242,12 @@ public class UIMapSelect : UIScreen
 		LoadingTurnOnOff.isFullscreenLoad = false;
 		if (UINamespace.Workshop.Gems >= 10)
 		{
-			UIWorkshop.returnScreen = MapScreenName;
+			UIWorkshop.returnScreen = UIManager.ForLayout("MapSelection");
 			UIManager.ChangeToScreen("Workshop", false);
 		}
 		else
 		{
-			UIResultGateNear.backAction = MapScreenName;
+			UIResultGateNear.backAction = UIManager.ForLayout("MapSelection");
 			UIManager.ChangeToScreen("GameResultsGateNear", false);
 		}
 	}
@@ -274,7 +262,7 @@ public class UIMapSelect : UIScreen
 			return;
 		}
 		SoundFXManager.Play("Button_Confirm", false);
-		UIHelpScreen.returnScreen = MapScreenName;
+		UIHelpScreen.returnScreen = UIManager.ForLayout("MapSelection");
 		UIHelpScreen.initGame = false;
 		UIHelpScreen.SetContentByWave();
 		LoadingTurnOnOff.isFullscreenLoad = false;

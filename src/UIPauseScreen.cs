@@ -208,11 +208,6 @@ public class UIPauseScreen : UIScreen
 		}
 	}
 
-	private string HudScreenName
-	{
-		get { return SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard ? "HUD_K" : "HUD"; }
-	}
-
 	/// <summary>
 	/// Back to the HUD, which stayed open under the popup; no loading.
 	/// </summary>
@@ -224,7 +219,7 @@ public class UIPauseScreen : UIScreen
 		}
 		ResumeGame();
 		LoadingTurnOnOff.isFullscreenLoad = false;
-		UIManager.ChangeToScreen(HudScreenName, false);
+		UIManager.ChangeToScreen(UIManager.ForLayout("HUD"), false);
 	}
 
 	/// <summary>
@@ -273,12 +268,12 @@ public class UIPauseScreen : UIScreen
 		Time.timeScale = 1f;
 		// Back to the HUD first, so that the change below closes it with the popup gone.
 		LoadingTurnOnOff.isFullscreenLoad = false;
-		UIManager.ChangeToScreen(HudScreenName, false);
+		UIManager.ChangeToScreen(UIManager.ForLayout("HUD"), false);
 
 		UnloadStage();
 
 		LoadingTurnOnOff.isFullscreenLoad = true;
-		UIManager.ChangeToScreen(SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard ? "LevelSelection_K" : "LevelSelection", false);
+		UIManager.ChangeToScreen(UIManager.ForLayout("LevelSelection"), false);
 	}
 
 	/// <summary>

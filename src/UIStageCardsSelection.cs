@@ -241,13 +241,6 @@ public class UIStageCardsSelection : MonoBehaviour
 	{
 		SoundFXManager.Play("Button_Back", false);
 		LoadingTurnOnOff.isFullscreenLoad = false;
-		if (SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard)
-		{
-			UIManager.ChangeToScreen("MapSelection_K", false);
-		}
-		else
-		{
-			UIManager.ChangeToScreen("MapSelection", false);
-		}
+		UIManager.ChangeToScreen(UIManager.ForLayout("MapSelection"), false);
 	}
 }
