@@ -168,9 +168,8 @@ public class UndeadSwallowController : MonoBehaviour
 	private void Release(Krinkle krinkle)
 	{
 		pulled.Remove(krinkle);
-		bool[] state;
-		if (!heldState.TryGetValue(krinkle, out state))
-			state = new bool[] { true, false };
+		// Every krinkle in pulled has its state kept.
+		bool[] state = heldState[krinkle];
 		heldState.Remove(krinkle);
 		if (krinkle == null)
 			return;
