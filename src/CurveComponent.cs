@@ -1,26 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// Turns screen points into rays from the gameplay camera and ground points. The camera is the one
-/// set in GameplayCamera, else a live camera tagged "MainCamera", else the first enabled camera
-/// that renders the "Environment" layer. The ground is whatever the ray hits on the "Environment"
+/// Turns screen points into rays from the gameplay camera and ground points. The camera is a live
+/// camera tagged "MainCamera", else the first enabled camera that renders the "Environment" layer. The ground is whatever the ray hits on the "Environment"
 /// layer, else the plane y = 0.
 /// </summary>
 public static class CurveComponent
 {
-	static Camera registered;
-
 	public static Camera GameplayCamera
 	{
-		get
-		{
-			if (registered != null && registered.enabled && registered.gameObject.activeInHierarchy)
-			{
-				return registered;
-			}
-			return FindCamera();
-		}
-		set { registered = value; }
+		get { return FindCamera(); }
 	}
 
 	static Camera FindCamera()
