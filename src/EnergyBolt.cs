@@ -17,12 +17,6 @@ public class EnergyBolt : ManaSpell
 		public float radius = 2f;
 	}
 
-	class Bolt
-	{
-		public GameObject go;
-		public float timeLeft;
-	}
-
 	public static EnergyBolt Instance { get; private set; }
 
 	public List<SpellUpgrade> upgrades = new List<SpellUpgrade>();
@@ -41,7 +35,7 @@ public class EnergyBolt : ManaSpell
 	public float explosionTime = 0.5f;
 
 	readonly SpellUpgrade defaultUpgrade = new SpellUpgrade { damage = 10, shots = 5, manaRegen = 0.1f, destroyTime = 5, brokenRingTime = 7 };
-	readonly List<Bolt> bolts = new List<Bolt>();
+	readonly List<Timed> bolts = new List<Timed>();
 
 	protected override IList Upgrades { get { return upgrades; } }
 	protected override ManaSpell.SpellUpgrade DefaultUpgrade { get { return defaultUpgrade; } }
@@ -62,7 +56,7 @@ public class EnergyBolt : ManaSpell
 
 	protected override void ResetSpellState()
 	{
-		foreach (Bolt b in bolts) if (b.go != null) Spawner.Destroy(b.go);
+		foreach (Timed b in bolts) if (b.go != null) Spawner.Destroy(b.go);
 		bolts.Clear();
 		base.ResetSpellState();
 	}
@@ -71,7 +65,7 @@ public class EnergyBolt : ManaSpell
 	{
 		for (int i = bolts.Count - 1; i >= 0; i--)
 		{
-			Bolt b = bolts[i];
+			Timed b = bolts[i];
 			if (b.go == null || !b.go.activeInHierarchy)
 			{
 				bolts.RemoveAt(i);
@@ -98,7 +92,7 @@ public class EnergyBolt : ManaSpell
 		else
 		{
 			GameObject bolt = SpawnActive(boltPrefab, point);
-			bolts.Add(new Bolt { go = bolt, timeLeft = Duration });
+			bolts.Add(new Timed { go = bolt, timeLeft = Duration });
 
 			EnergyBoltMineScale mine = bolt.GetComponentInChildren<EnergyBoltMineScale>();
 			if (mine != null && mine.target != null && growTime > 0)
