@@ -10,8 +10,6 @@ public class UIScrollBar1 : MonoBehaviour
 {
 	public enum Direction { Horizontal, Vertical }
 
-	public delegate void OnScrollBarChange(UIScrollBar1 scrollBar);
-
 	public Transform background;
 	public Transform foreground;
 	public Direction direction = Direction.Vertical;
@@ -22,7 +20,6 @@ public class UIScrollBar1 : MonoBehaviour
 	public Transform content;
 	public Vector3 contentFrom;
 	public Vector3 contentTo;
-	public OnScrollBarChange onChange;
 
 	[SerializeField]
 	float mValue;
@@ -40,10 +37,6 @@ public class UIScrollBar1 : MonoBehaviour
 			}
 			mValue = v;
 			UpdateVisuals();
-			if (onChange != null)
-			{
-				onChange(this);
-			}
 		}
 	}
 
