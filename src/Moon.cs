@@ -94,7 +94,7 @@ public class Moon : MonoBehaviour
 	/// <summary>New game: any moon goes down at once and this stage's schedule is loaded.</summary>
 	void OnGameInit()
 	{
-		Stop();
+		MoonAnimation_End_Trigger();
 		gameTime = 0;
 		risenThisGame = false;
 		pending.Clear();
@@ -108,7 +108,7 @@ public class Moon : MonoBehaviour
 	void OnGameOver()
 	{
 		pending.Clear();
-		Stop();
+		MoonAnimation_End_Trigger();
 	}
 
 	void Update()
@@ -224,11 +224,6 @@ public class Moon : MonoBehaviour
 		state.phase = Phase.Setting;
 		phaseTime = 0;
 		Play(setClip);
-	}
-
-	void Stop()
-	{
-		if (state.phase != Phase.Down) MoonAnimation_End_Trigger();
 	}
 
 	void Play(string clip)
