@@ -157,7 +157,7 @@ public static class RaltazoGestures
 			powerUp.Cast(point, false);
 			return true;
 		}
-		if (Locked(Element.Energy))
+		if (LockInteraction.LockedSpell(Element.Energy))
 		{
 			return false;
 		}
@@ -177,7 +177,7 @@ public static class RaltazoGestures
 
 	internal static bool CastIce(Vector3 worldPoint)
 	{
-		if (!CanCast() || Locked(Element.Water))
+		if (!CanCast() || LockInteraction.LockedSpell(Element.Water))
 		{
 			return false;
 		}
@@ -200,7 +200,7 @@ public static class RaltazoGestures
 		{
 			case FingerGestures.SwipeDirection.Up:
 			case FingerGestures.SwipeDirection.Down:
-				if (Locked(Element.Air))
+				if (LockInteraction.LockedSpell(Element.Air))
 				{
 					return false;
 				}
@@ -210,7 +210,7 @@ public static class RaltazoGestures
 			case FingerGestures.SwipeDirection.Left:
 			case FingerGestures.SwipeDirection.Right:
 				Element wall = WallElement(direction);
-				if (Locked(wall))
+				if (LockInteraction.LockedSpell(wall))
 				{
 					return false;
 				}
@@ -262,7 +262,7 @@ public static class RaltazoGestures
 
 	static bool Usable(Element element)
 	{
-		if (!SkillManager.IsSpellActivated(element) || Locked(element))
+		if (!SkillManager.HasSpell(element))
 		{
 			return false;
 		}
@@ -277,23 +277,5 @@ public static class RaltazoGestures
 			&& !LockInteraction.LockedInput()
 			&& UICamera.hoveredObject == null
 			&& SkillManager.Instance != null;
-	}
-
-	/// <summary>A tutorial's LockAllSpells holds every spell whose own lock is still on.</summary>
-	static bool Locked(Element element)
-	{
-		if (!LockInteraction.LockAllSpells)
-		{
-			return false;
-		}
-		switch (element)
-		{
-			case Element.Energy: return LockInteraction.LockEnergyBolt;
-			case Element.Fire: return LockInteraction.LockFireWall;
-			case Element.Earth: return LockInteraction.LockMud;
-			case Element.Air: return LockInteraction.LockWaveOfAir;
-			case Element.Water: return LockInteraction.LockIceCrown;
-		}
-		return true;
 	}
 }
