@@ -23,7 +23,6 @@ public class UIManager : MonoBehaviour
 	public string firstScreen = "StartScreen";
 
 	UIScreen current;
-	readonly List<UIScreen> under = new List<UIScreen>();
 	readonly HashSet<UIScreen> tracked = new HashSet<UIScreen>();
 	readonly Dictionary<UIScreen, string> loadedScreens = new Dictionary<UIScreen, string>();
 	readonly Dictionary<UIScreen, float> closing = new Dictionary<UIScreen, float>();
@@ -196,19 +195,10 @@ public class UIManager : MonoBehaviour
 
 		UIScreen previous = current;
 		current = screen;
-		under.Remove(screen);
 		closing.Remove(screen);
-		if (previous != null && previous != screen)
+		if (previous != null && previous != screen && !keepCurrent)
 		{
-			if (keepCurrent)
-			{
-				if (!under.Contains(previous))
-					under.Add(previous);
-			}
-			else
-			{
-				CloseScreen(previous);
-			}
+			CloseScreen(previous);
 		}
 
 		Debug.Log("Screen " + screen.gameObject.name + (keepCurrent ? " (over " + (previous != null ? previous.gameObject.name : "nothing") + ")" : ""));
@@ -235,7 +225,7 @@ public class UIManager : MonoBehaviour
 			screen.gameObject.SetActive(true);
 		}
 
-		closing[screen] = Time.realtimeSinceStartup + CloseTime(screen) + 0.5f;
+		closing[screen] = Time.realtimeSinceStartup + screen.CloseAnimationTime + 0.5f;
 		screen.Close();
 		// Close turns off a screen that was not open without reporting it.
 		if (closing.ContainsKey(screen) && !screen.gameObject.activeSelf)
@@ -267,7 +257,6 @@ public class UIManager : MonoBehaviour
 	void Closed(UIScreen screen)
 	{
 		closing.Remove(screen);
-		under.Remove(screen);
 		if (screen == current)
 			current = null;
 
@@ -304,23 +293,8 @@ public class UIManager : MonoBehaviour
 		{
 			yield return null;
 		}
-		while (id == changeId && screen != null && Time.realtimeSinceStartup < start + OpenTime(screen));
+		while (id == changeId && screen != null && Time.realtimeSinceStartup < start + screen.OpenAnimationTime);
 		EndChange(id);
-	}
-
-	// The screen's animation times (0 for a screen whose animation lists were never set).
-	static float OpenTime(UIScreen screen)
-	{
-		if (screen.screenAnimations == null || screen.differentScreenAnimations == null)
-			return 0f;
-		return screen.OpenAnimationTime;
-	}
-
-	static float CloseTime(UIScreen screen)
-	{
-		if (screen.screenAnimations == null || screen.differentScreenAnimations == null)
-			return 0f;
-		return screen.CloseAnimationTime;
 	}
 
 	void EndChange(int id)
