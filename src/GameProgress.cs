@@ -27,16 +27,6 @@ public class GameProgress
 		}
 	}
 
-	static SaveDataVita.SaveDataT Data
-	{
-		get
-		{
-			if (SaveGameVita.Instance == null || SaveGameVita.Instance.saveDataVita == null)
-				return null;
-			return SaveGameVita.Instance.saveDataVita.data;
-		}
-	}
-
 	/// <summary>
 	/// The count of cleared stages: the 0-based index of the furthest unlocked stage (one past the
 	/// furthest stage with at least one star).
@@ -45,7 +35,7 @@ public class GameProgress
 	{
 		get
 		{
-			SaveDataVita.SaveDataT data = Data;
+			SaveDataVita.SaveDataT data = SaveGameVita.Data;
 			if (data == null)
 				return 0;
 
@@ -67,7 +57,7 @@ public class GameProgress
 	/// </summary>
 	public static bool SaveOnStageEnd(int stage, int stars, int score, bool flawless, bool playedBefore)
 	{
-		SaveDataVita.SaveDataT data = Data;
+		SaveDataVita.SaveDataT data = SaveGameVita.Data;
 		if (data == null)
 		{
 			Debug.LogError("GameProgress: no save data to store stage " + stage);

@@ -231,8 +231,8 @@ public class ManaSpell : Spell
     {
         get
         {
-            if (SaveGameVita.Instance == null || SaveGameVita.Instance.saveDataVita == null) return null;
-            return SaveGameVita.Instance.saveDataVita.data.workshopUpgradeInfo;
+            SaveDataVita.SaveDataT data = SaveGameVita.Data;
+            return data == null ? null : data.workshopUpgradeInfo;
         }
     }
 

@@ -128,12 +128,12 @@ public class RaltazoInput : MonoBehaviour
 
 	void ApplySavedScheme()
 	{
-		SaveGameVita save = SaveGameVita.Instance;
-		if (save == null || save.saveDataVita == null || save.saveDataVita.data == null)
+		SaveDataVita.SaveDataT data = SaveGameVita.Data;
+		if (data == null)
 		{
 			return;
 		}
-		bool keyboard = save.saveDataVita.data.pcUseKeyboard;
+		bool keyboard = data.pcUseKeyboard;
 		if (keyboardScheme != keyboard)
 		{
 			keyboardScheme = keyboard;

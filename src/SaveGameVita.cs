@@ -16,6 +16,17 @@ public class SaveGameVita : MonoBehaviour
 
 	public SaveDataVita saveDataVita = new SaveDataVita();
 
+	/// <summary>The save's data, or null when there is no save object.</summary>
+	public static SaveDataVita.SaveDataT Data
+	{
+		get
+		{
+			if (Instance == null || Instance.saveDataVita == null)
+				return null;
+			return Instance.saveDataVita.data;
+		}
+	}
+
 	/// <summary>The save file; empty means the default file in the user's data folder.</summary>
 	public string savePath = "";
 

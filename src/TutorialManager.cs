@@ -215,8 +215,9 @@ public static class TutorialManager
 	/// <summary>True when the save has stars for the stage (it was won before).</summary>
 	static bool StageWon(int stage)
 	{
-		if (SaveGameVita.Instance == null || SaveGameVita.Instance.saveDataVita == null) return false;
-		SaveDataVita.GameProgressionT progression = SaveGameVita.Instance.saveDataVita.data.gameProgression;
+		SaveDataVita.SaveDataT data = SaveGameVita.Data;
+		if (data == null) return false;
+		SaveDataVita.GameProgressionT progression = data.gameProgression;
 		if (stage < 0 || stage >= progression.stage.Length) return false;
 		return progression.stage[stage].starsCount > 0;
 	}

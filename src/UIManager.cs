@@ -68,7 +68,8 @@ public class UIManager : MonoBehaviour
 	/// </summary>
 	public static string ForLayout(string screen)
 	{
-		bool keyboard = SaveGameVita.Instance != null && SaveGameVita.Instance.saveDataVita != null && SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard;
+		SaveDataVita.SaveDataT data = SaveGameVita.Data;
+		bool keyboard = data != null && data.pcUseKeyboard;
 		return keyboard ? screen + "_K" : screen;
 	}
 

@@ -46,7 +46,7 @@ namespace UINamespace
 		{
 			get
 			{
-				SaveDataVita.SaveDataT data = Data;
+				SaveDataVita.SaveDataT data = SaveGameVita.Data;
 				return data != null ? data.workshopUpgradeInfo.gemsCount_total : 0;
 			}
 		}
@@ -58,12 +58,12 @@ namespace UINamespace
 		{
 			get
 			{
-				SaveDataVita.SaveDataT data = Data;
+				SaveDataVita.SaveDataT data = SaveGameVita.Data;
 				return data != null ? data.workshopUpgradeInfo.gemsCount_Available : 0;
 			}
 			set
 			{
-				SaveDataVita.SaveDataT data = Data;
+				SaveDataVita.SaveDataT data = SaveGameVita.Data;
 				if (data == null)
 				{
 					return;
@@ -74,18 +74,6 @@ namespace UINamespace
 				{
 					OnGemsUpdated(gems);
 				}
-			}
-		}
-
-		static SaveDataVita.SaveDataT Data
-		{
-			get
-			{
-				if (SaveGameVita.Instance == null || SaveGameVita.Instance.saveDataVita == null)
-				{
-					return null;
-				}
-				return SaveGameVita.Instance.saveDataVita.data;
 			}
 		}
 
@@ -194,7 +182,7 @@ namespace UINamespace
 		/// </summary>
 		public void Save()
 		{
-			SaveDataVita.SaveDataT data = Data;
+			SaveDataVita.SaveDataT data = SaveGameVita.Data;
 			if (data == null)
 			{
 				return;
@@ -208,7 +196,7 @@ namespace UINamespace
 		static void Changed(WorkshopProduct product, int gemsDelta)
 		{
 			Workshop workshop = Instance;
-			SaveDataVita.SaveDataT data = Data;
+			SaveDataVita.SaveDataT data = SaveGameVita.Data;
 			if (workshop != null && data != null)
 			{
 				workshop.WriteLevels(data);
@@ -255,7 +243,7 @@ namespace UINamespace
 
 		void LoadIfSaveChanged()
 		{
-			SaveDataVita.SaveDataT data = Data;
+			SaveDataVita.SaveDataT data = SaveGameVita.Data;
 			if (data == null || data == loadedData)
 			{
 				return;
