@@ -32,12 +32,11 @@ public class GeneralResourceLoad : MonoBehaviour
 
 	readonly List<Request> pending = new List<Request>();
 	readonly Dictionary<string, Loaded> loaded = new Dictionary<string, Loaded>();
-	bool loading;
 
 	/// <summary>True while requests are pending (a loading is under way).</summary>
 	internal bool IsLoading
 	{
-		get { return loading; }
+		get { return pending.Count > 0; }
 	}
 
 	/// <summary>True while resources (not only resourceless loads) are pending.</summary>
@@ -64,7 +63,6 @@ public class GeneralResourceLoad : MonoBehaviour
 	public void LoadResource(string path, Action<string, UnityEngine.Object> onLoaded, bool keepLoaded = false)
 	{
 		pending.Add(new Request { path = path, onLoaded = onLoaded, keepLoaded = keepLoaded, frame = Time.frameCount });
-		loading = true;
 	}
 
 	/// <summary>
@@ -74,7 +72,6 @@ public class GeneralResourceLoad : MonoBehaviour
 	internal void AddPendingLoad(string what)
 	{
 		pending.Add(new Request { path = what, resourceless = true, frame = Time.frameCount });
-		loading = true;
 	}
 
 	/// <summary>One user of the resource is done with it; after the last one it is unloaded.</summary>
@@ -94,12 +91,12 @@ public class GeneralResourceLoad : MonoBehaviour
 
 	void Update()
 	{
-		if (!loading)
+		if (pending.Count == 0)
 			return;
 
 		foreach (Request request in new List<Request>(pending))
 		{
-			if (request.frame >= Time.frameCount || !pending.Contains(request))
+			if (request.frame >= Time.frameCount)
 				continue;
 			pending.Remove(request);
 			if (!request.resourceless)
@@ -109,7 +106,6 @@ public class GeneralResourceLoad : MonoBehaviour
 		if (pending.Count > 0)
 			return;
 
-		loading = false;
 		if (OnEndLoading != null)
 			OnEndLoading();
 	}
