@@ -39,7 +39,6 @@ public class PlatformVideoController : MonoBehaviour
 	}
 
 	GameObject playingObject;
-	bool playing;
 	int startFrame;
 	float elapsed;
 	readonly List<SubtitleLine> subtitles = new List<SubtitleLine>();
@@ -65,11 +64,10 @@ public class PlatformVideoController : MonoBehaviour
 	/// <summary>Plays the named video; canSkip lets the player end it early.</summary>
 	public void PlayVideo(string name, bool canSkip)
 	{
-		if (playing)
+		if (VideoController.IsPlaying)
 			RemoveVideo(EndPlayback());
 
 		this.canSkip = canSkip;
-		playing = true;
 		VideoController.IsPlaying = true;
 		startFrame = Time.frameCount;
 		elapsed = 0f;
@@ -127,7 +125,7 @@ public class PlatformVideoController : MonoBehaviour
 	/// <summary>Ends the video (its end or a skip): calls endVideoCallback and removes the video.</summary>
 	public void Stop()
 	{
-		if (!playing)
+		if (!VideoController.IsPlaying)
 			return;
 
 		GameObject video = EndPlayback();
@@ -145,7 +143,6 @@ public class PlatformVideoController : MonoBehaviour
 
 	GameObject EndPlayback()
 	{
-		playing = false;
 		VideoController.IsPlaying = false;
 		UnhookInput();
 		subtitles.Clear();
@@ -166,7 +163,7 @@ public class PlatformVideoController : MonoBehaviour
 
 	void Update()
 	{
-		if (!playing)
+		if (!VideoController.IsPlaying)
 			return;
 
 		elapsed += Time.unscaledDeltaTime;
@@ -185,7 +182,7 @@ public class PlatformVideoController : MonoBehaviour
 
 	void OnButtonPress(RaltazoInput.Button button)
 	{
-		if (!playing || !canSkip || Time.frameCount <= startFrame)
+		if (!VideoController.IsPlaying || !canSkip || Time.frameCount <= startFrame)
 			return;
 		if (button == RaltazoInput.Button.Start || button == RaltazoInput.Button.PS_Cross)
 			Skip();
