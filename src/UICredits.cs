@@ -39,24 +39,23 @@ public class UICredits : UIScreen
 	public override void Close()
 	{
 		running = false;
-		if (RaltazoInput.Instance != null)
-		{
-			RaltazoInput.Instance.OnButtonPress -= OnButtonPress;
-		}
+		Unhook();
 		base.Close();
 	}
 
 	public override void Hide()
 	{
 		running = false;
-		if (RaltazoInput.Instance != null)
-		{
-			RaltazoInput.Instance.OnButtonPress -= OnButtonPress;
-		}
+		Unhook();
 		base.Hide();
 	}
 
 	private void OnDestroy()
+	{
+		Unhook();
+	}
+
+	private void Unhook()
 	{
 		if (RaltazoInput.Instance != null)
 		{
@@ -118,10 +117,7 @@ public class UICredits : UIScreen
 		running = false;
 		Debug.Log("Credits ended");
 		MoveContent(1f);
-		if (RaltazoInput.Instance != null)
-		{
-			RaltazoInput.Instance.OnButtonPress -= OnButtonPress;
-		}
+		Unhook();
 
 		bool backToSettings = fromSettings;
 		fromSettings = false;
