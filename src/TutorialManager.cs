@@ -155,19 +155,10 @@ public static class TutorialManager
 		}
 		else if (step is TutorialBrokenRing || step is TutorialKingKrinkle)
 		{
-			UIManager.ChangeToScreen(HudScreenName, false);
+			UIManager.ChangeToScreen(UIManager.ForLayout("HUD"), false);
 		}
 
 		Object.Destroy(step.gameObject);
-	}
-
-	static string HudScreenName
-	{
-		get
-		{
-			bool keyboard = SaveGameVita.Instance != null && SaveGameVita.Instance.saveDataVita != null && SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard;
-			return keyboard ? "HUD_K" : "HUD";
-		}
 	}
 
 	/// <summary>The per-spell locks: set for the whole tutorial, cleared when it ends.</summary>
@@ -224,8 +215,9 @@ public static class TutorialManager
 	/// <summary>True when the save has stars for the stage (it was won before).</summary>
 	static bool StageWon(int stage)
 	{
-		if (SaveGameVita.Instance == null || SaveGameVita.Instance.saveDataVita == null) return false;
-		SaveDataVita.GameProgressionT progression = SaveGameVita.Instance.saveDataVita.data.gameProgression;
+		SaveDataVita.SaveDataT data = SaveGameVita.Data;
+		if (data == null) return false;
+		SaveDataVita.GameProgressionT progression = data.gameProgression;
 		if (stage < 0 || stage >= progression.stage.Length) return false;
 		return progression.stage[stage].starsCount > 0;
 	}
