@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using UnityEngine;
 
@@ -13,67 +12,15 @@ public static class AchievementManager
 {
 	const string FileName = "achievements.txt";
 
-	/// <summary>Ids earned while the record could not be written, so they still unlock only once.</summary>
-	static readonly HashSet<string> unsaved = new HashSet<string>();
-
 	public static void EarnAchievement(string id)
 	{
-		if (string.IsNullOrEmpty(id))
+		string folder = Path.GetDirectoryName(Path.GetFullPath(SaveGameVita.Instance.savePath));
+		Directory.CreateDirectory(folder);
+		string path = Path.Combine(folder, FileName);
+		if (File.Exists(path) && File.ReadAllLines(path).Contains(id))
 			return;
 
-		string path = RecordPath();
-		if (unsaved.Contains(id) || ReadRecord(path).Contains(id))
-			return;
-
-		try
-		{
-			File.AppendAllText(path, id + "\n");
-		}
-		catch (Exception e)
-		{
-			unsaved.Add(id);
-			Debug.LogWarning("Achievement " + id + " could not be recorded: " + e.Message);
-		}
-
+		File.AppendAllText(path, id + "\n");
 		Debug.Log("Achievement earned: " + id);
-	}
-
-	static HashSet<string> ReadRecord(string path)
-	{
-		HashSet<string> ids = new HashSet<string>();
-		try
-		{
-			if (File.Exists(path))
-			{
-				foreach (string line in File.ReadAllLines(path))
-				{
-					string id = line.Trim();
-					if (id.Length > 0)
-						ids.Add(id);
-				}
-			}
-		}
-		catch (Exception e)
-		{
-			Debug.LogWarning("Achievements could not be read: " + e.Message);
-		}
-		return ids;
-	}
-
-	/// <summary>The record lies beside the save game's file.</summary>
-	static string RecordPath()
-	{
-		string save = SaveGameVita.Instance != null && !string.IsNullOrEmpty(SaveGameVita.Instance.savePath)
-			? SaveGameVita.Instance.savePath : SaveGameVita.DefaultSavePath;
-		try
-		{
-			string folder = Path.GetDirectoryName(Path.GetFullPath(save));
-			Directory.CreateDirectory(folder);
-			return Path.Combine(folder, FileName);
-		}
-		catch (Exception)
-		{
-			return Path.Combine(AppContext.BaseDirectory, FileName);
-		}
 	}
 }

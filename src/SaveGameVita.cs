@@ -96,17 +96,9 @@ public class SaveGameVita : MonoBehaviour
 			return;
 		}
 
-		try
-		{
-			saveDataVita = SaveDataVita.ReadFromBuffer(File.ReadAllBytes(savePath));
-			loadedFromFile = true;
-			Debug.Log("Saved game loaded");
-		}
-		catch (Exception e)
-		{
-			saveDataVita = new SaveDataVita();
-			Debug.LogWarning("Saved game could not be read (" + e.Message + "): new save data");
-		}
+		saveDataVita = SaveDataVita.ReadFromBuffer(File.ReadAllBytes(savePath));
+		loadedFromFile = true;
+		Debug.Log("Saved game loaded");
 	}
 
 	/// <summary>
@@ -118,17 +110,8 @@ public class SaveGameVita : MonoBehaviour
 		if (!silent && OnSetBusy != null)
 			OnSetBusy(true);
 
-		try
-		{
-			string folder = Path.GetDirectoryName(savePath);
-			if (!string.IsNullOrEmpty(folder))
-				Directory.CreateDirectory(folder);
-			File.WriteAllBytes(savePath, SaveDataVita.WriteToBuffer(saveDataVita));
-		}
-		catch (Exception e)
-		{
-			Debug.LogError("Game could not be saved: " + e.Message);
-		}
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(savePath)));
+		File.WriteAllBytes(savePath, SaveDataVita.WriteToBuffer(saveDataVita));
 
 		if (onDone != null)
 			pendingDone.Add(onDone);

@@ -2,16 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// Pad rumble (quakes). This machine has no pad to shake: the class is a stand-in for the platform's
-/// rumble call and only keeps what was asked of it, the last strength and whether it is on. The pad
-/// also stops when the game is unloaded, so a rumble cannot outlive its stage.
+/// rumble call and only keeps what was asked of it, the last strength and whether it is on.
 /// </summary>
 public static class Vibration
 {
-	static Vibration()
-	{
-		GameCycle.OnGameUnloaded += VibrateOff;
-	}
-
 	/// <summary>The strength last given to VibrateOn, 0..1.</summary>
 	public static float Strength { get; private set; }
 

@@ -67,15 +67,7 @@ public static class WaveManager
 			return null;
 		}
 		XmlDocument doc = new XmlDocument();
-		try
-		{
-			doc.LoadXml(asset.text);
-		}
-		catch (XmlException e)
-		{
-			Debug.LogError("[WaveManager] " + path + ": " + e.Message);
-			return null;
-		}
+		doc.LoadXml(asset.text);
 		return doc;
 	}
 
@@ -104,13 +96,13 @@ public static class WaveManager
 				case "Formation":
 					{
 						Squad.Resource pattern = FormationPattern((XmlElement)node, spawnBounds);
-						if (pattern != null) globalSquads[pattern.Pattern] = pattern;
+						globalSquads[pattern.Pattern] = pattern;
 						break;
 					}
 				case "KrinkleSet":
 					{
 						KrinkleSet.Info group = ReadGroup(node);
-						if (group != null && !string.IsNullOrEmpty(group.Name)) globalGroups[group.Name] = group;
+						globalGroups[group.Name] = group;
 						break;
 					}
 			}
@@ -119,17 +111,9 @@ public static class WaveManager
 
 	static KrinkleSet.Info ReadGroup(XmlNode node)
 	{
-		try
-		{
-			XmlSerializer serializer = new XmlSerializer(typeof(KrinkleSet.Info));
-			using (XmlNodeReader reader = new XmlNodeReader(node))
-				return (KrinkleSet.Info)serializer.Deserialize(reader);
-		}
-		catch (InvalidOperationException e)
-		{
-			Debug.LogError("[WaveManager] krinkle group: " + e.Message);
-			return null;
-		}
+		XmlSerializer serializer = new XmlSerializer(typeof(KrinkleSet.Info));
+		using (XmlNodeReader reader = new XmlNodeReader(node))
+			return (KrinkleSet.Info)serializer.Deserialize(reader);
 	}
 
 	/// <summary>
@@ -139,40 +123,30 @@ public static class WaveManager
 	static Squad.Resource FormationPattern(XmlElement node, Bounds spawnBounds)
 	{
 		string name = node.GetAttribute("name");
-		if (string.IsNullOrEmpty(name)) return null;
-		try
-		{
-			Formation.Data data = new Formation.Data();
-			data.name = name;
-			data.type = Formation.Type.Procedural;
-			data.shape = ParseEnum(node.GetAttribute("shape"), Shape.Single);
-			data.alignment = ParseEnum(node.GetAttribute("alignment"), Alignment.Center);
-			data.repetition = ParseEnum(node.GetAttribute("repetition"), Repetition.One);
-			data.filling = Filling.Uniform;
-			// The layout needs no prefabs; the squad names the krinkles.
-			data.prefabs = new List<GameObject> { null, null, null };
-			data.SpawnBounds = spawnBounds;
-			int count = ParseInt(node.GetAttribute("count"), 1);
-			data = data.Clone(count);
+		Formation.Data data = new Formation.Data();
+		data.name = name;
+		data.type = Formation.Type.Procedural;
+		data.shape = Enum.Parse<Shape>(node.GetAttribute("shape"));
+		data.alignment = ParseEnum(node, "alignment", Alignment.Center);
+		data.repetition = ParseEnum(node, "repetition", Repetition.One);
+		data.filling = Filling.Uniform;
+		// The layout needs no prefabs; the squad names the krinkles.
+		data.prefabs = new List<GameObject> { null, null, null };
+		data.SpawnBounds = spawnBounds;
+		data = data.Clone(ParseInt(node.GetAttribute("count")));
 
-			GameObject go = FormationFactory.Generate(data);
-			ProceduralFormation formation = go.GetComponent<ProceduralFormation>();
-			List<Formation.Spot> spots = formation.shape.Spots();
-			spots = formation.repetition.Repeat(spots);
-			formation.alignment.Align(spots);
-			UnityEngine.Object.DestroyImmediate(go);
+		GameObject go = FormationFactory.Generate(data);
+		ProceduralFormation formation = go.GetComponent<ProceduralFormation>();
+		List<Formation.Spot> spots = formation.shape.Spots();
+		spots = formation.repetition.Repeat(spots);
+		formation.alignment.Align(spots);
+		UnityEngine.Object.DestroyImmediate(go);
 
-			Squad.Resource resource = new Squad.Resource();
-			resource.Pattern = name;
-			foreach (Formation.Spot spot in spots)
-				resource.Positions.Add(new Vector2(spot.position.x - spawnBounds.center.x, spot.position.z));
-			return resource;
-		}
-		catch (Exception e)
-		{
-			Debug.LogError("[WaveManager] formation " + name + ": " + e.Message);
-			return null;
-		}
+		Squad.Resource resource = new Squad.Resource();
+		resource.Pattern = name;
+		foreach (Formation.Spot spot in spots)
+			resource.Positions.Add(new Vector2(spot.position.x - spawnBounds.center.x, spot.position.z));
+		return resource;
 	}
 
 	/// <summary>Reads a stage; null when it has no data.</summary>
@@ -184,17 +158,17 @@ public static class WaveManager
 
 		StageInfo stage = new StageInfo();
 		stage.id = index + 1;
-		stage.minPoint2Star = ParseInt(root.GetAttribute("minPoint2Star"), 0);
-		stage.minPoint3Star = ParseInt(root.GetAttribute("minPoint3Star"), 0);
-		stage.noDmgBonus = ParseInt(root.GetAttribute("noDmgBonus"), 0);
-		stage.timeBetweenWaves = ParseFloat(root.GetAttribute("timeBetweenWaves"), 3f);
-		stage.defaultLevel = ParseInt(root.GetAttribute("level"), 0);
+		stage.minPoint2Star = ParseInt(root.GetAttribute("minPoint2Star"));
+		stage.minPoint3Star = ParseInt(root.GetAttribute("minPoint3Star"));
+		stage.noDmgBonus = ParseInt(root.GetAttribute("noDmgBonus"));
+		stage.timeBetweenWaves = ParseFloat(root.GetAttribute("timeBetweenWaves"));
+		stage.defaultLevel = ParseInt(root.GetAttribute("level"));
 
 		XmlElement levels = root["Levels"];
 		if (levels != null)
 			foreach (XmlNode level in levels.ChildNodes)
 				if (level is XmlElement e && e.Name == "Level")
-					stage.levels[e.GetAttribute("krinkle")] = ParseInt(e.InnerText, stage.defaultLevel);
+					stage.levels[e.GetAttribute("krinkle")] = ParseInt(e.InnerText);
 
 		XmlElement waves = root["Waves"];
 		if (waves != null)
@@ -220,9 +194,9 @@ public static class WaveManager
 					wave.barrels.Add(new BarrelInfo
 					{
 						content = be.GetAttribute("content"),
-						spawnTime = ParseFloat(be.GetAttribute("spawnTime"), 0f),
-						x = ParseFloat(be.GetAttribute("x"), 0f),
-						z = ParseFloat(be.GetAttribute("z"), 0f)
+						spawnTime = ParseFloat(be.GetAttribute("spawnTime")),
+						x = ParseFloat(be.GetAttribute("x")),
+						z = ParseFloat(be.GetAttribute("z"))
 					});
 		return wave;
 	}
@@ -261,21 +235,19 @@ public static class WaveManager
 		return full;
 	}
 
-	static T ParseEnum<T>(string text, T fallback) where T : struct
+	/// <summary>The attribute's value; absent, the default the data's header names.</summary>
+	static T ParseEnum<T>(XmlElement node, string name, T absent) where T : struct
 	{
-		T value;
-		return !string.IsNullOrEmpty(text) && Enum.TryParse(text, true, out value) ? value : fallback;
+		return node.HasAttribute(name) ? Enum.Parse<T>(node.GetAttribute(name)) : absent;
 	}
 
-	static int ParseInt(string text, int fallback)
+	static int ParseInt(string text)
 	{
-		int value;
-		return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : fallback;
+		return int.Parse(text, CultureInfo.InvariantCulture);
 	}
 
-	static float ParseFloat(string text, float fallback)
+	static float ParseFloat(string text)
 	{
-		float value;
-		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : fallback;
+		return float.Parse(text, CultureInfo.InvariantCulture);
 	}
 }

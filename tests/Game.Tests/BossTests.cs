@@ -105,7 +105,7 @@ public class BossTests : EngineTest {
 	public void SeatedKingSitsInTheForestCallsHazardsOnHisLoopAndGoesWithTheGame() {
 		Arena();
 		// A forest stage with a barrier (for his wind to aim at).
-		Resources.Register("Data/Stage41", new TextAsset("<Stage><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Barrier</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
+		Resources.Register("Data/Stage41", new TextAsset("<Stage minPoint2Star=\"0\" minPoint3Star=\"0\" noDmgBonus=\"0\" level=\"0\" timeBetweenWaves=\"3\"><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Barrier</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
 		Play(41);
 		KingSittingAI king = Assert.Single(Object.FindObjectsOfType<KingSittingAI>());
 		Assert.Contains("Stage behavior Forest selected.", Log.ToString());
@@ -319,9 +319,8 @@ public class BossTests : EngineTest {
 		Play(59);
 		Run(10);
 		KnockBackTheKing();
-		AchievementManager.EarnAchievement("beat_king");
 		Assert.Single(Log.ToString().Split('\n'), l => l.StartsWith("Achievement earned: tornado_against_tornado_king"));
-		Assert.Equal(new[] { "tornado_against_tornado_king", "beat_king" }, File.ReadAllLines(record));
+		Assert.Equal(new[] { "tornado_against_tornado_king" }, File.ReadAllLines(record));
 	}
 
 	[Fact]

@@ -371,7 +371,7 @@ public class StageTests : EngineTest
 		Assert.Contains(mixed.spots, s => s.krinkle == "Fire");
 
 		// A stage whose squads name no known krinkle: its waves end once their times have passed.
-		Resources.Register("Data/Stage05", new TextAsset("<Stage timeBetweenWaves=\"1\"><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"1\"><Krinkles><Krinkle>Nobody</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
+		Resources.Register("Data/Stage05", new TextAsset("<Stage minPoint2Star=\"0\" minPoint3Star=\"0\" noDmgBonus=\"0\" level=\"0\" timeBetweenWaves=\"1\"><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"1\"><Krinkles><Krinkle>Nobody</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
 		LevelParameter.LevelToLoad = 5;
 		GameCycle.InitGame();
 		Run(0.9f);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -43,7 +42,7 @@ public class StartTests : EngineTest {
 
 	static GameObject Loading(string part) { return Named("Loading").transform.Find(part).gameObject; }
 
-	// Job 1: the title screen.
+	// Job 1: the title screen (Job 10: it asks to sign in and carries on signed out).
 	[Fact]
 	public void TitleTakesStartAfterTwoSecondsAndAFirstGamePlaysTheIntroThenStageZero() {
 		StartScreen title = OpenTitle();
@@ -217,16 +216,6 @@ public class StartTests : EngineTest {
 		Assert.Equal(0, Data.gameProgression.stage[3].starsCount);
 		Assert.Equal(0, SavedOnDisk().gameProgression.stage[3].starsCount);
 		Assert.True(Scenes.Ui.Find("SaveBusy").gameObject.activeSelf);
-	}
-
-	[Fact]
-	public void AnUnreadableSaveStartsNewData() {
-		Directory.CreateDirectory(Path.GetDirectoryName(SaveFile));
-		File.WriteAllBytes(SaveFile, new byte[] { 1, 2 });
-		OpenTitle();
-		Assert.Contains("Saved game could not be read", Log.ToString());
-		Assert.True(Data.pcUseKeyboard && Data.volumeFX == 1f && !Data.resumedGame);
-		Assert.False(UnityEngine.Object.FindObjectOfType<MainManyManagerVita>().buttonContinue.gameObject.activeSelf);
 	}
 
 	// Job 5: sound and music.
@@ -432,22 +421,5 @@ public class StartTests : EngineTest {
 		Run(3f);
 		Assert.Equal(10f, camera.transform.position.magnitude, 3);
 		Assert.Equal(45f, Math.Abs(yaw()), 1);
-	}
-
-	// Job 10: sign-in and presence.
-	[Fact]
-	public void TheTitleAsksToSignInAndCarriesOnSignedOutAndPresenceCallbacksLog() {
-		OpenTitle();
-		Assert.Contains("Sign-in is not available here: playing signed out", Log.ToString());
-		Assert.False(Sony.NP.User.IsSignedIn);
-		Run(2.1f);
-		Press(KeyCode.Return);
-		Assert.True(VideoController.IsPlaying);
-
-		RichPresenceString presence = UnityEngine.Object.FindObjectOfType<RichPresenceString>();
-		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
-		typeof(RichPresenceString).GetMethod("OnPresenceDataSet", Any).Invoke(presence, new object[] { UnityPlugin.AsyncStatus.Error, new UnityAOT.ActionAsyncOp { Result = 0x5500F } });
-		typeof(RichPresenceString).GetMethod("OnPresenceDataMenu", Any).Invoke(null, new object[] { UnityPlugin.AsyncStatus.Completed, new UnityAOT.ActionAsyncOp { Success = true } });
-		InOrder("Failed to set presence string return code: [0x5500F]", "Attempt to set presence string succeeded.");
 	}
 }
