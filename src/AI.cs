@@ -126,11 +126,6 @@ public class AI : MonoBehaviour
 		if (OnAttack != null) OnAttack();
 	}
 
-	public void Jumping()
-	{
-		if (OnJump != null) OnJump();
-	}
-
 	/// <summary>
 	/// Starts the disappearance once: OnHide lets the effects dissolve the body (they call Destroy
 	/// when done); with nobody listening the body is removed at once.

@@ -16,18 +16,11 @@ public class SignalSender
 		public float delay;
 	}
 
-	/// <summary>When set, only the first SendSignals call sends anything.</summary>
-	public bool onlyOnce;
 	public List<Receiver> receivers = new List<Receiver>();
-
-	bool sent;
 
 	/// <summary>Sends every receiver its action; delayed ones wait on a coroutine of the sender.</summary>
 	public void SendSignals(MonoBehaviour sender)
 	{
-		if (onlyOnce && sent)
-			return;
-		sent = true;
 		if (receivers == null)
 			return;
 

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
 	public class TrackedReference
 	{
@@ -21,10 +20,6 @@ namespace UnityEngine
 	{
 		public float time;
 		public string functionName;
-		public float floatParameter;
-		public int intParameter;
-		public string stringParameter;
-		public Object objectReferenceParameter;
 	}
 
 	public class AnimationClip : Motion
@@ -122,14 +117,12 @@ namespace UnityEngine
 
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
-		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
 
-		public AnimationState CrossFadeQueued(string name) { return CrossFadeQueued(name, 0.3f, QueueMode.CompleteOthers); }
-		public AnimationState CrossFadeQueued(string name, float fadeLength) { return CrossFadeQueued(name, fadeLength, QueueMode.CompleteOthers); }
+		public AnimationState CrossFadeQueued(string name) { return CrossFadeQueued(name, 0.3f); }
 
-		public AnimationState CrossFadeQueued(string name, float fadeLength, QueueMode mode)
+		public AnimationState CrossFadeQueued(string name, float fadeLength)
 		{
-			if (mode == QueueMode.PlayNow || !isPlaying) { Play(name); }
+			if (!isPlaying) { Play(name); }
 			else queued.Enqueue(name);
 			return this[name];
 		}

@@ -323,7 +323,7 @@ namespace UnityEngine
 			return received;
 		}
 
-		/// <summary>An animation event: the named method with the event's parameter its signature takes.</summary>
+		/// <summary>An animation event: the named method.</summary>
 		internal static void SendAnimationEvent(GameObject go, AnimationEvent e)
 		{
 			bool received = false;
@@ -332,18 +332,10 @@ namespace UnityEngine
 				if (!(c is MonoBehaviour) || c.destroyed) continue;
 				for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				{
-					MethodInfo m = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), x => x.Name == e.functionName && x.GetParameters().Length <= 1);
+					MethodInfo m = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), x => x.Name == e.functionName && x.GetParameters().Length == 0);
 					if (m == null) continue;
-					ParameterInfo[] ps = m.GetParameters();
-					object arg = null;
-					if (ps.Length == 1)
-					{
-						Type p = ps[0].ParameterType;
-						arg = p == typeof(float) ? e.floatParameter : p == typeof(int) ? e.intParameter : p == typeof(string) ? e.stringParameter
-							: p == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter;
-					}
 					received = true;
-					Invoke(c, m, new[] { arg });
+					Invoke(c, m, new object[0]);
 					break;
 				}
 			}

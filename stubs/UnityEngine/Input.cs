@@ -99,8 +99,6 @@ namespace UnityEngine
 
 		public static void SetKey(KeyCode key, bool down) { Set("key:" + key, down); }
 		public static void PressKey(KeyCode key) { Set("key:" + key, true); releaseAfterFrame.Add("key:" + key); }
-		public static void SetButton(string name, bool down) { Set("button:" + name, down); }
-		public static void PressButton(string name) { Set("button:" + name, true); releaseAfterFrame.Add("button:" + name); }
 		public static void SetMouseButton(int button, bool down) { Set("mouse:" + button, down); }
 		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
 		public static void SetAxis(string name, float value) { axes[name] = value; }

@@ -57,7 +57,6 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public bool isKinematic;
 		public bool useGravity = true;
-		public float mass = 1f;
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 
@@ -65,10 +64,10 @@ namespace UnityEngine
 		{
 			switch (mode)
 			{
-				case ForceMode.Impulse: velocity += force / mass; break;
+				case ForceMode.Impulse: velocity += force; break;
 				case ForceMode.VelocityChange: velocity += force; break;
 				case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-				default: velocity += force / mass * Time.fixedDeltaTime; break;
+				default: velocity += force * Time.fixedDeltaTime; break;
 			}
 		}
 	}

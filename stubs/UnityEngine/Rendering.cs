@@ -29,13 +29,10 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-		public Shader shader;
-
-		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+		public Material(Shader shader) { name = shader != null ? shader.name : ""; }
 
 		public Material(Material source)
 		{
-			shader = source.shader;
 			name = source.name;
 			foreach (KeyValuePair<string, object> p in source.values) values[p.Key] = p.Value;
 		}
@@ -54,7 +51,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { values[name] = value; }
 		public float GetFloat(string name) { return Get(name, 0f); }
 		public void SetVector(string name, Vector4 value) { values[name] = value; }
-		public Vector4 GetVector(string name) { return Get(name, new Vector4(0, 0, 0, 0)); }
 		public void SetTexture(string name, Texture value) { values[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 	}
@@ -136,7 +132,6 @@ namespace UnityEngine
 	public class LightmapData
 	{
 		public Texture2D lightmapFar;
-		public Texture2D lightmapNear;
 	}
 
 	public static class LightmapSettings

@@ -20,8 +20,6 @@ public abstract class UITweener : IgnoreTimeScale
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
 	public enum Style { Once, Loop, PingPong }
 
-	public delegate void OnFinished(UITweener tween);
-
 	const double Epsilon = 1e-6;
 
 	public Method method = Method.Linear;
@@ -30,7 +28,6 @@ public abstract class UITweener : IgnoreTimeScale
 	public float duration = 1f;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
-	public OnFinished onFinished;
 
 	double factor;
 	double delayLeft;
@@ -72,7 +69,6 @@ public abstract class UITweener : IgnoreTimeScale
 		if (!finished) return;
 
 		enabled = false;
-		if (onFinished != null) onFinished(this);
 		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
 			eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
 	}

@@ -15,11 +15,8 @@ namespace UnityAOT
 	[AttributeUsage(AttributeTargets.Method)]
 	public sealed class MonoPInvokeCallbackAttribute : Attribute
 	{
-		public readonly Type delegateType;
-
 		public MonoPInvokeCallbackAttribute(Type type)
 		{
-			delegateType = type;
 		}
 	}
 }
