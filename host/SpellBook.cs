@@ -45,7 +45,7 @@ public static class SpellBook
 		(mud.stripPrefab, mud.mudPrefab, mud.trailPrefab) = Strip("MudStrip", "MudMesh", "MudTrail", new Color(0.5f, 0.35f, 0.2f), Element.Earth);
 
 		WaveOfAir wind = skills.waveOfAir = Spell<WaveOfAir>(root, 11);
-		wind.upgrades = Upgrades<WaveOfAir.SpellUpgrade>(5, 4, 2, (u, i) => u.knockback = 4f + i);
+		wind.upgrades = Upgrades<WaveOfAir.SpellUpgrade>(5, 4, 2, (u, i) => { });
 		wind.gustPrefab = Effect("Gust", new Color(0.9f, 0.95f, 1f), typeof(BoxCollider), typeof(Attack), typeof(Rigidbody), typeof(WindMoveAheadAndDestroy));
 		wind.gustPrefab.tag = "Wind";
 		wind.gustPrefab.transform.rotation = Quaternion.Euler(0, 180, 0);

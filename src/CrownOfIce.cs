@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Crown of ice: held on a point, it raises an ice crown there. Every enemy within Radius takes
-/// Water damage (the crown's Attack) and is frozen for FrozenTime (ExternalForces.Stop); the crown
-/// melts away when the freeze ends.
+/// Water damage (the crown's Attack) and is frozen for FrozenTime (by its ExternalForces); the
+/// crown melts away when the freeze ends.
 /// </summary>
 public class CrownOfIce : ManaSpell
 {
@@ -69,24 +69,7 @@ public class CrownOfIce : ManaSpell
 		GameObject go = SpawnArea(crownPrefab, point, 2 * Radius, 2 * Radius);
 		if (go != null) crowns.Add(new Crown { go = go, timeLeft = FrozenTime });
 
-		Freeze(point);
-
 		Casted(point);
-	}
-
-	/// <summary>Stops every enemy whose centre is within Radius of point (on the ground plane).</summary>
-	void Freeze(Vector3 point)
-	{
-		float r2 = Radius * Radius;
-		foreach (ExternalForces forces in FindObjectsOfType(typeof(ExternalForces)))
-		{
-			Vector3 p = forces.transform.position;
-			float dx = p.x - point.x;
-			float dz = p.z - point.z;
-			if (dx * dx + dz * dz > r2) continue;
-
-			forces.Stop(FrozenTime);
-		}
 	}
 
 	protected override void UpdateSpell(float dt)

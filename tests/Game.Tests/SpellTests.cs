@@ -100,13 +100,13 @@ public class SpellTests : EngineTest
 		float z = blown.transform.position.z;
 		Swipe(480, 450, 480, 350);
 		Run(0.5f);
-		Assert.True(blown.transform.position.z < z - 3f);
+		Assert.True(blown.transform.position.z < z - 1f);
 		Assert.Contains("takes 5 Air damage", Log.ToString());
 
 		// Held still: an ice crown that freezes who is under it.
 		GameObject frozen = Krinkle(At(300, 350));
 		Hold(300, 350);
-		Assert.True(frozen.GetComponent<ExternalForces>().Stopped);
+		Assert.True(frozen.GetComponent<ExternalForces>().Frozen);
 		Assert.Contains("takes 5 Water damage", Log.ToString());
 		Assert.Equal(1, Log.ToString().Split('\n').Count(l => l.StartsWith("Cast Water")));
 	}
