@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Collections.Generic;
 
 /// <summary>
 /// This class is a AI with extra behaviours, that matches the boss kind.
@@ -64,42 +63,6 @@ public class BossAI : AI
             currSum += attackChances[currIndex];
         }
         return currIndex;
-    }
-
-    /// <summary>
-    /// Appends a running total of the chances added so far, so that AttackIndex can roll against
-    /// the last entry: chances 10, 20 and 30 give 10, 30 and 60.
-    /// </summary>
-    public static List<int> FillAttackListChance(List<int> p_attackListChance, int p_chance)
-    {
-        if (p_attackListChance.Count == 0)
-        {
-            p_attackListChance.Add(p_chance);
-        }
-        else
-        {
-            p_attackListChance.Add(p_attackListChance[p_attackListChance.Count - 1] + p_chance);
-        }
-        return p_attackListChance;
-    }
-
-    /// <summary>
-    /// Picks a roll in [0, total) and returns the first slot whose running total is above the
-    /// roll. With totals 10, 30 and 60, rolls 0-9 pick slot 0, 10-29 slot 1 and 30-59 slot 2.
-    /// </summary>
-    public static int AttackIndex(List<int> p_attackListChance)
-    {
-        int chanceSelectedIndex = UnityEngine.Random.Range(0, p_attackListChance[p_attackListChance.Count - 1]);
-        int ii = 0;
-        for (int i = ii; i < p_attackListChance.Count; i++)
-        {
-            if (p_attackListChance[i] > chanceSelectedIndex)
-            {
-                ii = i;
-                break;
-            }
-        }
-        return ii;
     }
 
     public virtual void FinishedPresentation() { }

@@ -448,6 +448,8 @@ public class KingAI : BossAI
         // so the same position gives the action id.
         int finalActionIndex = actions[attackIndex];
 
+        Debug.Log(finalActionIndex);
+
         switch (finalActionIndex)
         {
             case 0:
@@ -468,6 +470,43 @@ public class KingAI : BossAI
             default:
                 break;
         }
+    }
+
+    List<int> FillAttackListChance(List<int> p_attackListChance, int p_chance)
+    {
+        // Each entry is the running total of the chances added so far, so that AttackIndex can
+        // roll against the last entry.
+        if (p_attackListChance.Count == 0)
+        {
+            p_attackListChance.Add(p_chance);
+        }
+        else
+        {
+            // The new entry is the last total plus the new chance: with chances 10, 20 and 30 the
+            // list becomes 10, 30 and 60.
+            int total = p_attackListChance[p_attackListChance.Count - 1];
+            total += p_chance;
+            p_attackListChance.Add(total);
+        }
+        return p_attackListChance;
+    }
+
+    int AttackIndex(List<int> p_attackListChance)
+    {
+        // Picks a roll in [0, total) and returns the first slot whose running total is above the
+        // roll. With cumulative totals 10, 30 and 60, a roll of 10 returns slot 1, so each slot's
+        // lower edge is inclusive.
+        int chanceSelectedIndex = UnityEngine.Random.Range(0, p_attackListChance[p_attackListChance.Count - 1]);
+        int ii = 0;
+        for (int i = ii; i < p_attackListChance.Count; i++)
+        {
+            if (p_attackListChance[i] > chanceSelectedIndex)
+            {
+                ii = i;
+                break;
+            }
+        }
+        return ii;
     }
 
     bool CanGetKrinklePosition()

@@ -135,19 +135,19 @@ public class KingSittingAI : MonoBehaviour
         if (currentParameters.quakeChance > 0 && quakeCombo < currentParameters.quakeMaxCombo && lastQuakeTime > currentParameters.quakeMinCastTime)
         {
             actions.Add(0);
-            attackListChance = BossAI.FillAttackListChance(attackListChance, currentParameters.quakeChance);
+            attackListChance = FillAttackListChance(attackListChance, currentParameters.quakeChance);
         }
 
         if (currentParameters.rainChance > 0 && rainCombo < currentParameters.rainMaxCombo && lastRainTime > currentParameters.rainMinCastTime)
         {
             actions.Add(1);
-            attackListChance = BossAI.FillAttackListChance(attackListChance, currentParameters.rainChance);
+            attackListChance = FillAttackListChance(attackListChance, currentParameters.rainChance);
         }
 
         if (currentParameters.windChance > 0 && windCombo < currentParameters.windMaxCombo && lastWindTime > currentParameters.windMinCastTime && CanGetKrinklePosition())
         {
             actions.Add(2);
-            attackListChance = BossAI.FillAttackListChance(attackListChance, currentParameters.windChance);
+            attackListChance = FillAttackListChance(attackListChance, currentParameters.windChance);
         }
 
         // With no allowed attack, idle is raised instead of an error, and the next loop time is
@@ -163,9 +163,11 @@ public class KingSittingAI : MonoBehaviour
         {
             int attackIndex;
 
-            attackIndex = BossAI.AttackIndex(attackListChance);
+            attackIndex = AttackIndex(attackListChance);
 
             int finalActionIndex = actions[attackIndex];
+
+            Debug.Log(finalActionIndex);
 
             switch (finalActionIndex)
             {
@@ -182,6 +184,36 @@ public class KingSittingAI : MonoBehaviour
                     break;
             }
         }
+    }
+
+    List<int> FillAttackListChance(List<int> p_attackListChance, int p_chance)
+    {
+        if (p_attackListChance.Count == 0)
+        {
+            p_attackListChance.Add(p_chance);
+        }
+        else
+        {
+            int total = p_attackListChance[p_attackListChance.Count - 1];
+            total += p_chance;
+            p_attackListChance.Add(total);
+        }
+        return p_attackListChance;
+    }
+
+    int AttackIndex(List<int> p_attackListChance)
+    {
+        int chanceSelectedIndex = UnityEngine.Random.Range(0, p_attackListChance[p_attackListChance.Count - 1]);
+        int ii = 0;
+        for (int i = ii; i < p_attackListChance.Count; i++)
+        {
+            if (p_attackListChance[i] > chanceSelectedIndex)
+            {
+                ii = i;
+                break;
+            }
+        }
+        return ii;
     }
 
     void UpdateStageRange()

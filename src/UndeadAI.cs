@@ -182,6 +182,43 @@ public class UndeadAI : BossAI
 		behaviours.ForEach(b => b.enabled = false);
 	}
 
+	/// <summary>
+	/// Appends a running total: weights 10, 20 and 30 give the list [10, 30, 60].
+	/// </summary>
+	private List<int> FillAttackListChance ( List<int> p_attackListChance, int p_chance )
+	{
+		if (p_attackListChance.Count == 0)
+		{
+			p_attackListChance.Add(p_chance);				
+		}
+		else
+		{
+			int listCount = p_attackListChance[p_attackListChance.Count - 1];
+			listCount += p_chance;
+			p_attackListChance.Add(listCount);
+		}
+
+		return p_attackListChance;
+	}
+
+	private int AttackIndex ( List<int> p_attackListChance )
+	{
+		// The random value falls in [0, last total); the first total that is above the value is
+		// chosen.
+		int randomIndex = UnityEngine.Random.Range(0, p_attackListChance[p_attackListChance.Count - 1]); // It's min inclusive, max exclusive
+		int j = 0;
+		for (int i = j; i < p_attackListChance.Count; i++)
+		{
+			if (p_attackListChance[i] > (randomIndex))
+			{
+				j = i;
+				break;
+			}
+		}
+
+		return j;
+	}
+
 	public void RandomAttack ()
 	{
 		if (health.dead)
@@ -239,6 +276,7 @@ public class UndeadAI : BossAI
 			int index = AttackIndex(attackListChance);
 			int randomIndex = attackIndexList[index];
 
+			Debug.Log(randomIndex);
 			switch (randomIndex)
 			{
 				// Mist Attack
