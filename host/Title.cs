@@ -25,7 +25,7 @@ public static class Title
 	static readonly string[] Music = { "MusicMenu", "Menu_Music" };
 
 	/// <summary>The intro's subtitles: "seconds|text" lines.</summary>
-	const string IntroSubtitles = "0.5|Long ago, the krinkles came down from the hills.\n1.5|Only the castle's wizard stood in their way.\n2.5|";
+	const string IntroSubtitles = "0.5|Subtitle 1\n1.5|Subtitle 2\n2.5|";
 
 	static VisualSceneLoader.Entry Area(string scene, int first, int last, float fogStart, float fogEnd, Color fog)
 	{

@@ -268,9 +268,9 @@ public class StartTests : EngineTest {
 		Assert.True(SoundMusicManager.Instance.activeMusic == "" && Loading("fullscreenLoading").activeSelf);
 		Run(0.6f);
 		Assert.Equal(2, video.subtitleLabel.Count);
-		Assert.Equal("Long ago, the krinkles came down from the hills.", video.subtitleLabel[0].text);
+		Assert.Equal("Subtitle 1", video.subtitleLabel[0].text);
 		Run(1f);
-		Assert.Equal("Only the castle's wizard stood in their way.", video.subtitleLabel[1].text);
+		Assert.Equal("Subtitle 2", video.subtitleLabel[1].text);
 
 		Press(KeyCode.Escape);
 		Assert.True(ended == 1 && !VideoController.IsPlaying && !Loading("fullscreenLoading").activeSelf);
