@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The pick-up a broken barrel leaves behind. While it is out it is listed in SkillManager.PickUps;
-/// a tap on it (the "OnTap" or "OnClick" message) picks its power-up into slot 0 and removes it.
+/// The pick-up a broken barrel leaves behind. While it is out (until removed) it is listed in
+/// SkillManager.PickUps; a tap on it (the "OnTap" or "OnClick" message) picks its power-up into slot
+/// 0 and removes it.
 /// </summary>
 public class PickPowerUp : MonoBehaviour
 {
@@ -70,7 +71,6 @@ public class PickPowerUp : MonoBehaviour
 
 		picked = true;
 		timeOut = 0;
-		Unlist();
 		SkillManager.PowerUpPicked(type);
 
 		if (removeDelay <= 0) Remove();

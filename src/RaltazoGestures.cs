@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Front-touch gestures cast the spells on the ground point under the finger (CurveComponent):
-/// - tap: the selected power-up if one is selected, otherwise an energy bolt;
+/// - tap: the selected power-up if one is selected, otherwise an energy bolt; a tap on a pick-up
+///   only picks it;
 /// - finger held still for HoldTime: the crown of ice;
 /// - swipe up or down the screen (along the field): the wave of air, from the swipe's start to its end;
 /// - swipe left or right (across the field): a fire wall or a mud strip between the ends. If only
@@ -143,7 +144,7 @@ public static class RaltazoGestures
 	internal static bool CastTap(Vector2 screenPos)
 	{
 		Vector3 point;
-		if (!CanCast() || !CurveComponent.GetCollisionPoint(screenPos, out point))
+		if (!CanCast() || OnPickUp(screenPos) || !CurveComponent.GetCollisionPoint(screenPos, out point))
 		{
 			return false;
 		}
@@ -268,6 +269,27 @@ public static class RaltazoGestures
 		}
 		Spell spell = element == Element.Fire ? (Spell)SkillManager.FireWall : SkillManager.Mud;
 		return spell != null && !spell.disabledByMoon;
+	}
+
+	/// <summary>True when the screen point is on a pick-up that is out (SkillManager.PickUps): that tap picks it.</summary>
+	static bool OnPickUp(Vector2 screenPos)
+	{
+		Camera cam = CurveComponent.GameplayCamera;
+		if (cam == null)
+		{
+			return false;
+		}
+		Ray ray = cam.ScreenPointToRay(screenPos);
+		foreach (PickPowerUp pickUp in SkillManager.PickUps)
+		{
+			Collider c = pickUp.GetComponent<Collider>();
+			RaycastHit hit;
+			if (c != null && c.Raycast(ray, out hit, Mathf.Infinity))
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	static bool CanCast()
