@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The pointer layer. A cursor follows the mouse and, in cursor mode (RaltazoInput.useCursor), the
-/// left stick (Axis1). Cross raises OnCrossPress with the cursor position (the mouse position in
+/// The pointer layer. A cursor follows the mouse, or in cursor mode (RaltazoInput.useCursor) the
+/// pad's pointer (tracker.OnPointerUpdate) and the left stick (Axis1). Cross raises OnCrossPress with the cursor position (the mouse position in
 /// touch/mouse mode). In cursor mode Cross also casts like a finger on the cursor, judged on
 /// release: a press that stayed put is a tap, one held still for RaltazoGestures.HoldTime casts the
 /// ice at once, and one dragged further than dragThreshold is a swipe from the press point to the
@@ -31,13 +31,17 @@ public class RaltazoPSMoveGestures : MonoBehaviour
 	public float dragThreshold = 30f;
 	/// <summary>Pixels the cursor may drift and still count as held still.</summary>
 	public float stillTolerance = 5f;
+	/// <summary>The pad's pointer; in cursor mode the cursor follows it.</summary>
+	public RaltazoPSMoveTracker tracker;
+	/// <summary>Screen pixels from the screen's centre per unit of the tracked pointer.</summary>
+	public float pointerPixels = 1000f;
 
 	public Vector2 CursorPosition { get; private set; }
 	public Vibration LastVibration { get; private set; }
 	public int LastVibrationTimes { get; private set; }
 
 	RaltazoInput input;
-	Vector3 lastMouse;
+	RaltazoPSMoveTracker hookedTracker;
 	bool pressing;
 	bool pressSpent;
 	Vector2 pressStart;
@@ -48,7 +52,6 @@ public class RaltazoPSMoveGestures : MonoBehaviour
 	{
 		Instance = this;
 		CursorPosition = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
-		lastMouse = Input.mousePosition;
 	}
 
 	void OnEnable()
@@ -85,15 +88,9 @@ public class RaltazoPSMoveGestures : MonoBehaviour
 		}
 		else if (!screenSteering)
 		{
-			Vector3 mouse = Input.mousePosition;
-			if (mouse != lastMouse)
-			{
-				CursorPosition = mouse;
-			}
 			Vector2 p = CursorPosition + stick * (cursorSpeed * Time.unscaledDeltaTime);
 			CursorPosition = new Vector2(Mathf.Clamp(p.x, 0f, Screen.width), Mathf.Clamp(p.y, 0f, Screen.height));
 		}
-		lastMouse = Input.mousePosition;
 
 		Vector2 steering = stick != Vector2.zero ? stick : Arrows();
 		if (steering != Vector2.zero && OnCursorUpdate != null)
@@ -106,6 +103,18 @@ public class RaltazoPSMoveGestures : MonoBehaviour
 
 	void Hook()
 	{
+		if (tracker != hookedTracker)
+		{
+			if ((object)hookedTracker != null)
+			{
+				hookedTracker.OnPointerUpdate -= OnPointerUpdate;
+			}
+			hookedTracker = tracker;
+			if (tracker != null)
+			{
+				tracker.OnPointerUpdate += OnPointerUpdate;
+			}
+		}
 		if (input == RaltazoInput.Instance)
 		{
 			return;
@@ -127,6 +136,16 @@ public class RaltazoPSMoveGestures : MonoBehaviour
 		input = null;
 	}
 
+	void OnPointerUpdate(RaltazoInput.PSMoveStructure move)
+	{
+		if (!RaltazoInput.useCursor || resolutionOn || settingsOn)
+		{
+			return;
+		}
+		Vector2 p = new Vector2(Screen.width * 0.5f + move.Position.x * pointerPixels, Screen.height * 0.5f + move.Position.y * pointerPixels);
+		CursorPosition = new Vector2(Mathf.Clamp(p.x, 0f, Screen.width), Mathf.Clamp(p.y, 0f, Screen.height));
+	}
+
 	void OnButtonPress(RaltazoInput.Button button)
 	{
 		if (button != RaltazoInput.Button.PS_Cross || resolutionOn || settingsOn || LockInteraction.LockedInput())
@@ -138,8 +157,8 @@ public class RaltazoPSMoveGestures : MonoBehaviour
 		{
 			OnCrossPress(at);
 		}
-		// A press that began in a menu (e.g. the one that starts a stage) is not a cast.
-		if (RaltazoInput.useCursor && GameCycle.playing)
+		// A press that began in a menu (e.g. the one that starts a stage, or the pause menu) is not a cast.
+		if (RaltazoInput.useCursor && GameCycle.playing && !GameCycle.paused)
 		{
 			pressing = true;
 			pressSpent = false;
