@@ -20,6 +20,9 @@ public class Thunder : CooldownSpell {
 
     public override int Level {
         get {
+            // The workshop level is kept in the save (level_thunder), as the mana spells keep theirs.
+            SaveDataVita.SaveDataT data = SaveGameVita.Data;
+            if (data != null && data.workshopUpgradeInfo.level_thunder != level) Level = data.workshopUpgradeInfo.level_thunder;
             // Clamps to the last upgrade, so levels past the table reuse its stats; an empty
             // upgrades list makes every lookup throw.
             return level < upgrades.Count - 1 ? level : upgrades.Count - 1;
