@@ -7,7 +7,7 @@ using UnityEngine;
 /// raises OnHudOpened. It shows the castle's life with a trailing bar (UIDynamicHealth), the
 /// combos (ComboFeedback) and the score counting up to GameManager.Score. Its spell rings
 /// (UISpellsContent) show each spell's mana or thunder cooldown and broken ring; nothing changes on
-/// them while rage is on. While it is open, its thunder button (UseThunder, or F5) casts the thunder
+/// them while rage is on, and when it ends they show the spells as they are then. While it is open, its thunder button (UseThunder, or F5) casts the thunder
 /// and F1-F3 select the power-up held in slot 0-2, which the next tap on the field casts.
 /// </summary>
 public class UIHudNew : UIScreen
@@ -150,8 +150,32 @@ public class UIHudNew : UIScreen
 
 	public void EnableRageEffect(bool enable)
 	{
+		bool ended = rage && !enable;
 		rage = enable;
 		if (rageEffect) rageEffect.SetActive(enable);
+		if (ended) RefreshRings();
+	}
+
+	/// <summary>Shows each spell's mana or thunder cooldown as it is now (the updates during rage were dropped).</summary>
+	void RefreshRings()
+	{
+		foreach (ManaSpell spell in new ManaSpell[] { SkillManager.EnergyBolt, SkillManager.FireWall, SkillManager.Mud, SkillManager.WaveOfAir, SkillManager.CrownOfIce })
+		{
+			if (spell) RefreshRing(spell.SpellType, spell.MyMana.CurrentMana);
+		}
+		if (SkillManager.Thunder) RefreshRing(Element.Thunder, SkillManager.Thunder.getCooldown().Percent);
+	}
+
+	void RefreshRing(Element element, float percent)
+	{
+		if (!SkillManager.HasSpell(element)) return;
+		if (percent >= 1f)
+		{
+			OnCooldownFinished(element);
+			return;
+		}
+		OnCooldownInit(element);
+		OnCooldownUpdated(element, percent);
 	}
 
 	/// <summary>The bar that takes the change jumps to it (the main one on damage, the second on
