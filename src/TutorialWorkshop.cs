@@ -7,7 +7,11 @@ public class TutorialWorkshop : TutorialStep
     private IEnumerator Start()
     {
         UIWorkshop.LockInput = true;
-        yield return StartCoroutine(waitTutorialScreenToLoad());
+        // The workshop is open outside a stage too (from the map): no game init to wait for, only the screen.
+        while (tutorialScreen == null)
+        {
+            yield return new WaitForEndOfFrame();
+        }
         tutorialScreen.CanSkip = false;
         tutorialScreen.SetWizardSpeech("tutorial_workshop01_mage", true, 1, () =>
                 {
@@ -30,7 +34,8 @@ public class TutorialWorkshop : TutorialStep
     /// </summary>
     protected override void FinishTutorial()
     {
-        currentWave.Pause = false;
+        // Opened from the map there is no stage, so no wave.
+        if (currentWave != null) currentWave.Pause = false;
         LockInteraction.LockAllPowerups = false;
         LockInteraction.LockAllSpells = false;
         LockInteraction.LockStick = false;
