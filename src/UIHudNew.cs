@@ -159,23 +159,28 @@ public class UIHudNew : UIScreen
 	/// <summary>Shows each spell's mana or thunder cooldown as it is now (the updates during rage were dropped).</summary>
 	void RefreshRings()
 	{
+		string shown = "HUD rings after rage:";
 		foreach (ManaSpell spell in new ManaSpell[] { SkillManager.EnergyBolt, SkillManager.FireWall, SkillManager.Mud, SkillManager.WaveOfAir, SkillManager.CrownOfIce })
 		{
-			if (spell) RefreshRing(spell.SpellType, spell.MyMana.CurrentMana);
+			if (spell) shown += RefreshRing(spell.SpellType, spell.MyMana.CurrentMana);
 		}
-		if (SkillManager.Thunder) RefreshRing(Element.Thunder, SkillManager.Thunder.getCooldown().Percent);
+		if (SkillManager.Thunder) shown += RefreshRing(Element.Thunder, SkillManager.Thunder.getCooldown().Percent);
+		Debug.Log(shown);
 	}
 
-	void RefreshRing(Element element, float percent)
+	string RefreshRing(Element element, float percent)
 	{
-		if (!SkillManager.HasSpell(element)) return;
+		if (!SkillManager.HasSpell(element)) return string.Empty;
 		if (percent >= 1f)
 		{
 			OnCooldownFinished(element);
-			return;
 		}
-		OnCooldownInit(element);
-		OnCooldownUpdated(element, percent);
+		else
+		{
+			OnCooldownInit(element);
+			OnCooldownUpdated(element, percent);
+		}
+		return " " + element + " " + percent.ToString("0.00");
 	}
 
 	/// <summary>The bar that takes the change jumps to it (the main one on damage, the second on
