@@ -505,6 +505,7 @@ public static class Menus
 			UIHelpScreen.HelpPage page = new UIHelpScreen.HelpPage { pageObject = Builder.Child(go, "Pages/Page" + i), contents = new List<UIHelpScreen.HelpContent>() };
 			foreach (string topic in HelpPages[i])
 				page.contents.Add(new UIHelpScreen.HelpContent { name = topic, content = Label(page.pageObject, topic).gameObject });
+			page.pageObject.SetActive(false);
 			help.pages.Add(page);
 			help.m_navegationDeselected.Add(Sprite(go, "Pages/Dots/Dot" + i));
 			help.m_navegationSelected.Add(Sprite(go, "Pages/Dots/Dot" + i + "/Selected"));

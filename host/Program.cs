@@ -82,6 +82,7 @@ public static class Program
 		string path = SaveGameVita.DefaultSavePath;
 		SaveDataVita save = File.Exists(path) ? SaveDataVita.ReadFromBuffer(File.ReadAllBytes(path)) : new SaveDataVita();
 		save.data.resumedGame = true;
+		save.data.gameProgression.currentStage = stage;
 		for (int i = 0; i < stage; i++)
 			save.data.gameProgression.stage[i].starsCount = Math.Max(1, save.data.gameProgression.stage[i].starsCount);
 		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));

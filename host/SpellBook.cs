@@ -69,6 +69,7 @@ public static class SpellBook
 			new Thunder.SpellUpgrade { damage = 60, destroyTime = 1, cooldown = 20 },
 			new Thunder.SpellUpgrade { damage = 100, destroyTime = 1, cooldown = 15 },
 		};
+		thunder.GetComponent<Cooldown>().cooldown = thunder.upgrades[0].cooldown;
 		thunder.prefabSmall = Bolt("ThunderSmall", new Vector3(16, 4, 64));
 		thunder.prefabLarge = Bolt("ThunderLarge", new Vector3(20, 4, 80));
 
@@ -94,6 +95,10 @@ public static class SpellBook
 		foreach (PowerUp.Type type in Enum.GetValues(typeof(PowerUp.Type)))
 		{
 			GameObject pick = Builder.Prefab("PickUp" + type, typeof(PickPowerUp), typeof(BoxCollider));
+			Animation anim = Builder.Clips(pick, 0.5f, "Standing", "Pressed");
+			PowerUpAnimation tapped = pick.AddComponent<PowerUpAnimation>();
+			tapped.standing = anim["Standing"].clip;
+			tapped.pressed = anim["Pressed"].clip;
 			pick.layer = LayerMask.NameToLayer("UI");
 			pick.GetComponent<PickPowerUp>().type = type;
 			pick.GetComponent<PickPowerUp>().lifeTime = 10;
@@ -106,11 +111,14 @@ public static class SpellBook
 		// The moons of the stages after the moon tutorial, on the moon of the stage scene.
 		if (!Stage.SceneParts.Contains(AddMoons)) Stage.SceneParts.Add(AddMoons);
 
-		// Rear touch (the mouse with Left Shift) casts ice; the pointer tracker follows the pad's motion.
+		// Rear touch (the mouse with Left Shift) casts ice; the pointer tracker follows the pad's motion
+		// and the cursor of the pointer layer follows the tracker.
 		GameObject input = Builder.Make("SpellInput", null, typeof(RaltazoPSVitaBackTouchGestures));
 		input.GetComponent<RaltazoPSVitaBackTouchGestures>().vitaTouchIce = true;
 		RaltazoInput hub = (RaltazoInput)UnityEngine.Object.FindObjectOfType(typeof(RaltazoInput));
 		if (hub != null) input.AddComponent<RaltazoPSMoveTracker>().RaltazoInput = hub;
+		RaltazoPSMoveGestures gestures = (RaltazoPSMoveGestures)UnityEngine.Object.FindObjectOfType(typeof(RaltazoPSMoveGestures));
+		if (gestures != null) gestures.tracker = input.GetComponent<RaltazoPSMoveTracker>();
 
 		foreach (GameObject go in new[] { root, input })
 			if (go.transform.parent == null) go.SetActive(true);
@@ -237,6 +245,7 @@ public static class SpellBook
 		if (element == Element.Thunder) Builder.Set(ring, "gemBroken", null);
 		UIHudSkillsEclipse eclipse = go.GetComponentsInChildren<UIHudSkillsEclipse>(true)[0];
 		Builder.Wire(eclipse, 1);
+		Builder.Set(eclipse, "speed", 0.5f);
 		return ring;
 	}
 }

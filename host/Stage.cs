@@ -253,7 +253,7 @@ public static class Stage
 					((BlinkAI)ai).behaviourOnTeleport = Builder.Behaviour<TeleportMoveController>(aiGo, "Teleport", t => t.motor = motor);
 					BlinkAnimation b = model.AddComponent<BlinkAnimation>();
 					b.teleport = Clip(anim, "Teleport", 0.5f, ("EnableTeleportParticle", 0.1f), ("TeleportAnimationFinished", 0.5f));
-					b.teleportParticle = Builder.Child(model, "TeleportParticle");
+					b.teleportParticle = Builder.Child(model, "TeleportParticle", typeof(TeleportAutoDisable));
 					b.teleportParticle.SetActive(false);
 					driver = b;
 					break;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>Builds the start scene's managers (save, sound, input, video, loading, scene loader, camera, pool) and the UI with the title screen.</summary>
+/// <summary>Builds the start scene's managers (save, sound, input, video, loading, scene loader, camera) and the UI with the title screen.</summary>
 public static class Title
 {
 	/// <summary>The stage scenes over 0-based stage ranges, with their fog; the stage part registers each scene.</summary>
@@ -9,7 +9,8 @@ public static class Title
 		Area("Castle", 0, 19, 30f, 90f, new Color(0.75f, 0.8f, 0.9f)),
 		Area("Swamp", 20, 39, 20f, 70f, new Color(0.45f, 0.55f, 0.4f)),
 		Area("Forest", 40, 58, 25f, 80f, new Color(0.5f, 0.65f, 0.45f)),
-		Area("King", 59, 59, 35f, 100f, new Color(0.6f, 0.5f, 0.7f)),
+		// 60: after the King's credits, the game completed.
+		Area("King", 59, 60, 35f, 100f, new Color(0.6f, 0.5f, 0.7f)),
 	};
 
 	/// <summary>The effect ids the game plays (blank clips: nothing is heard).</summary>
@@ -83,8 +84,6 @@ public static class Title
 		player.GetComponent<VideoCanSkipTurnOffGameobjectInChildren>().objects.Add(Builder.Child(player, "SkipPrompt", typeof(UILabel)));
 		video.GetComponent<PlatformVideoController>().videoObject = player;
 		Resources.Register(video.GetComponent<PlatformVideoController>().subtitleFolder + "intro", new TextAsset(IntroSubtitles));
-
-		Scenes.BuildSpawner();
 
 		// The UI root: the other parts build their screens under it; it is activated last (BuildUi).
 		Scenes.Ui = Builder.Make("UI", null, typeof(UIManager)).transform;
