@@ -15,6 +15,7 @@ public static class Program
 		"  --frames N    frames to run instead of seconds\n" +
 		"  --fps F       frames per second (default 30)\n" +
 		"  --key T:KEY   press KEY (a KeyCode name, e.g. Return) at T seconds; repeatable\n" +
+		"  --holdkey T:KEY:S   hold KEY down from T seconds for S seconds; repeatable\n" +
 		"  --save FILE   the save file to use (default: the game's file in the user's data folder)\n" +
 		"  --stage N     resume at stage N (0-based): the save is written resumed, stages before N won\n" +
 		"  --tap T:X:Y, --hold T:X:Y, --swipe T:X1:Y1:X2:Y2   the mouse (finger 0) at screen pixels: a tap,\n" +
@@ -23,6 +24,9 @@ public static class Program
 
 	/// <summary>Pointer script from --tap/--hold/--swipe: at each time, the mouse position and button.</summary>
 	static readonly List<KeyValuePair<float, Vector3>> pointer = new List<KeyValuePair<float, Vector3>>();
+
+	/// <summary>Held keys from --holdkey: the key, down at its time and up S seconds later.</summary>
+	static readonly List<KeyValuePair<float, (KeyCode key, float seconds)>> heldKeys = new List<KeyValuePair<float, (KeyCode key, float seconds)>>();
 
 	/// <summary>Axis script from --axis: at each time, an axis name and its value (as given, and parsed).</summary>
 	static readonly List<KeyValuePair<float, (string name, string text, float value)>> axes = new List<KeyValuePair<float, (string name, string text, float value)>>();
@@ -44,6 +48,10 @@ public static class Program
 					case "--key":
 						string[] parts = args[++i].Split(':');
 						keys.Add(new KeyValuePair<float, KeyCode>(float.Parse(parts[0], CultureInfo.InvariantCulture), (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true)));
+						break;
+					case "--holdkey":
+						string[] held = args[++i].Split(':');
+						heldKeys.Add(new KeyValuePair<float, (KeyCode, float)>(float.Parse(held[0], CultureInfo.InvariantCulture), ((KeyCode)Enum.Parse(typeof(KeyCode), held[1], true), float.Parse(held[2], CultureInfo.InvariantCulture))));
 						break;
 					case "--save": SaveGameVita.DefaultSavePath = args[++i]; break;
 					case "--stage": stage = int.Parse(args[++i]); break;
@@ -106,6 +114,19 @@ public static class Program
 					Say("press " + k.Value);
 					Input.PressKey(k.Value);
 				}
+			foreach (KeyValuePair<float, (KeyCode key, float seconds)> h in heldKeys)
+			{
+				if (Due(h.Key))
+				{
+					Say("hold " + h.Value.key + " for " + h.Value.seconds + " s");
+					Input.SetKey(h.Value.key, true);
+				}
+				if (Due(h.Key + h.Value.seconds))
+				{
+					Say("release " + h.Value.key);
+					Input.SetKey(h.Value.key, false);
+				}
+			}
 			foreach (KeyValuePair<float, Vector3> p in pointer)
 				if (Due(p.Key))
 				{
