@@ -18,9 +18,6 @@ public static class Scenes
 	{
 		Title.BuildManagers();
 		SpellBook.Build();
-		// The pool, with a cache of each pick-up that broken barrels drop.
-		BuildSpawner(System.Array.ConvertAll((PowerUp.Type[])System.Enum.GetValues(typeof(PowerUp.Type)),
-			t => new Spawner.ObjectCache { prefab = (GameObject)Resources.Load("PickUps/" + t), cacheSize = 2, activateOnSpawn = true }));
 		Stage.Build();
 		SpellBook.BuildHud();
 		Bosses.Build();

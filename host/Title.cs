@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>Builds the start scene's managers (save, sound, input, video, loading, scene loader, camera) and the UI with the title screen.</summary>
+/// <summary>Builds the start scene's managers (save, sound, input, video, loading, scene loader, camera, pool) and the UI with the title screen.</summary>
 public static class Title
 {
 	/// <summary>The stage scenes over 0-based stage ranges, with their fog; the stage part registers each scene.</summary>
@@ -84,6 +84,8 @@ public static class Title
 		player.GetComponent<VideoCanSkipTurnOffGameobjectInChildren>().objects.Add(Builder.Child(player, "SkipPrompt", typeof(UILabel)));
 		video.GetComponent<PlatformVideoController>().videoObject = player;
 		Resources.Register(video.GetComponent<PlatformVideoController>().subtitleFolder + "intro", new TextAsset(IntroSubtitles));
+
+		Scenes.BuildSpawner();
 
 		// The UI root: the other parts build their screens under it; it is activated last (BuildUi).
 		Scenes.Ui = Builder.Make("UI", null, typeof(UIManager)).transform;

@@ -191,6 +191,17 @@ public class MenuTests : EngineTest {
 	// ---- 3. workshop ----
 
 	[Fact]
+	public void TheWorkshopLessonRunsWhenTheWorkshopIsOpenedFromTheMapOutsideAStage() {
+		Start(d => { Stars(d, 0, 9, 3); d.tutorialWorkshopIsDone = false; });
+		Stage.BuildScene("Castle");
+		UIWorkshop.returnScreen = "MapSelection";
+		Open("Workshop");
+		for (int i = 0; i < 4; i++) Press(Cross, 1f);
+		Assert.Contains("Tutorial WizardSpeech: tutorial_workshop04_mage", LogText);
+		Assert.False(UIWorkshop.LockInput);
+	}
+
+	[Fact]
 	public void WorkshopUpgradesAndDowngradesARingWithinItsStageAndGemsAndPricesItsShopItems() {
 		Start(d => { Stars(d, 0, 9, 3); d.workshopUpgradeInfo.gemsCount_Available = 3; });
 		UIWorkshop.returnScreen = "MapSelection";

@@ -169,6 +169,9 @@ public class SpellTests : EngineTest
 		Cooldown cooldown = thunder.getCooldown();
 		GameObject k = Krinkle(At(480, 400), "Earth");
 
+		// The workshop level comes from the save: the second upgrade (100 damage, 15 s) once bought.
+		Assert.Equal(0, thunder.Level);
+		SaveGameVita.Instance.saveDataVita.data.workshopUpgradeInfo.level_thunder = 1;
 		Input.PressKey(KeyCode.F5);
 		Run(0.2f);
 		Assert.Contains("Earth(Clone) takes 100 Thunder damage, dies", Log.ToString());
@@ -240,7 +243,7 @@ public class SpellTests : EngineTest
 		Play();
 		Castle castle = GameManager.Castle;
 
-		// A broken barrel leaves its pick-up; a tap on it fills slot 0.
+		// A broken barrel leaves its pick-up (from the pool); a tap on it fills slot 0 and casts nothing.
 		GameObject barrel = Krinkle(At(300, 300), "Barrel");
 		barrel.GetComponentInChildren<BarrelAI>().content = "CastleRepair";
 		barrel.GetComponent<Health>().TakeDamage(new Damage(Element.Energy, 100, true));
@@ -248,8 +251,10 @@ public class SpellTests : EngineTest
 		Assert.Equal(PowerUp.Type.CastleRepair, pick.type);
 		Tap(300, 300);
 		Assert.Same(SkillManager.CastleRepair, SkillManager.GetPowerUps()[0]);
+		Assert.DoesNotContain("Cast Energy", Log.ToString());
 		Run(0.6f);
-		Assert.True(Gone(pick));
+		Assert.False(pick.gameObject.activeSelf);
+		Assert.Contains(pick.gameObject, Spawner.All((GameObject)Resources.Load("PickUps/CastleRepair")));
 
 		// Selected (F1), the next tap uses it there: a quarter of the castle's life back.
 		castle.TakeDamage(new Damage(Element.None, 30, true), false, 0);
@@ -275,7 +280,9 @@ public class SpellTests : EngineTest
 		FoodAtraction lure = (FoodAtraction)Object.FindObjectOfType(typeof(FoodAtraction));
 		Assert.Contains(hungry.GetComponentInChildren<KrinkleAI>(), lure.targets);
 
-		// Rage: no mana spent for noCooldownTime (4 s).
+		// Rage: no mana spent for noCooldownTime (4 s); when it ends, the rings show the mana as it is.
+		Tap(480, 500);
+		Tap(480, 500);
 		Use(PowerUp.Type.Rage, 480, 450);
 		Assert.True(SkillManager.UnderRageEffect);
 		Run(1f);
@@ -284,6 +291,8 @@ public class SpellTests : EngineTest
 		Assert.Equal(mana, SkillManager.EnergyBolt.MyMana.CurrentMana);
 		Run(3.5f);
 		Assert.False(SkillManager.UnderRageEffect);
+		Assert.Equal(1f, SkillManager.EnergyBolt.MyMana.CurrentMana);
+		Assert.True(RingPart(Element.Energy, "ringEnabled").activeSelf);
 	}
 
 	/// <summary>The power-up picked into slot 0, selected with F1 and used by a tap.</summary>
@@ -409,6 +418,11 @@ public class SpellTests : EngineTest
 		Run(0.1f);
 		Assert.Contains("Cast Energy at (-0.0, 0.0, 8.6)", Log.ToString());
 
+		// The cursor follows the pointer, whose scale Cross has halved: twice as far as the mouse.
+		Input.SetMousePosition(new Vector3(480, 361, 0));
+		Run(0.1f);
+		Assert.Equal(450f, RaltazoPSMoveGestures.Instance.CursorPosition.y, 2);
+
 		// The thunder's strike vibrates the pad as it appears.
 		SkillManager.OnThunderClicked();
 		Assert.Contains("Vibration: Long x1", Log.ToString());
@@ -422,6 +436,14 @@ public class SpellTests : EngineTest
 		GameCycle.paused = true;
 		Tap(480, 400);
 		GameCycle.paused = false;
+		// Cross pressed in the pause menu, let go in play.
+		SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard = false;
+		GameCycle.paused = true;
+		Input.SetKey(KeyCode.JoystickButton0, true);
+		Run(0.1f);
+		GameCycle.paused = false;
+		Input.SetKey(KeyCode.JoystickButton0, false);
+		Run(0.1f);
 		UICamera.hoveredObject = Scenes.Ui.gameObject;
 		Tap(480, 400);
 		UICamera.hoveredObject = null;
