@@ -92,7 +92,6 @@ public static class SpellBook
 		// What a broken barrel leaves: a pick-up to tap (taps select the objects on the UI layer).
 		FingerGesturesInput fingers = (FingerGesturesInput)UnityEngine.Object.FindObjectOfType(typeof(FingerGesturesInput));
 		if (fingers != null) fingers.selectionLayers = 1 << LayerMask.NameToLayer("UI");
-		Spawner pool = (Spawner)UnityEngine.Object.FindObjectOfType(typeof(Spawner));
 		foreach (PowerUp.Type type in Enum.GetValues(typeof(PowerUp.Type)))
 		{
 			GameObject pick = Builder.Prefab("PickUp" + type, typeof(PickPowerUp), typeof(BoxCollider));
@@ -107,11 +106,6 @@ public static class SpellBook
 			pick.GetComponent<BoxCollider>().center = new Vector3(0, 0.75f, 0);
 			pick.GetComponent<BoxCollider>().size = new Vector3(1.5f, 1.5f, 1.5f);
 			Resources.Register("PickUps/" + type, pick);
-			// The pool keeps a cache of each pick-up, filled now as its Awake fills the scene's caches.
-			if (pool == null) continue;
-			Spawner.ObjectCache cache = new Spawner.ObjectCache { prefab = pick, cacheSize = 2, activateOnSpawn = true };
-			cache.Initialize(pool.cacheStorage);
-			pool.caches.Add(cache);
 		}
 
 		// The moons of the stages after the moon tutorial, on the moon of the stage scene.
@@ -128,6 +122,16 @@ public static class SpellBook
 
 		foreach (GameObject go in new[] { root, input })
 			if (go.transform.parent == null) go.SetActive(true);
+
+		// The pool keeps a cache of each pick-up, filled now as its Awake fills the scene's caches.
+		Spawner pool = (Spawner)UnityEngine.Object.FindObjectOfType(typeof(Spawner));
+		if (pool != null)
+			foreach (PowerUp.Type type in Enum.GetValues(typeof(PowerUp.Type)))
+			{
+				Spawner.ObjectCache cache = new Spawner.ObjectCache { prefab = (GameObject)Resources.Load("PickUps/" + type), cacheSize = 2, activateOnSpawn = true };
+				cache.Initialize(pool.cacheStorage);
+				pool.caches.Add(cache);
+			}
 	}
 
 	/// <summary>The spell rings on each HUD screen (built by the stage part).</summary>
