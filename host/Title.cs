@@ -9,7 +9,8 @@ public static class Title
 		Area("Castle", 0, 19, 30f, 90f, new Color(0.75f, 0.8f, 0.9f)),
 		Area("Swamp", 20, 39, 20f, 70f, new Color(0.45f, 0.55f, 0.4f)),
 		Area("Forest", 40, 58, 25f, 80f, new Color(0.5f, 0.65f, 0.45f)),
-		Area("King", 59, 59, 35f, 100f, new Color(0.6f, 0.5f, 0.7f)),
+		// 60: after the King's credits, the game completed.
+		Area("King", 59, 60, 35f, 100f, new Color(0.6f, 0.5f, 0.7f)),
 	};
 
 	/// <summary>The effect ids the game plays (blank clips: nothing is heard).</summary>

@@ -7,7 +7,7 @@ using UnityEngine;
 /// raises OnHudOpened. It shows the castle's life with a trailing bar (UIDynamicHealth), the
 /// combos (ComboFeedback) and the score counting up to GameManager.Score. Its spell rings
 /// (UISpellsContent) show each spell's mana or thunder cooldown and broken ring; nothing changes on
-/// them while rage is on. While it is open, its thunder button (UseThunder, or F5) casts the thunder
+/// them while rage is on, and when it ends they show the spells as they are then. While it is open, its thunder button (UseThunder, or F5) casts the thunder
 /// and F1-F3 select the power-up held in slot 0-2, which the next tap on the field casts.
 /// </summary>
 public class UIHudNew : UIScreen
@@ -150,8 +150,37 @@ public class UIHudNew : UIScreen
 
 	public void EnableRageEffect(bool enable)
 	{
+		bool ended = rage && !enable;
 		rage = enable;
 		if (rageEffect) rageEffect.SetActive(enable);
+		if (ended) RefreshRings();
+	}
+
+	/// <summary>Shows each spell's mana or thunder cooldown as it is now (the updates during rage were dropped).</summary>
+	void RefreshRings()
+	{
+		string shown = "HUD rings after rage:";
+		foreach (ManaSpell spell in new ManaSpell[] { SkillManager.EnergyBolt, SkillManager.FireWall, SkillManager.Mud, SkillManager.WaveOfAir, SkillManager.CrownOfIce })
+		{
+			if (spell) shown += RefreshRing(spell.SpellType, spell.MyMana.CurrentMana);
+		}
+		if (SkillManager.Thunder) shown += RefreshRing(Element.Thunder, SkillManager.Thunder.getCooldown().Percent);
+		Debug.Log(shown);
+	}
+
+	string RefreshRing(Element element, float percent)
+	{
+		if (!SkillManager.HasSpell(element)) return string.Empty;
+		if (percent >= 1f)
+		{
+			OnCooldownFinished(element);
+		}
+		else
+		{
+			OnCooldownInit(element);
+			OnCooldownUpdated(element, percent);
+		}
+		return " " + element + " " + percent.ToString("0.00");
 	}
 
 	/// <summary>The bar that takes the change jumps to it (the main one on damage, the second on
