@@ -1,5 +1,5 @@
-// Stand-in for the NGUI UI plugin (not the plugin itself): buttons, hover state, camera lookup
-// and localization.
+// Stand-in for the NGUI UI plugin (not the plugin itself): buttons, the event camera (hover,
+// press and click), camera lookup and localization.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,7 +13,7 @@ public class UIButtonMessage : MonoBehaviour
 	public GameObject target;
 	public string functionName;
 
-	/// <summary>The click: the host or a test sends "OnClick" to the button's object.</summary>
+	/// <summary>The click (UICamera sends "OnClick" to the button's object).</summary>
 	public void OnClick()
 	{
 		if (!enabled || string.IsNullOrEmpty(functionName)) return;
@@ -22,12 +22,48 @@ public class UIButtonMessage : MonoBehaviour
 	}
 }
 
+/// <summary>
+/// The event camera, on a camera object: each frame the mouse (finger 0) is cast through that camera
+/// against the colliders on the layers it draws, and the nearest is hoveredObject. The widget under
+/// it gets OnHover(true), and OnHover(false) when the pointer leaves; the widget under a press gets
+/// OnPress(true), and at the release OnPress(false), then OnClick when the pointer is still on it.
+/// </summary>
 public class UICamera : MonoBehaviour
 {
-	/// <summary>The object under the pointer; set by the host or a test (null: none).</summary>
+	/// <summary>The object under the pointer (null: none).</summary>
 	public static GameObject hoveredObject;
 
+	GameObject pressed;
+	bool down;
+
 	public static bool IsHighlighted(GameObject go) { return go != null && hoveredObject == go; }
+
+	void Update()
+	{
+		Camera cam = GetComponent<Camera>();
+		RaycastHit hit;
+		GameObject over = Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, cam.cullingMask) ? hit.collider.gameObject : null;
+		if (over != hoveredObject)
+		{
+			if (hoveredObject != null) hoveredObject.SendMessage("OnHover", false, SendMessageOptions.DontRequireReceiver);
+			hoveredObject = over;
+			if (over != null) over.SendMessage("OnHover", true, SendMessageOptions.DontRequireReceiver);
+		}
+		bool wasDown = down;
+		down = Input.GetMouseButton(0);
+		if (down && !wasDown)
+		{
+			pressed = over;
+			if (pressed != null) pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		}
+		else if (!down && wasDown && pressed != null)
+		{
+			GameObject released = pressed;
+			pressed = null;
+			released.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			if (released == over) released.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+	}
 }
 
 public static class NGUITools
