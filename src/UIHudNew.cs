@@ -7,8 +7,9 @@ using UnityEngine;
 /// raises OnHudOpened. It shows the castle's life with a trailing bar (UIDynamicHealth), the
 /// combos (ComboFeedback) and the score counting up to GameManager.Score. Its spell rings
 /// (UISpellsContent) show each spell's mana or thunder cooldown and broken ring; nothing changes on
-/// them while rage is on. While it is open, its thunder button (UseThunder, or F5) casts the thunder
-/// and F1-F3 select the power-up held in slot 0-2, which the next tap on the field casts.
+/// them while rage is on. While it is open, its thunder button (UseThunder) casts the thunder and its
+/// power-up buttons (UsePowerUp) select the slot that holds their power-up, which the next tap on the
+/// field casts; in the pad layout the pad's buttons do the same, read as on the tutorial screen.
 /// </summary>
 public class UIHudNew : UIScreen
 {
@@ -47,6 +48,7 @@ public class UIHudNew : UIScreen
 	void OnDestroy()
 	{
 		if ((object)Instance == this) Instance = null;
+		if (RaltazoInput.Instance != null) RaltazoInput.Instance.OnButtonPress -= OnButtonPress;
 		Castle.OnLifeChanged -= OnCastleLifeChanged;
 		GameManager.OnScoreChanged -= OnScoreChanged;
 		GameManager.OnComboChanged -= OnComboChanged;
@@ -58,29 +60,48 @@ public class UIHudNew : UIScreen
 		SkillManager.OnBrokenRingFinish -= OnBrokenRingFinish;
 	}
 
-	protected override void Update()
-	{
-		base.Update();
-		if (!GameCycle.playing || GameCycle.paused || LockInteraction.LockedInput()) return;
-		if (Input.GetKeyDown(KeyCode.F5)) UseThunder();
-		for (int slot = 0; slot < 3; slot++)
-		{
-			if (Input.GetKeyDown(KeyCode.F1 + slot)) SelectPowerUp(slot);
-		}
-	}
+	static bool Usable { get { return GameCycle.playing && !GameCycle.paused && !LockInteraction.LockedInput(); } }
 
 	/// <summary>The thunder button's message.</summary>
 	public void UseThunder()
 	{
-		SkillManager.OnThunderClicked();
+		if (Usable) SkillManager.OnThunderClicked();
 	}
 
-	/// <summary>Selects the power-up in slot (when it holds one): the next tap casts it there.</summary>
-	public void SelectPowerUp(int slot)
+	/// <summary>A power-up button's message: the button's power-up type is selected.</summary>
+	public void UsePowerUp(GameObject button)
+	{
+		SelectPowerUp(button.GetComponent<UIPowerUpButtonContent>().type);
+	}
+
+	/// <summary>Selects the slot that holds a power-up of the type (when one does): the next tap casts it there.</summary>
+	void SelectPowerUp(PowerUp.Type type)
 	{
 		PowerUp[] slots = SkillManager.GetPowerUps();
-		if (slots == null || slot < 0 || slot >= slots.Length || slots[slot] == null) return;
-		SkillManager.SelectPowerUp(slot);
+		if (!Usable || slots == null) return;
+		int slot = Array.FindIndex(slots, p => p != null && p.type == type);
+		if (slot >= 0) SkillManager.SelectPowerUp(slot);
+	}
+
+	/// <summary>The pad layout's buttons: R1/R2 the thunder; the power-ups by type, with the face buttons, or the arrows with the cursor.</summary>
+	void OnButtonPress(RaltazoInput.Button button)
+	{
+		if (SaveGameVita.Data.pcUseKeyboard) return;
+		if (button == RaltazoInput.Button.PS_R2 || button == RaltazoInput.Button.PS_R1) UseThunder();
+		if (RaltazoInput.useCursor)
+		{
+			if (button == RaltazoInput.Button.DownArrow) SelectPowerUp(PowerUp.Type.TimeStop);
+			if (button == RaltazoInput.Button.UpArrow) SelectPowerUp(PowerUp.Type.Rage);
+			if (button == RaltazoInput.Button.LeftArrow) SelectPowerUp(PowerUp.Type.Food);
+			if (button == RaltazoInput.Button.RightArrow) SelectPowerUp(PowerUp.Type.CastleRepair);
+		}
+		else
+		{
+			if (button == RaltazoInput.Button.PS_Cross) SelectPowerUp(PowerUp.Type.TimeStop);
+			if (button == RaltazoInput.Button.PS_Triangle) SelectPowerUp(PowerUp.Type.Rage);
+			if (button == RaltazoInput.Button.PS_Square) SelectPowerUp(PowerUp.Type.Food);
+			if (button == RaltazoInput.Button.PS_Circle) SelectPowerUp(PowerUp.Type.CastleRepair);
+		}
 	}
 
 	UISpellsContent Ring(Element element)
@@ -125,7 +146,18 @@ public class UIHudNew : UIScreen
 		Instance = this;
 		ShowPanel(true);
 		Refresh();
+		if (RaltazoInput.Instance != null)
+		{
+			RaltazoInput.Instance.OnButtonPress -= OnButtonPress;
+			RaltazoInput.Instance.OnButtonPress += OnButtonPress;
+		}
 		if (OnHudOpened != null) OnHudOpened();
+	}
+
+	public override void Close()
+	{
+		base.Close();
+		if (RaltazoInput.Instance != null) RaltazoInput.Instance.OnButtonPress -= OnButtonPress;
 	}
 
 	/// <summary>Shows the current castle life and score at once.</summary>
