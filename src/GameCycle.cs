@@ -45,7 +45,6 @@ public static class GameCycle
 	{
 		playing = false;
 		paused = false;
-		initGameCalled = false;
 
 		if (OnGameUnloaded != null)
 			OnGameUnloaded();
