@@ -12,9 +12,6 @@ using UnityEngine;
 /// </summary>
 public static class Menus
 {
-	/// <summary>The screens lie away from the stage, so their colliders never touch it.</summary>
-	static readonly Vector3 ScreenPlace = new Vector3(0, 1000, 0);
-
 	/// <summary>Layer of the menus' own cameras, so that no stage camera search finds them.</summary>
 	const int UiLayer = 15;
 
@@ -89,7 +86,6 @@ public static class Menus
 		{
 			go = Builder.Make(name, Scenes.Ui, typeof(T));
 		}
-		go.transform.localPosition = ScreenPlace;
 		return go.GetComponent<T>();
 	}
 
@@ -104,12 +100,25 @@ public static class Menus
 	}
 
 	/// <summary>
-	/// A button: collider, the button script (its _id and parent set when it has them) and a
+	/// A button's place on the interface: x, y pixels from its screen's centre, and a collider of that
+	/// size on the UI layer, which the interface camera casts the pointer against.
+	/// </summary>
+	public static GameObject Place(GameObject button, float x, float y, float width = 160f, float height = 60f)
+	{
+		button.layer = LayerMask.NameToLayer("UI");
+		button.transform.localPosition = new Vector3(x, y, 0);
+		BoxCollider box = button.GetComponent<BoxCollider>() ?? button.AddComponent<BoxCollider>();
+		box.size = new Vector3(width, height, 1);
+		return button;
+	}
+
+	/// <summary>
+	/// A button at x, y: collider, the button script (its _id and parent set when it has them) and a
 	/// background sprite child.
 	/// </summary>
-	static T Button<T>(GameObject parent, string path, int id, Component screen) where T : Component
+	static T Button<T>(GameObject parent, string path, int id, Component screen, float x, float y) where T : Component
 	{
-		GameObject go = Builder.Child(parent, path, typeof(BoxCollider), typeof(T));
+		GameObject go = Place(Builder.Child(parent, path, typeof(BoxCollider), typeof(T)), x, y);
 		Sprite(go, "Background");
 		T button = go.GetComponent<T>();
 		FieldInfo f = typeof(T).GetField("_id");
@@ -119,10 +128,10 @@ public static class Menus
 		return button;
 	}
 
-	/// <summary>A button that sends function to target when clicked.</summary>
-	static GameObject MessageButton(GameObject parent, string path, GameObject target, string function)
+	/// <summary>A button at x, y that sends function to target when clicked.</summary>
+	static GameObject MessageButton(GameObject parent, string path, GameObject target, string function, float x, float y)
 	{
-		GameObject go = Builder.Child(parent, path, typeof(BoxCollider), typeof(UIButtonScaleSelection), typeof(UIButtonMessage));
+		GameObject go = Place(Builder.Child(parent, path, typeof(BoxCollider), typeof(UIButtonScaleSelection), typeof(UIButtonMessage)), x, y);
 		Sprite(go, "Background");
 		UIButtonMessage message = go.GetComponent<UIButtonMessage>();
 		message.target = target;
@@ -220,11 +229,15 @@ public static class Menus
 	static void BuildMap(string name)
 	{
 		UIMapSelect map = Screen<UIMapSelect>(name, false);
-		foreach (string action in new[] { "Play", "Workshop", "Help", "Videos", "Settings" })
+		string[] actions = { "Play", "Workshop", "Help", "Videos", "Settings" };
+		for (int i = 0; i < actions.Length; i++)
 		{
-			GameObject b = MessageButton(map.gameObject, "Options/" + action, map.gameObject, action);
-			map.options.Add(new UIMapSelect.MapOption { button = b.GetComponent<UIButtonScaleSelection>(), action = action });
+			GameObject b = MessageButton(map.gameObject, "Options/" + actions[i], map.gameObject, actions[i], -320 + 160 * i, -200);
+			map.options.Add(new UIMapSelect.MapOption { button = b.GetComponent<UIButtonScaleSelection>(), action = actions[i] });
 		}
+		// The options at the edges follow the screen adjustment.
+		map.interfaceAjustbleItems.Add(map.options[0].button.transform);
+		map.interfaceAjustbleItems.Add(map.options[actions.Length - 1].button.transform);
 	}
 
 	static void BuildLevelSelection(string name)
@@ -242,7 +255,8 @@ public static class Menus
 			card.m_stageNumberLabel = Label(card.gameObject, "Number");
 			cards.cards.Add(card);
 		}
-		MessageButton(go, "PlayButton", cards.gameObject, "Play");
+		MessageButton(go, "PlayButton", cards.gameObject, "Play", 380, -220);
+		MessageButton(go, "BackButton", cards.gameObject, "Back", -380, -220);
 
 		// The scroll bar follows the picked card and the finger (FingerGestures sends OnFingerMove).
 		GameObject bar = Builder.Child(go, "ScrollBar", typeof(UIScrollBar1), typeof(FingerGesturesInput), typeof(FingerGestureScrollBarForceReposition));
@@ -305,10 +319,10 @@ public static class Menus
 		string[] names = { "Workshop", "LevelSelect", "Retry", "Next" };
 		for (int i = 0; i < names.Length; i++)
 		{
-			results.buttons.Add(Button<UIResultButtomScale>(go, "Buttons/" + names[i], i, results));
+			results.buttons.Add(Button<UIResultButtomScale>(go, "Buttons/" + names[i], i, results, -300 + 200 * i, -200));
 			results.buttonLabels.Add(Label(go, "ButtonLabels/" + names[i]));
 		}
-		results.skipButton = MessageButton(go, "Skip", go, "SkipResults");
+		results.skipButton = MessageButton(go, "Skip", go, "SkipResults", 380, 220);
 		Builder.Wire(results);
 		foreach (string art in new[] { "krinkleDefeat", "krinkleVictory", "robotVictory", "robotDefeat", "undeadVictory", "undeadDefeat", "kingVictory", "kingDefeated", "wizardDefeat", "wizardVictory", "Skip" })
 			go.transform.Find(art).gameObject.SetActive(false);
@@ -346,7 +360,7 @@ public static class Menus
 		string[] names = { "LevelSelect", "Retry", "Next" };
 		for (int i = 0; i < names.Length; i++)
 		{
-			gate.buttons.Add(Button<UIResultButtomScale>(go, "Buttons/" + names[i], i, gate));
+			gate.buttons.Add(Button<UIResultButtomScale>(go, "Buttons/" + names[i], i, gate, -200 + 200 * i, -200));
 			gate.buttonLabels.Add(Label(go, "ButtonLabels/" + names[i]));
 		}
 	}
@@ -408,6 +422,8 @@ public static class Menus
 			item.layer = UiLayer;
 			item.transform.localPosition = new Vector3(-0.75f + 0.3f * i, -0.5f, 0);
 			item.transform.localScale = Vector3.one * 0.75f;
+			// Narrower than the rings' spacing, so that each ring is its own tap.
+			item.GetComponent<BoxCollider>().size = new Vector3(0.35f, 1f, 1f);
 			TweenPosition move = item.GetComponent<TweenPosition>();
 			move.from = item.transform.localPosition;
 			move.to = selected.localPosition;
@@ -450,9 +466,10 @@ public static class Menus
 		settings.sliderMusic = Builder.Child<UISlider>(go, "MusicSlider");
 		settings.sliderFX = Builder.Child<UISlider>(go, "FXSlider");
 		string[] names = { "EraseData", "Close", "Credits", "MusicSlider/Thumb", "FXSlider/Thumb" };
+		Vector2[] places = { new Vector2(-200, -150), new Vector2(380, 220), new Vector2(0, -150), new Vector2(0, 100), new Vector2(0, 20) };
 		for (int i = 0; i < names.Length; i++)
-			settings.buttons.Add(Button<UISettingsBottonScale>(go, names[i], i, settings));
-		MessageButton(go, "ScreenAdjustment", go, "ToScreenAdjustment");
+			settings.buttons.Add(Button<UISettingsBottonScale>(go, names[i], i, settings, places[i].x, places[i].y));
+		MessageButton(go, "ScreenAdjustment", go, "ToScreenAdjustment", 200, -150);
 	}
 
 	static void BuildResolution()
@@ -477,8 +494,8 @@ public static class Menus
 		UIConfirmationScreen confirm = Screen<UIConfirmationScreen>("Confirm", false);
 		confirm.messageLabels.Add(Label(confirm.gameObject, "Message"));
 		confirm.titleLabels.Add(Label(confirm.gameObject, "Title"));
-		confirm.buttons.Add(Button<UIConfirmationButtonScale>(confirm.gameObject, "Yes", 0, confirm));
-		confirm.buttons.Add(Button<UIConfirmationButtonScale>(confirm.gameObject, "No", 1, confirm));
+		confirm.buttons.Add(Button<UIConfirmationButtonScale>(confirm.gameObject, "Yes", 0, confirm, -100, -60));
+		confirm.buttons.Add(Button<UIConfirmationButtonScale>(confirm.gameObject, "No", 1, confirm, 100, -60));
 	}
 
 	static void BuildCredits()
@@ -498,8 +515,8 @@ public static class Menus
 		GameObject go = help.gameObject;
 		help.helpScreen = Builder.Child(go, "Pages");
 		help.listScreen = Builder.Child(go, "List");
-		help.leftButton = MessageButton(go, "Pages/Left", go, "Previous");
-		help.rightButton = MessageButton(go, "Pages/Right", go, "Next");
+		help.leftButton = MessageButton(go, "Pages/Left", go, "Previous", -400, 0);
+		help.rightButton = MessageButton(go, "Pages/Right", go, "Next", 400, 0);
 		for (int i = 0; i < HelpPages.Length; i++)
 		{
 			UIHelpScreen.HelpPage page = new UIHelpScreen.HelpPage { pageObject = Builder.Child(go, "Pages/Page" + i), contents = new List<UIHelpScreen.HelpContent>() };
@@ -511,13 +528,13 @@ public static class Menus
 		}
 		for (int i = 0; i < 8; i++)
 		{
-			UIHelpButtonScale b = Button<UIHelpButtonScale>(go, "List/Topic" + i, i, help);
+			UIHelpButtonScale b = Button<UIHelpButtonScale>(go, "List/Topic" + i, i, help, 0, 200 - 60 * i);
 			b.buttonBG = Builder.Child<UISlicedSprite>(b.gameObject, "BG");
 			b.labels.Add(Label(b.gameObject, "Label"));
 			b.localizationKey = i == 7 ? "help_close" : "help_topic_" + i;
 			help.m_buttonsList.Add(b);
 		}
-		help.m_buttonHelp = Button<UIHelpButtonScale>(go, "Pages/List", 8, help);
+		help.m_buttonHelp = Button<UIHelpButtonScale>(go, "Pages/List", 8, help, 0, -220);
 	}
 
 	static void BuildVideos()
@@ -525,7 +542,7 @@ public static class Menus
 		UIVideoScreen videos = Screen<UIVideoScreen>("Videos", true);
 		for (int i = 0; i < 4; i++)
 		{
-			UIVideoButtonScale b = Button<UIVideoButtonScale>(videos.gameObject, "Tiles/video" + (i + 1), i, videos);
+			UIVideoButtonScale b = Button<UIVideoButtonScale>(videos.gameObject, "Tiles/video" + (i + 1), i, videos, -300 + 200 * i, 0);
 			b.selectedSprite = Sprite(b.gameObject, "Selected");
 			b.unselectedSprite = Sprite(b.gameObject, "Unselected");
 			b.lockedSprite = Sprite(b.gameObject, "Locked");
@@ -553,7 +570,15 @@ public static class Menus
 		UIPauseScreen pause = Screen<UIPauseScreen>("Pause", false);
 		string[] names = { "Resume", "Retry", "Help", "LevelSelect" };
 		for (int i = 0; i < names.Length; i++)
-			pause.buttons.Add(Button<UIPauseButtonScale>(pause.gameObject, "Buttons/" + names[i], i, pause));
+			pause.buttons.Add(Button<UIPauseButtonScale>(pause.gameObject, "Buttons/" + names[i], i, pause, 0, 100 - 70 * i));
+		// Its buttons show only while it is open.
+		GameObject popup = pause.transform.Find("Buttons").gameObject;
+		TweenScale appear = popup.AddComponent<TweenScale>();
+		appear.from = new Vector3(0.9f, 0.9f, 0.9f);
+		appear.duration = 0.2f;
+		appear.enabled = false;
+		pause.screenAnimations.Add(appear);
+		pause.screenNotAnimated.Add(popup);
 		pause.gameObject.SetActive(true);
 	}
 }
@@ -577,5 +602,45 @@ public class AnimatorTriggerClips : MonoBehaviour
 			animator.ResetTrigger(trigger);
 			GetComponent<Animation>().Play(trigger);
 		}
+	}
+}
+
+/// <summary>
+/// The host's report of what a tap can reach: whenever the buttons seen by the interface's cameras
+/// change (a screen opens or closes, a button shows, goes or moves) and then stay still for a few
+/// frames, one line lists each collider on a camera's layers in its view, by its path, at its screen
+/// position in pixels.
+/// </summary>
+public class InterfaceButtons : MonoBehaviour
+{
+	string shown = "", seen = "";
+	int still;
+
+	void LateUpdate()
+	{
+		List<string> places = new List<string>();
+		foreach (Camera cam in (Camera[])FindObjectsOfType(typeof(Camera)))
+		{
+			if (!cam.enabled || !cam.orthographic) continue;
+			float scale = Screen.height / 2f / cam.orthographicSize;
+			foreach (Collider c in (Collider[])FindObjectsOfType(typeof(Collider)))
+			{
+				Vector3 p = (c.bounds.center - cam.transform.position) * scale;
+				if (!c.enabled || (cam.cullingMask & (1 << c.gameObject.layer)) == 0 || Mathf.Abs(p.x) > Screen.width / 2f || Mathf.Abs(p.y) > Screen.height / 2f) continue;
+				string path = c.name;
+				for (Transform t = c.transform.parent; t != null && t != Scenes.Ui; t = t.parent) path = t.name + "/" + path;
+				places.Add(path + " " + Mathf.Round(p.x + Screen.width / 2f) + "," + Mathf.Round(p.y + Screen.height / 2f));
+			}
+		}
+		string line = string.Join("; ", places);
+		if (line != seen)
+		{
+			seen = line;
+			still = 0;
+			return;
+		}
+		if (line == shown || ++still < 3) return;
+		shown = line;
+		Console.WriteLine("[host] " + Time.realtimeSinceStartup.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "s buttons: " + line);
 	}
 }

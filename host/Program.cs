@@ -16,7 +16,7 @@ public static class Program
 		"  --fps F       frames per second (default 30)\n" +
 		"  --key T:KEY   press KEY (a KeyCode name, e.g. Return) at T seconds; repeatable\n" +
 		"  --save FILE   the save file to use (default: the game's file in the user's data folder)\n" +
-		"  --stage N     resume at stage N (0-based): the save is written resumed, stages before N won\n" +
+		"  --stage N[:S] resume at stage N (0-based): the save is written resumed, stages before N won (S stars, default 1)\n" +
 		"  --tap T:X:Y, --hold T:X:Y, --swipe T:X1:Y1:X2:Y2   the mouse (finger 0) at screen pixels: a tap,\n" +
 		"                a press held still 0.8 s, or a drag over 0.15 s, starting at T seconds; repeatable\n" +
 		"  --axis T:NAME:V   set the input axis NAME (e.g. VerticalJoyY_A, the left stick) to V at T seconds; repeatable";
@@ -30,7 +30,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		float seconds = 10f, fps = 30f;
-		int frames = -1, stage = -1;
+		int frames = -1, stage = -1, stars = 1;
 		List<KeyValuePair<float, KeyCode>> keys = new List<KeyValuePair<float, KeyCode>>();
 		try
 		{
@@ -46,7 +46,11 @@ public static class Program
 						keys.Add(new KeyValuePair<float, KeyCode>(float.Parse(parts[0], CultureInfo.InvariantCulture), (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true)));
 						break;
 					case "--save": SaveGameVita.DefaultSavePath = args[++i]; break;
-					case "--stage": stage = int.Parse(args[++i]); break;
+					case "--stage":
+						string[] resume = args[++i].Split(':');
+						stage = int.Parse(resume[0]);
+						if (resume.Length > 1) stars = int.Parse(resume[1]);
+						break;
 					case "--tap": case "--hold": case "--swipe":
 						float[] v = Array.ConvertAll(args[++i].Split(':'), x => float.Parse(x, CultureInfo.InvariantCulture));
 						float length = args[i - 1] == "--hold" ? 0.8f : 0.15f;
@@ -71,19 +75,19 @@ public static class Program
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		if (frames < 0) frames = (int)Math.Round(seconds * fps);
-		if (stage >= 0) ResumeAt(stage);
+		if (stage >= 0) ResumeAt(stage, stars);
 		Run(frames, 1f / fps, keys);
 		return 0;
 	}
 
-	/// <summary>--stage: the save (read, or new) resumed with one star on each stage before it; it is the stage to load.</summary>
-	static void ResumeAt(int stage)
+	/// <summary>--stage: the save (read, or new) resumed with stars (at least) on each stage before it; it is the stage to load.</summary>
+	static void ResumeAt(int stage, int stars)
 	{
 		string path = SaveGameVita.DefaultSavePath;
 		SaveDataVita save = File.Exists(path) ? SaveDataVita.ReadFromBuffer(File.ReadAllBytes(path)) : new SaveDataVita();
 		save.data.resumedGame = true;
 		for (int i = 0; i < stage; i++)
-			save.data.gameProgression.stage[i].starsCount = Math.Max(1, save.data.gameProgression.stage[i].starsCount);
+			save.data.gameProgression.stage[i].starsCount = Math.Max(stars, save.data.gameProgression.stage[i].starsCount);
 		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
 		File.WriteAllBytes(path, SaveDataVita.WriteToBuffer(save));
 		LevelParameter.LevelToLoad = stage;

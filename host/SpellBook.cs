@@ -116,14 +116,28 @@ public static class SpellBook
 			if (go.transform.parent == null) go.SetActive(true);
 	}
 
-	/// <summary>The spell rings on each HUD screen (built by the stage part).</summary>
+	/// <summary>
+	/// On each HUD screen (built by the stage part): the spell rings, the thunder ring as the thunder
+	/// button (top right) and the power-up buttons (top left).
+	/// </summary>
 	public static void BuildHud()
 	{
+		global::PowerUp.Type[] types = { global::PowerUp.Type.CastleRepair, global::PowerUp.Type.Food, global::PowerUp.Type.Rage, global::PowerUp.Type.TimeStop };
 		foreach (UIHudNew hud in Stage.Huds)
 		{
 			GameObject bar = Builder.Child(hud.gameObject, "Rings");
 			hud.rings.Clear();
 			foreach (Element e in RingElements) hud.rings.Add(Ring(bar, e));
+			UIButtonMessage thunder = Menus.Place(bar.transform.Find("ThunderRing").gameObject, 400, 210, 80, 80).AddComponent<UIButtonMessage>();
+			thunder.target = hud.gameObject;
+			thunder.functionName = "UseThunder";
+			for (int i = 0; i < types.Length; i++)
+			{
+				GameObject button = Menus.Place(Builder.Child(hud.gameObject, "Panel/PowerUps/" + types[i], typeof(UIButtonMessage)), -400 + 90 * i, 210, 80, 80);
+				button.GetComponent<UIButtonMessage>().target = hud.gameObject;
+				button.GetComponent<UIButtonMessage>().functionName = "UsePowerUp";
+				button.AddComponent<UIPowerUpButtonContent>().type = types[i];
+			}
 		}
 	}
 

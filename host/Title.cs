@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>Builds the start scene's managers (save, sound, input, video, loading, scene loader, camera, pool) and the UI with the title screen.</summary>
@@ -88,6 +89,15 @@ public static class Title
 
 		// The UI root: the other parts build their screens under it; it is activated last (BuildUi).
 		Scenes.Ui = Builder.Make("UI", null, typeof(UIManager)).transform;
+		// The interface lies away from the stage, so its colliders never touch it. Its camera sees it
+		// one unit a pixel and casts the pointer at its buttons.
+		Scenes.Ui.position = new Vector3(0, 1000, 0);
+		GameObject eye = Builder.Child(Scenes.Ui.gameObject, "Camera", typeof(Camera), typeof(UICamera), typeof(InterfaceButtons));
+		eye.transform.localPosition = new Vector3(0, 0, -100);
+		Camera view = eye.GetComponent<Camera>();
+		view.orthographic = true;
+		view.orthographicSize = Screen.height / 2f;
+		view.cullingMask = 1 << LayerMask.NameToLayer("UI");
 		Builder.Child(Scenes.Ui.gameObject, "SaveBusy/Icon", typeof(UISprite));
 		Builder.Child(Scenes.Ui.gameObject, "SaveBusy", typeof(SaveBusySetOnOff));
 
@@ -118,10 +128,28 @@ public static class Title
 			UIButtonMessage message = (action == "Continue" ? main.buttonContinue : main.buttonNewGame).gameObject.AddComponent<UIButtonMessage>();
 			message.target = menu;
 			message.functionName = action;
+			Menus.Place(message.gameObject, 0, action == "Continue" ? -120 : -190);
 		}
+		// It goes with the title screen.
+		start.AddComponent<TitleParts>().parts.Add(menu);
 
 		// This platform offers sign-in (the stand-in stays signed out).
 		StartScreen.canSignIn = true;
 		Scenes.Ui.gameObject.SetActive(true);
+	}
+}
+
+/// <summary>
+/// The engine's part of the title scene's end: the title's other objects go when the title screen
+/// goes (it hides itself for the intro, or is closed and unloaded).
+/// </summary>
+public class TitleParts : MonoBehaviour
+{
+	public List<GameObject> parts = new List<GameObject>();
+
+	void OnDisable()
+	{
+		foreach (GameObject part in parts)
+			if (part) part.SetActive(false);
 	}
 }

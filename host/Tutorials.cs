@@ -82,13 +82,13 @@ public static class Tutorials
 		for (int i = 0; i < spells.Length; i++)
 			Builder.Set(screen, spells[i], SpellBook.Ring(row, SpellBook.RingElements[i]));
 		// The thunder tutorial sends the thunder button's click to itself.
-		screen.thunder.gameObject.AddComponent<UIButtonMessage>();
+		Menus.Place(screen.thunder.gameObject, 400, 210, 80, 80).AddComponent<UIButtonMessage>();
 
 		string[] powerUps = { "castleRepair", "food", "rage", "timeStop" };
 		PowerUp.Type[] types = { PowerUp.Type.CastleRepair, PowerUp.Type.Food, PowerUp.Type.Rage, PowerUp.Type.TimeStop };
 		for (int i = 0; i < powerUps.Length; i++)
 		{
-			GameObject button = Builder.Child(centre.gameObject, "PowerUps/" + powerUps[i], typeof(UIButtonMessage));
+			GameObject button = Menus.Place(Builder.Child(centre.gameObject, "PowerUps/" + powerUps[i], typeof(UIButtonMessage)), -400 + 90 * i, 210, 80, 80);
 			button.SetActive(false);
 			UIPowerUpButtonContent content = button.AddComponent<UIPowerUpButtonContent>();
 			content.type = types[i];

@@ -169,14 +169,15 @@ public class SpellTests : EngineTest
 		Cooldown cooldown = thunder.getCooldown();
 		GameObject k = Krinkle(At(480, 400), "Earth");
 
-		Input.PressKey(KeyCode.F5);
+		// The HUD's thunder button, top right.
+		Tap(880, 482);
 		Run(0.2f);
 		Assert.Contains("Earth(Clone) takes 100 Thunder damage, dies", Log.ToString());
 		Assert.True(cooldown.enabled);
 		Assert.False(RingPart(Element.Thunder, "ringEnabled").activeSelf);
 
 		// Refused while cooling down (15 s at this level).
-		Input.PressKey(KeyCode.F5);
+		Tap(880, 482);
 		Run(0.2f);
 		Assert.Single(Log.ToString().Split('\n'), l => l.StartsWith("Cast Thunder"));
 
@@ -191,7 +192,9 @@ public class SpellTests : EngineTest
 		Run(0.6f);
 		Assert.False(cooldown.enabled);
 		Assert.True(RingPart(Element.Thunder, "ringEnabled").activeSelf);
-		Input.PressKey(KeyCode.F5);
+		// In the pad layout, R1 strikes too.
+		SaveGameVita.Data.pcUseKeyboard = false;
+		Input.PressKey(KeyCode.JoystickButton5);
 		Run(0.1f);
 		Assert.Equal(2, Log.ToString().Split('\n').Count(l => l.StartsWith("Cast Thunder")));
 	}
@@ -251,10 +254,9 @@ public class SpellTests : EngineTest
 		Run(0.6f);
 		Assert.True(Gone(pick));
 
-		// Selected (F1), the next tap uses it there: a quarter of the castle's life back.
+		// Selected by its HUD button, the next tap uses it there: a quarter of the castle's life back.
 		castle.TakeDamage(new Damage(Element.None, 30, true), false, 0);
-		Input.PressKey(KeyCode.F1);
-		Run(0.1f);
+		Tap(80, 482);
 		Tap(480, 450);
 		Assert.Contains("Power-up CastleRepair used at (-0.0, 0.0, 8.6)", Log.ToString());
 		Assert.Equal(45f, castle.Life);
@@ -268,9 +270,14 @@ public class SpellTests : EngineTest
 		Run(2f);
 		Assert.Equal(z, stopped.transform.position.z);
 
-		// Food: the cart draws the krinkles around it.
+		// Food, selected in the pad layout (with its cursor) by the d-pad's left: the cart draws the krinkles around it.
 		GameObject hungry = Krinkle(At(300, 400));
-		Use(PowerUp.Type.Food, 380, 400);
+		SkillManager.PowerUpPicked(PowerUp.Type.Food);
+		SaveGameVita.Data.pcUseKeyboard = false;
+		Input.SetAxis("DirectionalX", -1);
+		Run(0.1f);
+		Input.SetAxis("DirectionalX", 0);
+		Tap(380, 400);
 		Run(0.2f);
 		FoodAtraction lure = (FoodAtraction)Object.FindObjectOfType(typeof(FoodAtraction));
 		Assert.Contains(hungry.GetComponentInChildren<KrinkleAI>(), lure.targets);
@@ -286,12 +293,11 @@ public class SpellTests : EngineTest
 		Assert.False(SkillManager.UnderRageEffect);
 	}
 
-	/// <summary>The power-up picked into slot 0, selected with F1 and used by a tap.</summary>
+	/// <summary>The power-up picked into slot 0, selected by its HUD button (top left, in the order CastleRepair, Food, Rage, TimeStop) and used by a tap.</summary>
 	static void Use(PowerUp.Type type, float x, float y)
 	{
 		SkillManager.PowerUpPicked(type);
-		Input.PressKey(KeyCode.F1);
-		Run(0.1f);
+		Tap(80 + 90 * (type == PowerUp.Type.Rage ? 2 : 3), 482);
 		Assert.Equal(type, SkillManager.SelectedPowerUp.type);
 		Tap(x, y);
 	}
@@ -422,9 +428,7 @@ public class SpellTests : EngineTest
 		GameCycle.paused = true;
 		Tap(480, 400);
 		GameCycle.paused = false;
-		UICamera.hoveredObject = Scenes.Ui.gameObject;
-		Tap(480, 400);
-		UICamera.hoveredObject = null;
+		Tap(80, 482);
 		GameCycle.FinishGame();
 		Tap(480, 400);
 		Swipe(400, 350, 560, 350);

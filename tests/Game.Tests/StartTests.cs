@@ -358,27 +358,36 @@ public class StartTests : EngineTest {
 			go.GetComponent<UIButtonMessage>().functionName = action;
 			return go;
 		};
-		GameObject play = button(main, "Play");
-		button(main, "Help").SendMessage("OnClick");
+		// Buttons at their places: the pointer (finger 0) through the interface camera presses them.
+		GameObject play = Menus.Place(button(main, "Play"), -200, 0), help = Menus.Place(button(main, "Help"), 200, 0);
+		Action<float, bool> pointer = (x, down) => {
+			Input.SetMousePosition(new Vector3(x, 272, 0));
+			Input.SetMouseButton(0, down);
+			Run(0.2f);
+		};
 		UIManager.ChangeToScreen("MainSelection");
 		Run(0.1f);
-		play.SendMessage("OnClick");
-		Assert.Equal(new[] { "help", "play" }, events);
-
-		UIButtonScaleSelection scale = play.GetComponent<UIButtonScaleSelection>();
-		scale.OnPress(true);
-		Run(0.2f);
+		pointer(680, true);
+		pointer(680, false);
+		pointer(280, true);
+		Assert.Equal(new[] { "help" }, events);
 		Assert.Equal(1.1f, play.transform.localScale.x, 3);
-		UICamera.hoveredObject = play;
-		scale.OnPress(false);
-		Run(0.2f);
+		// Released over it: a click, and the hover scale.
+		pointer(280, false);
+		Assert.Equal(new[] { "help", "play" }, events);
+		Assert.Same(play, UICamera.hoveredObject);
 		Assert.Equal(0.9f, play.transform.localScale.x, 3);
+		// Pressed on it, released away: no click.
+		pointer(280, true);
+		pointer(480, false);
+		Assert.Equal(2, events.Count);
+		Assert.Null(UICamera.hoveredObject);
+		UIButtonScaleSelection scale = play.GetComponent<UIButtonScaleSelection>();
 		scale.Unpressed();
 		Run(0.2f);
 		Assert.Equal(1f, play.transform.localScale.x, 3);
 		LockInteraction.LockInputFromGeneral = true;
-		play.SendMessage("OnHover", true);
-		Run(0.2f);
+		pointer(280, false);
 		Assert.Equal(1f, play.transform.localScale.x, 3);
 		LockInteraction.LockInputFromGeneral = false;
 
