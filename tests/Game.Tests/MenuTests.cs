@@ -227,6 +227,12 @@ public class MenuTests : EngineTest {
 		Assert.Equal(1, UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel);
 		Assert.Equal(0, UINamespace.Workshop.AvailableGems);
 
+		// A tap on a ring picks it: the rings' colliders lie each at its own place.
+		Vector3 fire = ScreenOf(screen.transform.Find("ItemsCamera").GetComponent<Camera>(), screen.transform.Find("Items/fire").position);
+		Mouse(fire.x, fire.y, true);
+		Mouse(fire.x, fire.y, false);
+		Assert.Equal("workshop_item_fire", screen.transform.Find("SelectedItem").GetComponent<UILabel>().text);
+
 		// The shop items of the rings and their prices.
 		SpellProduct product = Find<SpellProduct>();
 		Assert.Same(product, product.item1.manager);
