@@ -430,7 +430,9 @@ public static class Stage
 		Builder.Child<UILabel>(message, "Title");
 		Builder.Child<UILabel>(message, "Title2");
 		changer.MessagePrefab = message.transform;
-		UIButtonMessage next = Builder.Child<UIButtonMessage>(look, "NextLook");
+		UIButtonMessage next = Menus.Place(Builder.Child(look, "NextLook", typeof(UIButtonMessage)), 0, 250, 80, 40).GetComponent<UIButtonMessage>();
+		// A button of the interface (top centre): it lies where the interface camera looks.
+		if (Scenes.Ui) next.transform.position = Scenes.Ui.position + next.transform.localPosition;
 		next.target = look;
 		next.functionName = "IncrementAndSetMaterials";
 		roots.Add(look);
