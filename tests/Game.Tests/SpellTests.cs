@@ -172,14 +172,15 @@ public class SpellTests : EngineTest
 		// The workshop level comes from the save: the second upgrade (100 damage, 15 s) once bought.
 		Assert.Equal(0, thunder.Level);
 		SaveGameVita.Instance.saveDataVita.data.workshopUpgradeInfo.level_thunder = 1;
-		Input.PressKey(KeyCode.F5);
+		// The HUD's thunder button, top right.
+		Tap(880, 482);
 		Run(0.2f);
 		Assert.Contains("Earth(Clone) takes 100 Thunder damage, dies", Log.ToString());
 		Assert.True(cooldown.enabled);
 		Assert.False(RingPart(Element.Thunder, "ringEnabled").activeSelf);
 
 		// Refused while cooling down (15 s at this level).
-		Input.PressKey(KeyCode.F5);
+		Tap(880, 482);
 		Run(0.2f);
 		Assert.Single(Log.ToString().Split('\n'), l => l.StartsWith("Cast Thunder"));
 
@@ -194,7 +195,9 @@ public class SpellTests : EngineTest
 		Run(0.6f);
 		Assert.False(cooldown.enabled);
 		Assert.True(RingPart(Element.Thunder, "ringEnabled").activeSelf);
-		Input.PressKey(KeyCode.F5);
+		// In the pad layout, R1 strikes too.
+		SaveGameVita.Data.pcUseKeyboard = false;
+		Input.PressKey(KeyCode.JoystickButton5);
 		Run(0.1f);
 		Assert.Equal(2, Log.ToString().Split('\n').Count(l => l.StartsWith("Cast Thunder")));
 	}
@@ -256,10 +259,9 @@ public class SpellTests : EngineTest
 		Assert.False(pick.gameObject.activeSelf);
 		Assert.Contains(pick.gameObject, Spawner.All((GameObject)Resources.Load("PickUps/CastleRepair")));
 
-		// Selected (F1), the next tap uses it there: a quarter of the castle's life back.
+		// Selected by its HUD button, the next tap uses it there: a quarter of the castle's life back.
 		castle.TakeDamage(new Damage(Element.None, 30, true), false, 0);
-		Input.PressKey(KeyCode.F1);
-		Run(0.1f);
+		Tap(80, 482);
 		Tap(480, 450);
 		Assert.Contains("Power-up CastleRepair used at (-0.0, 0.0, 8.6)", Log.ToString());
 		Assert.Equal(45f, castle.Life);
@@ -273,9 +275,14 @@ public class SpellTests : EngineTest
 		Run(2f);
 		Assert.Equal(z, stopped.transform.position.z);
 
-		// Food: the cart draws the krinkles around it.
+		// Food, selected in the pad layout (with its cursor) by the d-pad's left: the cart draws the krinkles around it.
 		GameObject hungry = Krinkle(At(300, 400));
-		Use(PowerUp.Type.Food, 380, 400);
+		SkillManager.PowerUpPicked(PowerUp.Type.Food);
+		SaveGameVita.Data.pcUseKeyboard = false;
+		Input.SetAxis("DirectionalX", -1);
+		Run(0.1f);
+		Input.SetAxis("DirectionalX", 0);
+		Tap(380, 400);
 		Run(0.2f);
 		FoodAtraction lure = (FoodAtraction)Object.FindObjectOfType(typeof(FoodAtraction));
 		Assert.Contains(hungry.GetComponentInChildren<KrinkleAI>(), lure.targets);
@@ -295,12 +302,11 @@ public class SpellTests : EngineTest
 		Assert.True(RingPart(Element.Energy, "ringEnabled").activeSelf);
 	}
 
-	/// <summary>The power-up picked into slot 0, selected with F1 and used by a tap.</summary>
+	/// <summary>The power-up picked into slot 0, selected by its HUD button (top left, in the order CastleRepair, Food, Rage, TimeStop) and used by a tap.</summary>
 	static void Use(PowerUp.Type type, float x, float y)
 	{
 		SkillManager.PowerUpPicked(type);
-		Input.PressKey(KeyCode.F1);
-		Run(0.1f);
+		Tap(80 + 90 * (type == PowerUp.Type.Rage ? 2 : 3), 482);
 		Assert.Equal(type, SkillManager.SelectedPowerUp.type);
 		Tap(x, y);
 	}
@@ -436,6 +442,7 @@ public class SpellTests : EngineTest
 		GameCycle.paused = true;
 		Tap(480, 400);
 		GameCycle.paused = false;
+		Tap(80, 482);
 		// Cross pressed in the pause menu, let go in play.
 		SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard = false;
 		GameCycle.paused = true;
@@ -444,9 +451,6 @@ public class SpellTests : EngineTest
 		GameCycle.paused = false;
 		Input.SetKey(KeyCode.JoystickButton0, false);
 		Run(0.1f);
-		UICamera.hoveredObject = Scenes.Ui.gameObject;
-		Tap(480, 400);
-		UICamera.hoveredObject = null;
 		GameCycle.FinishGame();
 		Tap(480, 400);
 		Swipe(400, 350, 560, 350);
