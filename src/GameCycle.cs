@@ -45,6 +45,7 @@ public static class GameCycle
 	{
 		playing = false;
 		paused = false;
+		initGameCalled = false;
 
 		if (OnGameUnloaded != null)
 			OnGameUnloaded();
