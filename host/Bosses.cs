@@ -17,22 +17,26 @@ public static class Bosses
 
 	/// <summary>
 	/// After the stage part: the boss prefabs join the stage's krinkles (every stage scene's
-	/// LevelManager gets them), the seated King sits in the forest scene, the boss HUD parts go on
+	/// LevelManager gets them), the seated King sits in each forest stage, the boss HUD parts go on
 	/// the HUD screens and the presentation on the gameplay camera.
 	/// </summary>
 	public static void Build()
 	{
 		BuildHazards();
 		BuildPrefabs();
-		if (!Stage.SceneParts.Contains(SeatedKingInForest)) Stage.SceneParts.Add(SeatedKingInForest);
+		GameCycle.OnGameInit -= SeatedKingInForest;
+		GameCycle.OnGameInit += SeatedKingInForest;
 		if (Scenes.Camera != null) BuildCamera(Scenes.Camera.gameObject);
 		foreach (UIHudNew hud in Stage.Huds) BuildHud(hud.transform);
 	}
 
-	/// <summary>The forest scene's part: the seated King on his throne behind the spawn area.</summary>
-	static void SeatedKingInForest(string scene)
+	/// <summary>
+	/// A forest stage starts (its waves made): the seated King on his throne behind the spawn area; he
+	/// goes when the game is unloaded.
+	/// </summary>
+	static void SeatedKingInForest()
 	{
-		if (scene == "Forest") UnityEngine.Object.Instantiate(SeatedKing);
+		if (LevelManager.IsForestStage) UnityEngine.Object.Instantiate(SeatedKing);
 	}
 
 	/// <summary>
@@ -63,7 +67,10 @@ public static class Bosses
 		foreach (string name in new[] { "Earthquake", "Rain", "Wind" })
 			Resources.Register("Environment/" + name, Builder.Prefab(name, typeof(ParticleSystem)));
 		Resources.Register("Environment/Leaves", Builder.Prefab("Leaves", typeof(MeshRenderer)));
-		Resources.Register("Environment/SwampWater", Builder.Prefab("SwampWater", typeof(MeshRenderer)));
+		// A swamp pool carries the water damage of a hit on it to whoever stands in it.
+		GameObject swamp = Builder.Prefab("SwampWater", typeof(MeshRenderer), typeof(BoxCollider), typeof(WaterDamageChannelingCascade));
+		Set(swamp.GetComponent<BoxCollider>(), c => { c.isTrigger = true; c.size = new Vector3(2f, 0.2f, 2f); });
+		Resources.Register("Environment/SwampWater", swamp);
 	}
 
 	/// <summary>The boss presentation on the gameplay camera: a 4 s fly-over; camera controls pause meanwhile.</summary>
@@ -130,10 +137,10 @@ public static class Bosses
 		return a;
 	}
 
-	/// <summary>The boss model's shared fields (BossAnimation): root parts, stun marker, head.</summary>
-	static T Model<T>(GameObject root, BossKnockbackMoveController knockback, params GameObject[] particles) where T : BossAnimation
+	/// <summary>The boss model (on root's child at path) and its shared fields (BossAnimation): root parts, stun marker, head.</summary>
+	static T Model<T>(GameObject root, string path, BossKnockbackMoveController knockback, params GameObject[] particles) where T : BossAnimation
 	{
-		T anim = Builder.Child(root, "Model", typeof(Animation), typeof(T)).GetComponent<T>();
+		T anim = Builder.Child(root, path, typeof(Animation), typeof(T)).GetComponent<T>();
 		anim.motor = root.GetComponent<MovementMotor>();
 		anim.health = root.GetComponent<Health>();
 		anim.externalForces = root.GetComponent<ExternalForces>();
@@ -217,7 +224,8 @@ public static class Bosses
 		ai.behaviourUnbalance = Builder.Behaviour<UnbalanceController>(go, "Unbalance");
 		ai.behaviourStun = Builder.Behaviour<KingStunController>(go, "Stun");
 
-		KingAnimation anim = Model<KingAnimation>(root, knockback, fxStun, fxShockWave);
+		// His model is on his AI's object, where his clips' events reach the AI too.
+		KingAnimation anim = Model<KingAnimation>(root, "AI", knockback, fxStun, fxShockWave);
 		anim.ai = ai;
 		Animation clips = Clips(anim, "walk", 1f, "knockBack", 1.2f, "death", 2f, "presentation", 4f, "hit", 0.5f, "hold", 0.5f,
 			"stunned", 1f, "rain", 1.5f, "wind", 1.5f, "quake", 1.5f, "injury", 1f, "invoke", 1.5f, "spitKrinkles", 1.5f, "knockbackLoop", 1f);
@@ -225,6 +233,7 @@ public static class Bosses
 			Builder.Event(clips, attack, 1.5f, "OnAttackFinished");
 		Builder.Event(clips, "quake", 0.7f, "InstantiateShockWave");
 		Builder.Event(clips, "invoke", 1.5f, "ToWalkAnimation");
+		Builder.Event(clips, "knockBack", 0.3f, "DuringKnockBackAction");
 		Builder.Event(clips, "death", 2f, "DeathAnimationFinished");
 		anim.injuryParticle = Builder.Child<ParticleSystem>(anim.gameObject, "Injury");
 		anim.injuryParticle.enableEmission = false;
@@ -339,7 +348,7 @@ public static class Bosses
 		ai.behaviourBomb.bombStartSpot.localPosition = new Vector3(0f, 0f, 2.5f);
 		ai.behaviourOverheat = Builder.Behaviour<RobotOverheatController>(go, "Overheat");
 
-		RobotAnimation anim = Model<RobotAnimation>(root, knockback, fxStun);
+		RobotAnimation anim = Model<RobotAnimation>(root, "Model", knockback, fxStun);
 		anim.ai = ai;
 		Animation clips = Clips(anim, "walk", 1f, "knockBack", 1f, "death", 2f, "presentation", 4f, "shield", 1.5f, "bomb", 1.5f, "hit", 0.5f, "hold", 0.5f,
 			"knockbackBegin", 1f, "knockbackLoop", 1f, "knockbackEnd", 0.8f, "overheatBegin", 1f, "overheatLoop", 1f, "overheatEnd", 1f);
@@ -411,7 +420,7 @@ public static class Bosses
 		Set(spit.GetComponent<UndeadSpit>(), s => { s.speed = 8f; s.damageOnCastle = 5f; s.spitImpact = fxImpact; });
 		ai.behaviourAcidSpit = Builder.Behaviour<UndeadSpitController>(go, "AcidSpit", b => { b.acidSpit = spit; b.spitSpawner = swallow.mouth; });
 
-		UndeadAnimation anim = Model<UndeadAnimation>(root, knockback, fxStun, fxBurp);
+		UndeadAnimation anim = Model<UndeadAnimation>(root, "Model", knockback, fxStun, fxBurp);
 		anim.ai = ai;
 		Animation clips = Clips(anim, "walk", 1f, "knockBack", 1f, "death", 2f, "presentation", 4f, "atk1_center", 1.2f, "atk1_left", 1.2f, "atk1_right", 1.2f,
 			"fart", 1f, "hold", 0.5f, "hit", 0.5f, "swallow", 2.5f, "knockbackLoop", 1f, "knockbackEnd", 0.8f);

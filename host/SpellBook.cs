@@ -43,6 +43,8 @@ public static class SpellBook
 		Mud mud = skills.mud = Spell<Mud>(root, 23, typeof(MudAntiMagicAreaSplitter));
 		mud.upgrades = Upgrades<Mud.SpellUpgrade>(5, 3, 6, (u, i) => u.lengthMax = 6f + i);
 		(mud.stripPrefab, mud.mudPrefab, mud.trailPrefab) = Strip("MudStrip", "MudMesh", "MudTrail", new Color(0.5f, 0.35f, 0.2f), Element.Earth);
+		// Its sting: beside the Earth hit (the first Attack, which the spell sets), a Spike hit that takes no life.
+		mud.stripPrefab.AddComponent<Attack>().damage = new Damage(Element.Spike, 0, true);
 
 		WaveOfAir wind = skills.waveOfAir = Spell<WaveOfAir>(root, 11);
 		wind.upgrades = Upgrades<WaveOfAir.SpellUpgrade>(5, 4, 2, (u, i) => u.knockback = 4f + i);
@@ -57,6 +59,8 @@ public static class SpellBook
 		ice.upgrades = Upgrades<CrownOfIce.SpellUpgrade>(5, 3, 3, (u, i) => u.radius = 2.5f + 0.25f * i);
 		ice.crownPrefab = Effect("IceCrown", new Color(0.6f, 0.9f, 1f), typeof(SphereCollider), typeof(Attack));
 		ice.crownPrefab.tag = "Ice";
+		// A boss or a quake wave running into the crown breaks it.
+		ice.crownPrefab.AddComponent<DestroyLeavingObjects>();
 
 		GameObject low = Builder.Prefab("LowMana", typeof(ParticleSystem));
 		foreach (ManaSpell spell in new ManaSpell[] { bolt, fire, mud, wind, ice }) spell.lowManaPrefab = low;
@@ -205,6 +209,8 @@ public static class SpellBook
 		GameObject go = Effect(name, new Color(1f, 1f, 0.6f), typeof(BoxCollider), typeof(Attack), typeof(VibrationOnEnable));
 		go.GetComponent<BoxCollider>().size = size;
 		go.GetComponent<VibrationOnEnable>().vibration = RaltazoPSMoveGestures.Vibration.Long;
+		// The bolt runs through the swamp water it strikes to whoever stands in it.
+		go.GetComponent<Attack>().waterdamage = new Damage(Element.Thunder, 30, true);
 		return go;
 	}
 

@@ -235,7 +235,11 @@ public static class Stage
 		// The AI and its behaviours.
 		Type brain = k.brain == Brain.Blink ? typeof(BlinkAI) : k.brain == Brain.Underground ? typeof(UndergroundAI)
 			: k.brain == Brain.MiniUndead ? typeof(MiniUndeadAI) : typeof(KrinkleAI);
-		GameObject aiGo = Builder.Child(root, "AI", brain);
+		// The AI's object has the body's collider too: the tornadoes find the AI by the collider they touch.
+		GameObject aiGo = Builder.Child(root, "AI", brain, typeof(SphereCollider));
+		SphereCollider aiCol = aiGo.GetComponent<SphereCollider>();
+		aiCol.center = motor.col.center;
+		aiCol.radius = motor.col.radius;
 		KrinkleAI ai = (KrinkleAI)aiGo.GetComponent(brain);
 		ai.behaviourOnLaunch = Builder.Behaviour<LaunchMoveController>(aiGo, "Launch", b => { b.motor = motor; b.shadow = shadow; });
 		WireAi(ai, root, Behaviour(aiGo, "Walk", k.walk));

@@ -26,6 +26,7 @@ public class DestroyLeavingObjects : MonoBehaviour
 		if (broken)
 			return;
 		broken = true;
+		Debug.Log(name + " breaks");
 
 		Vector3 position = transform.position;
 		Quaternion rotation = transform.rotation;

@@ -21,6 +21,7 @@ public class TornadoMoveController : MonoBehaviour {
 	
 	public void TornadoHit() 
 	{
+		Debug.Log(ai.krinkle.name + " launched by a tornado");
 		ai.OnTornado = true;
 		motor.enabled = false;
 		// The raycast is re-enabled 0.2 s later, and this component then disables itself so a
