@@ -88,14 +88,18 @@ public class AI : MonoBehaviour
 		behaviourOnKnockBack.enabled = true;
 	}
 
-	/// <summary>Stops every behaviour; the body is hidden by the death clip's event or after hideDelay.</summary>
+	/// <summary>
+	/// Stops every behaviour and what was queued; a boss stops too (its Update, the attack loop). The
+	/// body is hidden by the death clip's event or after hideDelay.
+	/// </summary>
 	protected virtual void OnDeath(Damage damage)
 	{
 		hidden = false;
 		behaviours.ForEach(b => { if (b) b.enabled = false; });
 		if (motor) motor.movementDirection = Vector3.zero;
-		CancelInvoke("HideAfterDeath");
+		CancelInvoke();
 		Invoke("HideAfterDeath", hideDelay);
+		if (this is BossAI) enabled = false;
 	}
 
 	void HideAfterDeath()

@@ -21,6 +21,19 @@ public class BossAI : AI
         base.Awake();
         behaviours.Add(behaviourPresentation);
         behaviours.Add(behaviourBossKnockback);
+        GameCycle.OnGameFinished += OnGameFinished;
+    }
+
+    protected override void OnDestroy()
+    {
+        GameCycle.OnGameFinished -= OnGameFinished;
+        base.OnDestroy();
+    }
+
+    /// <summary>The stage is won or lost: the boss stops (no more Update, its attack loop).</summary>
+    void OnGameFinished()
+    {
+        enabled = false;
     }
 
     protected override void OnEnable()

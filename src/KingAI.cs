@@ -271,8 +271,7 @@ public class KingAI : BossAI
 
     void Update()
     {
-        // A fallen king (his death clip still playing) no longer attacks.
-        if (onPresentation || health.Dead)
+        if (onPresentation)
             return;
 
         if (!timeOver)
@@ -593,8 +592,8 @@ public class KingAI : BossAI
         lastLoopTime = 0;
         nextLoopTime = UnityEngine.Random.Range(currentParameters.loopTimeMin, currentParameters.loopTimeMax);
 
-        // The queued wind is dropped if the king was knocked back (or fell) during the 2 s delay.
-        if (isKnockedback || health.Dead)
+        // The queued wind is dropped if the king was knocked back during the 2 s delay.
+        if (isKnockedback)
             return;
 
         WindAttack();

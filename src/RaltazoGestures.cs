@@ -275,6 +275,7 @@ public static class RaltazoGestures
 		return GameCycle.playing
 			&& !GameCycle.paused
 			&& !LockInteraction.LockedInput()
+			&& !RaltazoInput.Instance.OnBossPresentation
 			&& UICamera.hoveredObject == null
 			&& SkillManager.Instance != null;
 	}
