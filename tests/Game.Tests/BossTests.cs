@@ -11,12 +11,18 @@ public class BossTests : EngineTest {
 
 	/// <summary>
 	/// The start scene as the host builds it (managers, input, UI, the stage and boss parts), the
-	/// HUD open; Play then loads the stage's scene and starts the game.
+	/// HUD open; Play then loads the stage's scene and starts the game. With spells, the player's
+	/// spells too, all unlocked.
 	/// </summary>
-	static void Arena() {
+	static void Arena(bool spells = false) {
 		Title.BuildManagers();
 		Scenes.Ui.GetComponent<UIManager>().firstScreen = "";
+		if (spells) SpellBook.Build();
 		Stage.Build();
+		if (spells) {
+			SpellBook.BuildHud();
+			SaveGameVita.Instance.saveDataVita.data.gameProgression.stage[58].starsCount = 1;
+		}
 		Bosses.Build();
 		Scenes.Ui.gameObject.SetActive(true);
 		UIManager.ChangeToScreen("HUD");
@@ -62,7 +68,7 @@ public class BossTests : EngineTest {
 		Assert.Equal(2, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("Normal")));
 
 		// The crown shows the current weakness; a hit of that element breaks the gem.
-		Transform crown = king.transform.parent.Find("Model/Crown");
+		Transform crown = king.transform.parent.Find("AI/Crown");
 		string jewel = "c_king_crown_jewel_" + king.CurrentWeakness.ToString().ToLower();
 		Assert.Equal(new[] { jewel }, crown.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
 		king.health.TakeDamage(new Damage(king.CurrentWeakness, 10, true));
@@ -106,7 +112,13 @@ public class BossTests : EngineTest {
 		Arena();
 		// A forest stage with a barrier (for his wind to aim at).
 		Resources.Register("Data/Stage41", new TextAsset("<Stage><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Barrier</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
-		Play(41);
+		// The map loads the forest scene and the stage card unloads the last game: he sits once the stage starts.
+		LevelParameter.LevelToLoad = 41;
+		Application.LoadLevelAdditive(Title.SceneOf(41));
+		Assert.Equal(0, Count<KingSittingAI>());
+		GameCycle.UnloadGame();
+		GameCycle.InitGame();
+		castle = GameManager.Castle;
 		KingSittingAI king = Assert.Single(Object.FindObjectsOfType<KingSittingAI>());
 		Assert.Contains("Stage behavior Forest selected.", Log.ToString());
 
@@ -156,6 +168,12 @@ public class BossTests : EngineTest {
 		Run(2);
 		Assert.Equal(205f / 300f, UIRobotHeath.Instance.mainHealth.fillAmount, 3);
 		Assert.True(UIRobotHeath.Instance.secondLayerHealth.fillAmount < 1f);
+
+		// The stage lost, it attacks no more.
+		castle.TakeDamage(new Damage(Element.None, 1000, true), false, 0);
+		int attacks = Log.ToString().Split("[Robot] attack").Length;
+		Run(10);
+		Assert.Equal(attacks, Log.ToString().Split("[Robot] attack").Length);
 	}
 
 	[Fact]
@@ -194,7 +212,7 @@ public class BossTests : EngineTest {
 
 	[Fact]
 	public void PresentationBlocksInputThenTheFallenBossAndItsMinionsAreRemoved() {
-		Arena();
+		Arena(true);
 		CameraAnimation camera = CameraAnimation.Instance;
 		camera.presentationSpeed = 2;
 		SmartInputControllerPanZoom pan = Live<SmartInputControllerPanZoom>();
@@ -214,6 +232,8 @@ public class BossTests : EngineTest {
 			Assert.True(clips.IsPlaying("presentation") && clips["presentation"].speed == 2f);
 			Assert.Equal(0, presses);
 			Assert.Equal(0, Count<KrinkleAI>());
+			RaltazoGestures.Tap(0, new Vector2(480, 272));
+			Assert.DoesNotContain("Cast Energy", Log.ToString());
 
 			Run(1.5f);
 			Assert.False(RaltazoInput.Instance.OnBossPresentation);
@@ -225,7 +245,7 @@ public class BossTests : EngineTest {
 			// Beaten: the wave (and stage) ends, the crown falls, the minions go, then the body.
 			king.health.TakeDamage(new Damage(Element.Fire, 5000, true));
 			Assert.Contains("[LevelManager] Stage 60 won", Log.ToString());
-			Assert.True(king.transform.parent.Find("Model/FallingCrown").gameObject.activeSelf);
+			Assert.True(king.transform.parent.Find("AI/FallingCrown").gameObject.activeSelf);
 			Run(1);
 			Assert.Equal(0, Count<KrinkleAI>());
 			Assert.NotNull(Live<KingAI>());
@@ -235,6 +255,48 @@ public class BossTests : EngineTest {
 		} finally {
 			CameraAnimation.OnBossPresentation -= presented;
 		}
+	}
+
+	[Fact]
+	public void MudThenWindKnockTheKingBackIceBreaksOnHimTornadoesLaunchKrinklesThunderRunsThroughSwampWater() {
+		Arena(true);
+		Prefab<KingAI>(Bosses.King).timeRanges.ForEach(r => r.quakeChance = r.rainChance = r.windChance = r.spitKrikleWindChance = 0);
+		Play(59);
+		Run(10);
+		KingAI king = Live<KingAI>();
+		Transform body = king.transform.parent;
+		Vector3 at = body.position;
+
+		// The mud strip stings him (unbalanced), the wind knocks him back: his clip's push alone moves him.
+		body.GetComponent<ExternalForces>().knockbackElements.Clear();
+		SkillManager.Mud.Cast(at + Vector3.right * 3, at + Vector3.left * 3);
+		Run(0.1f);
+		Assert.True(king.IsUnbalance);
+		SkillManager.WaveOfAir.Cast(at + Vector3.forward * 3, at + Vector3.forward * 6);
+		Assert.True(Until(() => king.IsKnockedback, 1));
+		Run(1);
+		Assert.True(body.position.z < at.z - 1);
+		Assert.True(Until(() => Log.ToString().Contains("Achievement earned: tornado_against_tornado_king"), 3));
+
+		// An ice crown in his path breaks.
+		SkillManager.CrownOfIce.Cast(body.position + Vector3.forward * 2);
+		Run(0.1f);
+		Assert.Contains("IceCrown(Clone) breaks", Log.ToString());
+
+		// His tornado launches a krinkle in its way.
+		GameObject tornado = Prefab<KingAI>(Bosses.King).behaviourWind.GetComponent<WindController>().tornado;
+		Object.Instantiate(Stage.Krinkles["Normal"], new Vector3(0, 0, -10), Quaternion.identity).GetComponent<MovementMotor>().speed = 0;
+		Object.Instantiate(tornado, new Vector3(0, 0, -14), Quaternion.identity);
+		Assert.True(Until(() => Log.ToString().Contains("Normal(Clone) launched by a tornado"), 3));
+
+		// Thunder runs through the swamp water to a krinkle standing in it.
+		Environment.CastRain(1);
+		GameObject pool = Named("SwampWater(Clone)");
+		Object.Instantiate(Stage.Krinkles["Normal"], pool.transform.position, Quaternion.identity).GetComponent<MovementMotor>().speed = 0;
+		Run(0.1f);
+		SkillManager.Thunder.Cast(Vector3.zero);
+		Run(0.1f);
+		Assert.Contains("Normal(Clone) takes 30 Thunder damage", Log.ToString());
 	}
 
 	static int Copies(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
@@ -280,7 +342,7 @@ public class BossTests : EngineTest {
 
 		// A sting (Spike) unbalances the King: he totters, hurt, for a while, then walks on.
 		KingAI king = Live<KingAI>();
-		ParticleSystem hurt = king.transform.parent.Find("Model/Injury").GetComponent<ParticleSystem>();
+		ParticleSystem hurt = king.transform.parent.Find("AI/Injury").GetComponent<ParticleSystem>();
 		king.health.TakeDamage(new Damage(Element.Spike, 1, true));
 		Assert.True(king.IsUnbalance && king.behaviourUnbalance.enabled && hurt.enableEmission);
 		Run(3.1f);
