@@ -37,16 +37,23 @@ public static class Menus
 		new[] { "WindOnLeaves", "IceOnLeaves", "FireOnLeaves", "MudOnLeaves" }, new[] { "Spell Overload", "Slow Time" },
 	};
 
-	/// <summary>The preview krinkles (resources Preview/&lt;name&gt;): name key and resistance.</summary>
-	/// <summary>The krinkles presented for each range of stages (1-based IDs) on the level selection.</summary>
+	/// <summary>The krinkles presented for each range of stages (1-based IDs) on the level selection: the kinds their data brings.</summary>
 	static readonly object[][] Previews = {
-		new object[] { 1, 5, "Normal" }, new object[] { 6, 19, "Normal", "Fire", "Air" }, new object[] { 20, 20, "Robot" },
-		new object[] { 21, 39, "Normal", "Earth", "Water" }, new object[] { 40, 60, "Normal", "Fire", "Air", "Earth", "Water" },
+		new object[] { 1, 1, "Normal" }, new object[] { 2, 6, "Normal", "Fire" }, new object[] { 7, 10, "Normal", "Fire", "Bomb" },
+		new object[] { 11, 14, "Normal", "Fire", "Air", "Bomb" }, new object[] { 15, 19, "Normal", "Fire", "Air", "Bomb", "Flyer", "Blink" },
+		new object[] { 20, 20, "Robot" }, new object[] { 21, 25, "Normal", "Earth", "Water" },
+		new object[] { 26, 30, "Normal", "Earth", "Water", "Underground" }, new object[] { 31, 39, "Normal", "Earth", "Water", "Underground", "Invisible" },
+		new object[] { 40, 40, "Undead", "Fire" }, new object[] { 41, 50, "Normal", "Fire", "Air", "Earth", "Water", "Barrier" },
+		new object[] { 51, 59, "Normal", "Fire", "Air", "Earth", "Water", "Barrier", "Flyer" }, new object[] { 60, 60, "King" },
 	};
 
+	/// <summary>The preview krinkles (resources Preview/&lt;name&gt;): name key and resistance.</summary>
 	static readonly string[][] PreviewKrinkles = {
 		new[] { "Normal", "krinkle", "" }, new[] { "Fire", "fire", "F" }, new[] { "Air", "air", "A" },
 		new[] { "Earth", "earth", "E" }, new[] { "Water", "water", "W" }, new[] { "Robot", "robot", "F" },
+		new[] { "Bomb", "bomb", "" }, new[] { "Flyer", "flyer", "" }, new[] { "Blink", "blink", "" },
+		new[] { "Underground", "underground", "" }, new[] { "Invisible", "invisible", "" }, new[] { "Barrier", "barrier", "" },
+		new[] { "Undead", "undead", "" }, new[] { "King", "king", "" },
 	};
 
 	public static void Build()

@@ -20,6 +20,7 @@ public static class WaveManager
 
 	static Dictionary<string, Squad.Resource> globalSquads = new Dictionary<string, Squad.Resource>();
 	static Dictionary<string, KrinkleSet.Info> globalGroups = new Dictionary<string, KrinkleSet.Info>();
+	static Dictionary<string, Formation.Data> globalFormations = new Dictionary<string, Formation.Data>();
 
 	/// <summary>Shared squad patterns by name (their Positions are used).</summary>
 	public static Dictionary<string, Squad.Resource> GlobalSquads { get { return globalSquads; } }
@@ -87,6 +88,7 @@ public static class WaveManager
 	{
 		globalSquads = new Dictionary<string, Squad.Resource>();
 		globalGroups = new Dictionary<string, KrinkleSet.Info>();
+		globalFormations = new Dictionary<string, Formation.Data>();
 		XmlDocument doc = LoadXml(SquadsResource);
 		if (doc == null) return;
 
@@ -154,17 +156,11 @@ public static class WaveManager
 			data.SpawnBounds = spawnBounds;
 			int count = ParseInt(node.GetAttribute("count"), 1);
 			data = data.Clone(count);
-
-			GameObject go = FormationFactory.Generate(data);
-			ProceduralFormation formation = go.GetComponent<ProceduralFormation>();
-			List<Formation.Spot> spots = formation.shape.Spots();
-			spots = formation.repetition.Repeat(spots);
-			formation.alignment.Align(spots);
-			UnityEngine.Object.DestroyImmediate(go);
+			globalFormations[name] = data;
 
 			Squad.Resource resource = new Squad.Resource();
 			resource.Pattern = name;
-			foreach (Formation.Spot spot in spots)
+			foreach (Formation.Spot spot in Layout(data))
 				resource.Positions.Add(new Vector2(spot.position.x - spawnBounds.center.x, spot.position.z));
 			return resource;
 		}
@@ -173,6 +169,41 @@ public static class WaveManager
 			Debug.LogError("[WaveManager] formation " + name + ": " + e.Message);
 			return null;
 		}
+	}
+
+	/// <summary>The formation's spots: shape, filling, repetition and alignment in its spawn bounds.</summary>
+	static List<Formation.Spot> Layout(Formation.Data data)
+	{
+		GameObject go = FormationFactory.Generate(data);
+		ProceduralFormation formation = go.GetComponent<ProceduralFormation>();
+		List<Formation.Spot> spots = formation.shape.Spots();
+		formation.filling.FillOut(spots);
+		spots = formation.repetition.Repeat(spots);
+		formation.alignment.Align(spots);
+		UnityEngine.Object.DestroyImmediate(go);
+		return spots;
+	}
+
+	/// <summary>
+	/// A squad on a procedural formation that names its filling (filling="Column", ...): the
+	/// formation laid out with the squad's krinkle prefabs, each spot taking the krinkle that the
+	/// filling gives it. The result is a "Custom" squad.
+	/// </summary>
+	static Squad.Resource Filled(Squad.Resource resource, string filling)
+	{
+		Formation.Data data = globalFormations[resource.Pattern].Clone();
+		data.filling = ParseEnum(filling, Filling.Uniform);
+		data.prefabs = resource.Krinkles.ConvertAll(GameManager.GetKrinkle);
+
+		Squad.Resource filled = new Squad.Resource();
+		filled.Pattern = "Custom";
+		filled.SpawnTime = resource.SpawnTime;
+		foreach (Formation.Spot spot in Layout(data))
+		{
+			filled.Positions.Add(new Vector2(spot.position.x - data.SpawnBounds.center.x, spot.position.z));
+			filled.Krinkles.Add(spot.prefab.name);
+		}
+		return filled;
 	}
 
 	/// <summary>Reads a stage; null when it has no data.</summary>
@@ -210,8 +241,12 @@ public static class WaveManager
 		XmlElement squads = node["Squads"];
 		if (squads != null)
 			foreach (XmlNode s in squads.ChildNodes)
-				if (s is XmlElement && s.Name == "Squad")
-					wave.squads.Add(Squad.Resource.LoadSquadFromXml(s));
+				if (s is XmlElement se && se.Name == "Squad")
+				{
+					Squad.Resource squad = Squad.Resource.LoadSquadFromXml(se);
+					string filling = se.GetAttribute("filling");
+					wave.squads.Add(filling == "" ? squad : Filled(squad, filling));
+				}
 
 		XmlElement barrels = node["Barrels"];
 		if (barrels != null)

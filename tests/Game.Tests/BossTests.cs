@@ -104,8 +104,7 @@ public class BossTests : EngineTest {
 	[Fact]
 	public void SeatedKingSitsInTheForestCallsHazardsOnHisLoopAndGoesWithTheGame() {
 		Arena();
-		// A forest stage with a barrier (for his wind to aim at).
-		Resources.Register("Data/Stage41", new TextAsset("<Stage><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Barrier</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
+		// A forest stage: its first wave brings barriers (for his wind to aim at).
 		Play(41);
 		KingSittingAI king = Assert.Single(Object.FindObjectsOfType<KingSittingAI>());
 		Assert.Contains("Stage behavior Forest selected.", Log.ToString());

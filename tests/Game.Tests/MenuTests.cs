@@ -62,8 +62,6 @@ public class MenuTests : EngineTest {
 	/// <summary>The stage's scene with stage index prepared (its first wave current), ended with that result.</summary>
 	static void EndStage(int index, int score, bool victory, bool flawless) {
 		if (GameManager.LevelManager == null) Stage.BuildScene("Castle");
-		if (Resources.Load(WaveManager.StageResource(index)) == null)
-			Resources.Register(WaveManager.StageResource(index), Resources.Load(WaveManager.StageResource(0)));
 		LevelParameter.LevelToLoad = index;
 		UILevelSelection.index = index + 1;
 		GameManager.LevelManager.PrepareStage(index);
@@ -431,21 +429,20 @@ public class MenuTests : EngineTest {
 
 		// The preview krinkles of stage 6: R1 and L1 pick one, a click too; the window tells which.
 		PreviewBehavior preview = Find<PreviewBehavior>();
-		Assert.Equal(3, preview.infoKrinkleList.Count);
+		Assert.Equal(2, preview.infoKrinkleList.Count);
 		Press(R1);
 		Press(R1);
 		Assert.Equal("levelSelection_krinklepopup_text_name_fire", preview.infoWindow.title.text);
 		Assert.Equal("F", preview.infoWindow.resistanceIcon.text);
 		Assert.True(preview.infoKrinkleList[1].borderMaterial[0].enabled);
-		Vector3 air = ScreenOf(preview.previewCamera, preview.infoKrinkleList[2].transform.position);
-		Mouse(air.x, air.y, true);
-		Mouse(air.x, air.y, false);
-		Assert.Equal("levelSelection_krinklepopup_text_name_air", preview.infoWindow.title.text);
-		Assert.False(preview.infoKrinkleList[1].borderMaterial[0].enabled);
-		Press(L1);
-		Press(L1);
+		Vector3 normal = ScreenOf(preview.previewCamera, preview.infoKrinkleList[0].transform.position);
+		Mouse(normal.x, normal.y, true);
+		Mouse(normal.x, normal.y, false);
 		Assert.Equal("levelSelection_krinklepopup_text_name_krinkle", preview.infoWindow.title.text);
 		Assert.Equal("", preview.infoWindow.resistance.text);
+		Assert.False(preview.infoKrinkleList[1].borderMaterial[0].enabled);
+		Press(R1);
+		Assert.Equal("levelSelection_krinklepopup_text_name_fire", preview.infoWindow.title.text);
 
 		// A finger on the bar drags it: the thumb stays under it, within the track.
 		UIScrollBar1 bar = cards.scrollBar;

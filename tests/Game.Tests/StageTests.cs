@@ -360,7 +360,7 @@ public class StageTests : EngineTest
 	}
 
 	[Fact]
-	public void StageDataNamesGroupsAndFormationsAndAWaveOfNobodyEnds()
+	public void StageDataNamesGroupsFormationsTheirFillingsAndRepetitions()
 	{
 		LevelManager level = Play(1);
 		Assert.Equal(3, level.Waves.Count);
@@ -370,14 +370,20 @@ public class StageTests : EngineTest
 		Assert.All(mixed.spots, s => Assert.Contains(s.krinkle, new[] { "Normal", "Fire" }));
 		Assert.Contains(mixed.spots, s => s.krinkle == "Fire");
 
-		// A stage whose squads name no known krinkle: its waves end once their times have passed.
-		Resources.Register("Data/Stage05", new TextAsset("<Stage timeBetweenWaves=\"1\"><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"1\"><Krinkles><Krinkle>Nobody</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
-		LevelParameter.LevelToLoad = 5;
-		GameCycle.InitGame();
-		Run(0.9f);
-		Assert.True(GameCycle.playing);
-		Run(0.2f);
-		Assert.True(GameManager.StageVictory);
-		Assert.Contains("[LevelManager] Stage 6 won", Log.ToString());
+		// A triangle filled by lines: its rows take the squad's two krinkles in turn.
+		level.PrepareStage(4);
+		Squad lines = level.Waves[1].GetComponentsInChildren<Squad>(true)[0];
+		Assert.Equal(6, lines.spots.Count);
+		List<string> rows = lines.spots.GroupBy(s => s.position.z).OrderByDescending(g => g.Key).Select(g => Assert.Single(g.Select(s => s.krinkle).Distinct())).ToList();
+		Assert.Equal(new[] { "Normal", "Fire", "Normal" }, rows);
+
+		// A repetition: two triangles of three, the second the first moved across.
+		level.PrepareStage(8);
+		Squad twice = level.Waves[1].GetComponentsInChildren<Squad>(true)[1];
+		Vector3[] spots = twice.spots.Select(s => s.position).ToArray();
+		Assert.Equal(6, spots.Length);
+		Vector3 shift = spots[3] - spots[0];
+		Assert.True(shift.x > 0 && shift.z == 0);
+		for (int i = 0; i < 3; i++) Assert.Equal(spots[i] + shift, spots[i + 3]);
 	}
 }

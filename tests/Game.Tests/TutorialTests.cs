@@ -19,12 +19,6 @@ public class TutorialTests : EngineTest
 	{
 		Scenes.BuildStart();
 		Engine.Step(Dt);
-		string data = WaveManager.StageResource(stage);
-		// Stages without data of their own: one krinkle at once, then two more.
-		if (Resources.Load(data) == null)
-			Resources.Register(data, new TextAsset("<Stage timeBetweenWaves=\"3\"><Waves><Wave><Squads>" +
-				"<Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad>" +
-				"<Squad pattern=\"Pair\" spawnTime=\"40\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
 		for (int i = 0; i < stage; i++) SaveGameVita.Instance.saveDataVita.data.gameProgression.stage[i].starsCount = 1;
 		Begin(stage, "HUD_K");
 	}
