@@ -110,8 +110,7 @@ public class BossTests : EngineTest {
 	[Fact]
 	public void SeatedKingSitsInTheForestCallsHazardsOnHisLoopAndGoesWithTheGame() {
 		Arena();
-		// A forest stage with a barrier (for his wind to aim at).
-		Resources.Register("Data/Stage41", new TextAsset("<Stage minPoint2Star=\"0\" minPoint3Star=\"0\" noDmgBonus=\"0\" level=\"0\" timeBetweenWaves=\"3\"><Waves><Wave><Squads><Squad pattern=\"Single\" spawnTime=\"0\"><Krinkles><Krinkle>Barrier</Krinkle></Krinkles></Squad></Squads></Wave></Waves></Stage>"));
+		// A forest stage: its first wave brings barriers (for his wind to aim at).
 		// The map loads the forest scene and the stage card unloads the last game: he sits once the stage starts.
 		LevelParameter.LevelToLoad = 41;
 		Application.LoadLevelAdditive(Title.SceneOf(41));
