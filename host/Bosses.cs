@@ -409,8 +409,9 @@ public static class Bosses
 		swallow.mouth = Builder.Child(root, "Mouth").transform;
 		swallow.mouth.localPosition = new Vector3(0f, 1f, 1.5f);
 		GameObject trigger = Builder.Child(swallow.gameObject, "Swallow", typeof(BoxCollider), typeof(SwallowCollider));
-		trigger.transform.localPosition = new Vector3(0f, 0.5f, 4f);
-		Set(trigger.GetComponent<BoxCollider>(), c => { c.isTrigger = true; c.size = new Vector3(4f, 2f, 5f); });
+		// The swallow reaches 1.5-13.5 m ahead: what its pull (6 m/s) brings to the mouth while the clip runs.
+		trigger.transform.localPosition = new Vector3(0f, 0.5f, 7.5f);
+		Set(trigger.GetComponent<BoxCollider>(), c => { c.isTrigger = true; c.size = new Vector3(4f, 2f, 12f); });
 		swallow.swallowCollider = trigger.GetComponent<BoxCollider>();
 		ai.behaviourRegen = swallow;
 

@@ -143,6 +143,7 @@ public class UndeadSwallowController : MonoBehaviour
 		{
 			if (krinkle.OnFire || indigestibleTypes.Contains(krinkle.Type))
 			{
+				Debug.Log("[Undead] swallowed " + krinkle.name + ": it cannot digest it");
 				ai.IsKnockedback = true;
 			}
 			else if (regenPerKrinkle > 0f)
