@@ -627,11 +627,12 @@ public class InterfaceButtons : MonoBehaviour
 	void LateUpdate()
 	{
 		List<string> places = new List<string>();
+		Collider[] colliders = (Collider[])FindObjectsOfType(typeof(Collider));
 		foreach (Camera cam in (Camera[])FindObjectsOfType(typeof(Camera)))
 		{
 			if (!cam.enabled || !cam.orthographic) continue;
 			float scale = Screen.height / 2f / cam.orthographicSize;
-			foreach (Collider c in (Collider[])FindObjectsOfType(typeof(Collider)))
+			foreach (Collider c in colliders)
 			{
 				Vector3 p = (c.bounds.center - cam.transform.position) * scale;
 				if (!c.enabled || (cam.cullingMask & (1 << c.gameObject.layer)) == 0 || Mathf.Abs(p.x) > Screen.width / 2f || Mathf.Abs(p.y) > Screen.height / 2f) continue;
