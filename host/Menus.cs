@@ -255,7 +255,8 @@ public static class Menus
 		for (int i = 0; i < GameConfig.StagesTotalCount; i++)
 		{
 			UIStageCardsButtonScale card = Builder.Child(cards.gameObject, "Card" + (i + 1).ToString("00"), typeof(BoxCollider), typeof(UIStageCardsButtonScale)).GetComponent<UIStageCardsButtonScale>();
-			card.transform.localPosition = new Vector3((i % cards.columns) * 2, -(i / cards.columns) * 2, 0);
+			// Rows of cards, a tap each (100 pixels a row, which the scroll bar moves up).
+			Place(card.gameObject, -240 + 120 * (i % cards.columns), 160 - 100 * (i / cards.columns), 100, 80);
 			foreach (string part in new[] { "Stagecard", "Star1/IconStar", "Star2/IconStar", "Star3/IconStar", "FlawlessVictory/Crown" })
 				Sprite(card.gameObject, part);
 			card.m_stageID = (i + 1).ToString();
@@ -276,7 +277,7 @@ public static class Menus
 		scroll.barSize = 0.25f;
 		scroll.uiCamera = UiCamera(bar, "Camera");
 		scroll.content = cards.transform;
-		scroll.contentTo = new Vector3(0, 2 * (GameConfig.StagesTotalCount / cards.columns - 1), 0);
+		scroll.contentTo = new Vector3(0, 100 * (GameConfig.StagesTotalCount / cards.columns - 1), 0);
 		FingerGestureScrollBarForceReposition reposition = bar.GetComponent<FingerGestureScrollBarForceReposition>();
 		reposition.scrollBar = scroll;
 		reposition.backgroundCollider = scroll.background.GetComponent<BoxCollider>();
@@ -470,10 +471,11 @@ public static class Menus
 		UISettings settings = Screen<UISettings>("Settings", true);
 		GameObject go = settings.gameObject;
 		settings.sliderSpeed = 0.1f;
-		settings.sliderMusic = Builder.Child<UISlider>(go, "MusicSlider");
-		settings.sliderFX = Builder.Child<UISlider>(go, "FXSlider");
+		// The sliders: a press or drag along one sets its value (their thumbs are the pad's buttons).
+		settings.sliderMusic = Place(Builder.Child(go, "MusicSlider", typeof(UISlider)), 0, 100, 400, 40).GetComponent<UISlider>();
+		settings.sliderFX = Place(Builder.Child(go, "FXSlider", typeof(UISlider)), 0, 20, 400, 40).GetComponent<UISlider>();
 		string[] names = { "EraseData", "Close", "Credits", "MusicSlider/Thumb", "FXSlider/Thumb" };
-		Vector2[] places = { new Vector2(-200, -150), new Vector2(380, 220), new Vector2(0, -150), new Vector2(0, 100), new Vector2(0, 20) };
+		Vector2[] places = { new Vector2(-200, -150), new Vector2(380, 220), new Vector2(0, -150), Vector2.zero, Vector2.zero };
 		for (int i = 0; i < names.Length; i++)
 			settings.buttons.Add(Button<UISettingsBottonScale>(go, names[i], i, settings, places[i].x, places[i].y));
 		MessageButton(go, "ScreenAdjustment", go, "ToScreenAdjustment", 200, -150);

@@ -30,6 +30,7 @@ public static class RaltazoGestures
 		public Vector2 start;
 		public Vector2 last;
 		public bool spent;
+		public bool locked;
 	}
 
 	static readonly Dictionary<int, Finger> fingers = new Dictionary<int, Finger>();
@@ -39,6 +40,9 @@ public static class RaltazoGestures
 		Finger f = new Finger();
 		f.start = pos;
 		f.last = pos;
+		// A press that began in a menu, while paused or while input is locked is no cast at its release.
+		f.spent = !GameCycle.playing || GameCycle.paused || LockInteraction.LockedInput();
+		f.locked = LockInteraction.LockAllSpells;
 		fingers[finger] = f;
 	}
 
@@ -135,7 +139,13 @@ public static class RaltazoGestures
 	static Finger Get(int finger)
 	{
 		Finger f;
-		return fingers.TryGetValue(finger, out f) ? f : null;
+		if (!fingers.TryGetValue(finger, out f))
+		{
+			return null;
+		}
+		// A press that began with the spells locked and has freed them (a lesson's bubble closed) casts nothing.
+		f.spent |= f.locked && !LockInteraction.LockAllSpells;
+		return f;
 	}
 
 	// ---- casting, shared with the pointer layer (RaltazoPSMoveGestures) ----

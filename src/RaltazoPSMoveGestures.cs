@@ -44,6 +44,8 @@ public class RaltazoPSMoveGestures : MonoBehaviour
 	RaltazoPSMoveTracker hookedTracker;
 	bool pressing;
 	bool pressSpent;
+	/// <summary>The spells were locked when Cross went down (e.g. the press that closes a lesson's bubble).</summary>
+	bool pressLocked;
 	Vector2 pressStart;
 	Vector2 stillPoint;
 	float stillSince;
@@ -162,6 +164,7 @@ public class RaltazoPSMoveGestures : MonoBehaviour
 		{
 			pressing = true;
 			pressSpent = false;
+			pressLocked = LockInteraction.LockAllSpells;
 			pressStart = at;
 			stillPoint = at;
 			stillSince = Time.realtimeSinceStartup;
@@ -179,6 +182,8 @@ public class RaltazoPSMoveGestures : MonoBehaviour
 			pressing = false;
 			return;
 		}
+		// A press that began with the spells locked and has freed them (a lesson's bubble closed) casts nothing.
+		pressSpent |= pressLocked && !LockInteraction.LockAllSpells;
 		Vector2 at = CursorPosition;
 		float now = Time.realtimeSinceStartup;
 		if ((at - stillPoint).magnitude > stillTolerance)

@@ -421,6 +421,43 @@ public class MenuTests : EngineTest {
 		Engine.Step(Dt);
 	}
 
+	/// <summary>The mouse pressed at dx pixels right of the object as the interface's camera shows it, dragged to dx2, released.</summary>
+	static void Tap(Component c, float dx = 0, float dx2 = 0) {
+		Vector3 p = ScreenOf(Scenes.Ui.Find("Camera").GetComponent<Camera>(), c.transform.position);
+		Mouse(p.x + dx, p.y, true);
+		Mouse(p.x + dx2, p.y, true);
+		Mouse(p.x + dx2, p.y, false);
+		Run(0.3f);
+	}
+
+	[Fact]
+	public void ATapPicksAnOpenStageCardAndPlayPlaysItALockedCardPicksNothing() {
+		Start(d => { Stars(d, 0, 2, 1); d.pcUseKeyboard = true; });
+		Open("LevelSelection_K");
+		UIStageCardsSelection cards = Find<UIStageCardsSelection>();
+		Tap(cards.cards[5]);
+		Assert.Equal(1, UILevelSelection.index);
+		Tap(cards.cards[2]);
+		Assert.Equal(3, UILevelSelection.index);
+		Tap(cards.transform.parent.Find("PlayButton"));
+		Run(0.5f);
+		Assert.Contains("Game started: stage 3", LogText);
+	}
+
+	[Fact]
+	public void ADragAlongEachVolumeSliderSetsItsVolumeKeptInTheSave() {
+		Start(d => d.pcUseKeyboard = true);
+		Open("MapSelection_K");
+		Tap(Find<UIMapSelect>().transform.Find("Options/Settings"));
+		UISettings settings = Find<UISettings>();
+		Tap(settings.sliderMusic, -100, -80);
+		Tap(settings.sliderFX, 0, 160);
+		Tap(settings.buttons[1]);
+		Assert.Contains("Volumes saved: music 0.3, effects 0.9", LogText);
+		Assert.Equal(0.3f, SavedOnDisk().volumeMusic, 3);
+		Assert.Equal(0.9f, SavedOnDisk().volumeFX, 3);
+	}
+
 	[Fact]
 	public void StageCardsShowTheSavedStarsThePreviewKrinklesTellWhatTheyAreAndTheScrollBarFollowsTheFinger() {
 		Start(d => { Stars(d, 0, 6, 1); Stars(d, 1, 1, 2); Stars(d, 0, 0, 3); d.gameProgression.stage[0].flawlessVictory = true; });
@@ -478,6 +515,22 @@ public class MenuTests : EngineTest {
 		Press(Cross, 0.5f);
 		Assert.Equal(5, LevelParameter.LevelToLoad);
 		Assert.Contains("Game started: stage 6", LogText);
+	}
+
+	[Fact]
+	public void ATapOnThePausesResumeOrRetryCastsNothing() {
+		Start(d => { Stars(d, 0, 0, 1); d.pcUseKeyboard = true; });
+		Stage.BuildScene("Castle");
+		Open("HUD_K");
+		GameCycle.InitGame();
+		Run(0.5f);
+		Press(KeyCode.Escape);
+		Tap(UIPauseScreen.Instance.buttons[0]);
+		Assert.False(GameCycle.paused);
+		Press(KeyCode.Escape);
+		Tap(UIPauseScreen.Instance.buttons[1]);
+		Assert.Equal(2, LogText.Split("Game started: stage 1").Length - 1);
+		Assert.DoesNotContain("Cast ", LogText);
 	}
 
 	[Fact]

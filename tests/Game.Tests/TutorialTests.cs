@@ -338,6 +338,7 @@ public class TutorialTests : EngineTest
 		Assert.Equal("Food", barrel.GetComponentInChildren<BarrelAI>().content);
 		Click();
 		Assert.Equal("RegularSpeech: tutorial_firstConsumable01_break_barrel", Shown());
+		Assert.DoesNotContain("Cast ", Log.ToString());
 		BreakBarrelAndPick(barrel, "RegularSpeech: tutorial_firstConsumable01_select_food");
 		Assert.Equal("RegularSpeech: tutorial_firstConsumable01_use_food", Shown());
 
@@ -359,6 +360,18 @@ public class TutorialTests : EngineTest
 		Assert.NotEmpty(cart.targets);
 		Click();
 		Assert.True(Until(Finished, 1f));
+	}
+
+	[Fact]
+	public void InThePadLayoutTheCrossThatClosesALessonsBubbleCastsNothing()
+	{
+		Play(6);
+		SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard = false;
+		WaitFor("WizardSpeech: tutorial_firstConsumable01_mage");
+		Press(KeyCode.JoystickButton0);
+		Engine.Run(0.3f, Dt);
+		Assert.Equal("RegularSpeech: tutorial_firstConsumable01_break_barrel", Shown());
+		Assert.DoesNotContain("Cast ", Log.ToString());
 	}
 
 	[Fact]

@@ -1,5 +1,5 @@
 // Stand-in for the NGUI UI plugin (not the plugin itself): buttons, the event camera (hover,
-// press and click), camera lookup and localization.
+// press, drag and click), camera lookup and localization.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,21 +26,26 @@ public class UIButtonMessage : MonoBehaviour
 /// The event camera, on a camera object: each frame the mouse (finger 0) is cast through that camera
 /// against the colliders on the layers it draws, and the nearest is hoveredObject. The widget under
 /// it gets OnHover(true), and OnHover(false) when the pointer leaves; the widget under a press gets
-/// OnPress(true), and at the release OnPress(false), then OnClick when the pointer is still on it.
+/// OnPress(true), OnDrag(delta) whenever the pointer moves while held, and at the release
+/// OnPress(false), then OnClick when the pointer is still on it.
 /// </summary>
 public class UICamera : MonoBehaviour
 {
 	/// <summary>The object under the pointer (null: none).</summary>
 	public static GameObject hoveredObject;
 
+	/// <summary>The camera whose events are being sent.</summary>
+	internal static Camera current;
+
 	GameObject pressed;
 	bool down;
+	Vector3 last;
 
 	public static bool IsHighlighted(GameObject go) { return go != null && hoveredObject == go; }
 
 	void Update()
 	{
-		Camera cam = GetComponent<Camera>();
+		Camera cam = current = GetComponent<Camera>();
 		RaycastHit hit;
 		GameObject over = Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, cam.cullingMask) ? hit.collider.gameObject : null;
 		if (over != hoveredObject)
@@ -63,6 +68,11 @@ public class UICamera : MonoBehaviour
 			released.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			if (released == over) released.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
+		else if (down && pressed != null && Input.mousePosition != last)
+		{
+			pressed.SendMessage("OnDrag", (Vector2)(Input.mousePosition - last), SendMessageOptions.DontRequireReceiver);
+		}
+		last = Input.mousePosition;
 	}
 }
 

@@ -1,5 +1,5 @@
 // Stand-in for the NGUI UI plugin (not the plugin itself): widgets and the slider. They hold
-// their state only; nothing is drawn.
+// their state only (the slider follows a press or drag on it); nothing is drawn.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -69,5 +69,18 @@ public class UISlider : IgnoreTimeScale
 			mValue = v;
 			if (onValueChange != null) onValueChange(v);
 		}
+	}
+
+	/// <summary>A press or a drag on the slider's collider sets the value from where along it the pointer is (left 0, right 1).</summary>
+	void OnPress(bool isPressed)
+	{
+		if (isPressed) OnDrag(Vector2.zero);
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		BoxCollider box = GetComponent<BoxCollider>();
+		Vector3 p = transform.InverseTransformPoint(UICamera.current.ScreenPointToRay(Input.mousePosition).origin);
+		sliderValue = (p.x - box.center.x) / box.size.x + 0.5f;
 	}
 }
