@@ -65,7 +65,8 @@ public class LevelManager : MonoBehaviour
 		GameCycle.OnGameLoaded -= OnGameLoaded;
 		GameCycle.OnGameInit -= OnGameInit;
 		GameCycle.OnGameUnloaded -= OnGameUnloaded;
-		if ((object)GameManager.LevelManager == this) GameManager.LevelManager = null;
+		// GameManager keeps it (destroyed, its values readable) until the next stage scene's one
+		// registers: the gate opened after a boss's video, its scene unloaded, reads the stage won.
 	}
 
 	void OnGameLoaded()

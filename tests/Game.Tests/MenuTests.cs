@@ -150,6 +150,24 @@ public class MenuTests : EngineTest {
 	// ---- 2. chest and gate ----
 
 	[Fact]
+	public void TheGateAfterABossVideoReadsTheStageWonAndOnlyNextLeadsOn() {
+		Start(d => Stars(d, 0, 18, 1));
+		LevelParameter.LevelToLoad = 19;
+		// The stage's scene loaded as the title loads it; the boss video unloads it.
+		LoadingTurnOnOff.StartLoading();
+		Run(0.5f);
+		EndStage(19, 250, true, false);
+		Run(9f);
+		Assert.Contains("Video castleFinish", LogText);
+		UIResultGate gate = Find<UIResultGate>();
+		Assert.True(gate.IsOpen);
+		Assert.Equal(new[] { false, false }, gate.buttons.Take(2).Select(b => b.GetComponent<BoxCollider>().enabled).ToArray());
+		Press(Cross, 1f);
+		Assert.Equal(20, LevelParameter.LevelToLoad);
+		Assert.Contains("Game started: stage 21", LogText);
+	}
+
+	[Fact]
 	public void ThreeStarsOpenTheChestWithItsGemAndTheTenthGemOpensTheGateToTheWorkshop() {
 		Start(d => { Stars(d, 1, 9, 3); d.workshopUpgradeInfo.gemsCount_Available = 9; });
 		EndStage(0, 250, true, false);
