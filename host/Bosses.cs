@@ -159,6 +159,8 @@ public static class Bosses
 	static T BossAi<T, K>(string name, Krinkle.EnumType type, float life, float speed, out GameObject root, out K knockback) where T : BossAI where K : BossKnockbackMoveController
 	{
 		GameObject body = root = Stage.Body(name, "BossEnemy", life, speed, 1.5f, false, type);
+		// The wind pushes no boss: only its AI does (KnockBackBoss), the King's after a sting.
+		body.GetComponent<ExternalForces>().knockbackElements.Clear();
 		body.AddComponent<BossDestroyObject>();
 		GameObject go = Builder.Child(body, "AI");
 		T ai = go.AddComponent<T>();

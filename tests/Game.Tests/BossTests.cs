@@ -210,6 +210,18 @@ public class BossTests : EngineTest {
 	}
 
 	[Fact]
+	public void AGustOfWindPushesNoBoss() {
+		Arena(true);
+		Play(39);
+		Run(5);
+		Transform body = Live<UndeadAI>().transform.parent;
+		float z = body.position.z;
+		SkillManager.WaveOfAir.Cast(body.position + Vector3.forward * 3, body.position + Vector3.forward * 6);
+		Run(1.5f);
+		Assert.True(body.position.z >= z);
+	}
+
+	[Fact]
 	public void PresentationBlocksInputThenTheFallenBossAndItsMinionsAreRemoved() {
 		Arena(true);
 		CameraAnimation camera = CameraAnimation.Instance;
@@ -267,7 +279,6 @@ public class BossTests : EngineTest {
 		Vector3 at = body.position;
 
 		// The mud strip stings him (unbalanced), the wind knocks him back: his clip's push alone moves him.
-		body.GetComponent<ExternalForces>().knockbackElements.Clear();
 		SkillManager.Mud.Cast(at + Vector3.right * 3, at + Vector3.left * 3);
 		Run(0.1f);
 		Assert.True(king.IsUnbalance);
