@@ -33,6 +33,9 @@ public class GeneralResourceLoad : MonoBehaviour
 	readonly List<Request> pending = new List<Request>();
 	readonly Dictionary<string, Loaded> loaded = new Dictionary<string, Loaded>();
 
+	/// <summary>Loads asked for that have not started yet (a scene waiting for the screens): the loading does not end while any is held.</summary>
+	internal int held;
+
 	/// <summary>True while requests are pending (a loading is under way).</summary>
 	internal bool IsLoading
 	{
@@ -103,7 +106,7 @@ public class GeneralResourceLoad : MonoBehaviour
 				Deliver(request);
 		}
 
-		if (pending.Count > 0)
+		if (pending.Count > 0 || held > 0)
 			return;
 
 		if (OnEndLoading != null)

@@ -120,6 +120,8 @@ public class UIResultGate : UIScreen
         yield return new WaitForEndOfFrame();
 
         LoadingTurnOnOff.isFullscreenLoad = true;
+        // The stage's scene (gone after a boss's video) is loaded before the game starts.
+        LoadingTurnOnOff.StartLoading();
 
         if(SaveGameVita.Instance.saveDataVita.data.pcUseKeyboard){
             UIManager.ChangeToScreen("HUD_K", false);

@@ -64,6 +64,8 @@ public class VisualSceneLoader : MonoBehaviour
 		if (loadRequested)
 			return;
 		loadRequested = true;
+		if (GeneralResourceLoad.Instance != null)
+			GeneralResourceLoad.Instance.held++;
 		StartCoroutine(LoadLater());
 	}
 
@@ -76,6 +78,8 @@ public class VisualSceneLoader : MonoBehaviour
 		}
 		while (UIManager.Instance != null && !UIManager.Instance.Settled);
 		loadRequested = false;
+		if (GeneralResourceLoad.Instance != null)
+			GeneralResourceLoad.Instance.held--;
 		LoadStageScene(LevelParameter.LevelToLoad);
 
 		while (GeneralResourceLoad.Instance != null && GeneralResourceLoad.Instance.IsLoading)

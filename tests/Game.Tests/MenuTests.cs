@@ -165,6 +165,7 @@ public class MenuTests : EngineTest {
 		Press(Cross, 1f);
 		Assert.Equal(20, LevelParameter.LevelToLoad);
 		Assert.Contains("Game started: stage 21", LogText);
+		Assert.InRange(LogText.IndexOf("Visual scene loaded: Swamp"), 0, LogText.IndexOf("Game started: stage 21"));
 	}
 
 	[Fact]
