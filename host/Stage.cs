@@ -486,20 +486,28 @@ public static class Stage
 
 	// ---- camera and HUD ----
 
-	/// <summary>The camera's scroll between the view over the castle and the view over the spawn area.</summary>
+	/// <summary>
+	/// The camera's scroll between the view over the castle and the view over the spawn area: it
+	/// moves a rig between two points on the field (the lessons measure their krinkles from it), and
+	/// the camera rides the rig 8 m up and 11.5 m back, pitched 35 degrees towards the spawn area. So
+	/// the castle is seen from z 40 and the spawn area from z 11.5, and a lesson's barrel or squad
+	/// held just beyond z 6 at scroll 0.1 or 0.2 is on screen.
+	/// </summary>
 	public static CameraControl BuildCameraControl(Camera camera)
 	{
 		GameObject views = new GameObject("CameraViews");
 		Transform castleView = Builder.Child(views, "CastleView").transform;
-		castleView.position = new Vector3(0f, 8f, 40f);
-		castleView.rotation = Quaternion.Euler(35f, 180f, 0f);
+		castleView.position = new Vector3(0f, 0f, 28.5f);
 		Transform fieldView = Builder.Child(views, "FieldView").transform;
-		fieldView.position = new Vector3(0f, 8f, 0f);
-		fieldView.rotation = Quaternion.Euler(35f, 180f, 0f);
+		Transform rig = Builder.Child(views, "CameraRig").transform;
+		camera.transform.parent = rig;
+		camera.transform.localPosition = new Vector3(0f, 8f, 11.5f);
+		camera.transform.localRotation = Quaternion.Euler(35f, 180f, 0f);
 
 		bool active = camera.gameObject.activeSelf;
 		camera.gameObject.SetActive(false);
 		CameraControl control = camera.gameObject.AddComponent<CameraControl>();
+		control.cameraTransform = rig;
 		control.castleView = castleView;
 		control.fieldView = fieldView;
 		camera.gameObject.SetActive(active);

@@ -270,19 +270,38 @@ public class TutorialTests : EngineTest
 		foreach (Element e in new[] { Element.Energy, Element.Fire, Element.Earth, Element.Air, Element.Water, Element.Thunder })
 			Assert.Equal(e != element, LockInteraction.LockedSpell(e));
 
-		// The player casts it as the game takes it: a swipe right (fire), left (mud), up (wind), a hold (ice).
-		Vector2 centre = new Vector2(480, 272);
-		Vector2 way = element == Element.Fire ? new Vector2(200, 0) : element == Element.Earth ? new Vector2(-200, 0) : element == Element.Air ? new Vector2(0, 200) : Vector2.zero;
+		// Once the camera has stopped, the player casts it on the marker on screen as the game takes
+		// it: a swipe right (fire), left (mud), up (wind), a hold (ice).
+		Assert.True(Until(CameraStopped, 20f));
+		Vector2 centre = OnScreen(PixelAt(marker.transform.position));
+		Vector2 way = element == Element.Fire ? new Vector2(200, 0) : element == Element.Earth ? new Vector2(-100, 0) : element == Element.Air ? new Vector2(0, 100) : Vector2.zero;
 		Drag(centre - way, centre + way, way == Vector2.zero ? 0.8f : 0.15f);
 		Assert.True(Gone(marker) && Shown() == "");
 		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
 
-		// The squad walks on a moment, then the closing bubble; the HUD comes back.
+		// The squad walks on a moment into the spell, then the closing bubble; the HUD comes back and
+		// the squad walks on, unless the fire wall burned it.
 		WaitFor(closing, 3f);
+		Assert.Contains("Normal(Clone) takes ", Log.ToString());
 		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
 		Click();
 		Assert.True(Until(Finished, 1f));
-		Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+		Assert.Equal(element == Element.Fire, krinkle.GetComponent<Health>().Dead);
+		if (element != Element.Fire) Assert.Equal(new Vector3(0, 0, 1), krinkle.GetComponent<MovementMotor>().movementDirection);
+	}
+
+	/// <summary>A frame steps without the camera's scroll moving.</summary>
+	static bool CameraStopped()
+	{
+		float scroll = CameraControl.scroller;
+		Engine.Step(Dt);
+		return scroll == CameraControl.scroller;
+	}
+
+	static Vector2 OnScreen(Vector2 pixel)
+	{
+		Assert.True(pixel.x > 0 && pixel.x < 960 && pixel.y > 0 && pixel.y < 544, "off screen: " + pixel);
+		return pixel;
 	}
 
 	static string MarkerName(Element e) { return e == Element.Fire ? "FirewallMarker" : e == Element.Earth ? "MudMarker" : e == Element.Air ? "WindMarker" : "IceMarker"; }
@@ -320,10 +339,11 @@ public class TutorialTests : EngineTest
 		Assert.Equal(type, SkillManager.GetPowerUps()[0].type);
 	}
 
-	/// <summary>Breaks the lesson's barrel with a bolt and taps what it leaves.</summary>
+	/// <summary>Once the camera has stopped, breaks the lesson's barrel on screen with a bolt and taps what it leaves.</summary>
 	static void BreakBarrelAndPick(Health barrel, string select)
 	{
-		Click(PixelAt(barrel.transform.position));
+		Assert.True(Until(CameraStopped, 20f));
+		Click(OnScreen(PixelAt(barrel.transform.position)));
 		WaitFor(select, 3f);
 		PickPowerUp pick = Appears<PickPowerUp>();
 		Click(PixelOn(pick.GetComponent<Collider>(), 1 << pick.gameObject.layer));
