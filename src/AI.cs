@@ -89,8 +89,8 @@ public class AI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops every behaviour and what was queued; a boss stops too (its Update, the attack loop). The
-	/// body is hidden by the death clip's event or after hideDelay.
+	/// Stops every behaviour and what was queued; the body is hidden by the death clip's event or
+	/// after hideDelay.
 	/// </summary>
 	protected virtual void OnDeath(Damage damage)
 	{
@@ -99,7 +99,6 @@ public class AI : MonoBehaviour
 		if (motor) motor.movementDirection = Vector3.zero;
 		CancelInvoke();
 		Invoke("HideAfterDeath", hideDelay);
-		if (this is BossAI) enabled = false;
 	}
 
 	void HideAfterDeath()

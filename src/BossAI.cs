@@ -35,6 +35,13 @@ public class BossAI : AI
         enabled = false;
     }
 
+    /// <summary>A dead boss stops too (no more Update, its attack loop).</summary>
+    protected override void OnDeath(Damage damage)
+    {
+        base.OnDeath(damage);
+        enabled = false;
+    }
+
     protected override void OnEnable()
     {
         base.OnEnable();
