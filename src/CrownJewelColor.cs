@@ -10,7 +10,7 @@ public class CrownJewelColor : MonoBehaviour
 	public Transform crown;
 	public string jewelName = "c_king_crown_jewel";
 
-	private Element jewel;
+	private Element? jewel;
 
 	public SignalSender jewelSwapSignals;
 

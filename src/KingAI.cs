@@ -631,8 +631,9 @@ public class KingAI : BossAI
         lastLoopTime = 0;
         nextLoopTime = UnityEngine.Random.Range(currentParameters.loopTimeMin, currentParameters.loopTimeMax);
 
-        // The queued wind is dropped if the king was knocked back during the 2 s delay.
-        if (isKnockedback)
+        // The queued wind is dropped if the king was knocked back or unbalanced during the 2 s
+        // delay.
+        if (isKnockedback || isUnbalance)
             return;
 
         WindAttack();

@@ -316,7 +316,8 @@ public class KingAnimation : BossAnimation
 			animationComponent.IsPlaying(hold.name) 	||
 			animationComponent.IsPlaying(quake.name)	||
 			animationComponent.IsPlaying(rain.name) 	||
-			animationComponent.IsPlaying(wind.name))
+			animationComponent.IsPlaying(wind.name)	||
+			animationComponent.IsPlaying(spitKrinkles.name))
 		{
 			return false;
 		}

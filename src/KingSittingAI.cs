@@ -112,6 +112,7 @@ public class KingSittingAI : MonoBehaviour
     void OnGameFinished()
     {
         gameFinished = true;
+        CancelInvoke("DrawQuakePivotPosition");
 
         if (quakes != null && quakes.Count > 0)
         {
@@ -258,8 +259,8 @@ public class KingSittingAI : MonoBehaviour
 
         avalibleKrinkesList = GameManager.LevelManager.CurrentWave.SpawnedKrinkles;
 
-        // Unlike the standing king, any spawned minion counts here, whatever its z position.
-        if (avalibleKrinkesList.Count > 0)
+        // Unlike the standing king, any live spawned minion counts here, whatever its z position.
+        if (avalibleKrinkesList.Exists(k => k != null))
         {
             value = true;
         }
@@ -358,8 +359,8 @@ public class KingSittingAI : MonoBehaviour
 
         int randomKrinkle = 0;
 
-        // Rolls again until a non-null minion is found. The loop never ends if every entry is
-        // null.
+        // Rolls again until a non-null minion is found; CanGetKrinklePosition made sure there is
+        // one.
         do
         {
             randomKrinkle = UnityEngine.Random.Range(0, avalibleKrinkesList.Count);

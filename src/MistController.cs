@@ -36,6 +36,7 @@ public class MistController : MonoBehaviour {
 	void OnEnable () 
 	{
 		timer = 0f;
+		damage = 0;
 		mistDead = false;
 		// The cast is delayed by fartTimer, and the collider is only switched on 1.4 s after the
 		// cast.
@@ -57,7 +58,7 @@ public class MistController : MonoBehaviour {
 			if (IsInvoking()) CancelInvoke();
 			DisableMist();
 		}
-		if (spawnTimer >= spawnRate) 
+		if (mistOn && spawnTimer >= spawnRate) 
 		{
 			// The spawn rate is read again on each wave so changes to the current parameters apply
 			// from the next wave.

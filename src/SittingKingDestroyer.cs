@@ -10,6 +10,7 @@ public class SittingKingDestroyer : MonoBehaviour
     private void OnEnable () {
         // Unparenting means destroying the former parent no longer takes this object with it.
         this.transform.parent = null;
+        GameCycle.OnGameUnloaded -= OnGameOver; // Once, however often it is enabled.
         GameCycle.OnGameUnloaded += OnGameOver; // For a graceful end.
     }
 

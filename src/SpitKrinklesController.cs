@@ -49,14 +49,15 @@ public class SpitKrinklesController : MonoBehaviour {
 
 	/// <summary>
 	/// Same rejection sampling as the mist: points inside a circle of the given radius, spaced at
-	/// least distanceBetweenEnemies apart. Zero prefabs or a crowded radius keeps the loop running
-	/// forever.
+	/// least distanceBetweenEnemies apart. After 1000 rejected points the rest are taken as drawn,
+	/// so a crowded radius still ends.
 	/// </summary>
 	void DrawKrinklesPosition()
 	{
 		List<Vector3> listOfKrinklesPosition = new List<Vector3>(); 
 		krinkleAmmount = prefabs.Count;
 		bool isFinished = false;
+		int rejected = 0;
 		do 
 		{
 			Vector2 randPos2D = Random.insideUnitCircle * radius;
@@ -74,10 +75,10 @@ public class SpitKrinklesController : MonoBehaviour {
 						break;
 					}
 				}
-				if(!positionIsOk) continue;
+				if(!positionIsOk && ++rejected < 1000) continue;
 			}
 			listOfKrinklesPosition.Add(randPos3D);
-			if(listOfKrinklesPosition.Count == krinkleAmmount) isFinished = true;
+			if(listOfKrinklesPosition.Count >= krinkleAmmount) isFinished = true;
 
 		} while(isFinished == false);
 		SpawnKrinkles(listOfKrinklesPosition);

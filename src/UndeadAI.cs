@@ -474,8 +474,10 @@ public class UndeadAI : BossAI
 		if (health.Dead)
 			return;
 		Debug.Log("[Undead] knocked back");
-		// A negative timer delays the next attack until knockbackDuration has passed.
+		// A negative timer delays the next attack until knockbackDuration has passed; a pending
+		// second acid shot is dropped.
 		lastLoopTime = -currentParameters.knockbackDuration;
+		CancelInvoke("SecondShot");
 		behaviours.ForEach(b => b.enabled = false);
 		behaviourBossKnockback.enabled = true;
 

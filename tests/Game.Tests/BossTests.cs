@@ -64,7 +64,10 @@ public class BossTests : EngineTest {
 		Run(5);
 		KingAI king = Live<KingAI>();
 		Assert.Contains("[King] attack: spit krinkles", Log.ToString());
+		// A hit during the spit does not cut it short: when it ends he walks on.
+		king.health.TakeDamage(new Damage(Element.None, 1, true));
 		Run(1);
+		Assert.True(king.behaviourOnWalk.enabled);
 		Assert.Equal(2, Object.FindObjectsOfType<Krinkle>().Count(k => k.name.StartsWith("Normal")));
 
 		// The crown shows the current weakness; a hit of that element breaks the gem.
@@ -209,6 +212,45 @@ public class BossTests : EngineTest {
 		Assert.Contains("[Undead] attack: acid spit", Log.ToString());
 	}
 
+	/// <summary>A hit of wind (an Air attack) at a point, for a frame.</summary>
+	static void WindHit(Vector3 at) {
+		GameObject go = new GameObject("Air");
+		go.transform.position = at;
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		go.AddComponent<Attack>().damage = new Damage(Element.Air, 0, true);
+		Engine.Step(Dt);
+		Object.Destroy(go);
+		Engine.Step(Dt);
+	}
+
+	[Fact]
+	public void TheUndeadsMistRaisesNoMinionBeforeItIsCastAndANewMistTakesItsOwnWindHits() {
+		Arena();
+		// Minion waves quicker than the mist is cast.
+		Prefab<UndeadAI>(Stage.Krinkles["Undead"]).lifeRanges.ForEach(r => r.mistMinionsSpawnRate = 0.3f);
+		Play(39);
+		Run(4.1f);
+		UndeadAI undead = Live<UndeadAI>();
+		MistController mist = undead.behaviourMist.mistController;
+		Assert.True(mist.enabled);
+		Run(0.3f);
+		Assert.Null(Named("UndeadMist(Clone)"));
+		Assert.Equal(0, Count<MiniUndeadAI>());
+		undead.CurrentParameters.mistMinionsSpawnRate = 4;
+		Run(2);
+		Assert.NotNull(Named("UndeadMist(Clone)"));
+		Assert.True(Count<MiniUndeadAI>() > 0);
+
+		// Three hits of wind break it; the next mist takes three again.
+		for (int i = 0; i < 3; i++) WindHit(mist.transform.position);
+		Assert.False(mist.enabled);
+		undead.CastMist();
+		Run(2);
+		WindHit(mist.transform.position);
+		Assert.True(mist.enabled);
+		Assert.NotNull(Named("UndeadMist(Clone)"));
+	}
+
 	[Fact]
 	public void AGustOfWindPushesNoBoss() {
 		Arena(true);
@@ -219,6 +261,23 @@ public class BossTests : EngineTest {
 		SkillManager.WaveOfAir.Cast(body.position + Vector3.forward * 3, body.position + Vector3.forward * 6);
 		Run(1.5f);
 		Assert.True(body.position.z >= z);
+	}
+
+	[Fact]
+	public void TheCrownShowsTheKingsFirstWeaknessWhateverJewelItIsBuiltWith() {
+		Arena();
+		Transform crown = Bosses.King.transform.Find("AI/Crown");
+		crown.Find("c_king_crown_jewel_fire").gameObject.SetActive(false);
+		crown.Find("c_king_crown_jewel_water").gameObject.SetActive(true);
+		// With this seed his first weakness is fire.
+		UnityEngine.Random.seed = 20;
+		Play(59);
+		Assert.True(Until(() => Live<KingAI>() != null, 5));
+		Engine.Step(Dt);
+		KingAI king = Live<KingAI>();
+		Assert.Equal(Element.Fire, king.CurrentWeakness);
+		crown = king.transform.parent.Find("AI/Crown");
+		Assert.Equal(new[] { "c_king_crown_jewel_fire" }, crown.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
 	}
 
 	[Fact]
@@ -307,6 +366,35 @@ public class BossTests : EngineTest {
 		SkillManager.Thunder.Cast(Vector3.zero);
 		Run(0.1f);
 		Assert.Contains("Normal(Clone) takes 30 Thunder damage", Log.ToString());
+	}
+
+	[Fact]
+	public void TheKingSpitsNoneOrMoreThanFitApartAndAStingBeforeHisComboWindHoldsHim() {
+		Arena();
+		// Nothing to spit, and spit then wind is his only attack.
+		Prefab<KingAI>(Bosses.King).timeRanges.ForEach(r => {
+			r.quakeChance = r.rainChance = r.windChance = r.spitKrikleChance = r.type_1_amount = 0;
+			r.spitKrikleWindMinCastTime = r.stunMinTime = 0;
+		});
+		Play(59);
+		Run(5);
+		KingAI king = Live<KingAI>();
+		Assert.Contains("[King] attack: spit krinkles", Log.ToString());
+		Run(1);
+		Assert.Equal(0, Count<KrinkleAI>());
+
+		// A sting between the spit and the wind of his combo: the wind is dropped, he stays unbalanced.
+		Assert.True(Until(() => Log.ToString().Contains("[King] attack: spit krinkles, then wind"), 6));
+		king.health.TakeDamage(new Damage(Element.Spike, 1, true));
+		Run(2.5f);
+		Assert.True(king.IsUnbalance && king.behaviourUnbalance.enabled);
+		Assert.DoesNotContain("[King] attack: wind", Log.ToString());
+
+		// More minions than fit apart around his mouth: all are spat.
+		king.CurrentParameters.type_1_amount = 20;
+		king.behaviourSpitKlikles.enabled = true;
+		Run(1);
+		Assert.Equal(20, Count<KrinkleAI>());
 	}
 
 	static int Copies(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
