@@ -500,5 +500,27 @@ public class BossTests : EngineTest {
 		int quakes = log.Count(l => l.StartsWith("[Seated King] attack: quake")), rains = log.Count(l => l.StartsWith("[Seated King] attack: rain"));
 		Assert.True(quakes + rains > 200);
 		Assert.InRange(rains / (float)(quakes + rains), 0.7f, 0.8f);
+
+		// The King and the Undead, among three attacks (3:1:1): the last one a fifth of the time.
+		KingAI king = Live<KingAI>();
+		KingAI.Parameters k = king.CurrentParameters;
+		k.quakeChance = k.spitKrikleWindChance = 0;
+		k.rainChance = 3;
+		k.windChance = k.spitKrikleChance = 1;
+		k.rainMaxCombo = k.windMaxCombo = k.spitKrikleMaxCombo = 1000;
+		k.rainMinCastTime = k.windMinCastTime = k.spitKrikleMinCastTime = -1;
+		UndeadAI undead = Object.Instantiate(Stage.Krinkles["Undead"]).GetComponentInChildren<UndeadAI>();
+		UndeadAI.Parameters u = undead.CurrentParameters;
+		u.mistMinCastTime = 1000;
+		u.acidDoubleChance = 3;
+		u.regenChance = u.acidChance = 1;
+		u.acidDoubleMinCastTime = -1;
+		u.regenComboLimit = u.acidComboLimit = 1000;
+		foreach (Action attack in new Action[] { king.RandomAttack, undead.RandomAttack }) {
+			int from = Log.ToString().Length;
+			for (int i = 0; i < 300; i++) attack();
+			log = Log.ToString().Substring(from).Replace("\r", "").Split('\n');
+			Assert.InRange(log.Count(l => l == "3") / 300f, 0.15f, 0.25f);
+		}
 	}
 }
