@@ -24,6 +24,7 @@ public class Attack : MonoBehaviour {
 				targetHealths.Add(targetHealth);
 				// One pending invoke covers every target entering before it fires.
 				if(!IsInvoking()) {
+					appliedDamage = false;
 					Invoke("DelayedDamage", delay);
 				}
 			} else {
@@ -37,6 +38,7 @@ public class Attack : MonoBehaviour {
                 // Water-channelling targets get waterdamage rather than damage, on the same timer.
                 channelingTargets.Add(wTargetHealth);
 				if(!IsInvoking()) {
+					appliedDamage = false;
 					Invoke("DelayedDamage", delay);
 				}
 			} else {
@@ -63,6 +65,9 @@ public class Attack : MonoBehaviour {
         foreach(WaterDamageChannelingCascade wTargetHealth in channelingTargets){
             wTargetHealth.TakeDamage(waterdamage, true);
         }
+		// Each batch is applied once; a later batch holds only the targets entering after it.
+		targetHealths.Clear();
+		channelingTargets.Clear();
 	}
 }
 

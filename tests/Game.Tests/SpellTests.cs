@@ -375,6 +375,27 @@ public class SpellTests : EngineTest
 	}
 
 	[Fact]
+	public void ADelayedAttackHitsEachTargetOnceWithTheBatchItEnteredIn()
+	{
+		Attack blast = new GameObject("Blast").AddComponent<Attack>();
+		blast.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		blast.delay = 0.5f;
+		blast.damage = new Damage(Element.Fire, 10, true);
+		Health first = new GameObject("First").AddComponent<Health>(), second = new GameObject("Second").AddComponent<Health>();
+		first.gameObject.AddComponent<SphereCollider>();
+		second.gameObject.AddComponent<SphereCollider>();
+		second.transform.position = new Vector3(10, 0, 0);
+		Run(0.6f);
+		Assert.Equal(90f, first.life);
+
+		// The second target walks in after the first batch: only it is hit by the next.
+		second.transform.position = Vector3.zero;
+		Run(0.6f);
+		Assert.Equal(90f, first.life);
+		Assert.Equal(90f, second.life);
+	}
+
+	[Fact]
 	public void ASpellsLightReachesTheShaderWhileItsEffectLives()
 	{
 		Play();
