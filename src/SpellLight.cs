@@ -142,8 +142,8 @@ public class SpellLight : MonoBehaviour
 
 	/// <summary>
 	/// Gets or sets the owner. Once passed, this spell light will be added to the light managers
-	/// managed list. Passing null removes it from the current owner's list.
-	/// Afterwards all properties are applied to the shader.
+	/// managed list. Passing null removes it from the current owner's list and clears the owner.
+	/// Afterwards all properties of a light with an owner are applied to the shader.
 	/// </summary>
 	/// <value>The owner.</value>
 	public LightManager Owner
@@ -164,14 +164,16 @@ public class SpellLight : MonoBehaviour
 			}
 			else if (m_owner != null)
 			{
-				// Passing null keeps the old owner in m_owner, so ApplyAll below still writes
-				// through it to whatever slot FindIndexInList now reports.
 				m_owner.RemoveLight(this);
+				m_owner = null;
 			}
 
-			// Runs for both assignment and removal, pushing every value so the shader slot matches
-			// the manager's current ordering.
-			ApplyAll();
+			// Pushes every value so the shader slot matches the manager's current ordering; a light
+			// without an owner has no slot.
+			if (m_owner != null)
+			{
+				ApplyAll();
+			}
 		}
 	}
 	
@@ -287,9 +289,11 @@ public class SpellLight : MonoBehaviour
 	public void OnEnable()
 	{
 		m_active = true;
-		// Active lights are moved to the front of the list; Owner must already be set here or this
-		// call throws.
-		Owner.BringToBeginOfList(this);
+		// Active lights are moved to the front of the list; a light without an owner has no list.
+		if (Owner != null)
+		{
+			Owner.BringToBeginOfList(this);
+		}
 	}
 
 	/// <summary>
@@ -299,7 +303,10 @@ public class SpellLight : MonoBehaviour
 	{
 		m_active = false;
 		// Inactive lights are moved to the end, so active ones keep the low slot indices.
-		Owner.SendToTheEndOfList(this);
+		if (Owner != null)
+		{
+			Owner.SendToTheEndOfList(this);
+		}
 	}
 
 	/// <summary>
@@ -399,7 +406,10 @@ public class SpellLight : MonoBehaviour
 				LifeTime = 0.0f;
 				// Only removes the light from the manager's list; the component and its GameObject
 				// remain and keep running Update.
-				Owner.RemoveLight(this);
+				if (Owner != null)
+				{
+					Owner.RemoveLight(this);
+				}
 			}
 		}
 	}

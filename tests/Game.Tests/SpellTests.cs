@@ -398,6 +398,11 @@ public class SpellTests : EngineTest
 	[Fact]
 	public void ASpellsLightReachesTheShaderWhileItsEffectLives()
 	{
+		// With no light manager in the scene, a light has no owner: it is switched on and off all the same.
+		SpellLight loose = new GameObject("Loose").AddComponent<SpellLight>();
+		loose.gameObject.SetActive(false);
+		Assert.Null(loose.Owner);
+
 		Play();
 		SkillManager.CrownOfIce.Cast(At(480, 400));
 		Run(0.2f);
