@@ -59,14 +59,10 @@ public class BasicElementalNearestTargetMoveToController : MonoBehaviour {
         }
         else
         {
-            // It falls back to walking forward and gives up control only if no target was ever
-            // chosen.
-            if (!WalkToFIre)
-            {
-                motor.movementDirection = Vector3.forward;
-                ai.LostTrack();
-                WalkToFIre = false;
-            }
+            // With no target ahead it falls back to walking forward and gives up control.
+            motor.movementDirection = Vector3.forward;
+            ai.LostTrack();
+            WalkToFIre = false;
         }
     }
 }

@@ -178,19 +178,26 @@ public class KrinkleAI : AI
                 break;
         }
 
-        // Each enabled attraction falls back through LostTrack once its list is empty, so
-        // LostTrack can run more than once in a single call.
-        if (behaviourOnFireAttraction != null && AttractByFire && ElementAreaFire.Count <= 0)
+        // A running knockback is not interrupted; LostTrack runs once the knockback ends.
+        if (behaviourOnFireAttraction != null && behaviourOnKnockBack.enabled)
+        {
+            return;
+        }
+
+        // Only the list the attraction follows falls back through LostTrack once it is empty, so
+        // leaving the last area of one element keeps an attraction that follows another.
+        List<Transform> followed = behaviourOnFireAttraction != null ? behaviourOnFireAttraction.GetComponent<BasicElementalNearestTargetMoveToController>().targets : null;
+        if (behaviourOnFireAttraction != null && AttractByFire && followed == ElementAreaFire && ElementAreaFire.Count <= 0)
         {
             Debug.Log("LOG LOG LOG LOG LOG LOG --------------------------- ");
             LostTrack();
         }
-        if (behaviourOnFireAttraction != null && AttractByEarth && ElementAreaEarth.Count <= 0)
+        if (behaviourOnFireAttraction != null && AttractByEarth && followed == ElementAreaEarth && ElementAreaEarth.Count <= 0)
         {
             Debug.Log("LOG LOG LOG LOG LOG LOG --------------------------- ");
             LostTrack();
         }
-        if (behaviourOnFireAttraction != null && AttractByEnergy && ElementAreaEnergy.Count <= 0)
+        if (behaviourOnFireAttraction != null && AttractByEnergy && followed == ElementAreaEnergy && ElementAreaEnergy.Count <= 0)
         {
             Debug.Log("LOG LOG LOG LOG LOG LOG --------------------------- ");
             LostTrack();

@@ -208,6 +208,48 @@ public class StageTests : EngineTest
 	}
 
 	[Fact]
+	public void AKrinkleDrawnByElementsGoesToTheNearestAreaAheadAndWalksOnPastIt()
+	{
+		Play(0);
+		GameObject prefab = Stage.Krinkles["Normal"];
+		KrinkleAI brain = prefab.transform.Find("AI").GetComponent<KrinkleAI>();
+		brain.AttractByFire = brain.AttractByEarth = true;
+		brain.behaviourOnFireAttraction = Builder.Behaviour<BasicElementalNearestTargetMoveToController>(brain.gameObject, "Drawn", b => b.motor = prefab.GetComponent<MovementMotor>());
+		GameObject k = Spawn("Normal", Vector3.zero);
+		KrinkleAI ai = k.GetComponentInChildren<KrinkleAI>();
+		Run(1f);
+
+		// Drawn by fire and earth: the earth decides; leaving the last fire area keeps it drawn.
+		Transform fire = new GameObject("Fire").transform, earth = new GameObject("Earth").transform;
+		fire.position = k.transform.position + new Vector3(4f, 0f, 8f);
+		earth.position = k.transform.position + new Vector3(-4f, 0f, 8f);
+		ai.EnterElementalArea(fire, Element.Fire);
+		ai.EnterElementalArea(earth, Element.Earth);
+		ai.ExitElementalArea(fire, Element.Fire);
+		Run(0.5f);
+		Assert.True(ai.behaviourOnFireAttraction.enabled);
+		Assert.True(k.transform.position.x < -0.2f);
+
+		// Knocked back inside the earth area, which then goes: the knockback plays out, then the walk.
+		Hit(k, Element.Air, 1f);
+		ai.ExitElementalArea(earth, Element.Earth);
+		Assert.True(Behaviour<KnockbackMoveController>(k).enabled);
+		Run(1.5f);
+		Assert.True(Behaviour<BasicMoveController>(k).enabled);
+
+		// A fire area chased, then left behind: it walks straight on.
+		fire.position = k.transform.position + new Vector3(2f, 0f, 3f);
+		ai.EnterElementalArea(fire, Element.Fire);
+		Run(0.3f);
+		Assert.True(k.GetComponent<MovementMotor>().movementDirection.x > 0.1f);
+		fire.position = k.transform.position + new Vector3(0f, 0f, -2f);
+		Run(0.1f);
+		Assert.False(ai.behaviourOnFireAttraction.enabled);
+		Assert.True(Behaviour<BasicMoveController>(k).enabled);
+		Assert.Equal(Vector3.forward, k.GetComponent<MovementMotor>().movementDirection);
+	}
+
+	[Fact]
 	public void SpecialKrinklesTeleportBurrowBreakAndExplode()
 	{
 		LevelManager level = Play(0);
