@@ -97,6 +97,8 @@ public class BombFX : MonoBehaviour {
 			GameObject.DestroyImmediate(sharedMaterial);
 		}
 		sharedMaterial = null;
+		// The copy that reading the renderer's material made in Awake goes with the bomb.
+		Destroy(originalMaterial);
 
 		health.OnDamage -= OnDamage;
 		health.OnDeath -= OnDeath;
@@ -238,9 +240,10 @@ public class BombFX : MonoBehaviour {
 	private void OnDamage(Damage obj)
 	{
         if ( obj.type == Element.Energy) {
-            // Energy hits show sparks for 1.05 s and skip the colour blink; repeated hits schedule
-            // extra hide calls.
+            // Energy hits show sparks for 1.05 s and skip the colour blink; a repeated hit restarts
+            // the hide call.
             shockParticle.SetActive(true);
+            CancelInvoke("DeactiveShock");
             Invoke("DeactiveShock", 1.05f);
             return;
         }

@@ -301,6 +301,8 @@ public class KrinkleFX : MonoBehaviour {
 			}
 		}
         sharedMaterial = null;
+        // The copy that reading the renderer's material made in Awake goes with the creature.
+        Destroy(originalMaterial);
         health.OnDamage -= OnDamage;
         health.OnDeath -= OnDeath;
         ai.OnHide -= OnHide;
