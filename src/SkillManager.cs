@@ -549,7 +549,9 @@ public class SkillManager : MonoBehaviour
 		if (powerUp.type == PowerUp.Type.Rage)
 		{
 			// Invoke finds the method by its name, so renaming FinishRageEffect would stop the
-			// effect from ever ending. The delay is noCooldownTime seconds.
+			// effect from ever ending. The delay is noCooldownTime seconds, counted again from a
+			// rage used while one is running.
+			Instance.CancelInvoke("FinishRageEffect");
 			Instance.Invoke("FinishRageEffect", Instance.rage.noCooldownTime);
 		}
 	}
