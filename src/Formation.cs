@@ -96,6 +96,7 @@ public abstract class Formation : MonoBehaviour {
         public Data Clone() {
             return new Data () {
                 name = this.name,
+                type = this.type,
                 count = this.count,
                 alignment = this.alignment,
                 spawnBounds = this.spawnBounds,

@@ -93,6 +93,7 @@ public class FormationTests : EngineTest {
 		List<GameObject> enemies = Spawn(data);
 
 		Assert.Equal(2, data.Count);
+		Assert.Equal(2, data.Clone(5).Count);
 		Assert.Equal(new[] { "A(Clone)", "B(Clone)" }, enemies.Select(e => e.name));
 		Assert.Equal(new[] { new Vector3(-10, 0, 20), new Vector3(-8, 0, 21) }, enemies.Select(e => e.transform.position));
 	}
