@@ -80,7 +80,7 @@ public class Spawner : MonoBehaviour {
 		
 		if(cache == null) {
 			GameObject result = (GameObject)GameObject.Instantiate(prefab, position, rotation);
-			result.transform.parent = Instance.inUseStorage;
+			if(Instance) result.transform.parent = Instance.inUseStorage;
 			return result;
 		}
 		
@@ -150,18 +150,21 @@ public class Spawner : MonoBehaviour {
 		}
 		
 		/// <summary>
-		/// Checks up to cacheSize slots from cacheIndex for an inactive object. If all are active,
-		/// the last slot checked is recycled.
+		/// Checks up to cacheSize slots from cacheIndex for an object that is neither active nor
+		/// handed out (one spawned inactive is still in use). If none is free, the last slot
+		/// checked is recycled.
 		/// </summary>
 		public GameObject GetNextObjectInCache() {
 			GameObject result = null;
+			bool inUse = false;
 			for(int i = 0; i < cacheSize; i++) {
 				result = objects[cacheIndex];
-				if(!result.activeSelf) break;
+				inUse = result.activeSelf || (Instance.activeCachedObjects.ContainsKey(result) && Instance.activeCachedObjects[result]);
+				if(!inUse) break;
 				cacheIndex = (cacheIndex+1)%cacheSize;
 			}
 			
-			if(result.activeSelf) { Debug.LogWarning("Spawn of " + prefab.name + " exceeds cache size of " + cacheSize + "! Reusing already active object.", result); Spawner.Destroy(result); }
+			if(inUse) { Debug.LogWarning("Spawn of " + prefab.name + " exceeds cache size of " + cacheSize + "! Reusing already active object.", result); Spawner.Destroy(result); }
 			// Step past the returned slot so the next search starts after it.
 			cacheIndex = (cacheIndex+1)%cacheSize;
 			return result;

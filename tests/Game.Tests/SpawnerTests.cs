@@ -36,6 +36,16 @@ public class SpawnerTests : EngineTest {
 	}
 
 	[Fact]
+	public void ACopySpawnedInactiveIsNotHandedOutAgainWhileAnotherIsFree() {
+		GameObject a = Engine.NewPrefab("A");
+		Scenes.BuildSpawner(new Spawner.ObjectCache { prefab = a, cacheSize = 2, activateOnSpawn = false });
+		GameObject first = Spawner.Spawn(a, Vector3.zero, Quaternion.identity), second = Spawner.Spawn(a, Vector3.zero, Quaternion.identity);
+		Spawner.Destroy(second);
+
+		Assert.Same(second, Spawner.Spawn(a, Vector3.one, Quaternion.identity));
+	}
+
+	[Fact]
 	public void FullCacheRecyclesAnInUseCopyWithAWarning() {
 		GameObject a = Engine.NewPrefab("A");
 		Spawner spawner = Scenes.BuildSpawner(new Spawner.ObjectCache { prefab = a, cacheSize = 2, activateOnSpawn = true });
