@@ -370,9 +370,8 @@ public class Squad : MonoBehaviour
 			
 			try {
 				resource.Pattern = node.Attributes["pattern"].Value;
-				// Convert.ToSingle uses the current culture, so decimal separators in the XML must
-				// match it.
-				resource.SpawnTime = System.Convert.ToSingle(node.Attributes["spawnTime"].Value);
+				// The XML writes decimal points whatever the device's culture.
+				resource.SpawnTime = System.Convert.ToSingle(node.Attributes["spawnTime"].Value, System.Globalization.CultureInfo.InvariantCulture);
 				
 				System.Xml.XmlNode krinkles = node["Krinkles"];
 				if(krinkles != null)
@@ -390,8 +389,8 @@ public class Squad : MonoBehaviour
 					System.Xml.XmlNodeList positionList = positions.ChildNodes;
 					for (int i = 0; i < positionList.Count; i ++) 
 					{	
-						float x = System.Convert.ToSingle(positionList[i]["x"].InnerXml);
-						float y = System.Convert.ToSingle(positionList[i]["y"].InnerXml);
+						float x = System.Convert.ToSingle(positionList[i]["x"].InnerXml, System.Globalization.CultureInfo.InvariantCulture);
+						float y = System.Convert.ToSingle(positionList[i]["y"].InnerXml, System.Globalization.CultureInfo.InvariantCulture);
 						resource.Positions.Add(new Vector2(x, y));
 					}
 				}

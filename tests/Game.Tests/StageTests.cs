@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -385,5 +387,17 @@ public class StageTests : EngineTest
 		Vector3 shift = spots[3] - spots[0];
 		Assert.True(shift.x > 0 && shift.z == 0);
 		for (int i = 0; i < 3; i++) Assert.Equal(spots[i] + shift, spots[i + 3]);
+
+		// Decimal points read the same on a device whose locale writes decimal commas.
+		CultureInfo before = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		XmlDocument doc = new XmlDocument();
+		doc.LoadXml("<Squad pattern=\"Custom\" spawnTime=\"2.5\"><Krinkles><Krinkle>Normal</Krinkle></Krinkles><Positions><Position><x>-1.5</x><y>0.5</y></Position></Positions></Squad>");
+		CultureInfo.CurrentCulture = comma;
+		Squad.Resource read;
+		try { read = Squad.Resource.LoadSquadFromXml(doc.DocumentElement); } finally { CultureInfo.CurrentCulture = before; }
+		Assert.Equal(2.5f, read.SpawnTime);
+		Assert.Equal(new Vector2(-1.5f, 0.5f), Assert.Single(read.Positions));
 	}
 }
