@@ -85,28 +85,36 @@ public class FireWallAntiMagicAreaSplitter : MonoBehaviour
 
             for (int i = 0; i < ranges.Count; i++)
             {
-                // Missing pieces are spawned, but pieces left over from an earlier call are never
-                // removed, so mesh and trail only grow.
+                // Missing pieces are spawned; pieces left over from an earlier call are removed
+                // below.
                 if (i >= mesh.Count)
                 {
                     // The trail is first spawned half a unit in from x1 and later moved to x2, so
                     // its spot depends on whether the piece is new or reused.
                     trail.Add(Spawner.Spawn(firewallTrailPrefab, new Vector3(ranges[i].x1 + 0.5f, from.y, from.z), firewallTrailPrefab.transform.rotation).transform);
                     mesh.Add(Spawner.Spawn(firewallPrefab, new Vector3((ranges[i].x1 + ranges[i].x2) / 2.0f, from.y, from.z), firewallPrefab.transform.rotation).transform);
+                    mesh[i].localScale = new Vector3(ranges[i].x2 - ranges[i].x1, 1, scale.z);
                 }
                 else
                 {
                     trail[i].position = new Vector3(ranges[i].x2, from.y, from.z);
                     mesh[i].position = new Vector3((ranges[i].x1 + ranges[i].x2) / 2.0f, from.y, from.z);
 
-                    // Only reused meshes are stretched; a freshly spawned mesh keeps the prefab's
-                    // scale until the next call. Example: piece 2..6 gives width 4, centred at x
-                    // 4.
+                    // New and reused meshes are stretched to the piece. Example: piece 2..6 gives
+                    // width 4, centred at x 4.
                     float width = ranges[i].x2 - ranges[i].x1;
                     Vector3 preferredScale = new Vector3(width, 1, scale.z);
                     mesh[i].localScale = preferredScale;
                 }
                 
+            }
+
+            for (int i = mesh.Count - 1; i >= ranges.Count; i--)
+            {
+                Spawner.Destroy(mesh[i].gameObject);
+                Spawner.Destroy(trail[i].gameObject);
+                mesh.RemoveAt(i);
+                trail.RemoveAt(i);
             }
 
             // from and to are stored after layout, so PlayFlames uses the latest span for its

@@ -85,6 +85,12 @@ public class MudAntiMagicAreaSplitter : MonoBehaviour
                     this.mesh[i].localScale = newscale;
                 }
             }
+            for(int i = mesh.Count - 1; i >= ranges.Count; i--) {
+                Spawner.Destroy(mesh[i].gameObject);
+                Spawner.Destroy(trail[i].gameObject);
+                mesh.RemoveAt(i);
+                trail.RemoveAt(i);
+            }
             this.from = from;
             this.to = to;
         }

@@ -334,6 +334,12 @@ public class SpellTests : EngineTest
 			Assert.Equal(1f, pieces[1].min.x, 3);
 			Assert.Equal(3f, pieces[1].max.x, 3);
 		}
+		// The wall's flames resized clear of the area: one flame and one trail are left.
+		FireWallAntiMagicAreaSplitter flames = SkillManager.FireWall.splitter;
+		flames.firewallSetSize(flames.firewallInstances.Keys.Single(), new Vector3(3, 0, 20), new Vector3(1.5f, 0, 20), new Vector3(1.5f, 1, 1));
+		Run(0.1f);
+		foreach (string visual in new[] { "FireWallFlame(Clone)", "FireWallTrail(Clone)" })
+			Assert.Single(Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>(), t => t.name == visual);
 
 		// A bolt laid on the area fizzles; one laid elsewhere grows and waits until a krinkle comes.
 		SkillManager.EnergyBolt.Cast(new Vector3(0, 0, 19), false);
