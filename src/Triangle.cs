@@ -21,7 +21,7 @@ public class Triangle : IShape {
         List<Formation.Spot> spots = new List<Formation.Spot>();
         for (int line = 0; line < lines; line++) {
             for (int column = 0; column <= line; column++) {
-                float x = -(line - 1) * 0.5f + column;
+                float x = -line * 0.5f + column;
                 float z = -line;
                 spots.Add(new Formation.Spot(new Vector3(x, 0, z), line, column));
             }
