@@ -77,6 +77,10 @@ public class UIResultGate : UIScreen
 
     public override void Open(){
         nextOnly = false;
+        // Nothing is picked yet, and what an earlier opening greyed is usable again.
+        currentButton = null;
+        disableButtons = false;
+        DisableButtons(false);
         base.Open();
         SetGems();
 

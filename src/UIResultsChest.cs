@@ -77,8 +77,7 @@ public class UIResultsChest : MonoBehaviour
 	{
 		Debug.Log("SKIP CHESTTTTTTTTTTTTTTTTTTTT");
 		unlockAnimation.Skip();
-		// This loop is not capped by lockStars.Count the way UnlockStars is.
-		for(int i = 0; i < unlockedTotalStars; i++)
+		for(int i = 0; i < unlockedTotalStars && i < lockStars.Count; i++)
 			lockStars[i].Skip();
 		if(unlockedTotalStars == 3)
 		{

@@ -99,6 +99,11 @@ public class UIResultsScreen : UIScreen
 		LockInteraction.LockStick = true;
 		ResetStarSound ();
 		skipped = false;
+		navigationButtonClicked = false;
+		if(RaltazoInput.useCursor){
+			// An earlier opening's pick would run again when the highlight lands on it.
+			currentButton = null;
+		}
 		skipEnable = false;
 		toGate = false;
 		skipButton.SetActive(false);
@@ -710,7 +715,7 @@ public class UIResultsScreen : UIScreen
 		starsIncoming.Skip();
 		for(int i = 0; i < newStarAnimations.Count; i++)
 		{
-			newStarAnimations[i].SetFill(StarPercentage(i));
+			newStarAnimations[i].SetFill(StarPercentage(i, false));
 		}
 
 		if(!LevelManager.IsKingStage)
