@@ -24,11 +24,11 @@ public class UIVideoButtonScale : UIButtonScaleSelection
 	public override void OnPress(bool isPressed)
 	{
 		base.OnPress(isPressed);
-		// Every press reports to the screen, which deselects the old button or, if this one was
-		// already current, plays its video.
-		parent.GetComponent<UIVideoScreen>().UnpressSelectedButton(base.gameObject.GetComponent<UIVideoButtonScale>());
 		if (isPressed)
 		{
+			// A press (not its release) reports to the screen, which deselects the old button or,
+			// if this one was already current, plays its video.
+			parent.GetComponent<UIVideoScreen>().UnpressSelectedButton(base.gameObject.GetComponent<UIVideoButtonScale>());
 			SoundFXManager.Play("Button_Select", false);
 		}
 	}

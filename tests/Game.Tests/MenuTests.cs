@@ -423,6 +423,13 @@ public class MenuTests : EngineTest {
 		Pad(1, 0);
 		Assert.True(tiles[0].selectedSprite.enabled);
 		Assert.DoesNotContain("Video swampFinish", LogText);
+
+		// A click on the other tile picks it; a second click plays it.
+		Tap(tiles[1]);
+		Assert.True(tiles[1].selectedSprite.enabled);
+		Assert.Single(LogText.Split("Video castleFinish").Skip(1));
+		Tap(tiles[1]);
+		Assert.Equal(2, LogText.Split("Video castleFinish").Length - 1);
 	}
 
 	// ---- 7. stage cards, preview, scroll bar, pause ----
