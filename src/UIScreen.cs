@@ -166,6 +166,8 @@ public class UIScreen : UnityEngine.MonoBehaviour {
 				// screen's isOpen.
 				return;
 			}
+			// A close still under way must not end this opening.
+			StopCoroutine("WaitCloseAnimation");
 
             // Activa/Desactiva el comportamiento de la animacion
             foreach (ScreenAnimationBehaviour anim in differentScreenAnimations)
@@ -267,7 +269,7 @@ public class UIScreen : UnityEngine.MonoBehaviour {
 			}
 
 			// Esperar a que terminen las animaciones.
-			StartCoroutine(WaitCloseAnimation(CloseAnimationTime));
+			StartCoroutine("WaitCloseAnimation", CloseAnimationTime);
 		}
 		else {
 			// Desactivar el gameObject de la pantalla.
@@ -307,7 +309,7 @@ public class UIScreen : UnityEngine.MonoBehaviour {
 			}
 
 			// Esperar a que terminen las animaciones.
-			StartCoroutine(WaitCloseAnimation(CloseAnimationTime));
+			StartCoroutine("WaitCloseAnimation", CloseAnimationTime);
 		}
 		else {
 			// Unlike Hide, this path leaves the GameObject active, but it does raise

@@ -181,6 +181,15 @@ public class StartTests : EngineTest {
 		Run(0.6f);
 		Assert.Equal(-215f, options.interfaceAjustbleItems[0].localPosition.x);
 
+		// Opened again midway through its close: the close neither stops its tween nor reports.
+		events.Clear();
+		options.Close();
+		Run(0.3f);
+		options.Open();
+		Run(0.7f);
+		Assert.Equal(new[] { "opened Options" }, events);
+		Assert.Equal(Vector3.zero, options.transform.localPosition);
+
 		UIManager.ChangeToScreen("Nothing");
 		Assert.Contains("No screen Nothing", Log.ToString());
 		Assert.False(LockInteraction.LockedInput());
