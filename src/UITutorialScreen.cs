@@ -377,9 +377,8 @@ public class UITutorialScreen : UIScreen
             if (spell == null) continue;
 
             spell.SetHudActive(true);
-            // The centring term uses elements.Count with integer division, including Thunder if
-            // present.
-            spell.SetHorizontalPosition(spellsSpriteWidth * i - (spellsSpriteWidth * ((elements.Count - 1) / 2 + offset)));
+            // The centring term uses elementsCount with integer division, so Thunder is left out.
+            spell.SetHorizontalPosition(spellsSpriteWidth * i - (spellsSpriteWidth * ((elementsCount - 1) / 2 + offset)));
 
         }
 

@@ -421,6 +421,9 @@ public class TutorialTests : EngineTest
 		Assert.InRange(Fill(thunder), 0.001f, 0.999f);
 		Assert.True(thunder.transform.Find("ringDisabled").gameObject.activeSelf);
 		WaitFor("GloveSpeech: tutorial_thunder06_glove", 3f);
+		// A row of spells is centred without the thunder, shown on its own.
+		Screen.RefreshUISpellsContents(new List<Element> { Element.Energy, Element.Fire, Element.Thunder });
+		Assert.Equal(new[] { -65f, 65f }, new[] { Screen.energyBolt, Screen.fireWall }.Select(c => c.transform.localPosition.x));
 		Click();
 		Assert.True(Until(Finished, 1f));
 	}
