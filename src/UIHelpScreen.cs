@@ -406,8 +406,8 @@ public class UIHelpScreen : UIScreen
         // The page shown before the list opened is hidden before currentPage is replaced.
         this.pagesToShow[this.currentPage].pageObject.SetActive(false);
         // This maps the list button id to a page index. Ids 0 and below go to page 0, and id 1
-        // goes to page 1. With fewer than 5 pages the id is used as is; otherwise one page is
-        // skipped. For example, id 3 with 6 pages gives page 4.
+        // goes to page 1. With fewer than 5 pages (6 with the Broken Ring tutorial done) the id is
+        // used as is; otherwise one page is skipped. For example, id 3 with 6 pages gives page 4.
         if (index <= 0)
         {
             this.currentPage = 0;
@@ -416,7 +416,7 @@ public class UIHelpScreen : UIScreen
         {
             this.currentPage = index;
         }
-        else if (this.pagesToShow.Count < 5)
+        else if (this.pagesToShow.Count < (SaveGameVita.Instance.saveDataVita.data.tutorialBrokenRingIsDone ? 6 : 5))
         {
             this.currentPage = index;
         }
@@ -425,15 +425,15 @@ public class UIHelpScreen : UIScreen
             this.currentPage = index + 1;
         }
         // The left arrow follows the button id, not the resolved page. The right arrow is computed
-        // before the Broken Ring adjustment below.
+        // after the Broken Ring adjustment below.
         this.leftButton.SetActive(index > 0);
-        this.rightButton.SetActive(this.currentPage != this.pagesToShow.Count - 1);
         // Without the Broken Ring tutorial, one fewer page exists before the later topics, so ids
         // above 2 step back by one.
         if (index > 2 && !SaveGameVita.Instance.saveDataVita.data.tutorialBrokenRingIsDone)
         {
             this.currentPage--;
         }
+        this.rightButton.SetActive(this.currentPage != this.pagesToShow.Count - 1);
         this.pagesToShow[this.currentPage].SetActive(UIHelpScreen.contentToShow);
         this.NavegationSelection(this.currentPage);
     }

@@ -394,6 +394,14 @@ public class MenuTests : EngineTest {
 		Pad(0, -1, 2);
 		Press(Cross);
 		Assert.True(Find<UIMapSelect>().IsOpen);
+
+		// With the Broken Ring's page, five pages and five topics: the fifth opens the last page.
+		SaveGameVita.Instance.saveDataVita.data.gameProgression.currentStage = 10;
+		SaveGameVita.Instance.saveDataVita.data.tutorialBrokenRingIsDone = true;
+		Press(Cross);
+		Pad(0, -1, 4);
+		Press(Cross);
+		Assert.True(Find<UIHelpScreen>().pages[4].pageObject.activeSelf);
 	}
 
 	// ---- 6. videos ----
