@@ -187,9 +187,8 @@ public class UIWorkshop : UIScreen
         this.HandleOnGemsUpdated(UINamespace.Workshop.AvailableGems);
         RaltazoInput.Instance.OnButtonPress += this.OnButtonPress;
         
-        // The list is rebuilt on each Open from the Available flags set just above. It is only
-        // cleared in Close when useCursor is true, so otherwise a reopen appends the same items
-        // again.
+        // The list is rebuilt on each Open from the Available flags set just above.
+        availableItemsList.Clear();
         foreach (var item in itemsList)
         {
             if (item.Available)
@@ -287,9 +286,13 @@ public class UIWorkshop : UIScreen
         }
 
         // The first arrow press with nothing selected only selects the bolt ring, without moving.
+        // The arrows are the last buttons of the enum.
         if (this.selectedItem == null)
         {
-            this.SelectItem(this.energyItem);
+            if (button >= RaltazoInput.Button.LeftArrow)
+            {
+                this.SelectItem(this.energyItem);
+            }
             return;
         }
 
@@ -600,13 +603,13 @@ public class UIWorkshop : UIScreen
         // CASTLE ITEM
         else if (this.selectedItem.Id == this.castleItem.Id)
         {
-            // The castle shows only its level in row 0, with the next level as preview; rows 1-4
-            // are hidden.
+            // The castle shows only its level in row 0, with the next level as preview when it can
+            // be upgraded; rows 1-4 are hidden.
             List<int> values6 = new List<int>() { 
                 UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel, 0, 0, 0, 0
             };
             List<int> upgrades6 = new List<int>() { 
-                UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel + 1, 0, 0, 0, 0
+                UINamespace.Workshop.CanUpgrade(this.selectedItem.Id) ? UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel + 1 : 0, 0, 0, 0, 0
             };
             UpdatePoints(values6, upgrades6);
             UpdateCastleLevel(UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel, this.selectedItem.Id);

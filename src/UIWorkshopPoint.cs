@@ -41,8 +41,7 @@ public class UIWorkshopPoint : MonoBehaviour
 
     /// <summary>
     /// Pips below amount are full; pips from amount up to upgrade show the preview. Example: amount
-    /// 2, upgrade 4 gives pips 0-1 full and 2-3 preview. The preview branch leaves full[i] as it
-    /// was.
+    /// 2, upgrade 4 gives pips 0-1 full and 2-3 preview. A preview pip hides its full sprite.
     /// </summary>
     public virtual void Enable(int amount, int upgrade)
     {
@@ -55,6 +54,7 @@ public class UIWorkshopPoint : MonoBehaviour
             }
             else if (i < upgrade)
             {
+                this.full[i].enabled = false;
                 this.nextUpgrades[i].enabled = true;
             }
             else

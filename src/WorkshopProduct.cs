@@ -53,7 +53,7 @@ public class WorkshopProduct : MonoBehaviour
 		{
 			if (id == "castle")
 			{
-				return upgradeLevel > 0 || (upgradeLevel < upgrades.Count && upgrades[upgradeLevel + 1].stageToUnlock <= GameProgress.CurrentStageUnlocked);
+				return upgradeLevel > 0 || (upgradeLevel + 1 < upgrades.Count && upgrades[upgradeLevel + 1].stageToUnlock <= GameProgress.CurrentStageUnlocked);
 			}
 			return SkillManager.CanUse(spellElement);
 		}
@@ -67,7 +67,7 @@ public class WorkshopProduct : MonoBehaviour
 
 	public bool CanUpgrade(int level)
 	{
-		return upgradeLevel != upgrades.Count - 1 && GameProgress.CurrentStageUnlocked >= upgrades[level + 1].stageToUnlock;
+		return level != upgrades.Count - 1 && GameProgress.CurrentStageUnlocked >= upgrades[level + 1].stageToUnlock;
 	}
 
 	[System.Serializable]

@@ -246,11 +246,17 @@ public class MenuTests : EngineTest {
 		Assert.Equal(1, UINamespace.Workshop.Instance.boltUpgrades.upgradeLevel);
 		Assert.Equal(2, UINamespace.Workshop.AvailableGems);
 
-		// The castle: its life level only.
+		// A ring's last level is never a step up from it.
+		WorkshopProduct bolt = UINamespace.Workshop.Instance.boltUpgrades;
+		Assert.False(bolt.CanUpgrade(bolt.upgrades.Count - 1));
+
+		// The castle: its life level only, its next one a preview over the bolt's damage shown before.
 		Pad(-1, 0);
 		Assert.Equal("workshop_item_castle", screen.transform.Find("SelectedItem").GetComponent<UILabel>().text);
 		Assert.True(screen.transform.Find("itemLevelCastleParent").gameObject.activeSelf);
 		Assert.False(screen.transform.Find("Stats/Row1").gameObject.activeSelf);
+		Assert.False(screen.transform.Find("Stats/Row0/Full0").GetComponent<UISprite>().enabled);
+		Assert.True(screen.transform.Find("Stats/Row0/Next0").GetComponent<UISprite>().enabled);
 		Press(Cross);
 		Assert.Equal(1, UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel);
 		Assert.Equal(0, UINamespace.Workshop.AvailableGems);
