@@ -82,7 +82,8 @@ public class ExampleVideoPlaybackPInvoke : MonoBehaviour
     {
         if (m_initialized == true)
         {
-            if (m_isPlaying == true)
+            // Playback set up but still in its pre-playback delay is shut down too.
+            if (m_isPlaying == true || m_issuePluginEvent == true)
             {
                 m_issuePluginEvent = false;
                 StopAllCoroutines();
@@ -147,6 +148,7 @@ public class ExampleVideoPlaybackPInvoke : MonoBehaviour
 			m_playbackJustFinished = false;
 			controllerVideo.GetComponent<PlatformVideoController>().Stop();
 			m_audioSource.GetComponent<AudioSource>().Stop();
+			HardwareVideoPlugin.Video_PlaybackShutdown();
 		}
     }
 

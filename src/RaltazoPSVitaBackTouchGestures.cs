@@ -42,7 +42,7 @@ public class RaltazoPSVitaBackTouchGestures : MonoBehaviour
 			if (_isEmulatingVitaBackTouch != value)
 			{
 				_isEmulatingVitaBackTouch = value;
-				OnVitaBackTouch(_isEmulatingVitaBackTouch);
+				if (OnVitaBackTouch != null) OnVitaBackTouch(_isEmulatingVitaBackTouch);
 			}
 		}
 	}

@@ -41,9 +41,8 @@ public class RaltazoVitaController : MonoBehaviour {
 		
 		if(parentInput.IsActive)
 		{
-			// Horizontal uses GetKeyDown but vertical uses GetKey; under FixedUpdate the one-frame
-			// key-down may be missed or seen in several steps.
-			float axis2_x = Input.GetKeyDown(KeyCode.D) ? 1 : (Input.GetKeyDown(KeyCode.A) ? -1 : 0);
+			// Held keys are read every step, so a key kept down gives steady motion.
+			float axis2_x = Input.GetKey(KeyCode.D) ? 1 : (Input.GetKey(KeyCode.A) ? -1 : 0);
 			float axis2_y = Input.GetKey(KeyCode.W) ? 1 : (Input.GetKey(KeyCode.S) ? -1 : 0);
 			// Keys win over the stick: any key input writes Axis2, and only otherwise is Axis1
 			// taken from the left stick, so neither stick is reset when the other is written.

@@ -39,7 +39,7 @@ public class ShiftViewerCameraController : MonoBehaviour
     {        
         // Negated angle between the camera's forward and the pivot direction; reapplied as a pitch
         // after every reposition.
-        mAngleOffset = -Vector3.Angle(mZoomPlanePosHelper - RaycastCamera.transform.position, RaycastCamera.transform.forward);
+        mAngleOffset = -Vector3.Angle(referenceRotateTransform.position - RaycastCamera.transform.position, RaycastCamera.transform.forward);
         
         mRotationReferencePoint = referenceRotateTransform.position;
         mZoomPlanePosHelper = mRotationReferencePoint;

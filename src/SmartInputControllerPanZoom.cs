@@ -80,6 +80,12 @@ public class SmartInputControllerPanZoom : MonoBehaviour
                             gestureState = GestureState.NONE_FINGER;
                             if (OnEndPan != null) OnEndPan(touches[0].position, touches[0].position - panInitialPoint, touches[0].position - panCurrentPoint);
                         }
+                        // One pinch button released with the mouse still: the pinch ends where it stands.
+                        if (gestureState == GestureState.TWO_FINGER_DOWN && (pinchRotationFingerA == touches[0].fingerId || pinchRotationFingerB == touches[0].fingerId))
+                        {
+                            if (OnEndPinchRotation != null) OnEndPinchRotation(pinchRotationCurrentPointA, pinchRotationCurrentPointB, (pinchRotationCurrentPointA - pinchRotationInitialPointA) + (pinchRotationCurrentPointB - pinchRotationInitialPointB), Vector2.zero, pinchRotationCurrentDistance - pinchRotationInitialDistance, 0);
+                            gestureState = GestureState.NONE_FINGER;
+                        }
                         break;
                     case TouchPhase.Canceled:
                         if (gestureState == GestureState.ONE_FINGER_DOWN && panFinger == touches[0].fingerId)
@@ -110,8 +116,10 @@ public class SmartInputControllerPanZoom : MonoBehaviour
                 }
                 if (gestureState == GestureState.NONE_FINGER)
                 {
-                    // Both points must lie inside the screen area, or no pinch begins.
+                    // Both points must lie inside the screen area and neither be a release, or no
+                    // pinch begins.
                     if (checkPointOutsideScreen(touches[0]) || checkPointOutsideScreen(touches[1])) return;
+                    if (touches[0].phase == TouchPhase.Ended || touches[0].phase == TouchPhase.Canceled || touches[1].phase == TouchPhase.Ended || touches[1].phase == TouchPhase.Canceled) return;
                     pinchRotationFingerA = touches[0].fingerId;
                     pinchRotationInitialPointA = touches[0].position;
                     pinchRotationCurrentPointA = touches[0].position;

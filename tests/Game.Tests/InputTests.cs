@@ -65,6 +65,61 @@ public class InputTests : EngineTest {
 			"move pinch 230,310 20,20 20,20 0", "end pinch 230,310 20,20 0,0 0"
 		}, events);
 		Assert.Equal(SmartInputControllerPanZoom.GestureState.NONE_FINGER, input.CurrentGestureState);
+
+		// A pinch whose one button is let go with the mouse still ends there.
+		events.Clear();
+		Frame(200, 300, true, true);
+		Frame(200, 300, false, true);
+		Assert.Equal(new[] { "begin pinch 200,300 200,300", "end pinch 200,300 0,0 0,0 0" }, events);
+		Assert.Equal(SmartInputControllerPanZoom.GestureState.NONE_FINGER, input.CurrentGestureState);
+
+		// A pan moved to a second button pressed with the mouse still; both let go at once end it and begin nothing.
+		events.Clear();
+		Frame(200, 300);
+		Frame(200, 300, true);
+		Frame(200, 300, true, true);
+		Frame(200, 300);
+		Assert.Equal(new[] { "begin pan 200,300", "end pan 200,300 0,0 0,0", "begin pan 200,300", "end pan 200,300 0,0 0,0" }, events);
+		Assert.Equal(SmartInputControllerPanZoom.GestureState.NONE_FINGER, input.CurrentGestureState);
+	}
+
+	[Fact]
+	public void HeldKeysKeepTheRightStickAtEveryPhysicsStep() {
+		RaltazoInput input = new GameObject("Input").AddComponent<RaltazoInput>();
+		GameObject vita = new GameObject("VitaController");
+		vita.transform.parent = input.transform;
+		vita.AddComponent<RaltazoVitaController>();
+		Vector2 right = Vector2.zero;
+		input.OnAxisStickUpdate += (axis, v) => { if (axis == RaltazoInput.AxisStick.Axis2) right = v; };
+
+		Input.SetKey(KeyCode.W, true);
+		Input.SetKey(KeyCode.D, true);
+		Engine.Run(0.2f, Dt);
+		Assert.Equal(new Vector2(1, 1), right);
+		Input.SetKey(KeyCode.D, false);
+		Input.SetKey(KeyCode.A, true);
+		Engine.Run(0.2f, Dt);
+		Assert.Equal(new Vector2(-1, 1), right);
+	}
+
+	[Fact]
+	public void TheOrbitCameraKeepsItsTiltOnAPivotAwayFromTheOrigin() {
+		GameObject go = new GameObject("CameraRig");
+		go.SetActive(false);
+		ShiftViewerCameraController rig = go.AddComponent<ShiftViewerCameraController>();
+		rig.RaycastCamera = new GameObject("Camera").AddComponent<Camera>();
+		rig.RaycastCamera.transform.position = new Vector3(0, 10, 30);
+		rig.RaycastCamera.transform.rotation = Quaternion.Euler(0, 180, 0);
+		rig.referenceRotateTransform = new GameObject("Pivot").transform;
+		rig.referenceRotateTransform.position = new Vector3(0, 0, 10);
+		rig.mSmartInputControllerPanZoom = go.AddComponent<SmartInputControllerPanZoom>();
+		rig.rotation = new ShiftViewerCameraController.RotationDef();
+		go.SetActive(true);
+
+		// Looking level from 10 above the pivot: placed on its orbit, it still looks level.
+		Vector3 forward = rig.RaycastCamera.transform.forward;
+		Assert.True(Vector3.Distance(Vector3.back, forward) < 0.001f, "forward " + forward);
+		Assert.Equal(Vector3.Distance(new Vector3(0, 10, 30), new Vector3(0, 0, 10)), Vector3.Distance(rig.RaycastCamera.transform.position, new Vector3(0, 0, 10)), 3);
 	}
 
 	[Fact]
