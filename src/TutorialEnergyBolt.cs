@@ -8,6 +8,7 @@ public class TutorialEnergyBolt : TutorialStep {
 	bool wrongAreaClickOpened;
 	Transform mostAdvancedKrinkle;
 	GameObject ring;
+	bool tutorialCanSkip;
 
 	void Awake() {
 		this.krinkleDied = false;
@@ -25,7 +26,8 @@ public class TutorialEnergyBolt : TutorialStep {
 		yield return StartCoroutine (waitTutorialScreenToLoad ());
 		// Skipping is allowed once a stage is unlocked or when this tutorial was the last one
 		// shown, so a retry can be skipped.
-		tutorialScreen.CanSkip = GameProgress.CurrentStageUnlocked > 0 || lastTutorialShown == "EnergyBolt";
+		tutorialCanSkip = GameProgress.CurrentStageUnlocked > 0 || lastTutorialShown == "EnergyBolt";
+		tutorialScreen.CanSkip = tutorialCanSkip;
 		lastTutorialShown = "EnergyBolt";
 		Step0();
 	}
@@ -67,7 +69,7 @@ public class TutorialEnergyBolt : TutorialStep {
 		// The delay lets the camera scroll from scrollCamera start before the wave is paused.
 		Invoke ("Step1", 0.6f);
 		if (tutorialScreen) {
-			tutorialScreen.CanSkip = GameProgress.CurrentStageUnlocked > 0;
+			tutorialScreen.CanSkip = tutorialCanSkip;
 		}
 	}
 
@@ -76,7 +78,7 @@ public class TutorialEnergyBolt : TutorialStep {
 		currentStep = 1;
 		currentWave.Pause = true;
 		if (tutorialScreen) {
-			tutorialScreen.CanSkip = GameProgress.CurrentStageUnlocked > 0;
+			tutorialScreen.CanSkip = tutorialCanSkip;
 		}
 
 		Invoke ("Step2", 3);
@@ -216,7 +218,7 @@ public class TutorialEnergyBolt : TutorialStep {
 		Invoke ("StopForcedScroll", 0.3f);
 	}
 
-	void StopForcedScrol3 () {
+	void StopForcedScroll () {
 		CameraControl.StopForcedScroll ();
 	}
 

@@ -19,6 +19,7 @@ public class TutorialIce : TutorialStep
         {
             GeneralResourceLoad.Instance.ReleaseResource(iceMarkerPath);
         }
+        SkillManager.OnSpellCast -= OnSpellCast;
     }
     
     private IEnumerator Start()
@@ -45,9 +46,9 @@ public class TutorialIce : TutorialStep
         currentWave.Pause = true;
         
         Vector3? squadPos = GetSquadCentroid();
-        // Polls each frame until the squad centroid reaches z = -16; it is non-null here because
-        // of the earlier wait loop.
-        while (squadPos.Value.z < -16f)
+        // Polls each frame until the squad centroid reaches z = -16, or turns null when no walker
+        // walks.
+        while (squadPos != null && squadPos.Value.z < -16f)
         {
             yield return new WaitForEndOfFrame();
             squadPos = GetSquadCentroid();

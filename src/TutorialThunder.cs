@@ -30,8 +30,8 @@ public class TutorialThunder : TutorialStep
         currentWave.Pause = true;
         var squadPos = GetSquadCentroid();
         // Lets the squad walk on until its centroid reaches z -12, then freezes it. The centroid
-        // is read again each frame because it can turn null if walkers stop.
-        while (squadPos.Value.z < -12)
+        // is read again each frame; it turns null if walkers stop, and then the wait ends.
+        while (squadPos != null && squadPos.Value.z < -12)
         {
             yield return new WaitForEndOfFrame();
             squadPos = GetSquadCentroid();
@@ -63,14 +63,19 @@ public class TutorialThunder : TutorialStep
                             SkillManager.Thunder.getCooldown().enabled = true;
                             SkillManager.Thunder.Charge(2f);
                             
-                            // Unsubscribed in OnSpellCast. If the tutorial is skipped before a
-                            // cast, the handler stays attached.
+                            // Unsubscribed in OnSpellCast, or in OnDestroy if the tutorial ends
+                            // (a skip, the stage left) before a cast.
                             SkillManager.OnSpellCast += OnSpellCast;
                         });
                     });
                 });
             });
         });
+    }
+
+    void OnDestroy()
+    {
+        SkillManager.OnSpellCast -= OnSpellCast;
     }
 
     private void OnSpellCast(Spell spell)

@@ -18,6 +18,7 @@ public class TutorialWind : TutorialStep
         {
             GeneralResourceLoad.Instance.ReleaseResource(windMarkerPath);
         }
+        SkillManager.OnTrySpellCast -= OnTrySpellCast;
     }
 
     private IEnumerator Start()
@@ -41,8 +42,8 @@ public class TutorialWind : TutorialStep
         yield return StartCoroutine(waitWaveTime(2.5f));
         currentWave.Pause = true;
         var squadPos = GetSquadCentroid();
-        // Waits until the squad centroid reaches z 6 before freezing it.
-        while (squadPos.Value.z < 6)
+        // Waits until the squad centroid reaches z 6 (or no walker walks) before freezing it.
+        while (squadPos != null && squadPos.Value.z < 6)
         {
             yield return new WaitForEndOfFrame();
             squadPos = GetSquadCentroid();

@@ -423,6 +423,33 @@ public class TutorialTests : EngineTest
 		WaitFor("GloveSpeech: tutorial_thunder06_glove", 3f);
 		Click();
 		Assert.True(Until(Finished, 1f));
+
+		// The stage again: the lesson, skipped once the thunder is free; a thunder on the HUD is then the HUD's alone.
+		GameCycle.InitGame();
+		WaitFor("WizardSpeech: tutorial_thunder01_mage");
+		Through(Bubbles("W:thunder01_mage G:thunder02_glove W:thunder03_mage G:thunder04_glove W:thunder05_mage"));
+		WaitFor("RegularSpeech: tutorial_thunder_use");
+		Press(KeyCode.D);
+		Assert.True(Until(Finished, 1f));
+		Assert.Single(Wave.SpawnedKrinkles).GetComponent<Health>().life = 500f;
+		Log.GetStringBuilder().Clear();
+		Assert.True(Until(() => { Click(880, 482); return Log.ToString().Contains("Cast Thunder"); }, 10f));
+		Engine.Run(1f, Dt);
+		Assert.Single(Log.ToString().Split('\n'), l => l.Contains("takes 60 Thunder damage"));
+	}
+
+	[Theory]
+	[InlineData(10, "WizardSpeech: tutorial_tornado01_mage")]
+	[InlineData(34, "WizardSpeech: tutorial_thunder01_mage")]
+	public void ALessonWhoseSquadStopsWalkingOnTheWayToItsMarkSpeaksWhereItStands(int stage, string bubble)
+	{
+		Play(stage);
+		Assert.True(Until(() => Wave.Pause, 20f));
+		GameObject krinkle = Assert.Single(Wave.SpawnedKrinkles);
+		// Knocked back on its way, it has stopped walking (and the held wave lets it walk on no more).
+		krinkle.GetComponent<ExternalForces>().KnockBack(new Vector3(0, 0, -8f));
+		WaitFor(bubble, 2f);
+		Assert.Equal(Vector3.zero, krinkle.GetComponent<MovementMotor>().movementDirection);
 	}
 
 	[Fact]
