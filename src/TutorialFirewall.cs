@@ -37,8 +37,9 @@ public class TutorialFirewall : TutorialStep {
 		currentWave.Pause = true;
 
 		Vector3? squadPos = GetSquadCentroid();
-		// Holds the squad back from the dialogue until its centroid reaches z 6.
-		while (squadPos.Value.z < 6) {
+		// Holds the squad back from the dialogue until its centroid reaches z 6, or turns null when
+		// no walker walks.
+		while (squadPos != null && squadPos.Value.z < 6) {
 			yield return new WaitForEndOfFrame();
 			squadPos = GetSquadCentroid();
 		}

@@ -42,8 +42,9 @@ public class TutorialMud : TutorialStep
         yield return StartCoroutine(waitWaveTime(2.5f));
         currentWave.Pause = true;
         Vector3? squadPos = GetSquadCentroid();
-        // Polls until the squad centroid reaches z = -16, then stops the squad there.
-        while (squadPos.Value.z < -16f)
+        // Polls until the squad centroid reaches z = -16 (or turns null when no walker walks), then
+        // stops the squad there.
+        while (squadPos != null && squadPos.Value.z < -16f)
         {
             yield return new WaitForEndOfFrame();
             squadPos = GetSquadCentroid();

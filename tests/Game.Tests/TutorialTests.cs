@@ -442,6 +442,7 @@ public class TutorialTests : EngineTest
 	}
 
 	[Theory]
+	[InlineData(2, "WizardSpeech: tutorial_firewall01_mage")]
 	[InlineData(10, "WizardSpeech: tutorial_tornado01_mage")]
 	[InlineData(34, "WizardSpeech: tutorial_thunder01_mage")]
 	public void ALessonWhoseSquadStopsWalkingOnTheWayToItsMarkSpeaksWhereItStands(int stage, string bubble)
