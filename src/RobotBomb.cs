@@ -76,7 +76,7 @@ public class RobotBomb : MonoBehaviour {
 		// check if this bomb have hit the castle
 		else if ( target.tag == "Castle" )
 		{
-			GameManager.Castle.TakeDamage( new Damage( Element.None, (float) damageOnCastle, true ), false, transform.position.x );
+			GameManager.Castle.TakeDamage( new Damage( Element.None, damageOnCastle, true ), false, transform.position.x );
 			Spawner.Destroy( gameObject );
 			
 			Vector3 particlesPosition = new Vector3(transform.position.x, 0.0999999f, transform.position.z);

@@ -29,7 +29,7 @@ public class SpitKrinklesController : MonoBehaviour {
 
 	void Awake()
 	{
-		ai = transform.parent.GetComponentInChildren<KingAI>() as KingAI;
+		ai = transform.parent.GetComponentInChildren<KingAI>();
 		prefabsDictionary = krinkleList.ToDictionary(key => key.krinkleType, val => val.krinklePrefab);
 	}
 
