@@ -496,16 +496,16 @@ public class KingAI : BossAI
         // roll. With cumulative totals 10, 30 and 60, a roll of 10 returns slot 1, so each slot's
         // lower edge is inclusive.
         int chanceSelectedIndex = UnityEngine.Random.Range(0, p_attackListChance[p_attackListChance.Count - 1]);
-        int ii = 0;
-        for (int i = ii; i < p_attackListChance.Count; i++)
+        int slot = 0;
+        for (int i = slot; i < p_attackListChance.Count; i++)
         {
             if (p_attackListChance[i] > chanceSelectedIndex)
             {
-                ii = i;
+                slot = i;
                 break;
             }
         }
-        return ii;
+        return slot;
     }
 
     bool CanGetKrinklePosition()
@@ -780,12 +780,12 @@ public class KingAI : BossAI
     
     public List<int> GetKrinklesAmount(ref List<SpitKrinkleType> listType)
     {
-        List<int> floatList = new List<int>();
+        List<int> amountList = new List<int>();
         List<SpitKrinkleType> typeList = new List<SpitKrinkleType>();
 
-        floatList.Add(currentParameters.type_1_amount);
-        floatList.Add(currentParameters.type_2_amount);
-        floatList.Add(currentParameters.type_3_amount);
+        amountList.Add(currentParameters.type_1_amount);
+        amountList.Add(currentParameters.type_2_amount);
+        amountList.Add(currentParameters.type_3_amount);
 
         typeList.Add(currentParameters.type_1);
         typeList.Add(currentParameters.type_2);
@@ -793,7 +793,7 @@ public class KingAI : BossAI
 
         listType = typeList;
 
-        return floatList;
+        return amountList;
     }
 
     public void AddChildOnList(GameObject krinkle)

@@ -205,16 +205,16 @@ public class KingSittingAI : MonoBehaviour
     int AttackIndex(List<int> p_attackListChance)
     {
         int chanceSelectedIndex = UnityEngine.Random.Range(0, p_attackListChance[p_attackListChance.Count - 1]);
-        int ii = 0;
-        for (int i = ii; i < p_attackListChance.Count; i++)
+        int slot = 0;
+        for (int i = slot; i < p_attackListChance.Count; i++)
         {
             if (p_attackListChance[i] > chanceSelectedIndex)
             {
-                ii = i;
+                slot = i;
                 break;
             }
         }
-        return ii;
+        return slot;
     }
 
     void UpdateStageRange()
@@ -231,11 +231,11 @@ public class KingSittingAI : MonoBehaviour
             stageBehaviorRanges[0].loopTimeMax = 3600;
         }
 
-        foreach (Parameters dps in stageBehaviorRanges)
+        foreach (Parameters parameters in stageBehaviorRanges)
         {
-            if (behaviorName == dps.name)
+            if (behaviorName == parameters.name)
             {
-                currentParameters = dps;
+                currentParameters = parameters;
                 hasFindBehavior = true;
                 break;
             }
@@ -354,8 +354,8 @@ public class KingSittingAI : MonoBehaviour
 
         Environment.CastTornado();
 
-        GameObject[] krinklesPositionsList = avalibleKrinkesList.ToArray();
-        bool randomFinish = true;
+        GameObject[] krinkles = avalibleKrinkesList.ToArray();
+        bool searching = true;
 
         int randomKrinkle = 0;
 
@@ -364,13 +364,13 @@ public class KingSittingAI : MonoBehaviour
         do
         {
             randomKrinkle = UnityEngine.Random.Range(0, avalibleKrinkesList.Count);
-            if(krinklesPositionsList[randomKrinkle] != null)
+            if(krinkles[randomKrinkle] != null)
             {
-                randomFinish = false;
+                searching = false;
             }
-        } while (randomFinish);
+        } while (searching);
 
-        windRelativePosition.x = krinklesPositionsList[randomKrinkle].transform.position.x;
+        windRelativePosition.x = krinkles[randomKrinkle].transform.position.x;
 
         if (OnWindAttack != null)
             OnWindAttack(windRelativePosition);

@@ -87,7 +87,7 @@ public class MistController : MonoBehaviour {
 		do 
 		{
 			Vector2 randPos2D = Random.insideUnitCircle * radius;
-			if(OutOfForbiddenRange(randPos2D)) continue;
+			if(InForbiddenRange(randPos2D)) continue;
 			Vector3 randPos3D = new Vector3(randPos2D.x, 0, randPos2D.y);
 
 			if(listOfKrinklesPosition != null && listOfKrinklesPosition.Count > 0)
@@ -116,23 +116,23 @@ public class MistController : MonoBehaviour {
 	void SpawnKrinkles(List<Vector3> krinkleSpawnPointList)
 	{
 		SoundFXManager.Play("Undead_Mist_Raise", false);
-		foreach(Vector3 m_Krinkle in krinkleSpawnPointList)
+		foreach(Vector3 spawnPoint in krinkleSpawnPointList)
 		{
-			GameObject minion = Instantiate(miniUndead, m_Krinkle + transform.position, miniUndead.transform.localRotation) as GameObject;
+			GameObject minion = Instantiate(miniUndead, spawnPoint + transform.position, miniUndead.transform.localRotation) as GameObject;
 			minion.GetComponent<Krinkle>().Init(0);
 			spawnedMinions.Add(minion);
 		}
 	}
 
 	/// <summary>
-	/// Despite its name, this returns true for points inside the band |x| &lt; 1, y &lt; 1, and
-	/// those points are rejected.
+	/// Returns true for points inside the band |x| &lt; 1, y &lt; 1, and those points are
+	/// rejected.
 	/// </summary>
-	bool OutOfForbiddenRange(Vector2 pos2D)
+	bool InForbiddenRange(Vector2 pos2D)
 	{
-		bool outOfRange = false;
-		if(pos2D.x < 1 && pos2D.x > -1 && pos2D.y < 1) outOfRange = true;
-		return outOfRange;
+		bool inRange = false;
+		if(pos2D.x < 1 && pos2D.x > -1 && pos2D.y < 1) inRange = true;
+		return inRange;
 	}
 	
 	void OnDisable()

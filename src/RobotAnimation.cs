@@ -124,17 +124,17 @@ public class RobotAnimation : BossAnimation
 	
 	void OnStartOverheat(float duration)
 	{
-		float kbBeginLength = animationComponent[overheatBegin.name].length-0.2f;
+		float beginLength = animationComponent[overheatBegin.name].length-0.2f;
 		// End clip is started so it finishes exactly when duration runs out. Example: duration 5
 		// and a 1 s end clip start it at 4 s.
-		float kbEndMoment = duration - animationComponent[overheatEnd.name].length;
+		float endMoment = duration - animationComponent[overheatEnd.name].length;
 		
 		CancelInvoke();
 		
 		animationComponent.CrossFade(overheatBegin.name);
-		Invoke("OnOverheatLoop", kbBeginLength);
+		Invoke("OnOverheatLoop", beginLength);
 		
-		Invoke("OnOverheatEnd", kbEndMoment);
+		Invoke("OnOverheatEnd", endMoment);
 	}	
 	
 	void OnOverheatLoop() 

@@ -32,10 +32,10 @@ public class RobotBombMoveController : MonoBehaviour {
 	void SpawnBomb ()
 	{
         SoundFXManager.Play("Mecha_Bomb_Attack", false);
-		GameObject bomb_tmp = Spawner.Spawn (bomb, bombStartSpot.position, Quaternion.identity);
-		bomb_tmp.transform.localScale = new Vector3(0.8f,0.8f,0.8f);
+		GameObject newBomb = Spawner.Spawn (bomb, bombStartSpot.position, Quaternion.identity);
+		newBomb.transform.localScale = new Vector3(0.8f,0.8f,0.8f);
 
-        spawnedBombs.Add(bomb_tmp);
+        spawnedBombs.Add(newBomb);
 		
 		ai.LostTrack();
 	}

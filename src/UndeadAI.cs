@@ -206,17 +206,17 @@ public class UndeadAI : BossAI
 		// The random value falls in [0, last total); the first total that is above the value is
 		// chosen.
 		int randomIndex = UnityEngine.Random.Range(0, p_attackListChance[p_attackListChance.Count - 1]); // It's min inclusive, max exclusive
-		int j = 0;
-		for (int i = j; i < p_attackListChance.Count; i++)
+		int slot = 0;
+		for (int i = slot; i < p_attackListChance.Count; i++)
 		{
 			if (p_attackListChance[i] > (randomIndex))
 			{
-				j = i;
+				slot = i;
 				break;
 			}
 		}
 
-		return j;
+		return slot;
 	}
 
 	public void RandomAttack ()

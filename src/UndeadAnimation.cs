@@ -117,10 +117,10 @@ public class UndeadAnimation : BossAnimation
 
     void InstantiateBurp()
     {
-        GameObject st = GetParticle("UndeadBoss_Burp");
+        GameObject burp = GetParticle("UndeadBoss_Burp");
         Vector3 pos = headTarget.position + new Vector3(0f, 0f, 1f);
 
-        Instantiate(st, pos, st.transform.localRotation);
+        Instantiate(burp, pos, burp.transform.localRotation);
         ai.DuringKnockBackAction();
 
         // Knockback movement from the burp stops after 0.3 s.
