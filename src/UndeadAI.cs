@@ -193,9 +193,9 @@ public class UndeadAI : BossAI
 		}
 		else
 		{
-			int listCount = p_attackListChance[p_attackListChance.Count - 1];
-			listCount += p_chance;
-			p_attackListChance.Add(listCount);
+			int total = p_attackListChance[p_attackListChance.Count - 1];
+			total += p_chance;
+			p_attackListChance.Add(total);
 		}
 
 		return p_attackListChance;
