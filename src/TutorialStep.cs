@@ -46,11 +46,11 @@ public class TutorialStep : MonoBehaviour
                 foodAttack.paused = true;
             }
         }
-        foreach (var barrels in currentWave.SpawnedBarrels)
+        foreach (var barrel in currentWave.SpawnedBarrels)
         {
-            if (barrels != null)
+            if (barrel != null)
             {
-                barrels.GetComponent<MovementMotor>().movementDirection = Vector3.zero;
+                barrel.GetComponent<MovementMotor>().movementDirection = Vector3.zero;
             }
         }
         // Mana regen stays locked until ReenableSquad, so a pause with no matching reenable leaves
@@ -73,12 +73,12 @@ public class TutorialStep : MonoBehaviour
                 foodAttack.paused = false;
             }
         }
-        foreach (var barrels in currentWave.SpawnedBarrels)
+        foreach (var barrel in currentWave.SpawnedBarrels)
         {
             // Barrels are null-checked here but not in GetBarrelCentroid or StopBarrel.
-            if (barrels != null && !barrels.GetComponent<Health>().dead)
+            if (barrel != null && !barrel.GetComponent<Health>().dead)
             {
-                barrels.GetComponent<MovementMotor>().movementDirection = new Vector3(0, 0, 1);
+                barrel.GetComponent<MovementMotor>().movementDirection = new Vector3(0, 0, 1);
             }
         }
         LockInteraction.LockManaRegen = false;
@@ -91,7 +91,7 @@ public class TutorialStep : MonoBehaviour
     protected virtual Vector3? GetSquadCentroid()
     {
         Vector3 total = Vector3.zero;
-        int pos = 0;
+        int count = 0;
         foreach (var krinkle in currentWave.SpawnedKrinkles)
         {
             if (krinkle.GetComponent<Krinkle>().krinkleAI.behaviourOnWalk.enabled)
@@ -99,15 +99,15 @@ public class TutorialStep : MonoBehaviour
                 var myPos = krinkle.GetComponent<MovementMotor>().cachedTransform.position;
 
                 total += myPos;
-                ++pos;
+                ++count;
             }
         }
-        // The pos guard avoids dividing by zero on an empty wave.
-        if(pos > 0)
+        // The count guard avoids dividing by zero on an empty wave.
+        if(count > 0)
         {
-            total.x /= pos;
-            total.y /= pos;
-            total.z /= pos;
+            total.x /= count;
+            total.y /= count;
+            total.z /= count;
         }
         else
         {
@@ -186,19 +186,19 @@ public class TutorialStep : MonoBehaviour
     protected virtual Vector3? GetBarrelCentroid()
     {
         Vector3 total = Vector3.zero;
-        int pos = 0;
+        int count = 0;
         foreach (var barrel in currentWave.SpawnedBarrels)
         {
             var myPos = barrel.GetComponent<MovementMotor>().cachedTransform.position;
 
             total += myPos;
-            ++pos;
+            ++count;
         }
-        if (pos > 0)
+        if (count > 0)
         {
-            total.x /= pos;
-            total.y /= pos;
-            total.z /= pos;
+            total.x /= count;
+            total.y /= count;
+            total.z /= count;
         }
         else
         {
