@@ -96,9 +96,7 @@ public class TutorialStep : MonoBehaviour
         {
             if (krinkle.GetComponent<Krinkle>().krinkleAI.behaviourOnWalk.enabled)
             {
-                var myPos = krinkle.GetComponent<MovementMotor>().cachedTransform.position;
-
-                total += myPos;
+                total += krinkle.GetComponent<MovementMotor>().cachedTransform.position;
                 ++count;
             }
         }
@@ -189,9 +187,7 @@ public class TutorialStep : MonoBehaviour
         int count = 0;
         foreach (var barrel in currentWave.SpawnedBarrels)
         {
-            var myPos = barrel.GetComponent<MovementMotor>().cachedTransform.position;
-
-            total += myPos;
+            total += barrel.GetComponent<MovementMotor>().cachedTransform.position;
             ++count;
         }
         if (count > 0)
