@@ -32,8 +32,7 @@ public class TutorialFoodCart : TutorialStep {
 		tutorialScreen.CanSkip = false;
 		currentWave.SpawnedBarrels[0].OnDeath += OnBarrelBreak;
 		LockInteraction.LockAllSpells = false;
-		var spellToEnable = SkillManager.GetEnabledSpells ();
-		tutorialScreen.RefreshUISpellsContents(spellToEnable);
+		tutorialScreen.RefreshUISpellsContents(SkillManager.GetEnabledSpells ());
 		tutorialScreen.SetRegularSpeech ("tutorial_firstConsumable01_break_barrel", false, null);
 	}
 	

@@ -39,8 +39,7 @@ public class TutorialInfiniteMana : TutorialStep
             // Index 0 assumes that the forced barrel is the only barrel spawned.
             currentWave.SpawnedBarrels[0].OnDeath += OnBarrelBreak;
             LockInteraction.LockAllSpells = false;
-            System.Collections.Generic.List<Element> enabledSpells = SkillManager.GetEnabledSpells();
-            tutorialScreen.RefreshUISpellsContents(enabledSpells);
+            tutorialScreen.RefreshUISpellsContents(SkillManager.GetEnabledSpells());
 
             tutorialScreen.SetRegularSpeech("tutorial_infinitemana_02_break_barrel", false);
         });

@@ -38,8 +38,7 @@ public class TutorialInstantThunder : TutorialStep
             // Assumes that SpawnedBarrels[0] is the barrel forced above.
             currentWave.SpawnedBarrels[0].OnDeath += OnBarrelBreak;
             LockInteraction.LockAllSpells = false;
-            System.Collections.Generic.List<Element> enabledSpells = SkillManager.GetEnabledSpells();
-            tutorialScreen.RefreshUISpellsContents(enabledSpells);
+            tutorialScreen.RefreshUISpellsContents(SkillManager.GetEnabledSpells());
 
             tutorialScreen.SetRegularSpeech("tutorial_instantthunder_02_break_barrel", false);
         });

@@ -16,8 +16,7 @@ public class TutorialMoon : TutorialStep
 
 
         tutorialScreen.CanSkip = false; 
-        var enabledSpells = SkillManager.GetEnabledSpells();
-        tutorialScreen.RefreshUISpellsContents(enabledSpells);
+        tutorialScreen.RefreshUISpellsContents(SkillManager.GetEnabledSpells());
 
         Moon.OnMoonMidSky += OnMoonMidSky;
         tutorialScreen.EnableUndeadKrinkle();

@@ -38,8 +38,7 @@ public class TutorialRepair : TutorialStep
             // Assumes that the forced barrel is at index 0.
             currentWave.SpawnedBarrels[0].OnDeath += OnBarrelBreak;
             LockInteraction.LockAllSpells = false;
-            System.Collections.Generic.List<Element> enabledSpells = SkillManager.GetEnabledSpells();
-            tutorialScreen.RefreshUISpellsContents(enabledSpells);
+            tutorialScreen.RefreshUISpellsContents(SkillManager.GetEnabledSpells());
 
             tutorialScreen.SetRegularSpeech("tutorial_repair_02_break_barrel", false);
         });

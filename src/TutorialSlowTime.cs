@@ -37,8 +37,7 @@ public class TutorialSlowTime : TutorialStep
             // Assumes that the forced barrel is at index 0.
             currentWave.SpawnedBarrels[0].OnDeath += OnBarrelBreak;
             LockInteraction.LockAllSpells = false;
-            System.Collections.Generic.List<Element> enabledSpells = SkillManager.GetEnabledSpells();
-            tutorialScreen.RefreshUISpellsContents(enabledSpells);
+            tutorialScreen.RefreshUISpellsContents(SkillManager.GetEnabledSpells());
 
             tutorialScreen.SetRegularSpeech("tutorial_slowtime_02_break_barrel", false);
         });
