@@ -40,16 +40,16 @@ public class UIResultsScreen : UIScreen
 	bool toGate;
 	bool isPlayingVideo;
 	bool scoreNull;
-	int n=0;
+	int starSoundIndex=0;
 
 	public void ResetStarSound() {
-		n = 0;
+		starSoundIndex = 0;
 	}
 	public void PlayStarSound() {
-		// Plays the sounds in turn; n wraps to 0 after the last, so three stars with two sounds
+		// Plays the sounds in turn; starSoundIndex wraps to 0 after the last, so three stars with two sounds
 		// play 0, 1, 0. An empty starSounds list throws here.
-		SoundFXManager.Play (starSounds[n],false);
-		n = (n + 1) % starSounds.Count;
+		SoundFXManager.Play (starSounds[starSoundIndex],false);
+		starSoundIndex = (starSoundIndex + 1) % starSounds.Count;
 	}
 	
 	protected override void Awake()
@@ -76,20 +76,20 @@ public class UIResultsScreen : UIScreen
 
 	public void UnpressSelectedButton(UIResultButtomScale pButton)
 	{
-		// Despite the name, this is true when the pressed button is already the selected one; it
-		// stops the action from running twice below.
-		bool isNotSameButton = false; 
+		// True when the pressed button is already the selected one; it stops the action from
+		// running twice below.
+		bool sameButton = false; 
 		if(currentButton != null){
 			if(pButton._id != currentButton._id){
 				currentButton.Unpressed();
 			}
 			else{
-				isNotSameButton = true;
+				sameButton = true;
 				actionArray[pButton._id]();
 			}
 		}
 		currentButton = pButton;
-		if(!RaltazoInput.useCursor && !isNotSameButton){
+		if(!RaltazoInput.useCursor && !sameButton){
 			actionArray[currentButton._id]();
 		}
 	}
