@@ -804,9 +804,9 @@ public class UIResultsScreen : UIScreen
 		if(starIndex == 0) {
 			percentage = 1.0f;
 		} else if(starIndex == 1) {
-			percentage = (float)score / (float)wave.MinPoint2Star;
+			percentage = (float)score / wave.MinPoint2Star;
 		} else {
-			percentage = (float)score / (float)wave.MinPoint3Star;
+			percentage = (float)score / wave.MinPoint3Star;
 		}
 		if(percentage > 1.0f) {
 			percentage = 1.0f;
