@@ -605,18 +605,18 @@ public class UIHelpScreen : UIScreen
         {
             bool result = false;
             List<GameObject> list = new List<GameObject>();
-            foreach (string current in names)
+            foreach (string name in names)
             {
-                foreach (UIHelpScreen.HelpContent current2 in this.contents)
+                foreach (UIHelpScreen.HelpContent entry in this.contents)
                 {
-                    if (current2.name == current)
+                    if (entry.name == name)
                     {
                         result = true;
-                        list.Add(current2.content);
+                        list.Add(entry.content);
                     }
                     else
                     {
-                        current2.content.SetActive(false);
+                        entry.content.SetActive(false);
                     }
                 }
             }
@@ -625,9 +625,9 @@ public class UIHelpScreen : UIScreen
             this.pageObject.SetActive(result);
             if (result)
             {
-                foreach (GameObject current3 in list)
+                foreach (GameObject content in list)
                 {
-                    current3.SetActive(true);
+                    content.SetActive(true);
                 }
             }
             return result;
