@@ -158,10 +158,10 @@ public class UIWorkshop : UIScreen
             // UIWorkshopItem is ignored.
             if (Physics.Raycast(ray, out raycastHit, 1000f))
             {
-                UIWorkshopItem component = raycastHit.collider.GetComponent<UIWorkshopItem>();
-                if (component != null)
+                UIWorkshopItem item = raycastHit.collider.GetComponent<UIWorkshopItem>();
+                if (item != null)
                 {
-                    this.SelectItem(component);
+                    this.SelectItem(item);
                 }
             }
         }
@@ -241,12 +241,12 @@ public class UIWorkshop : UIScreen
         UIManager.ChangeToScreen(UIWorkshop.returnScreen, false);
 
         // Automate To Achievement 5 ring to 5
-        bool UpgradeList = UINamespace.Workshop.Instance.boltUpgrades.upgradeLevel == 4
+        bool allRingsAtTop = UINamespace.Workshop.Instance.boltUpgrades.upgradeLevel == 4
                            && UINamespace.Workshop.Instance.fireUpgrades.upgradeLevel == 4
                            && UINamespace.Workshop.Instance.windUpgrades.upgradeLevel == 4
                            && UINamespace.Workshop.Instance.iceUpgrades.upgradeLevel == 4
                            && UINamespace.Workshop.Instance.mudUpgrades.upgradeLevel == 4;
-        if (UpgradeList)
+        if (allRingsAtTop)
         {
             AchievementManager.EarnAchievement("upgrade_5_ring_to_5");
         }
@@ -297,39 +297,39 @@ public class UIWorkshop : UIScreen
         }
 
         // If the selected item is not found in the available list, cycling starts from index 0.
-        int num = 0;
+        int index = 0;
         availableItemsArray = availableItemsList.ToArray();
         for (int i = 0; i < availableItemsArray.Length; i++)
         {
             if (availableItemsArray[i].Id == this.selectedItem.Id)
             {
-                num = i;
+                index = i;
                 break;
             }
         }
 
         if (button == RaltazoInput.Button.RightArrow || button == RaltazoInput.Button.RightArrowAxis1)
         {
-            num++;
+            index++;
             // Wraps forward: with 4 available items, index 3 goes to 0. An empty list would divide
             // by zero here.
-            num %= availableItemsArray.Length;
-            this.SelectItem(availableItemsArray[num]);
+            index %= availableItemsArray.Length;
+            this.SelectItem(availableItemsArray[index]);
         }
 
         if (button == RaltazoInput.Button.LeftArrow || button == RaltazoInput.Button.LeftArrowAxis1)
         {
             // Wraps backward: index 0 becomes -1, then -1 + 4 = 3.
-            num--;
-            if (num >= 0)
+            index--;
+            if (index >= 0)
             {
-                num %= availableItemsArray.Length;            
+                index %= availableItemsArray.Length;            
             }
             else
             {
-                num += availableItemsArray.Length;
+                index += availableItemsArray.Length;
             }
-            this.SelectItem(availableItemsArray[num]);
+            this.SelectItem(availableItemsArray[index]);
         }
     }
 
@@ -444,14 +444,14 @@ public class UIWorkshop : UIScreen
         }
         else if (this.selectedItem.Id == this.fireItem.Id)
         {
-            List<int> values2 = new List<int>() { 
+            List<int> values = new List<int>() { 
                 SkillManager.FireWall.WorkshopDamage, 
                 SkillManager.FireWall.WorkshopArea, 
                 SkillManager.FireWall.WorkshopManaRegen, 
                 SkillManager.FireWall.WorkshopManaPool,
                 SkillManager.FireWall.WorkshopDuration
             };
-            List<int> upgrades2 = new List<int>() { 
+            List<int> upgrades = new List<int>() { 
                 0, 
                 0, 
                 0, 
@@ -460,7 +460,7 @@ public class UIWorkshop : UIScreen
             };
             if (UINamespace.Workshop.CanUpgrade(this.selectedItem.Id))
             {
-                upgrades2 = new List<int>() { 
+                upgrades = new List<int>() { 
                     SkillManager.FireWall.NextWorkshopDamage, 
                     SkillManager.FireWall.NextWorkshopArea, 
                     SkillManager.FireWall.NextWorkshopManaRegen, 
@@ -469,28 +469,28 @@ public class UIWorkshop : UIScreen
                 };
             }
 
-            UpdatePoints(values2, upgrades2);
+            UpdatePoints(values, upgrades);
 
             UpdateLevel(UINamespace.Workshop.Instance.fireUpgrades.upgradeLevel, this.selectedItem.Id);
             UpdateLevelLabel(UINamespace.Workshop.Instance.fireUpgrades.upgradeLevel, fireItemLevelLabel);
 
             this.points[0].Label.text = Localization.Localize("workshop_damage");
             this.points[4].Label.text = Localization.Localize("workshop_duration");
-            for (int j = 1; j < 5; j++)
+            for (int i = 1; i < 5; i++)
             {
-                this.points[j].gameObject.SetActive(true);
+                this.points[i].gameObject.SetActive(true);
             }
         }
         else if (this.selectedItem.Id == this.airItem.Id)
         {
-            List<int> values3 = new List<int>() { 
+            List<int> values = new List<int>() { 
                 SkillManager.WaveOfAir.WorkshopDamage, 
                 SkillManager.WaveOfAir.WorkshopArea, 
                 SkillManager.WaveOfAir.WorkshopManaRegen, 
                 SkillManager.WaveOfAir.WorkshopManaPool, 
                 SkillManager.WaveOfAir.WorkshopDuration
             };
-            List<int> upgrades3 = new List<int>() { 
+            List<int> upgrades = new List<int>() { 
                 0, 
                 0, 
                 0, 
@@ -499,7 +499,7 @@ public class UIWorkshop : UIScreen
             };
             if (UINamespace.Workshop.CanUpgrade(this.selectedItem.Id))
             {
-                upgrades3 = new List<int>() { 
+                upgrades = new List<int>() { 
                     SkillManager.WaveOfAir.NextWorkshopDamage, 
                     SkillManager.WaveOfAir.NextWorkshopArea, 
                     SkillManager.WaveOfAir.NextWorkshopManaRegen, 
@@ -508,7 +508,7 @@ public class UIWorkshop : UIScreen
                 };
             }
             
-            UpdatePoints(values3, upgrades3);
+            UpdatePoints(values, upgrades);
 
             UpdateLevel(UINamespace.Workshop.Instance.windUpgrades.upgradeLevel, this.selectedItem.Id);
             UpdateLevelLabel(UINamespace.Workshop.Instance.windUpgrades.upgradeLevel, airItemLevelLabel);
@@ -516,21 +516,21 @@ public class UIWorkshop : UIScreen
             this.points[0].Label.text = Localization.Localize("workshop_damage");
             // The air ring uses row 4 for knockback instead of duration.
             this.points[4].Label.text = Localization.Localize("workshop_knockback");
-            for (int k = 1; k < 5; k++)
+            for (int i = 1; i < 5; i++)
             {
-                this.points[k].gameObject.SetActive(true);
+                this.points[i].gameObject.SetActive(true);
             }
         }
         else if (this.selectedItem.Id == this.mudItem.Id)
         {
-            List<int> values4 = new List<int>() { 
+            List<int> values = new List<int>() { 
                 SkillManager.Mud.WorkshopDamage, 
                 SkillManager.Mud.WorkshopArea, 
                 SkillManager.Mud.WorkshopManaRegen, 
                 SkillManager.Mud.WorkshopManaPool, 
                 SkillManager.Mud.WorkshopDuration
             };
-            List<int> upgrades4 = new List<int>() { 
+            List<int> upgrades = new List<int>() { 
                 0, 
                 0, 
                 0, 
@@ -539,7 +539,7 @@ public class UIWorkshop : UIScreen
             };
             if (UINamespace.Workshop.CanUpgrade(this.selectedItem.Id))
             {
-                upgrades4 = new List<int>() { 
+                upgrades = new List<int>() { 
                     SkillManager.Mud.NextWorkshopDamage, 
                     SkillManager.Mud.NextWorkshopArea, 
                     SkillManager.Mud.NextWorkshopManaRegen, 
@@ -548,28 +548,28 @@ public class UIWorkshop : UIScreen
                 };
             }
 
-            UpdatePoints(values4, upgrades4);
+            UpdatePoints(values, upgrades);
 
             UpdateLevel(UINamespace.Workshop.Instance.mudUpgrades.upgradeLevel, this.selectedItem.Id);
             UpdateLevelLabel(UINamespace.Workshop.Instance.mudUpgrades.upgradeLevel, mudItemLevelLabel);
 
             this.points[0].Label.text = Localization.Localize("workshop_damage");
             this.points[4].Label.text = Localization.Localize("workshop_duration");
-            for (int l = 1; l < 5; l++)
+            for (int i = 1; i < 5; i++)
             {
-                this.points[l].gameObject.SetActive(true);
+                this.points[i].gameObject.SetActive(true);
             }
         }
         else if (this.selectedItem.Id == this.iceItem.Id)
         {
-            List<int> values5 = new List<int>() { 
+            List<int> values = new List<int>() { 
                 SkillManager.CrownOfIce.WorkshopDamage,
                 SkillManager.CrownOfIce.WorkshopArea, 
                 SkillManager.CrownOfIce.WorkshopManaRegen, 
                 SkillManager.CrownOfIce.WorkshopManaPool,
                 SkillManager.CrownOfIce.WorkshopDuration
             };
-            List<int> upgrades5 = new List<int>() { 
+            List<int> upgrades = new List<int>() { 
                 0, 
                 0, 
                 0, 
@@ -578,7 +578,7 @@ public class UIWorkshop : UIScreen
             };
             if (UINamespace.Workshop.CanUpgrade(this.selectedItem.Id))
             {
-                upgrades5 = new List<int>() {
+                upgrades = new List<int>() {
                     SkillManager.CrownOfIce.NextWorkshopDamage, 
                     SkillManager.CrownOfIce.NextWorkshopArea, 
                     SkillManager.CrownOfIce.NextWorkshopManaRegen, 
@@ -587,16 +587,16 @@ public class UIWorkshop : UIScreen
                 };
             }
 
-            UpdatePoints(values5, upgrades5);
+            UpdatePoints(values, upgrades);
 
             UpdateLevel(UINamespace.Workshop.Instance.iceUpgrades.upgradeLevel, this.selectedItem.Id);
             UpdateLevelLabel(UINamespace.Workshop.Instance.iceUpgrades.upgradeLevel, iceItemLevelLabel);
 
             this.points[0].Label.text = Localization.Localize("workshop_damage");
             this.points[4].Label.text = Localization.Localize("workshop_duration");
-            for (int m = 1; m < 5; m++)
+            for (int i = 1; i < 5; i++)
             {
-                this.points[m].gameObject.SetActive(true);
+                this.points[i].gameObject.SetActive(true);
             }
         }
         
@@ -605,19 +605,19 @@ public class UIWorkshop : UIScreen
         {
             // The castle shows only its level in row 0, with the next level as preview when it can
             // be upgraded; rows 1-4 are hidden.
-            List<int> values6 = new List<int>() { 
+            List<int> values = new List<int>() { 
                 UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel, 0, 0, 0, 0
             };
-            List<int> upgrades6 = new List<int>() { 
+            List<int> upgrades = new List<int>() { 
                 UINamespace.Workshop.CanUpgrade(this.selectedItem.Id) ? UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel + 1 : 0, 0, 0, 0, 0
             };
-            UpdatePoints(values6, upgrades6);
+            UpdatePoints(values, upgrades);
             UpdateCastleLevel(UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel, this.selectedItem.Id);
             UpdateLevelLabel(UINamespace.Workshop.Instance.castleUpgrades.upgradeLevel, castleItemLevelLabel);
             this.points[0].Label.text = Localization.Localize("workshop_castle_life");
-            for (int n = 1; n < 5; n++)
+            for (int i = 1; i < 5; i++)
             {
-                this.points[n].gameObject.SetActive(false);
+                this.points[i].gameObject.SetActive(false);
             }
         }
     }
