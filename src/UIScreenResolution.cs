@@ -150,8 +150,8 @@ public class UIScreenResolution : UIScreen
 	
 	private void UpdateItemsPosition(Vector2 v2)
 	{
-		float s = Mathf.Sign(v2.x);
-		currentDisplacement += s*sliderSpeed;
+		float sign = Mathf.Sign(v2.x);
+		currentDisplacement += sign*sliderSpeed;
 		
 		// The result is clamped to 0..ajustlimit. With a limit of 100 and a speed of 5, a value of
 		// 98 moves to 100, not 103.

@@ -211,8 +211,8 @@ public class UISettings:UIScreen
 				// Only the sign of the stick x is used, so each update moves the slider by exactly
 				// sliderSpeed; x of 0 gives NaN, which fails both range checks and leaves the
 				// slider value unchanged.
-				float abs=v2.x/Mathf.Abs(v2.x);
-				val+=((abs)*sliderSpeed);
+				float sign=v2.x/Mathf.Abs(v2.x);
+				val+=((sign)*sliderSpeed);
 				// Clamps to 0..1, e.g. 0.95 plus a speed of 0.1 gives 1.
 				if(val<=1&&val>=0){
 					currentButton.transform.parent.GetComponent<UISlider>().sliderValue=val;
