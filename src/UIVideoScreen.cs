@@ -155,27 +155,27 @@ public class UIVideoScreen : UIScreen
 	{
 		// The video number comes from the object name, so "video3" yields 3 and "swampFinish"; a
 		// name without digits makes int.Parse throw.
-		int num = int.Parse(button.name.Replace("video", string.Empty));
-		string text = string.Empty;
+		int videoNumber = int.Parse(button.name.Replace("video", string.Empty));
+		string movie = string.Empty;
 		// Input stays blocked until AfterVideo runs from the player's end callback.
 		lockInput = true;
-		switch (num)
+		switch (videoNumber)
 		{
 		case 1:
-			text = "intro";
+			movie = "intro";
 			break;
 		case 2:
-			text = "castleFinish";
+			movie = "castleFinish";
 			break;
 		case 3:
-			text = "swampFinish";
+			movie = "swampFinish";
 			break;
 		case 4:
-			text = "forestFinish";
+			movie = "forestFinish";
 			break;
 		}
 		PlatformVideoController.Instance.endVideoCallback = AfterVideo;
-		PlatformVideoController.Instance.PlayVideo(text, true);
+		PlatformVideoController.Instance.PlayVideo(movie, true);
 	}
 
 	private void AfterVideo()
