@@ -161,11 +161,11 @@ public class StartScreen : UIScreen {
 			LevelParameter.LevelToLoad = 0; // a hard-coded value
 
 		// Keep the stage index in bounds
-		int stg = GameProgress.CurrentStageUnlocked;
-		if (stg >= GameConfig.StagesTotalCount)
-			stg = GameConfig.StagesTotalCount - 1;
+		int stage = GameProgress.CurrentStageUnlocked;
+		if (stage >= GameConfig.StagesTotalCount)
+			stage = GameConfig.StagesTotalCount - 1;
 
-		UILevelSelection.index = stg + 1; // the next stage to be unlocked
+		UILevelSelection.index = stage + 1; // the next stage to be unlocked
 	}
 
 	private void OnVisualSceneLoaded()
