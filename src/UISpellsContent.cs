@@ -187,12 +187,12 @@ public class UISpellsContent : MonoBehaviour
                 TutorialManager.StartTutorial("Tutorial/TutorialBrokenRing");
                 // Each spawned creature is stopped and its basic attack paused while the tutorial
                 // is shown.
-                foreach(GameObject m in GameManager.LevelManager.CurrentWave.SpawnedKrinkles)
+                foreach(GameObject krinkle in GameManager.LevelManager.CurrentWave.SpawnedKrinkles)
                 {
-                    m.GetComponent<MovementMotor>().movementDirection = Vector3.zero;
-                    BasicAttackMoveController mov = m.GetComponentInChildren<BasicAttackMoveController>();
-                    if(mov != null)
-                        mov.paused = true;
+                    krinkle.GetComponent<MovementMotor>().movementDirection = Vector3.zero;
+                    BasicAttackMoveController attackMover = krinkle.GetComponentInChildren<BasicAttackMoveController>();
+                    if(attackMover != null)
+                        attackMover.paused = true;
                 }
             }
         }
