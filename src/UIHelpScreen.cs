@@ -82,7 +82,7 @@ public class UIHelpScreen : UIScreen
                 this.pagesToShow[i].pageObject.SetActive(false);
             }
             this.OpenList();
-            RaltazoInput.Instance.OnButtonPress += new Action<RaltazoInput.Button>(this.OnButtonPress);
+            RaltazoInput.Instance.OnButtonPress += this.OnButtonPress;
             this.leftButton.SetActive(false);
             // The right arrow appears only if there is more than one page.
             this.rightButton.SetActive(this.pagesToShow.Count > 1);
@@ -272,7 +272,7 @@ public class UIHelpScreen : UIScreen
     {
         if (RaltazoInput.Instance != null)
         {
-            RaltazoInput.Instance.OnButtonPress -= new Action<RaltazoInput.Button>(this.OnButtonPress);
+            RaltazoInput.Instance.OnButtonPress -= this.OnButtonPress;
         }
         if (GameCycle.paused && UIHudNew.Instance != null)
         {
