@@ -221,8 +221,7 @@ public class UITutorialScreen : UIScreen
         this.fowardOnPress = fowardOnPress;
         helpBack = false;
 
-        string str = Localization.Localize(text);
-        wizardSpeech.Enable(str, pose);
+        wizardSpeech.Enable(Localization.Localize(text), pose);
         gloveSpeech.Disable();
         regularSpeech.Disable();
         SetXButtonEnabled(fowardOnPress);
@@ -238,10 +237,8 @@ public class UITutorialScreen : UIScreen
         this.fowardOnPress = fowardOnPress;
         helpBack = false;
 
-        string str = Localization.Localize(text);
-
         wizardSpeech.Disable();
-        gloveSpeech.Enable(str, pose);
+        gloveSpeech.Enable(Localization.Localize(text), pose);
         regularSpeech.Disable();
         SetXButtonEnabled(fowardOnPress);
 
@@ -256,11 +253,9 @@ public class UITutorialScreen : UIScreen
         this.fowardOnPress = fowardOnPress;
         helpBack = false;
 
-        string str = Localization.Localize(text);
-
         wizardSpeech.Disable();
         gloveSpeech.Disable();
-        regularSpeech.Enable(str);
+        regularSpeech.Enable(Localization.Localize(text));
         SetXButtonEnabled(fowardOnPress);
 
         onPressCallback = callback;
