@@ -31,9 +31,9 @@ public class UIResultGateNear : UIScreen
         SetGems();
         
         var availableGems = UINamespace.Workshop.AvailableGems;
-        foreach (var total in totalGemLabels)
+        foreach (var label in totalGemLabels)
         {
-            total.text = availableGems.ToString();
+            label.text = availableGems.ToString();
         }
         // Removed again in Close.
         RaltazoInput.Instance.OnButtonPress += OnButtonPress;

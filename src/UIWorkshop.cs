@@ -743,14 +743,14 @@ public class UIWorkshop : UIScreen
 
         this.UpdateLevel(0);
 
-        foreach (UIWorkshopPoint uiworkshopPoint in this.points)
+        foreach (UIWorkshopPoint point in this.points)
         {
-            uiworkshopPoint.Label.text = string.Empty;
+            point.Label.text = string.Empty;
         }
 
-        foreach (UILabel uilabel in this.selectedItemLabel)
+        foreach (UILabel label in this.selectedItemLabel)
         {
-            uilabel.text = string.Empty;
+            label.text = string.Empty;
         }
     }
 
@@ -803,9 +803,9 @@ public class UIWorkshop : UIScreen
 
     private void HandleOnGemsUpdated(int gems)
     {
-        foreach (UILabel uilabel in this.gemsLabel)
+        foreach (UILabel label in this.gemsLabel)
         {
-            uilabel.text = gems.ToString();
+            label.text = gems.ToString();
         }
     }
 
