@@ -82,7 +82,7 @@ public class UIHelpScreen : UIScreen
                 this.pagesToShow[i].pageObject.SetActive(false);
             }
             this.OpenList();
-            RaltazoInput.Instance.OnButtonPress += new Action<RaltazoInput.Button>(this.OnButtonPress);
+            RaltazoInput.Instance.OnButtonPress += this.OnButtonPress;
             this.leftButton.SetActive(false);
             // The right arrow appears only if there is more than one page.
             this.rightButton.SetActive(this.pagesToShow.Count > 1);
@@ -272,7 +272,7 @@ public class UIHelpScreen : UIScreen
     {
         if (RaltazoInput.Instance != null)
         {
-            RaltazoInput.Instance.OnButtonPress -= new Action<RaltazoInput.Button>(this.OnButtonPress);
+            RaltazoInput.Instance.OnButtonPress -= this.OnButtonPress;
         }
         if (GameCycle.paused && UIHudNew.Instance != null)
         {
@@ -605,18 +605,18 @@ public class UIHelpScreen : UIScreen
         {
             bool result = false;
             List<GameObject> list = new List<GameObject>();
-            foreach (string current in names)
+            foreach (string name in names)
             {
-                foreach (UIHelpScreen.HelpContent current2 in this.contents)
+                foreach (UIHelpScreen.HelpContent entry in this.contents)
                 {
-                    if (current2.name == current)
+                    if (entry.name == name)
                     {
                         result = true;
-                        list.Add(current2.content);
+                        list.Add(entry.content);
                     }
                     else
                     {
-                        current2.content.SetActive(false);
+                        entry.content.SetActive(false);
                     }
                 }
             }
@@ -625,9 +625,9 @@ public class UIHelpScreen : UIScreen
             this.pageObject.SetActive(result);
             if (result)
             {
-                foreach (GameObject current3 in list)
+                foreach (GameObject content in list)
                 {
-                    current3.SetActive(true);
+                    content.SetActive(true);
                 }
             }
             return result;
