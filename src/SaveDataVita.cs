@@ -296,7 +296,7 @@ public class SaveDataVita
 
 		public GameProgressionT(SaveDataT pSaveDataT)
 		{
-			stage = new StageT[(int)GameConfig.StagesTotalCount];
+			stage = new StageT[GameConfig.StagesTotalCount];
 			for (int i = 0; i < stage.Length; i++)
 				stage[i] = new StageT();
 		}
