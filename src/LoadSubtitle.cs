@@ -13,7 +13,7 @@ public class LoadSubtitle : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        GeneralResourceLoad.Instance.LoadResource(UIManager.Instance.getResourcePath("SubtitleLabel"), new System.Action<string, UnityEngine.Object>(this.OnLoaded), false);
+        GeneralResourceLoad.Instance.LoadResource(UIManager.Instance.getResourcePath("SubtitleLabel"), OnLoaded, false);
         enabled = false;
     }
 
@@ -25,7 +25,7 @@ public class LoadSubtitle : MonoBehaviour
         newGUI.localRotation = Quaternion.identity;
         newGUI.localScale = Vector3.one;
 
-        GeneralResourceLoad.Instance.LoadResource(UIManager.Instance.getResourcePath("VideoSkip"), new System.Action<string, UnityEngine.Object>(this.OnGotVideoSkip), false);
+        GeneralResourceLoad.Instance.LoadResource(UIManager.Instance.getResourcePath("VideoSkip"), OnGotVideoSkip, false);
     }
 
     void OnGotVideoSkip(string path, Object obj)
