@@ -630,7 +630,7 @@ public class InterfaceButtons : MonoBehaviour
 	{
 		List<string> places = new List<string>();
 		Collider[] colliders = (Collider[])FindObjectsOfType(typeof(Collider));
-		foreach (Camera cam in (Camera[])FindObjectsOfType(typeof(Camera)))
+		foreach (Camera cam in FindObjectsOfType(typeof(Camera)))
 		{
 			if (!cam.enabled || !cam.orthographic) continue;
 			float scale = Screen.height / 2f / cam.orthographicSize;

@@ -139,7 +139,7 @@ public class FingerGesturesInput : MonoBehaviour
 	/// <summary>The nearest collider under the screen point, seen from the main camera.</summary>
 	GameObject Selection(Vector2 pos)
 	{
-		foreach (Camera cam in (Camera[])UnityEngine.Object.FindObjectsOfType(typeof(Camera)))
+		foreach (Camera cam in UnityEngine.Object.FindObjectsOfType(typeof(Camera)))
 		{
 			RaycastHit hit;
 			if (cam.CompareTag("MainCamera") && Physics.Raycast(cam.ScreenPointToRay(pos), out hit, Mathf.Infinity, selectionLayers)) return hit.collider.gameObject;

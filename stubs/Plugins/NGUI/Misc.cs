@@ -83,7 +83,7 @@ public static class NGUITools
 	{
 		if (layer < 0 || layer > 31) return null;
 		int mask = 1 << layer;
-		foreach (Camera cam in (Camera[])Object.FindObjectsOfType(typeof(Camera)))
+		foreach (Camera cam in Object.FindObjectsOfType(typeof(Camera)))
 			if (cam.enabled && (cam.cullingMask & mask) != 0) return cam;
 		return null;
 	}
