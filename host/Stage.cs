@@ -533,7 +533,7 @@ public static class Stage
 		hud.score = Counter(go, "Panel/Score", 1f);
 		ComboFeedback combo = Builder.Child<ComboFeedback>(go, "Panel/Combo");
 		combo.score = Counter(go, "Panel/Combo/Score", 0.5f);
-		for (int x = 2; x <= 5; x++)
+		for (int x = 2; x <= GameManager.MaxComboMultiplier; x++)
 		{
 			GameObject multiplier = Builder.Child(go, "Panel/Combo/x" + x);
 			combo.multiplierMats.Add(multiplier.AddComponent<MeshRenderer>());
