@@ -9,14 +9,14 @@ public class EnergyBoltExplodeTrigger : MonoBehaviour {
 	/// <summary>
 	/// Shared by all instances and resolved once; -1 means not yet looked up.
 	/// </summary>
-	static int layerTest1 = -1, layerTest2 = -1, layerTest3 = -1, layerTest4 = -1;
+	static int enemiesLayer = -1, barrelLayer = -1, bombLayer = -1, bossEnemyLayer = -1;
 	
 	void Awake() {
-		if (layerTest1 == -1) {
-			layerTest1 = LayerMask.NameToLayer("Enemies");
-			layerTest2 = LayerMask.NameToLayer("Barrel");
-			layerTest3 = LayerMask.NameToLayer("Bomb");
-			layerTest4 = LayerMask.NameToLayer("BossEnemy");
+		if (enemiesLayer == -1) {
+			enemiesLayer = LayerMask.NameToLayer("Enemies");
+			barrelLayer = LayerMask.NameToLayer("Barrel");
+			bombLayer = LayerMask.NameToLayer("Bomb");
+			bossEnemyLayer = LayerMask.NameToLayer("BossEnemy");
 		}
 	}
 	
@@ -47,7 +47,7 @@ public class EnergyBoltExplodeTrigger : MonoBehaviour {
 		if(targetHealth != null && targetHealth.Dead) {
 			return;
 		}
-		if (target.gameObject.layer == layerTest1 || target.gameObject.layer == layerTest2 || target.gameObject.layer == layerTest3 || target.gameObject.layer == layerTest4) {
+		if (target.gameObject.layer == enemiesLayer || target.gameObject.layer == barrelLayer || target.gameObject.layer == bombLayer || target.gameObject.layer == bossEnemyLayer) {
 			hitKrinkle = true;
 		}
 	}	
