@@ -32,17 +32,17 @@ public class Attack : MonoBehaviour {
 			}
 		}
         
-        WaterDamageChannelingCascade wTargetHealth = target.transform.GetComponent<WaterDamageChannelingCascade>();
-        if(wTargetHealth){
+        WaterDamageChannelingCascade targetWater = target.transform.GetComponent<WaterDamageChannelingCascade>();
+        if(targetWater){
             if(delay > 0) {
                 // Water-channelling targets get waterdamage rather than damage, on the same timer.
-                channelingTargets.Add(wTargetHealth);
+                channelingTargets.Add(targetWater);
 				if(!IsInvoking()) {
 					appliedDamage = false;
 					Invoke("DelayedDamage", delay);
 				}
 			} else {
-				wTargetHealth.TakeDamage(waterdamage, true);
+				targetWater.TakeDamage(waterdamage, true);
 			}
         }
 	}
@@ -62,8 +62,8 @@ public class Attack : MonoBehaviour {
 			targetHealth.TakeDamage(damage, true);
 		}
 		
-        foreach(WaterDamageChannelingCascade wTargetHealth in channelingTargets){
-            wTargetHealth.TakeDamage(waterdamage, true);
+        foreach(WaterDamageChannelingCascade targetWater in channelingTargets){
+            targetWater.TakeDamage(waterdamage, true);
         }
 		// Each batch is applied once; a later batch holds only the targets entering after it.
 		targetHealths.Clear();

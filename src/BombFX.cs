@@ -247,18 +247,18 @@ public class BombFX : MonoBehaviour {
             Invoke("DeactiveShock", 1.05f);
             return;
         }
-		bool exitingBlinkFoundFlag = false;
+		bool existingBlinkFoundFlag = false;
 		
 		foreach (BombFX.FX entry in activeFXList) {
 			// Existing dissolve or same-element blink is renewed instead of adding another.
 			if(BombFX.FXColorBlink.CheckIfIsTheSameAndRenew( entry, this, obj.type ))
 			{
-				exitingBlinkFoundFlag = true;
+				existingBlinkFoundFlag = true;
 				break;
 			}
 		}
 		
-		if(!exitingBlinkFoundFlag)
+		if(!existingBlinkFoundFlag)
 		{
 			AddFX(new BombFX.FXColorBlink(this, obj.type));
 		}

@@ -10,10 +10,10 @@ public class ElementAtraction: MonoBehaviour
 	private List<KrinkleAI> targets	= new List<KrinkleAI>();
 	
 	void OnDestroy(){
-		foreach(KrinkleAI Krinkle in targets)
+		foreach(KrinkleAI krinkle in targets)
 		{
 			// Releases every enemy still inside so none stays drawn to a vanished area.
-			Krinkle.ExitElementalArea(transform, element);
+			krinkle.ExitElementalArea(transform, element);
 		}
 		targets.Clear ();
 	}
