@@ -6,6 +6,6 @@ public class AnimationLoop : MonoBehaviour {
 	/// </summary>
 	private void Start() {
 		Animation animation = this.transform.GetComponent<Animation>();
-		animation.GetComponent<Animation>().wrapMode = WrapMode.Loop;
+		animation.wrapMode = WrapMode.Loop;
 	}
 }

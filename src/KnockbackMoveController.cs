@@ -26,9 +26,7 @@ public class KnockbackMoveController : MonoBehaviour
 
     private void Update()
     {
-        var dir = true;
-
-        var shouldStop = !oldForward && motor.IsForward() == dir;
+        var shouldStop = !oldForward && motor.IsForward();
         motor.movementDirection = shouldStop ? Vector3.zero : Vector3.forward;
 
         // Turning itself off runs OnDisable, which calls LostTrack.

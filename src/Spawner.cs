@@ -59,8 +59,7 @@ public class Spawner : MonoBehaviour {
 		List<GameObject> result = new List<GameObject>();
 		if(Instance) {
 			foreach(Transform child in Instance.inUseStorage) {
-				GameObject childGO = child.gameObject;
-				result.Add(childGO);
+				result.Add(child.gameObject);
 			}
 		}
 		
