@@ -46,9 +46,9 @@ public class Arrow : IShape {
 	public static List<Formation.Data> InfoList (Formation.Data info, int max) {
         List<Formation.Data> list = new List<Formation.Data>();
         // Row widths are odd, namely 3 and 5, and row counts run over the restriction.
-        int min = restriction.min * 2 + 1;
-        int max2 = restriction.max * 2 + 1;
-        for (int i = min; i <= max2; i += 2) {
+        int minWidth = restriction.min * 2 + 1;
+        int maxWidth = restriction.max * 2 + 1;
+        for (int i = minWidth; i <= maxWidth; i += 2) {
             for (int j = restriction.min; j <= restriction.max; j++) {
                 int count = info.Total(i * j);
                 if (count > max) {

@@ -63,11 +63,11 @@ public class BasicAttackMoveController : MonoBehaviour
         directionTarget /= distTarget;
 
         //change attack state
-        bool changedState = attacking;
+        bool wasAttacking = attacking;
         attacking = distTarget < attackDistance;
 
         //if changed attack state
-        if(attacking && !changedState){
+        if(attacking && !wasAttacking){
             ai.Attacking();
         }
 

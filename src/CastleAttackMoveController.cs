@@ -73,10 +73,10 @@ public class CastleAttackMoveController : MonoBehaviour
             //perform attack
             bool withSpecial = false;
             if(krinkle.type == Krinkle.EnumType.Air || krinkle.type == Krinkle.EnumType.Earth || krinkle.type == Krinkle.EnumType.Fire || krinkle.type == Krinkle.EnumType.Water){
-                OnDamageGrow didGrow = krinkle.GetComponent<OnDamageGrow>();
+                OnDamageGrow grow = krinkle.GetComponent<OnDamageGrow>();
                 // For elemental types, the special hit happens only when grown to the maximum
                 // size.
-                withSpecial = didGrow.currentGrowSize == didGrow.growCountMax;
+                withSpecial = grow.currentGrowSize == grow.growCountMax;
             }
             Damage attack = krinkle.damage;
             if(krinkle.type == Krinkle.EnumType.Robot || krinkle.type == Krinkle.EnumType.Undead || krinkle.type == Krinkle.EnumType.King){

@@ -316,10 +316,10 @@ public class KrinkleFX : MonoBehaviour {
         if (obj.type == Element.Energy)
             return;
 
-        bool alreadyBloodIntoAnimationMode = false;
+        bool absorbed = false;
         foreach (FX item in activeFXList) {
             if (FXColorBlink.CheckIfIsTheSameAndRenew(item, this, obj.type)) {
-                alreadyBloodIntoAnimationMode = true;
+                absorbed = true;
                 if (obj.type == Element.Fire){
                     krinkle.OnFire = true;
                     // end fire
@@ -334,7 +334,7 @@ public class KrinkleFX : MonoBehaviour {
             }
         }
 
-        if (!alreadyBloodIntoAnimationMode)
+        if (!absorbed)
         {
             AddFX (new FXColorBlink(this,obj.type));
 
@@ -413,9 +413,9 @@ public class KrinkleFX : MonoBehaviour {
         // make the tick grow gradually from 0.1 to 0.3 to avoid a jump of the tick. The dissolve lerp only starts once lerp passes 0.3
         float dissolveTick = 0.1f + Mathf.Clamp01(lerp/0.3f) * 0.2f;
         // The dissolve itself runs over the remaining 70%: lerp 0.65 gives 0.5.
-        float updissolveLerp = Mathf.Clamp01((lerp - 0.3f) / (1.0f - 0.3f));
+        float dissolveLerp = Mathf.Clamp01((lerp - 0.3f) / (1.0f - 0.3f));
         sharedMaterial.SetFloat("_DissolveTick", dissolveTick);
-        sharedMaterial.SetFloat("_DissolveLerp", updissolveLerp);
+        sharedMaterial.SetFloat("_DissolveLerp", dissolveLerp);
     }
 
     public void SetMaterialDissolveColor(Color color)
