@@ -33,8 +33,8 @@ public class BossAnimation : MonoBehaviour
         animationComponent[this.walk.name].wrapMode = WrapMode.Loop;
         animationComponent[this.presentation.name].wrapMode = WrapMode.Once;
 
-        this.health.OnDeath += new System.Action<Damage>(OnDeath);
-        this.externalForces.OnKnockBack += new System.Action(OnKnockBack);
+        this.health.OnDeath += OnDeath;
+        this.externalForces.OnKnockBack += OnKnockBack;
         // The subscription is static, so it must be removed in OnDestroy, or the event keeps the
         // destroyed component as a target.
         CameraAnimation.OnBossPresentation += this.OnBossPresentationSlow;
@@ -62,8 +62,8 @@ public class BossAnimation : MonoBehaviour
 	
 	protected virtual void OnDestroy()
 	{
-        this.health.OnDeath -= new System.Action<Damage>(OnDeath);
-        externalForces.OnKnockBack -= new System.Action(OnKnockBack);
+        this.health.OnDeath -= OnDeath;
+        externalForces.OnKnockBack -= OnKnockBack;
         CameraAnimation.OnBossPresentation -= this.OnBossPresentationSlow;
     }
 
