@@ -56,14 +56,14 @@ public class BasicAnimation : MonoBehaviour
         deathDictionary = elementalDeaths.ToDictionary(ea => ea.element, ea => ea.animation);
         walkDictionary = elementalWalks.ToDictionary(ea => ea.element, ea => ea.animation);
 		
-        health.OnDeath += new Action<Damage>(OnDeath);
-		health.OnDamage += new Action<Damage>(OnDamage);
+        health.OnDeath += OnDeath;
+		health.OnDamage += OnDamage;
 
-        externalForces.OnKnockBack += new Action(OnKnockBack);
+        externalForces.OnKnockBack += OnKnockBack;
 
-        ai.OnWalk += new Action(OnWalk);
-        ai.OnAttack += new Action(OnAttack);
-        ai.OnJump += new Action(OnJump);
+        ai.OnWalk += OnWalk;
+        ai.OnAttack += OnAttack;
+        ai.OnJump += OnJump;
     }
 
     protected virtual void OnEnable()
@@ -86,14 +86,14 @@ public class BasicAnimation : MonoBehaviour
 	
 	protected virtual void OnDestroy()
 	{
-        health.OnDeath -= new Action<Damage>(OnDeath);
-		health.OnDamage -= new Action<Damage>(OnDamage);
+        health.OnDeath -= OnDeath;
+		health.OnDamage -= OnDamage;
 
-        externalForces.OnKnockBack -= new Action(OnKnockBack);
+        externalForces.OnKnockBack -= OnKnockBack;
 
-        ai.OnWalk -= new Action(OnWalk);
-        ai.OnAttack -= new Action(OnAttack);
-        ai.OnJump -= new Action(OnJump);
+        ai.OnWalk -= OnWalk;
+        ai.OnAttack -= OnAttack;
+        ai.OnJump -= OnJump;
     }
 
     protected virtual void OnDamage(Damage damage)

@@ -16,14 +16,14 @@ public class BlinkAnimation : BasicAnimation
 
         // This cast throws if the assigned AI is not a BlinkAI.
         this.blinkAi = (BlinkAI)this.ai;
-        this.blinkAi.OnTeleport += new System.Action(OnTeleport);
+        this.blinkAi.OnTeleport += OnTeleport;
     }
 
     protected override void OnDestroy ()
 	{
 		base.OnDestroy();
 		
-        this.blinkAi.OnTeleport -= new System.Action(OnTeleport);
+        this.blinkAi.OnTeleport -= OnTeleport;
     }
 
     protected void OnTeleport ()
