@@ -30,8 +30,8 @@ public class BarrierAnimation : MonoBehaviour
         foreach (var hit in hits)
 			animationComponent[hit.name].wrapMode = WrapMode.Once;
 
-        health.OnDamage += new Action<Damage>(OnDamage);
-        health.OnDeath += new Action<Damage>(OnDeath);
+        health.OnDamage += OnDamage;
+        health.OnDeath += OnDeath;
     }
 
 	void OnEnable ()
@@ -51,8 +51,8 @@ public class BarrierAnimation : MonoBehaviour
 
     void OnDestroy()
 	{
-        health.OnDamage -= new Action<Damage>(OnDamage);
-        health.OnDeath -= new Action<Damage>(OnDeath);
+        health.OnDamage -= OnDamage;
+        health.OnDeath -= OnDeath;
     }
 	
 	private void OnDeath(Damage damage)
