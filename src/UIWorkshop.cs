@@ -153,7 +153,7 @@ public class UIWorkshop : UIScreen
         if (Input.GetMouseButtonDown(0))
         {
             Ray ray = this.camera3DItens.ScreenPointToRay(Input.mousePosition);
-            RaycastHit raycastHit = default(RaycastHit);
+            RaycastHit raycastHit;
             // Only colliders within 1000 units of the 3D item camera count; a hit without a
             // UIWorkshopItem is ignored.
             if (Physics.Raycast(ray, out raycastHit, 1000f))
