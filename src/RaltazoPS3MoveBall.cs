@@ -129,7 +129,7 @@ public class RaltazoPS3MoveBall : MonoBehaviour {
 
         // The saved settings pick the scheme, and they are read every frame, so a change takes
         // effect on the next frame without a restart.
-        SaveGameVita dataFile = global::SaveGameVita.Instance;
+        SaveGameVita dataFile = SaveGameVita.Instance;
         bool pcUseKeyboard = dataFile.saveDataVita.data.pcUseKeyboard;
 
         if (parentInput.IsActive) {
