@@ -262,17 +262,17 @@ public class ShiftViewerCameraController : MonoBehaviour
     {
     }
 
-    Vector3 getWorldPositionBinarySearch(Ray ray)
+    Vector3 getWorldPositionOnGround(Ray ray)
     {
         Vector3 currentWorldPosition = ray.origin;
 
         // Intersects the ray with the ground plane y = 0. If the ray misses, for example when
         // aimed upward, the ray origin is returned.
         Plane p = new Plane(new Vector3(0, 1, 0), Vector3.zero);
-        float fHalf = 0;
-        if (p.Raycast(ray, out fHalf))
+        float distance = 0;
+        if (p.Raycast(ray, out distance))
         {
-            currentWorldPosition += ray.direction * fHalf;
+            currentWorldPosition += ray.direction * distance;
         }
 
         return currentWorldPosition;
@@ -282,7 +282,7 @@ public class ShiftViewerCameraController : MonoBehaviour
     {
         // Viewport centre (0.5, 0.5) gives the ray through the middle of the screen.
         Ray ray = RaycastCamera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0));
-        return getWorldPositionBinarySearch(ray);
+        return getWorldPositionOnGround(ray);
     }
 
     /// <summary>
