@@ -70,7 +70,7 @@ public class SkillManager : MonoBehaviour
         }
     }
 
-	public static UnityEngine.Bounds SpellBounds
+	public static Bounds SpellBounds
 	{
 		get { return GameManager.SpellBounds; }
 	}
@@ -344,7 +344,7 @@ public class SkillManager : MonoBehaviour
 		}
 
 		// Thunder lands at the centre of the spell bounds, lowered by 0.3 units.
-		UnityEngine.Vector3 pos = SpellBounds.center;
+		Vector3 pos = SpellBounds.center;
 		pos.y -= 0.3f;
 		
 		Instance.thunder.Cast(pos);
@@ -507,7 +507,7 @@ public class SkillManager : MonoBehaviour
 		// Charging Thunder fires at pickup, at (0, 0, 10), instead of waiting to be used.
 		if (type == PowerUp.Type.ChargingThunder) 
 		{
-			UnityEngine.Vector3 pos = new UnityEngine.Vector3(0,0,10);
+			Vector3 pos = new Vector3(0,0,10);
 			
 			ChargingThunder.Cast(pos, true);
 		}
