@@ -22,7 +22,7 @@ public static class GameCycle
 		initGameCalled = true;
 		playing = true;
 		paused = false;
-		UnityEngine.Debug.Log("Game started: stage " + (LevelParameter.LevelToLoad + 1));
+		Debug.Log("Game started: stage " + (LevelParameter.LevelToLoad + 1));
 
 		if (OnGameLoaded != null)
 			OnGameLoaded();
@@ -34,7 +34,7 @@ public static class GameCycle
 	public static void FinishGame()
 	{
 		playing = false;
-		UnityEngine.Debug.Log("Game finished: stage " + (LevelParameter.LevelToLoad + 1));
+		Debug.Log("Game finished: stage " + (LevelParameter.LevelToLoad + 1));
 
 		if (OnGameFinished != null)
 			OnGameFinished();
