@@ -279,19 +279,19 @@ public class BarrelFX : MonoBehaviour {
             return;
         }
     
-		bool exitingBlinkFoundFlag = false;
+		bool existingBlinkFoundFlag = false;
 		
 		foreach (BarrelFX.FX entry in activeFXList) {
 			// A running dissolve or a blink of the same config absorbs the hit, so effects never
 			// stack.
 			if(BarrelFX.FXColorBlink.CheckIfIsTheSameAndRenew( entry, this, obj.type ))
 			{
-				exitingBlinkFoundFlag = true;
+				existingBlinkFoundFlag = true;
 				break;
 			}
 		}
 		
-		if(!exitingBlinkFoundFlag)
+		if(!existingBlinkFoundFlag)
 		{
 			AddFX(new BarrelFX.FXColorBlink(this, obj.type));
 		}
